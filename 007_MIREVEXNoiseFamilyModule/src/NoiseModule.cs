@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using MIREVEX.BaseModule;
+using MIREVEX.BaseModule.Interfaces;
+using MIREVEX.CommonClasses;
+using MIREVEX.CommonClasses.Enumerations;
+using MIREVEX.BaseDAL;
+using MIREVEX.BaseDAL.Enumerations;
+using MIREVEX.AcousticFamilyModule;
+using MIREVEX.BaseModule.RosterEntries;
+
+namespace MIREVEX.NoiseFamilyModule
+{
+    public abstract class NoiseModule : AcousticModule
+    {
+        static RosterGroup Roster =
+            new RosterGroup(FamilyTypes.Noise.ToString());
+
+        static NoiseModule()
+        {
+            Roster.ParentType = typeof(NoiseModule).BaseType;
+            Roster.Entries = new List<RosterEntryBase>(
+                new RosterEntryBase[]
+            {
+                new RosterEntryInfo() { Name = "UserName", FieldType = 
+                    ALLELIN_DataType.TEXT, PrettyName = "Employee Name",
+                    IsSession = true, InResults = true},
+                new RosterEntryInfo() { Name = "Location", FieldType = 
+                    ALLELIN_DataType.TEXT, PrettyName = "Work Area",
+                    IsSession = true, InResults = true},
+                new RosterEntryParam() { Name = "SettingName", FieldType = 
+                    ALLELIN_DataType.TEXT, PrettyName = "Setting Name",
+                    ParamID = ParameterIDs.WpsSettingName, IsSession = true, MeterID = 0 },
+                new RosterEntryMeas() { Name = "Lavg", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Lavg",
+                    MeasID = MeasurementIDs.BSleqL, IsSession = true, MeterID = 0 },
+                new RosterEntryMeas() { Name = "LEQ", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "LEQ",
+                    MeasID = MeasurementIDs.BSleqL_StopLevel, IsSession = true, MeterID = 0 },
+                new RosterEntryMeas() { Name = "Dose", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Dose",
+                    MeasID = MeasurementIDs.BSdoseL, IsSession = true, MeterID = 0 },
+                new RosterEntryMeas() { Name = "TWA", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "TWA",
+                    MeasID = MeasurementIDs.BSavgL,IsSession = true, MeterID = 0},
+                new RosterEntryParam() { Name = "CriterionLevel", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Criterion Level", ParamID = 
+                    ParameterIDs.WpsCriterionLevel , IsSession = true, MeterID = 0 },
+                new RosterEntryParam() { Name = "SettingName", FieldType = 
+                    ALLELIN_DataType.TEXT, PrettyName = "Setting Name",
+                    ParamID = ParameterIDs.WpsSettingName, IsSession = true, MeterID = 1 },
+                new RosterEntryMeas() { Name = "Lavg", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Lavg",
+                    MeasID = MeasurementIDs.BSleqL, IsSession = true, MeterID = 1 },
+                new RosterEntryMeas() { Name = "LEQ", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "LEQ",
+                    MeasID = MeasurementIDs.BSleqL_StopLevel, IsSession = true, MeterID = 1 },
+                new RosterEntryMeas() { Name = "Dose", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Dose",
+                    MeasID = MeasurementIDs.BSdoseL, IsSession = true, MeterID = 1 },
+                new RosterEntryMeas() { Name = "TWA", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "TWA",
+                    MeasID = MeasurementIDs.BSavgL,IsSession = true, MeterID = 1},
+                new RosterEntryParam() { Name = "CriterionLevel", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Criterion Level", ParamID = 
+                    ParameterIDs.WpsCriterionLevel, IsSession = true, MeterID = 1 },
+                new RosterEntryInfo() { Name = "UserName", FieldType = 
+                    ALLELIN_DataType.TEXT, PrettyName = "Employee Name",
+                    IsSession = false, InResults = true},
+                new RosterEntryInfo() { Name = "Location", FieldType = 
+                    ALLELIN_DataType.TEXT, PrettyName = "Work Area",
+                    IsSession = false, InResults = true},
+                new RosterEntryParam() { Name = "SettingName", FieldType = 
+                    ALLELIN_DataType.TEXT, PrettyName = "Setting Name",
+                    ParamID = ParameterIDs.WpsSettingName, IsSession = false, MeterID = 0 },
+                new RosterEntryMeas() { Name = "Lavg", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Lavg",
+                    MeasID = MeasurementIDs.BSleqL, IsSession = false, MeterID = 0 },
+                new RosterEntryMeas() { Name = "LEQ", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "LEQ",
+                    MeasID = MeasurementIDs.BSleqL_StopLevel, IsSession = false, MeterID = 0 },
+                new RosterEntryMeas() { Name = "Dose", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Dose",
+                    MeasID = MeasurementIDs.BSdoseL, IsSession = false, MeterID = 0 },
+                new RosterEntryMeas() { Name = "TWA", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "TWA",
+                    MeasID = MeasurementIDs.BSavgL, IsSession = false, MeterID = 0 },
+                new RosterEntryParam() { Name = "CriterionLevel", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Criterion Level", ParamID = 
+                    ParameterIDs.WpsCriterionLevel, IsSession = false, MeterID = 0 },
+                new RosterEntryParam() { Name = "SettingName", FieldType = 
+                    ALLELIN_DataType.TEXT, PrettyName = "Setting Name",
+                    ParamID = ParameterIDs.WpsSettingName , IsSession = false, MeterID = 1 },
+                new RosterEntryMeas() { Name = "Lavg", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Lavg",
+                    MeasID = MeasurementIDs.BSleqL, IsSession = false , MeterID = 1 },
+                new RosterEntryMeas() { Name = "LEQ", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "LEQ",
+                    MeasID = MeasurementIDs.BSleqL_StopLevel, IsSession = false , MeterID = 1 },
+                new RosterEntryMeas() { Name = "Dose", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Dose",
+                    MeasID = MeasurementIDs.BSdoseL, IsSession = false , MeterID = 1 },
+                new RosterEntryMeas() { Name = "TWA", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "TWA",
+                    MeasID = MeasurementIDs.BSavgL, IsSession = false , MeterID = 1 },
+                new RosterEntryParam() { Name = "CriterionLevel", FieldType = 
+                    ALLELIN_DataType.REAL, PrettyName = "Criterion Level", ParamID = 
+                    ParameterIDs.WpsCriterionLevel, IsSession = false , MeterID = 1 },
+            });
+        }
+
+        public NoiseModule(
+            string deviceName,
+            IConvertRecording recording,
+            IPanelCreator panelCreator,
+            string moduleName,
+            string iconName) : base(deviceName, recording, panelCreator,
+            FamilyTypes.Noise, moduleName, iconName)
+        {
+        }
+
+        public NoiseModule(string name, IConvertRecording recording, IPanelCreator panelCreator,
+            string moduleName, string iconName, BaseModuleDAL dal) : base(name, recording,
+            panelCreator, FamilyTypes.Noise, moduleName, iconName, dal)
+        {
+
+        }
+
+        public static RosterGroup GetRosterTable()
+        {
+            return Roster;
+        }
+    }
+}

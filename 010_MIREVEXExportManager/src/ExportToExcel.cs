@@ -1,0 +1,415 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using NPOI.HPSF;
+using NPOI.HSSF.Util;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.POIFS.FileSystem;
+using MIREVEX.CommonClasses;
+using SSUT = NPOI.SS.Util;
+using BralaNex.Diagnostics;
+
+namespace  MIREVEX.ExportManager
+{
+    class ExportToExcel
+    {
+        #region "class variables"
+        private const int MAX_EXCEL_TITLE_LENGTH = 31;
+        private const int FUDGE_FOR_UNIQUE_TITLE = 4;
+        private const int MAX_EXCEL_ROWS_ALLOWED_BY_MS = 65535;
+        private const int MAX_TITLE_LENGTH = MAX_EXCEL_TITLE_LENGTH - FUDGE_FOR_UNIQUE_TITLE;
+        private static readonly string UniqeCountFormat = "_{0:" + new string('0', 3) + "}";
+        private static readonly char[] VerbotenChars = { ':', '\\', '/', '?', '*', '[', ']' };
+        private static readonly ExTraceSwitch trace = new ExTraceSwitch("AllelinDbTraceSwitch", "MIREVEX.ExportManager.ExportToExcel Traces.");
+        private static int _progress = 0;
+
+        private static NPOI.SS.UserModel.Font _titleCellFont;
+        private static NPOI.SS.UserModel.Font _headerCellFont;
+        private static NPOI.SS.UserModel.CellStyle _titleCellSyle;
+        private static NPOI.SS.UserModel.CellStyle _headerCellSyle;
+
+        private static NPOI.SS.UserModel.CellStyle _generalLeftJustifiedStyle;
+        private static NPOI.SS.UserModel.CellStyle _generalCenterJustifiedStyle;
+        private static NPOI.SS.UserModel.CellStyle _generalRightJustifiedStyle;
+
+        private static NPOI.SS.UserModel.CellStyle _textLeftJustifiedStyle;
+        private static NPOI.SS.UserModel.CellStyle _textCenterJustifiedStyle;
+        private static NPOI.SS.UserModel.CellStyle _textRightJustifiedStyle;
+
+        private static NPOI.SS.UserModel.CellStyle _dateLeftJustifiedStyle;
+        private static NPOI.SS.UserModel.CellStyle _dateCenterJustifiedStyle;
+        private static NPOI.SS.UserModel.CellStyle _dateRightJustifiedStyle;
+
+        private static NPOI.SS.UserModel.CellStyle _numberLeftJustifiedStyle;
+        private static NPOI.SS.UserModel.CellStyle _numberCenterJustifiedStyle;
+        private static NPOI.SS.UserModel.CellStyle _numberRightJustifiedStyle;
+        #endregion
+
+        #region "Main Export Code"
+        public static bool IsExcelAvailable
+        { get {return true; }}
+
+        internal static void WriteData( List<ExportEntry> exportEntries, string filename)
+        {
+            string title = FixWorksheetTitle(System.IO.Path.GetFileNameWithoutExtension(filename));
+            _progress = 0;
+
+            NPOI.HSSF.UserModel.HSSFWorkbook hssfworkbook = new NPOI.HSSF.UserModel.HSSFWorkbook();
+                    
+            CreateStylesFontsAndAllThatGoodStuff(hssfworkbook);
+            
+            DocumentSummaryInformation dsi = PropertySetFactory.CreateDocumentSummaryInformation();
+
+            dsi.Company = "Example Acoustics Inc.";
+            hssfworkbook.DocumentSummaryInformation = dsi;
+
+            //
+            // create new worksheet
+            //
+            SummaryInformation si = PropertySetFactory.CreateSummaryInformation();
+            si.Subject = System.IO.Path.GetFileNameWithoutExtension(filename);
+            hssfworkbook.SummaryInformation = si;
+
+            Sheet sheet = hssfworkbook.CreateSheet(title);
+
+            int rowStart = 0;
+            for (int index = 0; index < exportEntries.Count; index++)
+            {
+                ExportEntry entry = exportEntries[index];
+                rowStart += PopulateWorksheet(hssfworkbook, sheet, entry, rowStart);
+            }
+
+            //
+            // write the workbook to the output stream
+            // close our file
+            using (FileStream file = new FileStream(filename, FileMode.Create))
+            {
+                hssfworkbook.Write(file);
+                file.Close();
+            }
+        }
+
+        private static void CreateStylesFontsAndAllThatGoodStuff(HSSFWorkbook wb)
+        {
+            _titleCellFont = wb.CreateFont();
+            _titleCellFont.FontName = "Arial";
+            _titleCellFont.FontHeightInPoints = 14;
+            _titleCellFont.Boldweight = (short)FontBoldWeight.BOLD;
+            _titleCellFont.Color = HSSFColor.BLACK.index;
+
+            _headerCellFont = wb.CreateFont();
+            _headerCellFont.FontName = "Arial";
+            _headerCellFont.FontHeightInPoints = 12;
+            _headerCellFont.Boldweight = (short)FontBoldWeight.BOLD;
+            _headerCellFont.Color = HSSFColor.BLACK.index;
+
+            _titleCellSyle = wb.CreateCellStyle();
+            _titleCellSyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
+            _titleCellSyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+            _titleCellSyle.BorderBottom = CellBorderType.THIN;
+            _titleCellSyle.BorderLeft = CellBorderType.THIN;
+            _titleCellSyle.BorderRight = CellBorderType.THIN;
+            _titleCellSyle.BorderTop = CellBorderType.THIN;
+
+            _headerCellSyle = wb.CreateCellStyle();
+            _headerCellSyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
+            _headerCellSyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+
+            short generalDataFormatIndex = HSSFDataFormat.GetBuiltinFormat("m/d/yyyy h:mm:ss");
+
+
+            // General Justified styles
+            _generalLeftJustifiedStyle = wb.CreateCellStyle();
+            _generalLeftJustifiedStyle.DataFormat = generalDataFormatIndex;
+            _generalLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+
+            _generalCenterJustifiedStyle = wb.CreateCellStyle();
+            _generalCenterJustifiedStyle.DataFormat = generalDataFormatIndex;
+            _generalCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+
+            _generalRightJustifiedStyle = wb.CreateCellStyle();
+            _generalRightJustifiedStyle.DataFormat = generalDataFormatIndex;
+            _generalRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.RIGHT;
+
+            short textDataFormatIndex = HSSFDataFormat.GetBuiltinFormat("@");
+
+
+            // Text Justifed styles
+            _textLeftJustifiedStyle = wb.CreateCellStyle();
+            _textLeftJustifiedStyle.DataFormat = textDataFormatIndex;
+            _textLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+
+            _textCenterJustifiedStyle = wb.CreateCellStyle();
+            _textCenterJustifiedStyle.DataFormat = textDataFormatIndex;
+            _textCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+
+            _textRightJustifiedStyle = wb.CreateCellStyle();
+            _textRightJustifiedStyle.DataFormat = textDataFormatIndex;
+            _textRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.RIGHT;
+
+            short dateDataFormatIndex = wb.CreateDataFormat().GetFormat("m/d/yyyy h:mm:ss");
+
+
+            // Date Justifed styles
+            _dateLeftJustifiedStyle = wb.CreateCellStyle();
+            _dateLeftJustifiedStyle.DataFormat = dateDataFormatIndex;
+            _dateLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+
+            _dateCenterJustifiedStyle = wb.CreateCellStyle();
+            _dateCenterJustifiedStyle.DataFormat = dateDataFormatIndex;
+            _dateCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+
+            _dateRightJustifiedStyle = wb.CreateCellStyle();
+            _dateRightJustifiedStyle.DataFormat = dateDataFormatIndex;
+            _dateRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.RIGHT;
+
+            // Number Justifed styles
+            short numberDataFormatIndex = wb.CreateDataFormat().GetFormat("0");
+
+            _numberLeftJustifiedStyle = wb.CreateCellStyle();
+            _numberLeftJustifiedStyle.DataFormat = numberDataFormatIndex;
+            _numberLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+
+            _numberCenterJustifiedStyle = wb.CreateCellStyle();
+            _numberCenterJustifiedStyle.DataFormat = numberDataFormatIndex;
+            _numberCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+
+            _numberRightJustifiedStyle = wb.CreateCellStyle();
+            _numberRightJustifiedStyle.DataFormat = numberDataFormatIndex;
+            _numberRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.RIGHT;
+
+        }
+
+
+        /// <summary>
+        /// Returns the number of row it populated to the worksheet
+        /// </summary>
+        /// <param name="wb"></param>
+        /// <param name="ws"></param>
+        /// <param name="entry"></param>
+        /// <param name="rowStart"></param>
+        /// <returns>How many rows it added to the worksheet.</returns>
+        private static int PopulateWorksheet(HSSFWorkbook wb, Sheet ws, ExportEntry entry, int rowStart)
+        {
+            if (rowStart > MAX_EXCEL_ROWS_ALLOWED_BY_MS)
+            {
+                return 0;
+            }
+
+            var title = entry.Title;
+            DynamicListView.DataMatrix dataTable = entry.DataTable;
+
+            int index = rowStart;
+            Row row = ws.CreateRow(index);
+            index++;
+
+            //
+            // the title row
+            //
+            Cell titleCell = row.CreateCell(0);
+            HSSFRichTextString titleRich = new HSSFRichTextString(title);
+            titleRich.ApplyFont(_headerCellFont);
+            titleCell.SetCellValue(titleRich);
+            titleCell.CellStyle = _titleCellSyle;
+
+
+            //
+            // The Header Row
+            //
+            index++;
+            Row cellHeaderRow = ws.CreateRow(index);
+
+            for (int colCount = 0; colCount < dataTable.Columns.Count; colCount++)
+            {
+                Cell headerCell = cellHeaderRow.CreateCell(colCount);
+                HSSFRichTextString headerRich = new HSSFRichTextString(dataTable.Columns[colCount].Name);
+
+                if (entry.HasHeaderStyle)
+                {
+                    headerRich.ApplyFont(_headerCellFont);
+                    headerCell.CellStyle = _headerCellSyle;
+                }
+                else
+                {
+                    headerCell.CellStyle = FindAppropriateCellStyle(dataTable.Columns[colCount], dataTable.Columns[colCount].Name);
+                }
+
+                headerCell.SetCellValue(headerRich);
+            }
+
+            for (int rowCount = 0; rowCount < dataTable.Rows.Count; rowCount++)
+            {
+                QExportManager.UpdateProgress(++_progress);
+
+                index++;
+                if (index > MAX_EXCEL_ROWS_ALLOWED_BY_MS)
+                {
+                    break;
+                }
+                Row cellDataRow = ws.CreateRow(index);
+
+                List<object> tmp = dataTable.Rows[rowCount];
+                for (int colCount = 0; colCount < dataTable.Columns.Count; colCount++)
+                {
+                    DynamicListView.MatrixColumn col = dataTable.Columns[colCount];
+                    object val = tmp[colCount];
+                    if ((val == null) || (val == DBNull.Value))
+                    {
+                        val = string.Empty;
+                    }
+
+                    Cell cell = cellDataRow.CreateCell(colCount);
+                    cell.CellStyle = FindAppropriateCellStyle(col, val);
+
+                    Type valType = val.GetType();
+
+                    if (valType == typeof(bool))
+                    {
+                        cell.SetCellValue((bool)val);
+                        cell.SetCellType(CellType.BOOLEAN);
+                    }
+                    else if (valType == typeof(DateTime))
+                    {
+                        cell.SetCellValue((DateTime)val);
+                        cell.SetCellType(CellType.NUMERIC);
+                    }
+                    else if (valType == typeof(TimeSpan))
+                    {
+                        cell.SetCellValue(((TimeSpan)val).ToString());
+                        cell.SetCellType(CellType.STRING);
+                    }
+                    else if (valType == typeof(string))
+                    {
+                        cell.SetCellValue((string)val);
+                        cell.SetCellType(CellType.STRING);
+                    }
+                    else
+                    {
+                        cell.SetCellValue(Convert.ToDouble(val));
+                        cell.SetCellType(CellType.NUMERIC);
+                    }
+                }
+            }
+
+            for (IEnumerator rit = cellHeaderRow.GetCellEnumerator(); rit.MoveNext(); )
+            {
+                HSSFCell hCell = (HSSFCell)rit.Current;
+                ws.AutoSizeColumn(hCell.ColumnIndex);
+
+            }
+
+            return index - rowStart + 2; // plus two for the title row and the nonexisted first row in XL
+
+        }
+
+        private static CellStyle FindAppropriateCellStyle(DynamicListView.MatrixColumn col, object val)
+        {
+            CellStyle cellStyle = null;
+
+            if (val == null)
+            {
+                val = String.Empty;
+            }
+
+            switch (col.Alignment)
+            {
+                case DynamicListView.MatrixColumn.ColumnAlignment.LEFT:
+                    if (val is string)
+                    {
+                        cellStyle = _textLeftJustifiedStyle;
+                    }
+                    else if (val is double)
+                    {
+                        cellStyle = _numberLeftJustifiedStyle;
+                    }
+                    else if (val is DateTime)
+                    {
+                        cellStyle = _dateLeftJustifiedStyle;
+                    }
+                    else
+                    {
+                        cellStyle = _generalLeftJustifiedStyle;
+                    }
+                    break;
+                case DynamicListView.MatrixColumn.ColumnAlignment.CENTER:
+                    if (val is string)
+                    {
+                        cellStyle = _textCenterJustifiedStyle;
+                    }
+                    else if (val is double)
+                    {
+                        cellStyle = _numberCenterJustifiedStyle;
+                    }
+                    else if (val is DateTime)
+                    {
+                        cellStyle = _dateCenterJustifiedStyle;
+                    }
+                    else
+                    {
+                        cellStyle = _generalCenterJustifiedStyle;
+                    }
+                    break;
+                case DynamicListView.MatrixColumn.ColumnAlignment.RIGHT:
+                default:
+                    if (val is string)
+                    {
+                        cellStyle = _textRightJustifiedStyle;
+                    }
+                    else if (val is double)
+                    {
+                        cellStyle = _numberRightJustifiedStyle;
+                    }
+                    else if (val is DateTime)
+                    {
+                        cellStyle = _dateRightJustifiedStyle;
+                    }
+                    else
+                    {
+                        cellStyle = _generalRightJustifiedStyle;
+                    }
+                    break;
+            }
+
+            return cellStyle;
+        }
+
+        private static string FixWorksheetTitle(string title)
+        {
+            if (title.Length > MAX_TITLE_LENGTH)
+            {
+                title = title.Substring(0, MAX_TITLE_LENGTH);
+            }
+
+            StringBuilder fixedTitle = new StringBuilder(MAX_TITLE_LENGTH);
+            foreach (char c in title)
+            {
+                if (Array.IndexOf(VerbotenChars, c) == -1)
+                {
+                    fixedTitle.Append(c);
+                }
+            }
+
+            return fixedTitle.ToString();
+        }
+        #endregion
+    }
+
+    public class ExportEntry
+    {
+        public DynamicListView.DataMatrix DataTable;
+        public string Title = string.Empty;
+        public string ImageFile = string.Empty;
+        public bool HasHeaderStyle = true;
+
+        public ExportEntry(string title, string imageFile, DynamicListView.DataMatrix dataTable)
+        {
+            Title = title;
+            ImageFile = imageFile;
+            DataTable = dataTable;
+            HasHeaderStyle = true;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MIREVEX.Mediator
+{
+    public abstract class CommandObject
+    {
+    }
+}

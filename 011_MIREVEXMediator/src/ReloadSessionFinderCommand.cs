@@ -1,0 +1,14 @@
+namespace MIREVEX.Mediator
+{
+    using System.Collections.Specialized;
+
+    public class ReloadSessionFinderCommand : CommandObject
+    {
+        public StringCollection RebuildFolders;
+
+        public ReloadSessionFinderCommand(StringCollection rebuildFolders)
+        {
+            this.RebuildFolders = rebuildFolders;
+        }
+    }
+}

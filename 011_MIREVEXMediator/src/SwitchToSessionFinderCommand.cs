@@ -1,0 +1,6 @@
+namespace MIREVEX.Mediator
+{
+    public class SwitchToSessionFinderCommand : CommandObject
+    {
+    }
+}

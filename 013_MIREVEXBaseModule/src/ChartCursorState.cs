@@ -1,0 +1,10 @@
+namespace MIREVEX.BaseModule
+{
+	public enum ChartCursorState
+	{
+		Normal,
+		Pan,
+		Selection,
+		Zoom
+	}
+}

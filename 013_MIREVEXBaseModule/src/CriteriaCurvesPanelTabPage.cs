@@ -1,0 +1,9 @@
+namespace MIREVEX.BaseModule
+{
+	public enum CriteriaCurvesPanelTabPage
+	{
+		Curves,
+		Values,
+		Limits
+	}
+}

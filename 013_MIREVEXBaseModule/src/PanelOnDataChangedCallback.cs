@@ -1,0 +1,4 @@
+namespace MIREVEX.BaseModule
+{
+	public delegate void PanelOnDataChangedCallback( PanelInformation panelInfo, string whatChanged );
+}

@@ -1,0 +1,9 @@
+namespace MIREVEX.BaseModule
+{
+    public class ToolbarButtonPressedEventArgs
+    {
+        public ToolbarButton Button;
+        public bool CurrentStateIsNormal;
+    }
+
+}

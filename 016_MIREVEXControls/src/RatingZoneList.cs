@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace MIREVEX.Controls
+{
+    public class RatingZoneList : List<RatingZone>
+    {
+        public RatingZoneList()
+        {
+        }
+    }        
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+using System.Windows;
+
+
+namespace MIREVEX.EdgeModule.Communication
+{
+    public class USBDevices: List<USBDevice>
+    {
+        public USBDevices()
+        {
+        }
+    }
+}

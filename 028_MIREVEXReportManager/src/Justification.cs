@@ -1,0 +1,9 @@
+namespace MIREVEX.ReportManager
+{
+    public enum Justification
+    {
+        Left = 1,
+        Right,
+        Center
+    }
+}

@@ -1,0 +1,10 @@
+namespace MIREVEX.ReportManager
+{
+    public enum ReportStyleSelection
+    {
+        Classic,
+        Contemporary,
+        Eco,
+        Quest
+    }
+}

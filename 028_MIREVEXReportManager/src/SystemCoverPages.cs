@@ -1,0 +1,9 @@
+namespace MIREVEX.ReportManager
+{
+    public enum SystemCoverPages
+    {
+        Conservative = 1,
+        Contemporary,
+        Quest
+    }
+}
