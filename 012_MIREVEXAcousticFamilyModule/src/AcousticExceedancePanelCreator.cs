@@ -20,9 +20,6 @@ using System.Globalization; // CultureInfo
 
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
-using Microsoft.Research.DynamicDataDisplay.DataSources;
-using Microsoft.Research.DynamicDataDisplay.ViewportConstraints;
 
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseModule;

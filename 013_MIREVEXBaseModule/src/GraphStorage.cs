@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
-using Microsoft.Research.DynamicDataDisplay.Markers;
 
 using MIREVEX.CommonClasses;
 using MIREVEX.BaseDAL.DataCombiners;

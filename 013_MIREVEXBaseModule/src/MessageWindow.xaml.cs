@@ -7,7 +7,6 @@ using System.Xml;
 using System.ComponentModel;
 using System.Windows.Markup;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Common.Auxiliary;
 using Microsoft.Research.DynamicDataDisplay;
 using System.Collections.Generic;
 using MIREVEX.CommonClasses;

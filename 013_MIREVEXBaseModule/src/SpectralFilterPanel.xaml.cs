@@ -16,20 +16,12 @@ using System.Windows.Media;
 using MIREVEX.Controls;
 using Microsoft.Research.DynamicDataDisplay;
 
-using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
-using Microsoft.Research.DynamicDataDisplay.PointMarkers;
-using Microsoft.Research.DynamicDataDisplay.DataSources;
-using Microsoft.Research.DynamicDataDisplay.Charts.Markers;
-using Microsoft.Research.DynamicDataDisplay.Charts.Navigation;
 using Microsoft.Win32;
 using System.IO;
 using System.Windows.Media.Imaging;
-using Microsoft.Research.DynamicDataDisplay.Filters;
 using MIREVEX.BaseModule.Interfaces;
 
 using System.Windows.Interop;
-using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
 using MIREVEX.CommonClasses;
 
 using System.Windows.Media.Effects;

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Reflection;
 using System.Windows;
 using MIREVEX.Controls;
-using Microsoft.Research.DynamicDataDisplay.PointMarkers;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using MIREVEX.CommonClasses;

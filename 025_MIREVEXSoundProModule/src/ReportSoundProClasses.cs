@@ -13,9 +13,6 @@ using MIREVEX.BaseModule;
 using MIREVEX.BaseDAL;
 using CommonClasses;
 using System.Windows;
-using Microsoft.Research.DynamicDataDisplay;
-using Microsoft.Research.DynamicDataDisplay.PointMarkers;
-using Microsoft.Research.DynamicDataDisplay.Charts;
 using System.Windows.Controls;
 using MIREVEX.BaseDAL.DataCombiners;
 

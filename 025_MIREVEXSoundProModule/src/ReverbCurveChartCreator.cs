@@ -31,8 +31,6 @@ using DMSDataTables;
 
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.ViewportConstraints;
-using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
 
 namespace MIREVEX.SoundProModule
 {

@@ -16,8 +16,6 @@ using System.Xml;
 
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
-using Microsoft.Research.DynamicDataDisplay.ViewportConstraints;
 using Microsoft.Research.DynamicDataDisplay.Charts.Axes.GenericLocational;
 
 using MIREVEX.ReportDefinition;

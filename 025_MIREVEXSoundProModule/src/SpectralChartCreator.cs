@@ -24,7 +24,6 @@ using MIREVEX.ReportDefinition;
 using MIREVEX.Localizer;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
 using Microsoft.Research.DynamicDataDisplay.Charts.Axes.GenericLocational;
 using Microsoft.Research.DynamicDataDisplay.ViewportConstraints;
 

@@ -20,7 +20,6 @@ using MIREVEX.Mediator;
 using System.Xml;
 using MIREVEX.ReportDefinition;
 using Microsoft.Research.DynamicDataDisplay;
-using Microsoft.Research.DynamicDataDisplay.ViewportConstraints;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.Charts.Axes.GenericLocational;
 using MIREVEX.Controls;

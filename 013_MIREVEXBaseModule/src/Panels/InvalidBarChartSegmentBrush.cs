@@ -2,8 +2,6 @@ using MIREVEX.Localizer;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Microsoft.Research.DynamicDataDisplay;
-using Microsoft.Research.DynamicDataDisplay.Charts;
 
 namespace MIREVEX.BaseModule.Panels
 {
