@@ -9,13 +9,8 @@ using System.Linq.Expressions;
 using System.Reflection;
 
 using DMS.DataTables;
-using CommonClasses;
-using CommonClasses.Definitions;
-using CommonClasses.Exceptions;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
-using SESObjectLibrary;
-using SESObjectLibrary.Enumerations;
 #endregion
 
 namespace MIREVEX.BaseModule

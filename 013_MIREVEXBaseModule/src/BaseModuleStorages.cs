@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.XPath;
 using MIREVEX.BaseDAL;
+using Enumerations = MIREVEX.BaseDAL.Enumerations;
 
 namespace MIREVEX.BaseModule
 {

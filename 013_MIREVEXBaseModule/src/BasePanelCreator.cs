@@ -11,8 +11,6 @@ using Microsoft.Win32;
 using MIREVEX.Localizer;
 using System.Windows;
 using MIREVEX.Controls;
-using MIREVEX.Controls.GraphicalCheckBox;
-using MIREVEX.MediatorStorage;
 using MIREVEX.CommonClasses;
 using MIREVEX.CommonClasses.DynamicListView;
 

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using MIREVEX.Controls;
 using System.Windows.Data;
-using MIREVEX.BaseModule.Constants;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;

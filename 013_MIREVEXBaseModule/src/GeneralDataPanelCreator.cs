@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MIREVEX.CommonClasses;
 using MIREVEX.BaseDAL;
-using MIREVEX.BaseDAL.SessionAnalysis;
 using MIREVEX.Config;
 using System.Xml;
 using System.Xml.Schema;

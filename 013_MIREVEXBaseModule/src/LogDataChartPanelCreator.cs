@@ -9,7 +9,6 @@ using MIREVEX.BaseDAL;
 using System.Windows.Media;
 using System.Xml;
 using MIREVEX.ExportManager;
-using MIREVEX.BaseDAL.Statistics;
 using MIREVEX.BaseDAL.DataCombiners;
 using MIREVEX.CommonClasses.DynamicListView;
 using MIREVEX.ReportDefinition;
@@ -21,7 +20,6 @@ using MIREVEX.CommonClasses;
 using System.IO;
 using System.Windows.Media.Imaging;
 using QuickHelpManager;
-using MIREVEX.BaseDAL.Modality;
 
 namespace MIREVEX.BaseModule
 {

@@ -1,5 +1,6 @@
 using System;
 using MIREVEX.BaseDAL;
+using Enumerations = MIREVEX.BaseDAL.Enumerations;
 
 namespace MIREVEX.BaseModule
 {

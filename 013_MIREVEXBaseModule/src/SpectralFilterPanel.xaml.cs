@@ -149,7 +149,7 @@ namespace MIREVEX.BaseModule
         /// <summary>
         /// Constraints accumulate: every call adds another one, and none are removed here.
         /// </summary>
-        public void SetConstraints(ViewportConstraints.ViewportConstraint constraint)
+        public void SetConstraints(Microsoft.Research.DynamicDataDisplay.ViewportConstraints.ViewportConstraint constraint)
         {
             _plotter.Viewport.Constraints.Add(constraint);
         }

@@ -29,7 +29,7 @@ namespace MIREVEX.BaseModule
 			{
 				get
 				{
-					return new double[] { 0.127, 0.127, 0.230, 0.233, 0.309, 0.224, 0.173 };
+					return new double[] { 0.085, 0.127, 0.230, 0.233, 0.309, 0.224, 0.173 };
 				}
 			}
 
@@ -37,7 +37,7 @@ namespace MIREVEX.BaseModule
 			{
 				get
 				{
-					return new double[] { 0.078, 0.078, 0.065, 0.011, 0.047, 0.095 };
+					return new double[] { 0.085, 0.078, 0.065, 0.011, 0.047, 0.095 };
 				}
 			}
 
@@ -252,7 +252,8 @@ namespace MIREVEX.BaseModule
 		}
 
 		/// <summary>
-		/// Returns a zeroed table for the modulation transfer function values of the octave bands.
+		/// Returns the modulation transfer function values of the octave bands (two per band) from the list given to
+		/// SetModulationTransferFunction; zero where it has none.
 		/// </summary>
 		private double[] STIPAModulationTransferList
 		{
@@ -260,7 +261,26 @@ namespace MIREVEX.BaseModule
 			{
 				double[] mtfValuesByBand = new double[14];
 
+				List<STIPA_MTF> mtf = lvMTF.ItemsSource as List<STIPA_MTF>;
+				for (int band = 0; mtf != null && band < mtf.Count && band < FactorSize; band++)
+				{
+					mtfValuesByBand[2 * band] = mtf[band].MF1;
+					mtfValuesByBand[2 * band + 1] = mtf[band].MF2;
+				}
+
 				return mtfValuesByBand;
+			}
+		}
+
+		/// <summary>
+		/// Returns a new table of the speech signal's octave band levels (125 Hz to 8 kHz): the male reference speech
+		/// spectrum at 60 dB(A).
+		/// </summary>
+		private double[] SignalValuesList
+		{
+			get
+			{
+				return new double[] { 62.9, 62.9, 59.2, 53.2, 47.2, 41.2, 35.2 };
 			}
 		}
 

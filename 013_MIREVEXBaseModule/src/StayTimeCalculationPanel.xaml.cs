@@ -8,6 +8,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using MIREVEX.Controls;
 using MIREVEX.BaseDAL;
+using Enumerations = MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule.Interfaces;
 
 namespace MIREVEX.BaseModule
@@ -15,6 +16,15 @@ namespace MIREVEX.BaseModule
 	public partial class StayTimeCalculatorPanel : UserControl, IDraggablePanel, IPanelControl
 	{
 		public delegate void OnCalculatePressedDelegate( StayTimeCalculatorPanel panel );
+
+		/// <summary>
+		/// The worker condition of the ACGIH calculation (StayTimeDataStorage.SelectedWorkerCondition): TLV or action limit.
+		/// </summary>
+		public enum WorkerCondition
+		{
+			ACCLIMATIZED = 0,
+			UNACCLIMATIZED = 1
+		}
 
 		private GridView _gridView;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using MIREVEX.BaseDAL;
+using Enumerations = MIREVEX.BaseDAL.Enumerations;
 
 namespace MIREVEX.BaseModule
 {

@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Shapes;
 using MIREVEX.BaseDAL.Enumerations;
-using MIREVEX.BaseDAL.Structures;
 using MIREVEX.CommonClasses;
 using MIREVEX.Controls;
 using MIREVEX.BaseModule.Interfaces;

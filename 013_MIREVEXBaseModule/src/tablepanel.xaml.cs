@@ -17,7 +17,7 @@ namespace MIREVEX.BaseModule
     /// <summary>
     /// Interaction logic for TablePanel.xaml
     /// </summary>
-    public partial class TablePanel : UserControl, IDraggablePanel, MIREVEX.Controls.IToolbarSupported, IPanelControl
+    public partial class TablePanel : UserControl, IDraggablePanel, IToolbarSupported, IPanelControl
     {
 
         private GridView _gridView;

@@ -11,8 +11,6 @@ using Microsoft.Research.DynamicDataDisplay;
 using System.Windows.Markup;
 using System.Collections.Generic;
 using System.Windows.Threading;
-using MIREVEX.BaseDAL.Allelin;
-using BaseDALAllelin = MIREVEX.BaseDAL.Allelin;
 using System.Xml.Linq;
 using System.IO;
 using Microsoft.Research.DynamicDataDisplay.ViewportConstraints;

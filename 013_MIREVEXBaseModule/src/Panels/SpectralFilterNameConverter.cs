@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Globalization;
 using MIREVEX.BaseDAL;
+using Enumerations = MIREVEX.BaseDAL.Enumerations;
 using System.Windows.Data;
 
 namespace MIREVEX.BaseModule.Panels
