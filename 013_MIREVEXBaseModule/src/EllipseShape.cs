@@ -33,7 +33,7 @@ namespace MIREVEX.BaseModule
 
     /// <summary>Data source this follower is bound to.</summary>
     public static readonly DependencyProperty CentersProperty = DependencyProperty.Register(
-      "Centers", typeof(HashSet<IndexedPoint>), typeof(EllipseShape), new PropertyMetadata(Empty, OnCenterChanged));
+      "Centers", typeof(HashSet<IndexedPoint>), typeof(EllipseShape), new PropertyMetadata(null, OnCenterChanged));
 
     public HashSet<IndexedPoint> Centers
     {

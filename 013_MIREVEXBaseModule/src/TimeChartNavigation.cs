@@ -452,26 +452,17 @@ namespace MIREVEX.BaseModule
         {
             if (e.Key == Key.Escape || e.Key == Key.Back)
             {
-                // Only an active box zoom reacts; while panning, these keys do nothing.
+                // Only an active box zoom reacts, and it is abandoned: the view stays as it was.
                 if (_isZooming)
                 {
-                    StopZooming();
+                    _isZooming = false;
+                    _zoomRect = null;
 
                     if (OnStopZooming != null)
                     {
                         try
                         {
                             OnStopZooming.Invoke();
-                        }
-                        catch { }
-                    }
-
-                    StopPanning();
-                    if (OnStopPanning != null)
-                    {
-                        try
-                        {
-                            OnStopPanning.Invoke();
                         }
                         catch { }
                     }

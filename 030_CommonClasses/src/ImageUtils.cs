@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 
@@ -17,6 +18,50 @@ namespace MIREVEX.CommonClasses
         {
             Uri uri = new Uri(String.Format("pack://application:,,,/{0};component/{1}", assemblyNamespace, file), UriKind.Absolute);
             return new Image { Source = new BitmapImage(uri) };
+        }
+
+        /// <summary>
+        /// Loads an image from its URI (a pack URI or a file).
+        /// </summary>
+        public static Image LoadImage(string uri)
+        {
+            return new Image { Source = GetBitmapImage(uri) };
+        }
+
+        /// <summary>
+        /// Loads a bitmap from its URI (a pack URI or a file), read at once.
+        /// </summary>
+        public static BitmapImage GetBitmapImage(string uri)
+        {
+            return GetBitmapImage(uri, 0);
+        }
+
+        /// <summary>
+        /// Loads a bitmap from its URI (a pack URI or a file), read at once and decoded to the given width in pixels
+        /// (0: its own width).
+        /// </summary>
+        public static BitmapImage GetBitmapImage(string uri, int decodePixelWidth)
+        {
+            BitmapImage image = new BitmapImage();
+            image.BeginInit();
+            image.UriSource = new Uri(uri, UriKind.RelativeOrAbsolute);
+            image.DecodePixelWidth = decodePixelWidth;
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.EndInit();
+            return image;
+        }
+
+        /// <summary>
+        /// Encodes a bitmap with the given encoder (e.g. JPEG) into a new stream, positioned at its start.
+        /// </summary>
+        public static MemoryStream WriteTransformedBitmapToStream<T>(BitmapSource source) where T : BitmapEncoder, new()
+        {
+            T encoder = new T();
+            encoder.Frames.Add(BitmapFrame.Create(source));
+            MemoryStream stream = new MemoryStream();
+            encoder.Save(stream);
+            stream.Position = 0;
+            return stream;
         }
 
         #endregion

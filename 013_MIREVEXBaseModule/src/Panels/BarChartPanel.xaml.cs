@@ -242,7 +242,7 @@ namespace MIREVEX.BaseModule.Panels
             }
         }
 
-        public void AddChildren(IPlotterElement[] contentControl)
+        public void AddChildren(params IPlotterElement[] contentControl)
         {
             foreach (IPlotterElement ipe in contentControl)
             {
@@ -321,7 +321,7 @@ namespace MIREVEX.BaseModule.Panels
         {
             if (_horAxisTitle != null)
             {
-                DependencyObject newContent = SetAxisContent(_horAxisTitle.Content, allowEdit);
+                DependencyObject newContent = SetAxisContent((DependencyObject)_horAxisTitle.Content, allowEdit);
 
                 if (newContent != null) _horAxisTitle.Content = newContent;
             }
@@ -337,7 +337,7 @@ namespace MIREVEX.BaseModule.Panels
         {
             if (_verAxisTitle != null)
             {
-                DependencyObject newContent = SetAxisContent(_verAxisTitle.Content, allowEdit);
+                DependencyObject newContent = SetAxisContent((DependencyObject)_verAxisTitle.Content, allowEdit);
                 if (newContent != null) _verAxisTitle.Content = newContent;
             }
 

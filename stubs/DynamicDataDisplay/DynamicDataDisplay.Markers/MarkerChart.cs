@@ -37,15 +37,23 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Markers
             {
                 return;
             }
+            int index = 0;
             foreach (object item in ItemsSource)
             {
                 FrameworkElement marker = MarkerTemplate.LoadContent() as FrameworkElement;
                 if (marker != null)
                 {
                     marker.DataContext = item;
+                    PrepareMarker(marker, index);
                     Children.Add(marker);
                 }
+                index++;
             }
+        }
+
+        /// <summary>Lets a chart place a new marker by its item's position in ItemsSource.</summary>
+        protected virtual void PrepareMarker(FrameworkElement marker, int index)
+        {
         }
 
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
