@@ -144,7 +144,7 @@ namespace MIREVEX.BaseModule
                     point = -1;
                 }
 
-                if (item.Flag != DataLoggingFlags.NoFlag)
+                if (item.Flag != DataLoggingFlags.DLF_DATA_NONE)
                 {
                     flagList.Add(item);
                 }
