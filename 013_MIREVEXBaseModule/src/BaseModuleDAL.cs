@@ -11,6 +11,7 @@ using System.Reflection;
 using DMS.DataTables;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
+using static MIREVEX.BaseModule.BaseTables;
 #endregion
 
 namespace MIREVEX.BaseModule
@@ -707,7 +708,7 @@ namespace MIREVEX.BaseModule
     public string GetExtendedFilterName(FilterIDs filterID)
     {
       string retStr = string.Empty;
-      if ((filterID > FilterIDs.NotApplicable) && (filterID != FilterIDs.FilterID_NoFilter))
+      if ((filterID > FilterIDs.NotSpecified) && (filterID != FilterIDs.OFF))
       {
         retStr = GetFilterName(filterID);
         string freqUnits = "Hz";
@@ -902,7 +903,7 @@ namespace MIREVEX.BaseModule
       long tick2Micro = 1000000;
       Dictionary<string, object> retDict = new Dictionary<string, object>();
       retDict.Add(CreatedDateSessionSummaryName, "--");
-      retDict.Add(FileTypeSummaryName, NDXFileType.SessionFile);
+      retDict.Add(FileTypeSummaryName, NDXFileType.Recording);
 
       tblStudiesRow studyGridRow = _tables.tblStudies.Where(s => s.QS_StudyID == studyID).First();
       Guid sessionID = LoadSessionIDFromStudyID(studyID);
@@ -1128,7 +1129,7 @@ namespace MIREVEX.BaseModule
     /// <returns></returns>
     private string GetFirmwareRev(Guid sessionID, string deviceFirmwareRev)
     {
-      string retStr = (string)GetSessionParameter(sessionID, ParameterIDs.FirmwareRev, -1, string.Empty);
+      string retStr = (string)GetSessionParameter(sessionID, ParameterIDs.SessionDeviceFirmwareRev, -1, string.Empty);
       if (retStr == null)
       {
         // inject device firmware rev in case it's not the parameter list

@@ -32,7 +32,7 @@ namespace MIREVEX.BaseModule
 
         public override string ToString()
         {
-            return String.Format("{0} ({1}): {2} {3}", ID, (int)ID, Meter == -1 ? "System" : (Meter + 1).ToString(), Filter == Enumerations.FilterIDs.Undefined ? string.Empty : Filter.ToString());
+            return String.Format("{0} ({1}): {2} {3}", ID, (int)ID, Meter == -1 ? "System" : (Meter + 1).ToString(), Filter == Enumerations.FilterIDs.NotSpecified ? string.Empty : Filter.ToString());
         }
     }
     #endregion

@@ -456,7 +456,7 @@ namespace MIREVEX.BaseModule
             {
                 string parmKey = string.Format("{0}:{1}:{2}:{3}", gdpre.IsMeasurement ? "M" : "P",
                     (gdpre.Meter == null || Convert.ToInt32(gdpre.Meter) == -1) ? string.Empty : gdpre.Meter.ToString(),
-                    (gdpre.Filter == null || Convert.ToInt32(gdpre.Filter) == (int)FilterIDs.None) ? FilterIDs.None.ToString() : gdpre.Filter.ToString(),
+                    (gdpre.Filter == null || Convert.ToInt32(gdpre.Filter) == (int)FilterIDs.NotSpecified) ? FilterIDs.NotSpecified.ToString() : gdpre.Filter.ToString(),
                     gdpre.IsMeasurement ? ((MeasurementIDs)gdpre.ID).ToString() : ((ParameterIDs)gdpre.ID).ToString());
 
                 GDPStorageData gdps = null;
@@ -704,7 +704,7 @@ namespace MIREVEX.BaseModule
                     ID = (int)pi.ID,
                     Meter = pi.Meter,
                     MeterName = GetMeterName(dal, pi.Meter),
-                    Filter = FilterIDs.None,
+                    Filter = FilterIDs.NotSpecified,
                     FilterName = string.Empty,
                     Name = MIREVEXLocalizer.TranslateString(dal.GetParameterText(pi.ID)),
                     RawValue = pi.Value,

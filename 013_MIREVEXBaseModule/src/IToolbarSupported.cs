@@ -10,7 +10,10 @@ namespace MIREVEX.BaseModule
 	{
 		ApplyChanges,
 		ForceRefresh,
-		ForceReload
+		ForceReload,
+		DoNothing,
+		KeepLocalChanges,
+		ForceTopLevelRefresh
 	}
 
 	public enum ToolbarButton

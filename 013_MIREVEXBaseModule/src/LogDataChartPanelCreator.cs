@@ -929,7 +929,7 @@ namespace MIREVEX.BaseModule
                     writer.WriteStartElement(EnabledElementName);
                     writer.WriteAttributeString(LogMeasAttributeName, ldStor.MeasID.ToString());
                     writer.WriteAttributeString(MeterAttributeName, ldStor.Meter != QBaseModule.INVALID_METER_ID ? ldStor.Meter.ToString() : string.Empty);
-                    writer.WriteAttributeString(FilterAttributeName, ldStor.Filter > FilterIDs.None ? ldStor.Filter.ToString() : string.Empty);
+                    writer.WriteAttributeString(FilterAttributeName, ldStor.Filter > FilterIDs.NotSpecified ? ldStor.Filter.ToString() : string.Empty);
                     writer.WriteAttributeString(LineColorAttributeName, ldStor.LineColor.ToString());
                     writer.WriteAttributeString(LineThicknessAttributeName, ldStor.LineThickness.ToString());
                     writer.WriteEndElement();
@@ -1043,7 +1043,7 @@ namespace MIREVEX.BaseModule
             {
                 ldStor.WasEnabled = false;
                 FilterIDs filter = ldStor.Filter;
-                string id = string.Join(":", new string[] { ldStor.MeasID.ToString(), ldStor.Meter != QBaseModule.INVALID_METER_ID ? ldStor.Meter.ToString() : string.Empty, filter > FilterIDs.None ? filter.ToString() : string.Empty });
+                string id = string.Join(":", new string[] { ldStor.MeasID.ToString(), ldStor.Meter != QBaseModule.INVALID_METER_ID ? ldStor.Meter.ToString() : string.Empty, filter > FilterIDs.NotSpecified ? filter.ToString() : string.Empty });
                 ldDict.Add(id, ldStor);
             }
 
@@ -1816,7 +1816,7 @@ namespace MIREVEX.BaseModule
                     break;
 
                 case ToolbarButton.QuickHelpButton:
-                    QuickHelpUserControl.ShowQuickHelpViewer(QuickHelpSelection.GolayIIITimeChartPanel);
+                    QuickHelpUserControl.ShowQuickHelpViewer(QuickHelpSelection.LogData);
                     break;
 
                 case ToolbarButton.ClearAll:

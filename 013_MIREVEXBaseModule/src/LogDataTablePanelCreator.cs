@@ -282,7 +282,7 @@ namespace MIREVEX.BaseModule
                 }
             }
 
-            workingPanel.BindData(tableData);
+            workingPanel.BindData(tableData.Rows);
 
             workingPanel.HeaderText = MakeHeaderText(panelInfo.SessionName, pStor.Title, string.Empty);
 
@@ -305,7 +305,7 @@ namespace MIREVEX.BaseModule
                         writer.WriteStartElement(EnabledElementName);
                         writer.WriteAttributeString(LogMeasAttributeName, ldStor.MeasID.ToString());
                         writer.WriteAttributeString(MeterAttributeName, (ldStor.Meter != -1) ? ldStor.Meter.ToString() : string.Empty);
-                        writer.WriteAttributeString(FilterAttributeName, (ldStor.Filter > FilterIDs.NONE) ? ldStor.Filter.ToString() : string.Empty);
+                        writer.WriteAttributeString(FilterAttributeName, (ldStor.Filter > FilterIDs.NotSpecified) ? ldStor.Filter.ToString() : string.Empty);
                         writer.WriteEndElement();
                     }
                 }
@@ -330,7 +330,7 @@ namespace MIREVEX.BaseModule
                     string key = string.Join(":",
                         new string[] { ldStor.MeasID.ToString(), 
                                        (meterID != QBaseModule.INVALID_METER_ID) ? meterID.ToString() : string.Empty, 
-                                       (filterID > FilterIDs.NONE) ? filterID.ToString() : string.Empty });
+                                       (filterID > FilterIDs.NotSpecified) ? filterID.ToString() : string.Empty });
                     dict.Add(key, ldStor);
                 }
 

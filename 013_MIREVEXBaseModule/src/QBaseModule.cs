@@ -21,7 +21,7 @@ namespace MIREVEX.BaseModule
         private const string GetRosterMethodName = "GetRosterTable";
 
         public static readonly int INVALID_METER_ID = -1;
-        public static readonly FilterIDs INVALID_FILTER_ID = FilterIDs.Invalid_Filter;
+        public static readonly FilterIDs INVALID_FILTER_ID = FilterIDs.NotSpecified;
         public static readonly string _naString = "--";
 
 
@@ -43,9 +43,9 @@ namespace MIREVEX.BaseModule
             Roster.Entries = new List<RosterEntryBase>
             {
                 new RosterEntryInfo() { Name = "Name",           FieldType = ALLELIN_DataType.STRING,   PrettyName = "Session/Study Name",        IsSession = true, InResults = true},
-                new RosterEntryInfo() { Name = "Start Time",     FieldType = ALLELIN_DataType.TIMESTAMP, PrettyName = "Start Time",   IsSession = true, InResults = true},
-                new RosterEntryInfo() { Name = "Stop Time",      FieldType = ALLELIN_DataType.TIMESTAMP, PrettyName = "Stop Time",    IsSession = true, InResults = true},
-                new RosterEntryInfo() { Name = "Run Time",       FieldType = ALLELIN_DataType.INTERVAL,  PrettyName = "Run Time",     IsSession = true,  InResults = true},
+                new RosterEntryInfo() { Name = "Start Time",     FieldType = ALLELIN_DataType.DATETIME, PrettyName = "Start Time",   IsSession = true, InResults = true},
+                new RosterEntryInfo() { Name = "Stop Time",      FieldType = ALLELIN_DataType.DATETIME, PrettyName = "Stop Time",    IsSession = true, InResults = true},
+                new RosterEntryInfo() { Name = "Run Time",       FieldType = ALLELIN_DataType.TIMESPAN,  PrettyName = "Run Time",     IsSession = true,  InResults = true},
                 new RosterEntryInfo() { Name = "FileName",       FieldType = ALLELIN_DataType.STRING,   PrettyName = "File Name",     IsSession = true, InResults = true},
 
                 new RosterEntryInfo() { Name = "SessionID",      FieldType = ALLELIN_DataType.GUID,     PrettyName = "ID",                    IsSession = true, InResults = false},
@@ -53,8 +53,8 @@ namespace MIREVEX.BaseModule
                 new RosterEntryInfo() { Name = "Device Name",    FieldType = ALLELIN_DataType.STRING,   PrettyName = "Device",                IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "Comments",       FieldType = ALLELIN_DataType.STRING,   PrettyName = "Comments",              IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "InstrumentName", FieldType = ALLELIN_DataType.STRING,   PrettyName = "Device",                IsSession = true, InResults = false},
-                new RosterEntryInfo() { Name = "Created Date",   FieldType = ALLELIN_DataType.TIMESTAMP, PrettyName = "Created Date",         IsSession = true, InResults = false},
-                new RosterEntryInfo() { Name = "File Type",      FieldType = ALLELIN_DataType.INT,      PrettyName = "File Type",             IsSession = true, InResults = false},
+                new RosterEntryInfo() { Name = "Created Date",   FieldType = ALLELIN_DataType.DATETIME, PrettyName = "Created Date",         IsSession = true, InResults = false},
+                new RosterEntryInfo() { Name = "File Type",      FieldType = ALLELIN_DataType.INT32,      PrettyName = "File Type",             IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "SerialNumber",   FieldType = ALLELIN_DataType.STRING,   PrettyName = "Serial Number",         IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "ModelName",      FieldType = ALLELIN_DataType.STRING,   PrettyName = "Model Name",            IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "FirmwareRev",    FieldType = ALLELIN_DataType.STRING,   PrettyName = "Firmware Revison",      IsSession = true, InResults = false},
@@ -62,9 +62,9 @@ namespace MIREVEX.BaseModule
                 new RosterEntryInfo() { Name = "Description",    FieldType = ALLELIN_DataType.STRING,   PrettyName = "Description",           IsSession = true, InResults = false},
 
                 new RosterEntryInfo() { Name = "Name",           FieldType = ALLELIN_DataType.STRING,   PrettyName = "Session/Study Name",        IsSession = false, InResults = true},
-                new RosterEntryInfo() { Name = "Start Time",     FieldType = ALLELIN_DataType.TIMESTAMP,  PrettyName = "Start Time",   IsSession = false, InResults = true},
-                new RosterEntryInfo() { Name = "Stop Time",      FieldType = ALLELIN_DataType.TIMESTAMP,  PrettyName = "Stop Time",    IsSession = false, InResults = true},
-                new RosterEntryInfo() { Name = "Run Time",       FieldType = ALLELIN_DataType.INTERVAL, PrettyName = "Run Time",     IsSession = false, InResults = true},
+                new RosterEntryInfo() { Name = "Start Time",     FieldType = ALLELIN_DataType.DATETIME,  PrettyName = "Start Time",   IsSession = false, InResults = true},
+                new RosterEntryInfo() { Name = "Stop Time",      FieldType = ALLELIN_DataType.DATETIME,  PrettyName = "Stop Time",    IsSession = false, InResults = true},
+                new RosterEntryInfo() { Name = "Run Time",       FieldType = ALLELIN_DataType.TIMESPAN, PrettyName = "Run Time",     IsSession = false, InResults = true},
                 new RosterEntryInfo() { Name = "FileName",       FieldType = ALLELIN_DataType.STRING,   PrettyName = "File Name",     IsSession = false, InResults = true},
 
                 new RosterEntryInfo() { Name = "StudyID",        FieldType = ALLELIN_DataType.GUID,     PrettyName = "ID",                    IsSession = false, InResults = false},

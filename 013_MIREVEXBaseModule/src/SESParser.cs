@@ -21,6 +21,7 @@ namespace MIREVEX.BaseModule
     using MIREVEX.Localizer;
 
     using DMS.DataTables;
+    using DS_MIREVEX = BaseTables;
 
     using BralaNex.Diagnostics;
     #endregion
@@ -342,7 +343,7 @@ namespace MIREVEX.BaseModule
                 LogManagerList = LogManagerList,
                 OrigFileName = FileName,
                 NewFileNameList = fileNameList,
-                FileType = NDXFileType.SQLCE
+                FileType = NDXFileType.Recording
             };
 
             System.Collections.Generic.List<NDX_DataReader> readers = NDX_DataReader.CreateFile(dataFileInfo, _callback);

@@ -118,7 +118,7 @@ namespace MIREVEX.BaseModule
                             : EPRISelected.IsChecked == true ? StayTimeDataStorage.StayCalculation.EPRI
                             : StayTimeDataStorage.StayCalculation.ISO);
 
-            s.SelectedMeasurement = (WBGTIndoorSelected.IsChecked == true ? Enumerations.MeasurementIDs.WBGTIndoor : Enumerations.MeasurementIDs.WBGTOutdoor);
+            s.SelectedMeasurement = (WBGTIndoorSelected.IsChecked == true ? Enumerations.MeasurementIDs.WBGTIn : Enumerations.MeasurementIDs.WBGTOut);
 
             s.WorkerConditionEnabled = gbWorkerCondition.IsEnabled;
             s.ClothingFactor = Convert.ToDouble( nudClothingFactor.Value );
@@ -159,8 +159,8 @@ namespace MIREVEX.BaseModule
             EPRISelected.IsChecked = (storage.Calculation == StayTimeDataStorage.StayCalculation.EPRI);
             ISOSelected.IsChecked = (storage.Calculation == StayTimeDataStorage.StayCalculation.ISO);
 
-            WBGTIndoorSelected.IsChecked = (storage.SelectedMeasurement == Enumerations.MeasurementIDs.WBGTIndoor);
-            WBGTOutdoorSelected.IsChecked = (storage.SelectedMeasurement == Enumerations.MeasurementIDs.WBGTOutdoor);
+            WBGTIndoorSelected.IsChecked = (storage.SelectedMeasurement == Enumerations.MeasurementIDs.WBGTIn);
+            WBGTOutdoorSelected.IsChecked = (storage.SelectedMeasurement == Enumerations.MeasurementIDs.WBGTOut);
 
             cmbClothingType.ItemsSource = storage.ClothingTypeList;
             cmbClothingType.IsEnabled = storage.ClothingTypeEnabled;

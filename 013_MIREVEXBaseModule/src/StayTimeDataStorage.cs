@@ -51,7 +51,7 @@ namespace MIREVEX.BaseModule
 		    this.ISOVisible = false;
 		    this.Calculation = StayCalculation.Navy;
 		    this.WorkerConditionEnabled = false;
-		    this.SelectedMeasurement = Enumerations.MeasurementIDs.WBGTIndoor;
+		    this.SelectedMeasurement = Enumerations.MeasurementIDs.WBGTIn;
 		    this.SelectedWorkerCondition = 0;
 		    this.ClothingFactor = 0;
 		    this.ClothingTypeEnabled = false;

@@ -33,7 +33,7 @@ namespace MIREVEX.BaseModule.RosterEntries
 			PrettyName = nav.GetAttribute(RosterEntryPrettyNameAttributeName, nsURL);
 			string str = "";
 			str = nav.GetAttribute(RosterEntryFieldTypeAttributeName, nsURL);
-			FieldType = (ALLELIN_DataType) EnumHelper.TryParse(typeof(ALLELIN_DataType), str, ALLELIN_DataType.ALLELIN_DATA_UNKNOWN);
+			FieldType = (ALLELIN_DataType) EnumHelper.TryParse(typeof(ALLELIN_DataType), str, ALLELIN_DataType.VARIANT);
 			str = nav.GetAttribute(RosterEntryIsSessionAttributeName, nsURL);
 			bool result = true;
 			bool.TryParse(str, out result);

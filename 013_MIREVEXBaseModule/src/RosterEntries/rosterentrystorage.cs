@@ -63,8 +63,8 @@ namespace MIREVEX.BaseModule.RosterEntries
             }
             switch (filterID)
             {
-                case FilterIDs.NONE:
-                case FilterIDs.STANDARD:
+                case FilterIDs.NotSpecified:
+                case FilterIDs.OFF:
                     break;
                 default:
                     nm += " " + filterID.ToString();
