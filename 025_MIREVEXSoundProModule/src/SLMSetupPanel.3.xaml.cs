@@ -13,7 +13,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using BralaNex.Diagnostics;
-using MIREVEX.SESObjectLibrary.SetupFileData;
+using static MIREVEX.SESObjectLibrary.SetupFileData;
 using MIREVEX.SoundProModule.DataFiles;
 using MIREVEX.SoundProModule.Setup;
 using MIREVEX.SoundProModule.Util;

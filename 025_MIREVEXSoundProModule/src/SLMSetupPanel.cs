@@ -15,7 +15,7 @@ using System.Linq;
 
 using MIREVEX.BaseModule.Interfaces;
 using MIREVEX.SESObjectLibrary;
-using MIREVEX.SESObjectLibrary.SetupFileData;
+using static MIREVEX.SESObjectLibrary.SetupFileData;
 using MIREVEX.CommonClasses;
 using MIREVEX.BaseModule;
 

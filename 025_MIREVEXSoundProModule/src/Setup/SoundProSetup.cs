@@ -18,7 +18,7 @@ using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.Config.Properties;
 using MIREVEX.Localizer;
 using MIREVEX.SESObjectLibrary;
-using MIREVEX.SESObjectLibrary.SetupFileData;
+using static MIREVEX.SESObjectLibrary.SetupFileData;
 using MIREVEX.SoundProModule.Enumerations;
 using MIREVEX.SoundProModule.DataFiles;
 

@@ -1,0 +1,21 @@
+namespace MIREVEX.SESObjectLibrary
+{
+    /// <summary>
+    /// The header in front of each object of a session file: its type code and the length of its body.
+    /// </summary>
+    public class SESObjectHeader
+    {
+        #region Public fields
+        public SESObjectType Type;
+        public ushort Length;
+        #endregion
+
+        #region Constructors
+        public SESObjectHeader(SESObjectType type, ushort length)
+        {
+            Type = type;
+            Length = length;
+        }
+        #endregion
+    }
+}
