@@ -1,9 +1,14 @@
 namespace MIREVEX.SESObjectLibrary
 {
+    #region Using Directives
+    using System.Runtime.InteropServices;
+    #endregion
+
     /// <summary>
     /// The additional results of one study: exceedance levels and C minus A in tenths of a dB,
     /// upper-limit sample counts per meter, and the Ldn, CNEL and Takt maximal accumulators.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     public class AdditionalInfoObject : SESObject
     {
         #region Public fields

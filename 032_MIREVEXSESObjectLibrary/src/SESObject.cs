@@ -22,6 +22,7 @@ namespace MIREVEX.SESObjectLibrary
     #region Using Directives
     using System;
     using System.IO;
+    using System.Runtime.InteropServices;
     #endregion
 
     /// <summary>
@@ -29,6 +30,7 @@ namespace MIREVEX.SESObjectLibrary
     /// that its type code names; ToBuffer writes a record back in the same form, so a file written
     /// object by object reads back unchanged.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     public abstract class SESObject
     {
         #region Constants

@@ -1,8 +1,8 @@
 namespace MIREVEX.SESObjectLibrary
 {
     /// <summary>
-    /// The band results of one study, one per third-octave band from 12.5 Hz to 20 kHz (octave mode
-    /// fills the octave bands only).
+    /// The band results of one study, one per third-octave band from 12.5 Hz to 20 kHz; in octave mode
+    /// the parsers read the octave bands only.
     /// </summary>
     public class SLMFilterDataObject : SESObject
     {
