@@ -75,6 +75,8 @@ namespace MIREVEX.Controls
             dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             dialog.Filter = "WMV (*.wmv)|*.wmv|MPEG (*.mpg)|*.mpg|WMA (*.wma)|*.wma|MP3 (*.mp3)|*.mp3|AVI (*.avi)|*.avi|WAV (*.wav)|*.wav|All Files (*.*)|*.*"; 
             string file = dialog.OpenFile();            
+            if (string.IsNullOrEmpty(file))
+                return;
             var f = new FileInfo(file);
             f.CopyTo(InitialDirectory + "\\" + f.Name);
             

@@ -127,7 +127,7 @@ namespace MIREVEX.Controls
                 e.Effects = DragDropEffects.None;
             }
 
-            base.OnDragEnter(e);
+            base.OnDragOver(e);
         }
 
         protected override void OnPreviewTextInput(TextCompositionEventArgs e)

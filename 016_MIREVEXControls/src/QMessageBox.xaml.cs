@@ -60,7 +60,7 @@ namespace MIREVEX.Controls
 		/// <param name="owner">基準となる親ウインドウ</param>
 		/// <returns>「押されたボタン」を返す</returns>
 		/// </summary>
-		public static QMessageBoxResult Show(string text, Window owner)
+		public static QMessageBoxResult Show(string text, Window owner = null)
 		{
 			// Dispatcher.Invoke is synchronous: the calling thread waits until the nested Show has
 			// run on the UI thread and stored the pressed button in the static field, so the next
@@ -109,7 +109,7 @@ namespace MIREVEX.Controls
 		/// <param name="owner">基準となる親ウインドウ</param>
 		/// <returns>「押されたボタン」を返す</returns>
 		/// </summary>
-		public static QMessageBoxResult Show(string text, string caption, Window owner)
+		public static QMessageBoxResult Show(string text, string caption, Window owner = null)
 		{
 			if (!Application.Current.Dispatcher.CheckAccess())
 			{
@@ -146,8 +146,14 @@ namespace MIREVEX.Controls
 		/// <param name="owner">親ウィンドウ</param>
 		/// <returns>押されたボタン</returns>
 		/// <remarks>ただし、MainWindowがnullの場合はMessageBoxを表示</remarks>
-        public static QMessageBoxResult Show(string text, string caption, QMessageBoxButton button, Window owner)
+        public static QMessageBoxResult Show(string text, string caption, QMessageBoxButton button, Window owner = null)
         {
+            if (!Application.Current.Dispatcher.CheckAccess())
+            {
+                Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => { _messageBoxResult = QMessageBox.Show(text, caption, button, owner); }));
+                return _messageBoxResult;
+            }
+
             //MainWindowがnullでないかを確認する、nullの場合Messageboxに置き換える
             if (null == Application.Current.MainWindow)
             {
@@ -172,7 +178,7 @@ namespace MIREVEX.Controls
 		/// Adds the icon: SetImage loads one of four images for the dialog, and the fallback maps
 		/// the same value to the standard MessageBoxImage.
 		/// </summary>
-		public static QMessageBoxResult Show(string text, string caption, QMessageBoxButton button, QMessageBoxImage icon, Window owner)
+		public static QMessageBoxResult Show(string text, string caption, QMessageBoxButton button, QMessageBoxImage icon, Window owner = null)
 		{
 			if (!Application.Current.Dispatcher.CheckAccess())
 			{
@@ -205,7 +211,7 @@ namespace MIREVEX.Controls
 		/// Adds the default button, which is applied after SetVisibility so that it overrides the
 		/// IsDefault chosen by the button set.
 		/// </summary>
-		public static QMessageBoxResult Show(string text, string caption, QMessageBoxButton button, QMessageBoxImage icon, QMessageBoxResult defaultResult,  Window owner)
+		public static QMessageBoxResult Show(string text, string caption, QMessageBoxButton button, QMessageBoxImage icon, QMessageBoxResult defaultResult,  Window owner = null)
 		{
 			if (!Application.Current.Dispatcher.CheckAccess())
 			{
@@ -241,7 +247,7 @@ namespace MIREVEX.Controls
 		/// Adds mappings that relabel buttons by their result value; the fallback box ignores them
 		/// and shows the standard captions.
 		/// </summary>
-		public static QMessageBoxResult Show(string text, string caption, QMessageBoxButton button, QMessageBoxImage icon, QMessageBoxResult defaultResult, Dictionary<QMessageBoxResult, string> mappings, Window owner)
+		public static QMessageBoxResult Show(string text, string caption, QMessageBoxButton button, QMessageBoxImage icon, QMessageBoxResult defaultResult, Dictionary<QMessageBoxResult, string> mappings, Window owner = null)
 		{
 			if (!Application.Current.Dispatcher.CheckAccess())
 			{

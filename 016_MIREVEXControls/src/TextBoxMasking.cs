@@ -121,7 +121,7 @@ namespace MIREVEX.Controls
                 // A null mask turns validation off: both values go back to unset and the handler
                 // removed above is not re-added.
                 textBox.ClearValue(MaskProperty);
-                textBox.ClearValue(MaskExpressionProperty);
+                textBox.ClearValue(_maskExpressionPropertyKey);
             }
             else
             {

@@ -186,9 +186,9 @@ namespace MIREVEX.SoundExaminerModule
             // untouched.
             QMessageBoxResult confirmResult = QMessageBox.Show(Localizer.MIREVEXLocalizer.TranslateString("Delete checked sessions?"),
                 Localizer.MIREVEXLocalizer.TranslateString("Delete"),
-                QMessageBoxButton.OkCancel, QMessageBoxImage.Question);
+                QMessageBoxButton.OKCancel, QMessageBoxImage.Question);
 
-            if (confirmResult != QMessageBoxResult.Ok)
+            if (confirmResult != QMessageBoxResult.OK)
             {
                 return;
             }

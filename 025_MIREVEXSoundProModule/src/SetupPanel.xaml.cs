@@ -265,7 +265,7 @@ namespace MIREVEX.SoundProModule
             switch (messageState)
             {
                 case StatusState.Error:
-                    QMessageBox.Show(message, MIREVEXLocalizer.TranslateString("Error"), QMessageBoxButton.OK, QMessageBoxImage.Exclamation);
+                    QMessageBox.Show(message, MIREVEXLocalizer.TranslateString("Error"), QMessageBoxButton.OK, QMessageBoxImage.Warning);
                     break;
                 case StatusState.Info:
                     QMessageBox.Show(message, MIREVEXLocalizer.TranslateString("Information"), QMessageBoxButton.OK, QMessageBoxImage.Information);

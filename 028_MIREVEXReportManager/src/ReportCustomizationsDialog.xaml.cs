@@ -478,7 +478,7 @@ namespace MIREVEX.ReportManager
       string errorMessage = MIREVEXLocalizer.TranslateString("You cannot remove this cover page.");
       if (cbSavedCoverPages.SelectedValue.Equals("Conservative") || cbSavedCoverPages.SelectedValue.Equals("Contemporary") || cbSavedCoverPages.SelectedValue.Equals("3M"))
       {
-        QMessageBox.Show(errorMessage, caption, QMessageBoxButton.OK, QMessageBoxImage.Asterisk);
+        QMessageBox.Show(errorMessage, caption, QMessageBoxButton.OK, QMessageBoxImage.Information);
         return;
       }
 

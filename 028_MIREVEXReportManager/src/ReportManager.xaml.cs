@@ -850,7 +850,7 @@ namespace MIREVEX.ReportManager
         void OnHelp(object target, ExecutedRoutedEventArgs e)
         {
             QMessageBox.Show(MIREVEXLocalizer.TranslateString("Help under construction."), MIREVEXLocalizer.TranslateString("Report Creation Options Help"),
-                QMessageBoxButton.OK, QMessageBoxImage.Hand);
+                QMessageBoxButton.OK, QMessageBoxImage.Error);
         }
 
         private void LoadReportPreviewerDocument()

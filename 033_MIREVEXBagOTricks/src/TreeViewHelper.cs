@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Controls;
+
+namespace MIREVEX.BagOTricks
+{
+    /// <summary>
+    /// Finding, opening and selecting folders in a TreeView whose items are SelectableDirectory
+    /// trees. Folders are matched by path, so a SelectableDirectory made from a path finds the
+    /// tree's own item for that path.
+    /// </summary>
+    public static class TreeViewHelper
+    {
+        #region Public Methods
+
+        /// <summary>
+        /// The tree's item for the folder <paramref name="path"/>, or null when no top folder holds it.
+        /// </summary>
+        public static SelectableDirectory GetFolderFromTree(this TreeView tree, string path)
+        {
+            IEnumerable<SelectableDirectory> level = tree.Items.OfType<SelectableDirectory>();
+            while (level != null)
+            {
+                SelectableDirectory holder = level.FirstOrDefault(sd => Holds(sd, path));
+                if (holder == null)
+                    return null;
+                if (IsSame(holder, path))
+                    return holder;
+                level = holder.SubDirectories;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Opens the folders above <paramref name="folder"/> and gives its TreeViewItem (null when the
+        /// folder isn't in the tree or its item can't be made yet, e.g. while the tree is hidden).
+        /// </summary>
+        public static void ExpandItemAncestors(this TreeView tree, SelectableDirectory folder, bool bringIntoView, out TreeViewItem item)
+        {
+            item = null;
+            ItemsControl parent = tree;
+            while (parent != null)
+            {
+                SelectableDirectory holder = parent.Items.OfType<SelectableDirectory>().FirstOrDefault(sd => Holds(sd, folder.Path));
+                if (holder == null)
+                    return;
+
+                var container = parent.ItemContainerGenerator.ContainerFromItem(holder) as TreeViewItem;
+                if (container == null)
+                {
+                    parent.UpdateLayout();
+                    container = parent.ItemContainerGenerator.ContainerFromItem(holder) as TreeViewItem;
+                    if (container == null)
+                        return;
+                }
+
+                if (IsSame(holder, folder.Path))
+                {
+                    item = container;
+                    if (bringIntoView)
+                        container.BringIntoView();
+                    return;
+                }
+
+                container.IsExpanded = true;
+                parent = container;
+            }
+        }
+
+        /// <summary>
+        /// Opens the folders above <paramref name="folder"/> and selects it.
+        /// </summary>
+        public static void SelectItem(this TreeView tree, SelectableDirectory folder)
+        {
+            TreeViewItem item;
+            tree.ExpandItemAncestors(folder, true, out item);
+            if (item != null)
+                item.IsSelected = true;
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private static bool IsSame(SelectableDirectory folder, string path)
+        {
+            return String.Compare(folder.Path.TrimEnd('\\', '/'), path.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase) == 0;
+        }
+
+        /// <summary>
+        /// True when <paramref name="path"/> is <paramref name="folder"/> or lies below it.
+        /// </summary>
+        private static bool Holds(SelectableDirectory folder, string path)
+        {
+            string own = folder.Path.TrimEnd('\\', '/');
+            string other = path.TrimEnd('\\', '/');
+            if (IsSame(folder, other))
+                return true;
+            return other.Length > own.Length
+                && other.StartsWith(own, StringComparison.OrdinalIgnoreCase)
+                && (other[own.Length] == '\\' || other[own.Length] == '/');
+        }
+
+        #endregion
+    }
+}
