@@ -63,7 +63,7 @@ namespace BralaNex.Diagnostics
 		
 		private void btnSend_Click(object sender, RoutedEventArgs e)
 		{
-			if (QMessageBoxResult.Yes == QMessageBox.Show(MIREVEXLocalizer.TranslateString("Are you sure you want to send this error information to Quest Technologies? This feature requires an active connection to the internet."),MIREVEXLocalizer.TranslateString("Error"),QMessageBoxButton.YesNo,QMessageBoxImage.Exclamation,this))
+			if (QMessageBoxResult.Yes == QMessageBox.Show(MIREVEXLocalizer.TranslateString("Are you sure you want to send this error information to Quest Technologies? This feature requires an active connection to the internet."),MIREVEXLocalizer.TranslateString("Error"),QMessageBoxButton.YesNo,QMessageBoxImage.Warning,this))
 			{
 				// With no exception stored nothing is sent, and the window still closes below.
 				if (_err != null)
@@ -89,7 +89,7 @@ namespace BralaNex.Diagnostics
 							}
 							
 							//ask customer if he would like to send any specific details about how the problem occurred
-							if (QMessageBoxResult.Yes == QMessageBox.Show(MIREVEXLocalizer.TranslateString("Would you like to send any specific details about the error you have encountered?"), MIREVEXLocalizer.TranslateString("Error"), QMessageBoxButton.YesNo, QMessageBoxImage.Exclamation, this))
+							if (QMessageBoxResult.Yes == QMessageBox.Show(MIREVEXLocalizer.TranslateString("Would you like to send any specific details about the error you have encountered?"), MIREVEXLocalizer.TranslateString("Error"), QMessageBoxButton.YesNo, QMessageBoxImage.Warning, this))
 							{
 								Customer dlg = new Customer()
 								{
@@ -126,7 +126,7 @@ namespace BralaNex.Diagnostics
 						{
 							// Retry runs the loop again and Cancel leaves it; either way the send
 							// failure is logged.
-							msgRetryLoop = (QMessageBoxResult.Retry == QMessageBox.Show(MIREVEXLocalizer.TranslateString("There has been an error sending error information! Retry?"), MIREVEXLocalizer.TranslateString("Error"), QMessageBoxButton.RetryCancel,QMessageBoxImage.Exclamation,this));
+							msgRetryLoop = (QMessageBoxResult.Retry == QMessageBox.Show(MIREVEXLocalizer.TranslateString("There has been an error sending error information! Retry?"), MIREVEXLocalizer.TranslateString("Error"), QMessageBoxButton.RetryCancel,QMessageBoxImage.Warning,this));
 							ExTrace.ShowException(err2);
 						}
 					}

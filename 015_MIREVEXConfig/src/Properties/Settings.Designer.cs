@@ -83,6 +83,19 @@ namespace MIREVEX.Config.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"http://localhost:8731/ExceptionService.asmx")]
+        public string ExceptionServiceURL {
+            get {
+                return ((string)(this["ExceptionServiceURL"]));
+            }
+            set {
+                this["ExceptionServiceURL"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(@"Ready")]
         public string StatusReadyText {
             get {
