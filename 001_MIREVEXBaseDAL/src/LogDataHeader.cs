@@ -105,7 +105,7 @@ namespace MIREVEX.BaseDAL
 
 		private int SetLogDataSize(LoggingDataType logDataType)
 		{
-			int size = logDataType == LoggingDataType.Int16 ?
+			int size = logDataType == LoggingDataType.INT16 ?
 				Marshal.SizeOf(typeof(Int16)) : Marshal.SizeOf(typeof(Int32));
             return size * 2;
 		}

@@ -31,7 +31,7 @@ namespace MIREVEX.BaseDAL
         private string _template = string.Empty;
 
         public NDX_DataReader(string indexFileName)
-            : this(indexFileName, NDXFileType.Full, -1, -1)
+            : this(indexFileName, NDXFileType.Combined, -1, -1)
         {
         }
 

@@ -72,7 +72,7 @@ namespace MIREVEX.BaseDAL
 
         if (useVar == true)
         {
-          type = ALLELINDataTypeConverter.ConvertTypeToDataType(objType);
+          type = (obj == null || obj == System.DBNull.Value) ? ALLELIN_DataType.INT32 : ALLELINDataTypeConverter.ConvertTypeToDataType(objType);
           indexWriter.Write((Int32) type);
         }
 

@@ -1,13 +1,15 @@
 using System.Globalization;
 using System.Windows;
 using Infralution.Localization.Wpf;
+using MIREVEX.BaseDAL.HistoryManager;
+using MIREVEX.CommonClasses;
 using MIREVEX.Config.Properties;
 
 namespace MIREVEX
 {
     /// <summary>
-    /// The program's start: loads the settings, sets the language, shows the main window and saves the
-    /// settings on exit.
+    /// The program's start: loads the settings, sets the language, loads the history lists from the user's
+    /// data folder, shows the main window and saves the settings on exit.
     /// </summary>
     public partial class App : Application
     {
@@ -18,6 +20,7 @@ namespace MIREVEX
             base.OnStartup(e);
 
             CultureManager.UICulture = new CultureInfo(Settings.Default.Language);
+            QHistoryManager.SetRootDirectory(ApplicationAttributes.UserDataRootPath);
 
             var mainWindow = new MainWindow();
             MainWindow = mainWindow;

@@ -35,7 +35,7 @@ namespace MIREVEX.BaseDAL.HistoryManager
 		{
 			lock (_syncRoot)
 			{
-				if (_rows == null)
+				if (_rows.Count == 0 && _rootDirectory.Length > 0)
 				{
 					LoadEntriesFromXmlFile();
 				}
