@@ -1,13 +1,20 @@
+using System;
+using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using System.Windows;
+using System.Windows.Threading;
+using BralaNex.Diagnostics;
 using Infralution.Localization.Wpf;
+using MIREVEX.CommonClasses;
 using MIREVEX.Config.Properties;
+using MIREVEX.Localizer;
 
 namespace MIREVEX
 {
     /// <summary>
-    /// The program's start: loads the settings, sets the language, shows the main window and saves the
-    /// settings on exit.
+    /// The program's start: starts the trace, loads the settings, sets the language, shows the main window
+    /// and saves the settings on exit. Unhandled exceptions go to the critical-error dialog.
     /// </summary>
     public partial class App : Application
     {
@@ -16,6 +23,12 @@ namespace MIREVEX
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+
+            ExTrace.RemoveDefaultTraceListener();
+            ExTrace.AddTextWriterTraceListener(true, 4, Path.Combine(ApplicationAttributes.UserDataRootPath, "MIREVEX.log"), TraceOptions.None);
+            ExTrace.ShowAppStart();
+            DispatcherUnhandledException += App_DispatcherUnhandledException;
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
             CultureManager.UICulture = new CultureInfo(Settings.Default.Language);
 
@@ -30,6 +43,26 @@ namespace MIREVEX
         {
             Settings.Default.Save();
             base.OnExit(e);
+        }
+
+        #endregion
+
+        #region Private Members
+
+        private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            ExTrace.ShowCriticalError(MIREVEXLocalizer.TranslateString("DMS Fatal Error"), e.Exception, ApplicationAttributes.Version, String.Empty, MainWindow);
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// An exception on another thread ends the program; the dialog is shown on the UI thread first.
+        /// </summary>
+        private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            var err = e.ExceptionObject as Exception;
+            if (err != null)
+                Dispatcher.Invoke(() => ExTrace.ShowCriticalError(MIREVEXLocalizer.TranslateString("DMS Fatal Error"), err, ApplicationAttributes.Version, String.Empty, MainWindow));
         }
 
         #endregion
