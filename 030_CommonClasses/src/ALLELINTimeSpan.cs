@@ -39,6 +39,11 @@ namespace MIREVEX.CommonClasses
             get { return _span.TotalSeconds; }
         }
 
+        public double TotalMinutes
+        {
+            get { return _span.TotalMinutes; }
+        }
+
         #endregion
 
         #region Public Methods

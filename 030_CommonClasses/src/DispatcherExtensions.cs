@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using System.Windows.Threading;
 
 namespace MIREVEX.CommonClasses
@@ -18,16 +17,6 @@ namespace MIREVEX.CommonClasses
         public static void Dispatch(this DispatcherObject element, Action action)
         {
             element.Dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
-        }
-
-        /// <summary>
-        /// Lets the UI thread process what is queued (input, layout, rendering) before going on.
-        /// </summary>
-        public static void DoEvents(this Application application)
-        {
-            var frame = new DispatcherFrame();
-            application.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() => frame.Continue = false));
-            Dispatcher.PushFrame(frame);
         }
 
         #endregion
