@@ -4,6 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using MIREVEX.CommonClasses;
+using DynamicListView = MIREVEX.CommonClasses.DynamicListView;
 
 namespace MIREVEX.ExportManager
 {

@@ -9,6 +9,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.POIFS.FileSystem;
 using MIREVEX.CommonClasses;
+using DynamicListView = MIREVEX.CommonClasses.DynamicListView;
 using SSUT = NPOI.SS.Util;
 using BralaNex.Diagnostics;
 
@@ -316,7 +317,7 @@ namespace  MIREVEX.ExportManager
 
             switch (col.Alignment)
             {
-                case DynamicListView.MatrixColumn.ColumnAlignment.LEFT:
+                case DynamicListView.MatrixColumn.ColumnAlignment.Left:
                     if (val is string)
                     {
                         cellStyle = _textLeftJustifiedStyle;
@@ -334,7 +335,7 @@ namespace  MIREVEX.ExportManager
                         cellStyle = _generalLeftJustifiedStyle;
                     }
                     break;
-                case DynamicListView.MatrixColumn.ColumnAlignment.CENTER:
+                case DynamicListView.MatrixColumn.ColumnAlignment.Center:
                     if (val is string)
                     {
                         cellStyle = _textCenterJustifiedStyle;
@@ -352,7 +353,7 @@ namespace  MIREVEX.ExportManager
                         cellStyle = _generalCenterJustifiedStyle;
                     }
                     break;
-                case DynamicListView.MatrixColumn.ColumnAlignment.RIGHT:
+                case DynamicListView.MatrixColumn.ColumnAlignment.Right:
                 default:
                     if (val is string)
                     {

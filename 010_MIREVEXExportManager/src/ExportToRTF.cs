@@ -4,6 +4,7 @@ using RTF;
 using System.Windows.Forms;
 using System.Drawing;
 using MIREVEX.CommonClasses;
+using DynamicListView = MIREVEX.CommonClasses.DynamicListView;
 
 namespace MIREVEX.ExportManager
 {
@@ -65,13 +66,13 @@ namespace MIREVEX.ExportManager
 
             switch (columnAlignment)
             {
-                case DynamicListView.MatrixColumn.ColumnAlignment.LEFT:
+                case DynamicListView.MatrixColumn.ColumnAlignment.Left:
                     align = RTFAlignment.MiddleLeft;
                     break;
-                case DynamicListView.MatrixColumn.ColumnAlignment.CENTER:
+                case DynamicListView.MatrixColumn.ColumnAlignment.Center:
                     align = RTFAlignment.MiddleCenter;
                     break;
-                case DynamicListView.MatrixColumn.ColumnAlignment.RIGHT:
+                case DynamicListView.MatrixColumn.ColumnAlignment.Right:
                     align = RTFAlignment.MiddleRight;
                     break;
             }

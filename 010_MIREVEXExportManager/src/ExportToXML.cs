@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using MIREVEX.CommonClasses;
+using DynamicListView = MIREVEX.CommonClasses.DynamicListView;
 
 namespace MIREVEX.ExportManager
 {

@@ -570,7 +570,7 @@ namespace MIREVEX.BaseModule
             for (int i = 0; i < parentCols.Length; i++)
             {
                 TableColumnDefinition tcd = parentCols[i];
-                MatrixColumn.ColumnAlignment align = MatrixColumn.ColumnAlignment.Middle;
+                MatrixColumn.ColumnAlignment align = MatrixColumn.ColumnAlignment.Center;
                 if (i == 0)
                 {
                     align = MatrixColumn.ColumnAlignment.Left;

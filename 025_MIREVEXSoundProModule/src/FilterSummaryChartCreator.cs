@@ -553,8 +553,8 @@ namespace MIREVEX.SoundProModule
             var matrix = new DataMatrix();
 
             // Header row
-            matrix.Columns.Add(new MatrixColumn { Name = ((TextBlock)barChart.HorizontalAxisTitle.Content).Text, DisplayWidth = 150, Alignment = MatrixColumn.ColumnAlignment.LeftAlign });
-            matrix.Columns.Add(new MatrixColumn { Name = ((TextBlock)barChart.VerticalAxisTitle.Content).Text, DisplayWidth = 200, Alignment = MatrixColumn.ColumnAlignment.RightAlign });
+            matrix.Columns.Add(new MatrixColumn { Name = ((TextBlock)barChart.HorizontalAxisTitle.Content).Text, DisplayWidth = 150, Alignment = MatrixColumn.ColumnAlignment.Left });
+            matrix.Columns.Add(new MatrixColumn { Name = ((TextBlock)barChart.VerticalAxisTitle.Content).Text, DisplayWidth = 200, Alignment = MatrixColumn.ColumnAlignment.Right });
 
             foreach (var segment in data)
             {

@@ -600,10 +600,10 @@ namespace MIREVEX.SoundProModule
 			Selection sel = panelInfo.Selection;
 
 			DataMatrix table = new DataMatrix();
-			AddExportColumn(table, "Timestamp", 120, MatrixColumn.ColumnAlignment.left);
-			AddExportColumn(table, "Filter", 120, MatrixColumn.ColumnAlignment.right);
-			AddExportColumn(table, "LogValue", 120, MatrixColumn.ColumnAlignment.right);
-			AddExportColumn(table, "TickCount", 120, MatrixColumn.ColumnAlignment.right);
+			AddExportColumn(table, "Timestamp", 120, MatrixColumn.ColumnAlignment.Left);
+			AddExportColumn(table, "Filter", 120, MatrixColumn.ColumnAlignment.Right);
+			AddExportColumn(table, "LogValue", 120, MatrixColumn.ColumnAlignment.Right);
+			AddExportColumn(table, "TickCount", 120, MatrixColumn.ColumnAlignment.Right);
 
 			PanelStorageCollection storage = panelInfo.Storage;
 			if (storage != null)
