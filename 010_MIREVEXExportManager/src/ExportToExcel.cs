@@ -27,26 +27,26 @@ namespace  MIREVEX.ExportManager
         private static readonly ExTraceSwitch trace = new ExTraceSwitch("AllelinDbTraceSwitch", "MIREVEX.ExportManager.ExportToExcel Traces.");
         private static int _progress = 0;
 
-        private static NPOI.SS.UserModel.Font _titleCellFont;
-        private static NPOI.SS.UserModel.Font _headerCellFont;
-        private static NPOI.SS.UserModel.CellStyle _titleCellSyle;
-        private static NPOI.SS.UserModel.CellStyle _headerCellSyle;
+        private static NPOI.SS.UserModel.IFont _titleCellFont;
+        private static NPOI.SS.UserModel.IFont _headerCellFont;
+        private static NPOI.SS.UserModel.ICellStyle _titleCellSyle;
+        private static NPOI.SS.UserModel.ICellStyle _headerCellSyle;
 
-        private static NPOI.SS.UserModel.CellStyle _generalLeftJustifiedStyle;
-        private static NPOI.SS.UserModel.CellStyle _generalCenterJustifiedStyle;
-        private static NPOI.SS.UserModel.CellStyle _generalRightJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _generalLeftJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _generalCenterJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _generalRightJustifiedStyle;
 
-        private static NPOI.SS.UserModel.CellStyle _textLeftJustifiedStyle;
-        private static NPOI.SS.UserModel.CellStyle _textCenterJustifiedStyle;
-        private static NPOI.SS.UserModel.CellStyle _textRightJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _textLeftJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _textCenterJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _textRightJustifiedStyle;
 
-        private static NPOI.SS.UserModel.CellStyle _dateLeftJustifiedStyle;
-        private static NPOI.SS.UserModel.CellStyle _dateCenterJustifiedStyle;
-        private static NPOI.SS.UserModel.CellStyle _dateRightJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _dateLeftJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _dateCenterJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _dateRightJustifiedStyle;
 
-        private static NPOI.SS.UserModel.CellStyle _numberLeftJustifiedStyle;
-        private static NPOI.SS.UserModel.CellStyle _numberCenterJustifiedStyle;
-        private static NPOI.SS.UserModel.CellStyle _numberRightJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _numberLeftJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _numberCenterJustifiedStyle;
+        private static NPOI.SS.UserModel.ICellStyle _numberRightJustifiedStyle;
         #endregion
 
         #region "Main Export Code"
@@ -74,7 +74,7 @@ namespace  MIREVEX.ExportManager
             si.Subject = System.IO.Path.GetFileNameWithoutExtension(filename);
             hssfworkbook.SummaryInformation = si;
 
-            Sheet sheet = hssfworkbook.CreateSheet(title);
+            ISheet sheet = hssfworkbook.CreateSheet(title);
 
             int rowStart = 0;
             for (int index = 0; index < exportEntries.Count; index++)
@@ -98,26 +98,26 @@ namespace  MIREVEX.ExportManager
             _titleCellFont = wb.CreateFont();
             _titleCellFont.FontName = "Arial";
             _titleCellFont.FontHeightInPoints = 14;
-            _titleCellFont.Boldweight = (short)FontBoldWeight.BOLD;
-            _titleCellFont.Color = HSSFColor.BLACK.index;
+            _titleCellFont.Boldweight = (short)FontBoldWeight.Bold;
+            _titleCellFont.Color = HSSFColor.Black.Index;
 
             _headerCellFont = wb.CreateFont();
             _headerCellFont.FontName = "Arial";
             _headerCellFont.FontHeightInPoints = 12;
-            _headerCellFont.Boldweight = (short)FontBoldWeight.BOLD;
-            _headerCellFont.Color = HSSFColor.BLACK.index;
+            _headerCellFont.Boldweight = (short)FontBoldWeight.Bold;
+            _headerCellFont.Color = HSSFColor.Black.Index;
 
             _titleCellSyle = wb.CreateCellStyle();
             _titleCellSyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
-            _titleCellSyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
-            _titleCellSyle.BorderBottom = CellBorderType.THIN;
-            _titleCellSyle.BorderLeft = CellBorderType.THIN;
-            _titleCellSyle.BorderRight = CellBorderType.THIN;
-            _titleCellSyle.BorderTop = CellBorderType.THIN;
+            _titleCellSyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+            _titleCellSyle.BorderBottom = BorderStyle.Thin;
+            _titleCellSyle.BorderLeft = BorderStyle.Thin;
+            _titleCellSyle.BorderRight = BorderStyle.Thin;
+            _titleCellSyle.BorderTop = BorderStyle.Thin;
 
             _headerCellSyle = wb.CreateCellStyle();
             _headerCellSyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
-            _headerCellSyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+            _headerCellSyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
 
             short generalDataFormatIndex = HSSFDataFormat.GetBuiltinFormat("m/d/yyyy h:mm:ss");
 
@@ -125,15 +125,15 @@ namespace  MIREVEX.ExportManager
             // General Justified styles
             _generalLeftJustifiedStyle = wb.CreateCellStyle();
             _generalLeftJustifiedStyle.DataFormat = generalDataFormatIndex;
-            _generalLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+            _generalLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
 
             _generalCenterJustifiedStyle = wb.CreateCellStyle();
             _generalCenterJustifiedStyle.DataFormat = generalDataFormatIndex;
-            _generalCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+            _generalCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
 
             _generalRightJustifiedStyle = wb.CreateCellStyle();
             _generalRightJustifiedStyle.DataFormat = generalDataFormatIndex;
-            _generalRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.RIGHT;
+            _generalRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Right;
 
             short textDataFormatIndex = HSSFDataFormat.GetBuiltinFormat("@");
 
@@ -141,15 +141,15 @@ namespace  MIREVEX.ExportManager
             // Text Justifed styles
             _textLeftJustifiedStyle = wb.CreateCellStyle();
             _textLeftJustifiedStyle.DataFormat = textDataFormatIndex;
-            _textLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+            _textLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
 
             _textCenterJustifiedStyle = wb.CreateCellStyle();
             _textCenterJustifiedStyle.DataFormat = textDataFormatIndex;
-            _textCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+            _textCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
 
             _textRightJustifiedStyle = wb.CreateCellStyle();
             _textRightJustifiedStyle.DataFormat = textDataFormatIndex;
-            _textRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.RIGHT;
+            _textRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Right;
 
             short dateDataFormatIndex = wb.CreateDataFormat().GetFormat("m/d/yyyy h:mm:ss");
 
@@ -157,30 +157,30 @@ namespace  MIREVEX.ExportManager
             // Date Justifed styles
             _dateLeftJustifiedStyle = wb.CreateCellStyle();
             _dateLeftJustifiedStyle.DataFormat = dateDataFormatIndex;
-            _dateLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+            _dateLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
 
             _dateCenterJustifiedStyle = wb.CreateCellStyle();
             _dateCenterJustifiedStyle.DataFormat = dateDataFormatIndex;
-            _dateCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+            _dateCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
 
             _dateRightJustifiedStyle = wb.CreateCellStyle();
             _dateRightJustifiedStyle.DataFormat = dateDataFormatIndex;
-            _dateRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.RIGHT;
+            _dateRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Right;
 
             // Number Justifed styles
             short numberDataFormatIndex = wb.CreateDataFormat().GetFormat("0");
 
             _numberLeftJustifiedStyle = wb.CreateCellStyle();
             _numberLeftJustifiedStyle.DataFormat = numberDataFormatIndex;
-            _numberLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
+            _numberLeftJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
 
             _numberCenterJustifiedStyle = wb.CreateCellStyle();
             _numberCenterJustifiedStyle.DataFormat = numberDataFormatIndex;
-            _numberCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.CENTER;
+            _numberCenterJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
 
             _numberRightJustifiedStyle = wb.CreateCellStyle();
             _numberRightJustifiedStyle.DataFormat = numberDataFormatIndex;
-            _numberRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.RIGHT;
+            _numberRightJustifiedStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Right;
 
         }
 
@@ -193,7 +193,7 @@ namespace  MIREVEX.ExportManager
         /// <param name="entry"></param>
         /// <param name="rowStart"></param>
         /// <returns>How many rows it added to the worksheet.</returns>
-        private static int PopulateWorksheet(HSSFWorkbook wb, Sheet ws, ExportEntry entry, int rowStart)
+        private static int PopulateWorksheet(HSSFWorkbook wb, ISheet ws, ExportEntry entry, int rowStart)
         {
             if (rowStart > MAX_EXCEL_ROWS_ALLOWED_BY_MS)
             {
@@ -204,15 +204,15 @@ namespace  MIREVEX.ExportManager
             DynamicListView.DataMatrix dataTable = entry.DataTable;
 
             int index = rowStart;
-            Row row = ws.CreateRow(index);
+            IRow row = ws.CreateRow(index);
             index++;
 
             //
             // the title row
             //
-            Cell titleCell = row.CreateCell(0);
+            ICell titleCell = row.CreateCell(0);
             HSSFRichTextString titleRich = new HSSFRichTextString(title);
-            titleRich.ApplyFont(_headerCellFont);
+            titleRich.ApplyFont(_titleCellFont);
             titleCell.SetCellValue(titleRich);
             titleCell.CellStyle = _titleCellSyle;
 
@@ -221,11 +221,11 @@ namespace  MIREVEX.ExportManager
             // The Header Row
             //
             index++;
-            Row cellHeaderRow = ws.CreateRow(index);
+            IRow cellHeaderRow = ws.CreateRow(index);
 
             for (int colCount = 0; colCount < dataTable.Columns.Count; colCount++)
             {
-                Cell headerCell = cellHeaderRow.CreateCell(colCount);
+                ICell headerCell = cellHeaderRow.CreateCell(colCount);
                 HSSFRichTextString headerRich = new HSSFRichTextString(dataTable.Columns[colCount].Name);
 
                 if (entry.HasHeaderStyle)
@@ -250,7 +250,7 @@ namespace  MIREVEX.ExportManager
                 {
                     break;
                 }
-                Row cellDataRow = ws.CreateRow(index);
+                IRow cellDataRow = ws.CreateRow(index);
 
                 List<object> tmp = dataTable.Rows[rowCount];
                 for (int colCount = 0; colCount < dataTable.Columns.Count; colCount++)
@@ -262,7 +262,7 @@ namespace  MIREVEX.ExportManager
                         val = string.Empty;
                     }
 
-                    Cell cell = cellDataRow.CreateCell(colCount);
+                    ICell cell = cellDataRow.CreateCell(colCount);
                     cell.CellStyle = FindAppropriateCellStyle(col, val);
 
                     Type valType = val.GetType();
@@ -270,32 +270,32 @@ namespace  MIREVEX.ExportManager
                     if (valType == typeof(bool))
                     {
                         cell.SetCellValue((bool)val);
-                        cell.SetCellType(CellType.BOOLEAN);
+                        cell.SetCellType(CellType.Boolean);
                     }
                     else if (valType == typeof(DateTime))
                     {
                         cell.SetCellValue((DateTime)val);
-                        cell.SetCellType(CellType.NUMERIC);
+                        cell.SetCellType(CellType.Numeric);
                     }
                     else if (valType == typeof(TimeSpan))
                     {
                         cell.SetCellValue(((TimeSpan)val).ToString());
-                        cell.SetCellType(CellType.STRING);
+                        cell.SetCellType(CellType.String);
                     }
                     else if (valType == typeof(string))
                     {
                         cell.SetCellValue((string)val);
-                        cell.SetCellType(CellType.STRING);
+                        cell.SetCellType(CellType.String);
                     }
                     else
                     {
                         cell.SetCellValue(Convert.ToDouble(val));
-                        cell.SetCellType(CellType.NUMERIC);
+                        cell.SetCellType(CellType.Numeric);
                     }
                 }
             }
 
-            for (IEnumerator rit = cellHeaderRow.GetCellEnumerator(); rit.MoveNext(); )
+            for (IEnumerator rit = cellHeaderRow.GetEnumerator(); rit.MoveNext(); )
             {
                 HSSFCell hCell = (HSSFCell)rit.Current;
                 ws.AutoSizeColumn(hCell.ColumnIndex);
@@ -306,9 +306,9 @@ namespace  MIREVEX.ExportManager
 
         }
 
-        private static CellStyle FindAppropriateCellStyle(DynamicListView.MatrixColumn col, object val)
+        private static ICellStyle FindAppropriateCellStyle(DynamicListView.MatrixColumn col, object val)
         {
-            CellStyle cellStyle = null;
+            ICellStyle cellStyle = null;
 
             if (val == null)
             {
@@ -387,7 +387,7 @@ namespace  MIREVEX.ExportManager
             StringBuilder fixedTitle = new StringBuilder(MAX_TITLE_LENGTH);
             foreach (char c in title)
             {
-                if (Array.IndexOf(VerbotenChars, c) == -1)
+                if (System.Array.IndexOf(VerbotenChars, c) == -1)
                 {
                     fixedTitle.Append(c);
                 }

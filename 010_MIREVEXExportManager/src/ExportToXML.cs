@@ -43,7 +43,7 @@ namespace MIREVEX.ExportManager
 
                             string name = FixTextToXmlElement(col.Name);
 
-                            w.WriteElementString(name,string.Format(col.StringFormat, rowData[i].ToString()));
+                            w.WriteElementString(name, System.Security.SecurityElement.Escape(string.Format(col.StringFormat, rowData[i])));
                         }
 
                         w.WriteEndElement(RowElementName);
@@ -59,6 +59,7 @@ namespace MIREVEX.ExportManager
         {
             string fixedText = text.Replace(" ", "_").Replace(">", "_GT_").Replace("<", "_LT_").Replace(":", "_").Replace("/", "_")
                 .Replace("%", Localizer.MIREVEXLocalizer.TranslateString("_Percent"));
+            fixedText = new string(Array.ConvertAll(fixedText.ToCharArray(), c => System.Xml.XmlConvert.IsNCNameChar(c) ? c : '_'));
 
             if (String.IsNullOrEmpty(fixedText))
             {

@@ -27,7 +27,7 @@ namespace MIREVEX.ExportManager
         //Trace switch for tracing in this file.
         static readonly ExTraceSwitch trace = new ExTraceSwitch("AllelinDbTraceSwitch", "MIREVEX.ExportManager.QExportManager Traces.");
 
-        static ExportProgressWindow _exportWindow = null;
+        static dynamic _exportWindow = null; // an ExportProgressWindow; dynamic so that the writers, which report progress to it, also load where WPF does not
 
         /// <summary>
         /// Gets a value indicating whether or not the Excel export is available.
