@@ -11,7 +11,7 @@ namespace MIREVEX.ReportDefinition
         static private Dictionary<string, string> LoadStyleResources()
         {
             XmlDocument document = new XmlDocument();
-            document.Load(XmlReader.Create(Properties.Settings.Default.GetReportTemplatesFolder() + @"\" + "ReportStyles.xslt"));
+            document.Load(XmlReader.Create(Config.Properties.Settings.Default.GetReportTemplatesFolder() + @"\" + "ReportStyles.xslt"));
             
             XmlNamespaceManager nsMgr = new XmlNamespaceManager(document.NameTable);
             nsMgr.AddNamespace("xsl", "http://www.w3.org/1999/XSL/Transform");

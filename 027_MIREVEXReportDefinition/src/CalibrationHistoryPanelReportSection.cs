@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using BralaNex.Diagnostics.ExTrace;
-using Localizer;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.CommonClasses;

@@ -231,18 +231,18 @@ namespace MIREVEX.ReportDefinition
                 {
                     //left
                     case 0:
-                        state = (isOdd) ? PrintState.normalLeftOddStyle : PrintState.normalLeftEvenStyle;
+                        state = (isOdd) ? PrintState.oddRowLeftStyle : PrintState.evenRowLeftStyle;
                         break;
 
                     //middle or right
                     default:
-                        state = (isOdd) ? PrintState.normalRightOddStyle : PrintState.normalRightEvenStyle;
+                        state = (isOdd) ? PrintState.oddRowRightStyle : PrintState.evenRowRightStyle;
                         break;
                 }
 
                 if (colIndex == (colCount - 1))
                 {
-                    state = (isOdd) ? PrintState.normalRightOddStyle : PrintState.normalRightEvenStyle;
+                    state = (isOdd) ? PrintState.oddRowRightStyle : PrintState.evenRowRightStyle;
                 }
             }
 

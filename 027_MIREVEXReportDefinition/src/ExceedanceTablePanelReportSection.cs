@@ -61,7 +61,7 @@ namespace MIREVEX.ReportDefinition
                 writer.WriteAttributeString(STP_ResponseAttributeName, item.Response);
 
                 writer.WriteStartElement(STP_HeadElementName);
-                writer.WriteAttributeString(STP_ValuesAttributeName, ". 0% 1% 2% 3% 4% 5% 6% %7 %8 %9");
+                writer.WriteAttributeString(STP_ValuesAttributeName, ". 0% 1% 2% 3% 4% 5% 6% 7% 8% 9%");
                 writer.WriteEndElement();
 
                 foreach (var exceedanceList in item.ExceedanceList)

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using BralaNex.Diagnostics.ExTrace;
-using Localizer;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.CommonClasses;

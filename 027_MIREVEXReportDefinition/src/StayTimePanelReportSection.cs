@@ -1,6 +1,4 @@
 using System.Xml;
-using BralaNex.Diagnostics.ExTrace;
-using Localizer;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.CommonClasses;

@@ -1,7 +1,5 @@
 using System.Linq;
-using BralaNex.Diagnostics.ExTrace;
 using MIREVEX.BaseDAL;
-using MIREVEX.BaseDAL.DataAccess;
 using MIREVEX.BaseDAL.Enumerations;
 using System.Xml;
 

@@ -51,11 +51,23 @@ namespace MIREVEX.Config.Properties
         }
 
         /// <summary>
-        /// The folder of the program's report templates (the .xslt files the reports are made with).
+        /// The folder of the program's report templates (the .xslt files the reports are made with). The templates
+        /// that ship with the program (in its own "Report Templates" folder) and that the folder lacks are installed.
         /// </summary>
         public static string GetReportTemplatesFolder(this Settings settings)
         {
-            return settings.GetUserDataFolder(ReportTemplatesFolderName);
+            string path = settings.GetUserDataFolder(ReportTemplatesFolderName);
+            string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ReportTemplatesFolderName);
+            if (Directory.Exists(shipped))
+            {
+                foreach (string template in Directory.GetFiles(shipped, "*.xslt"))
+                {
+                    string installed = Path.Combine(path, Path.GetFileName(template));
+                    if (!File.Exists(installed))
+                        File.Copy(template, installed);
+                }
+            }
+            return path;
         }
 
         public static string GetReportTemplatesTempFileFolder(this Settings settings)
