@@ -164,16 +164,16 @@ namespace MIREVEX.ReportDefinition
                 meterFilter = meterFilter.Replace("Meter='0'", "Meter='-1'");
 
             string modelFilter = string.Empty;
-            if (deviceModelType == DeviceModelTypes.EnviroGard_2236.ToString() || deviceModelType == DeviceModelTypes.EnviroGard_2238.ToString() ||
-                deviceModelType == DeviceModelTypes.EnviroGard_2250.ToString() || deviceModelType == DeviceModelTypes.EnviroGard_2270.ToString())
+            if (deviceModelType == DeviceModelTypes.NoisePro.ToString() || deviceModelType == DeviceModelTypes.NoisePro_DL.ToString() ||
+                deviceModelType == DeviceModelTypes.NoisePro_DLX.ToString() || deviceModelType == DeviceModelTypes.NoisePro_DLX_1.ToString())
             {
                 modelFilter = " and ( count(@Model)=0 or contains( @Model, 'NoisePro' ) )";
             }
-            else if (deviceModelType == DeviceModelTypes.EdgeV.ToString() || deviceModelType == DeviceModelTypes.EdgeVII.ToString())
+            else if (deviceModelType == DeviceModelTypes.Edge_eg_5.ToString() || deviceModelType == DeviceModelTypes.Edge.ToString())
             {
                 modelFilter = " and ( count(@Model)=0 or contains( @Model, 'Edge' ) )";
             }
-            else if (deviceModelType == DeviceModelTypes.SD200.ToString() ||deviceModelType == DeviceModelTypes.SD210.ToString() ||deviceModelType == DeviceModelTypes.SD220.ToString()) 
+            else if (deviceModelType == DeviceModelTypes.SoundPro_SE.ToString() ||deviceModelType == DeviceModelTypes.SoundPro_DL.ToString() ||deviceModelType == DeviceModelTypes.SoundPro_DLX.ToString()) 
             {
                 modelFilter = " and ( count(@Model)=0 or contains( @Model, 'SoundPro' ) )";
             }
@@ -192,9 +192,9 @@ namespace MIREVEX.ReportDefinition
                 string name         = LoadAttribute(childNode, GDP_NameElementName, string.Empty);
                 int filterMeterID   =LoadAttribute(childNode, GDP_MeterElementName, -1);
                 FilterIDs meterFilterID =
-                    (deviceModelType == DeviceModelTypes.SD210.ToString() && filterMeterID == 0) ?
+                    (deviceModelType == DeviceModelTypes.SoundPro_DL.ToString() && filterMeterID == 0) ?
                     FilterIDs.A_Weighting :
-                    LoadAttribute(childNode, GDP_FilterElementName, FilterIDs.Undefined);
+                    LoadAttribute(childNode, GDP_FilterElementName, FilterIDs.NotSpecified);
                 string model = LoadAttribute(childNode, "Model", string.Empty);
 
                 AddRecord(category == "M", id, name, filterMeterID, filterMeterID == -1 ? "--" : (filterMeterID+1).ToString(), meterFilterID, meterFilterID.ToString(), string.Empty, string.Empty);

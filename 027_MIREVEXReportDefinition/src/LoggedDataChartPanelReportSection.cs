@@ -48,7 +48,7 @@ namespace MIREVEX.ReportDefinition
 
             foreach (XmlElement element in nodeList)
             {
-                BaseDAL.Enumerations.MeasurementIDs id = LoadAttribute<BaseDAL.Enumerations.MeasurementIDs>(element, "ID", BaseDAL.Enumerations.MeasurementIDs.Invalid);
+                BaseDAL.Enumerations.MeasurementIDs id = LoadAttribute<BaseDAL.Enumerations.MeasurementIDs>(element, "ID", BaseDAL.Enumerations.MeasurementIDs.NotApplicable);
 
                 String name = LoadAttribute<String>(element, "Name", String.Empty);
                 int meter = LoadAttribute<int>(element, "Meter", -1);

@@ -119,7 +119,7 @@ namespace MIREVEX.ReportDefinition
 
             foreach (XmlElement element in nodeList)
             {
-                BaseDAL.Enumerations.MeasurementIDs id = LoadAttribute<BaseDAL.Enumerations.MeasurementIDs>(element, "ID", BaseDAL.Enumerations.MeasurementIDs.Invalid);
+                BaseDAL.Enumerations.MeasurementIDs id = LoadAttribute<BaseDAL.Enumerations.MeasurementIDs>(element, "ID", BaseDAL.Enumerations.MeasurementIDs.NotApplicable);
                 String name = LoadAttribute<String>(element, "Name", String.Empty);
                 int meter = LoadAttribute<int>(element, "Meter", -1);
                 BaseDAL.Enumerations.FilterIDs filter = LoadAttribute<BaseDAL.Enumerations.FilterIDs>(element, "Filter", BaseDAL.Enumerations.FilterIDs.ILLUM_A);

@@ -521,5 +521,30 @@ namespace MIREVEX.BaseDAL.Enumerations
         /// The Sound Examiner
         /// </summary>
         SoundExaminer,
+
+        /// <summary>
+        /// The background monitor.
+        /// </summary>
+        BackgroundMonitor,
+
+        /// <summary>
+        /// The evolution 2260.
+        /// </summary>
+        evolution2260,
+
+        /// <summary>
+        /// The evolution 2260b.
+        /// </summary>
+        evolution2260b,
+
+        /// <summary>
+        /// The utsw.
+        /// </summary>
+        utsw,
+
+        /// <summary>
+        /// The evolution 2900.
+        /// </summary>
+        evolution2900,
     }
 }

@@ -114,7 +114,17 @@ namespace MIREVEX.BaseDAL.Enumerations
 
         Hz8,
 
-        Hz10
+        Hz10,
+
+        /// <summary>
+        /// A-weighted broadband.
+        /// </summary>
+        A_Weighting,
+
+        /// <summary>
+        /// Illuminant A.
+        /// </summary>
+        ILLUM_A
         #endregion
     }
 }

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
+using System.Xml.Xsl;
+using MIREVEX.CommonClasses.DynamicListView;
+using MIREVEX.Config.Properties;
+using MIREVEX.ReportDefinition;
+using Xunit;
+
+namespace MIREVEX.Tests
+{
+    public class ReportDefinitionTests
+    {
+        static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
+
+        [Fact]
+        public void ReportSectionsArriveInTheDefaultTemplatesFlowDocument()
+        {
+            // Fresh templates: the folder is removed and installed again from those shipped with the program.
+            Settings.Default.RemoveReportTemplatesFolder();
+            string templates = Settings.Default.GetReportTemplatesFolder();
+            string tableFile = Path.Combine(Path.GetTempPath(), "ReportDefinitionTests_" + Guid.NewGuid().ToString("N") + ".xaml");
+
+            var general = new GeneralDataPanelReportSection { Name = "General Data Panel", Display = "General Data", Model = "NoisePro" };
+            general.AddRecord(true, 3, "Lavg", 0, "1", 0, "None", 85.2, "85.2 dB");
+            general.AddRecord(true, 1, "Dose", 0, "1", 0, "None", 50.0, "50.0 %");
+
+            var log = new DataMatrix();
+            log.AddColumn("Time");
+            log.AddColumn("Level");
+            log.Rows.Add(new List<object> { "3/1/2024 8:00:00 AM", "A & B" });
+            log.Rows.Add(new List<object> { "3/1/2024 8:01:00 AM", "<40" });
+            log.Rows.Add(new List<object> { "3/2/2024 8:00:00 AM", "72.5" });
+            var table = new LoggedDataTablePanelReportSection
+            {
+                Name = "Logged Data Table", Display = "Logged Data", Model = "NoisePro", Title = "Levels",
+                TablePath = tableFile, Data = log, Family = "Noise", StyleResourceName = "Classic"
+            };
+
+            var report = new ALLELINReport { StyleName = "Classic", DeviceFamily = "Noise" };
+            report.Sections.Add(general);
+            report.Sections.Add(table);
+
+            try
+            {
+                XDocument reportXml = XDocument.Parse(report.ExtractAsXML());
+                Assert.Equal("Classic", (string)reportXml.Root.Element("ReportInfo").Attribute("Resource"));
+                Assert.Equal(2, reportXml.Root.Elements("Section").Count());
+
+                var transform = new XslCompiledTransform();
+                transform.Load(Path.Combine(templates, "SessionReportDefault.xslt"), XsltSettings.TrustedXslt, new XmlUrlResolver());
+                var xaml = new StringWriter();
+                using (XmlReader input = reportXml.CreateReader())
+                using (XmlWriter output = XmlWriter.Create(xaml, new XmlWriterSettings { OmitXmlDeclaration = true }))
+                {
+                    transform.Transform(input, output);
+                }
+                XElement document = XElement.Parse(xaml.ToString().Replace("xmlns=\"\"", ""));
+
+                Assert.Equal(Xaml + "FlowDocument", document.Name);
+                XElement[] sections = document.Elements(Xaml + "Section").ToArray();
+                Assert.Equal(new[] { "General Data Panel", "Logged Data Table" }, sections.Select(s => (string)s.Attribute("Tag")));
+
+                string[] generalText = sections[0].Descendants(Xaml + "Paragraph").Select(p => p.Value).ToArray();
+                Assert.Contains("General Data", generalText);
+                Assert.Contains("Lavg", generalText);
+                Assert.Contains("85.2 dB", generalText);
+                Assert.Contains("50.0 %", generalText);
+
+                // The logged data table that the section wrote: a header row, then rows in alternating styles, and
+                // the change of date marked.
+                XElement[] rows = sections[1].Descendants(Xaml + "TableRow").ToArray();
+                Assert.Equal(4, rows.Length);
+                Assert.Equal(new[] { "Time", "Level" }, rows[0].Elements(Xaml + "TableCell").Select(c => c.Value));
+                Assert.Equal("A & B", rows[1].Elements(Xaml + "TableCell").Last().Value);
+                Assert.Equal("<40", rows[2].Elements(Xaml + "TableCell").Last().Value);
+                Assert.Equal(new[] { "{StaticResource TableRowHeaderStyle}", "{StaticResource CellBlueStyle}", "{StaticResource CellWhiteStyle}", "{StaticResource CellBlueStyle}" },
+                             rows.Select(r => (string)r.Element(Xaml + "TableCell").Attribute("Style")));
+                Assert.Equal("{StaticResource ParagraphDateChangeMarkerStyle}", (string)rows[3].Descendants(Xaml + "Paragraph").First().Attribute("Style"));
+            }
+            finally
+            {
+                File.Delete(tableFile);
+            }
+        }
+    }
+}
