@@ -30,12 +30,7 @@ using System.Windows.Media.Imaging;
 
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
-using Microsoft.Research.DynamicDataDisplay.Charts.Axes.Numeric;
 using Microsoft.Research.DynamicDataDisplay.Charts.Axes.GenericLocational;
-using Microsoft.Research.DynamicDataDisplay.Charts.Shapes;
-using Microsoft.Research.DynamicDataDisplay.Charts.Navigation;
-using Microsoft.Research.DynamicDataDisplay.ViewportConstraints;
 
 using BralaNex.Diagnostics;
 
@@ -553,8 +548,8 @@ namespace MIREVEX.SoundProModule
             var matrix = new DataMatrix();
 
             // Header row
-            matrix.Columns.Add(new MatrixColumn { Name = ((TextBlock)barChart.HorizontalAxisTitle.Content).Text, DisplayWidth = 150, Alignment = MatrixColumn.ColumnAlignment.LeftAlign });
-            matrix.Columns.Add(new MatrixColumn { Name = ((TextBlock)barChart.VerticalAxisTitle.Content).Text, DisplayWidth = 200, Alignment = MatrixColumn.ColumnAlignment.RightAlign });
+            matrix.Columns.Add(new MatrixColumn { Name = ((TextBlock)barChart.HorizontalAxisTitle.Content).Text, DisplayWidth = 150, Alignment = MatrixColumn.ColumnAlignment.Left });
+            matrix.Columns.Add(new MatrixColumn { Name = ((TextBlock)barChart.VerticalAxisTitle.Content).Text, DisplayWidth = 200, Alignment = MatrixColumn.ColumnAlignment.Right });
 
             foreach (var segment in data)
             {
