@@ -111,6 +111,7 @@ namespace MIREVEX.Dialogs
                 MessageBoxImage.Information);
             
             Settings.Default.Country = this.COMBOBOX_LocaleSelection.SelectedItem.ToString();
+            this.saveSelection = true;
             this.BUTTON_Cancel.Content = MIREVEXLocalizer.TranslateString("Close");
         }
         

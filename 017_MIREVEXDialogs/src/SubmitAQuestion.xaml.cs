@@ -26,8 +26,6 @@ namespace MIREVEX.Dialogs
 
         private void btnSubmit_Click(object sender, RoutedEventArgs e)
         {
-            this.DialogResult = true;
-
             DoSubmitQuestion();
 
             this.Close();
@@ -56,7 +54,7 @@ namespace MIREVEX.Dialogs
                 {
                     string authentication = Settings.Default.ApplicationLicenseKey;
 
-                    DMSWebServiceAsmx.ExceptionService es = new DMSWebServiceAsmx.ExceptionService();
+                    BralaNex.Diagnostics.Quest.ExceptionService es = new BralaNex.Diagnostics.Quest.ExceptionService();
 
                     try
                     {
@@ -70,7 +68,7 @@ namespace MIREVEX.Dialogs
                                 "Submit a Question",
                                 System.Environment.OSVersion.ToString(),
                                 authentication,
-                                DMSWebServiceAsmx.IncidenceType.Question);
+                                BralaNex.Diagnostics.Quest.IncidenceType.Question);
                         }
 
                         using (new OverrideCursor(Cursors.Wait))
@@ -86,6 +84,7 @@ namespace MIREVEX.Dialogs
                                 txtEmail.Text);
                         }
 
+                        this.DialogResult = true;
                         retry = false;
                     }
                     catch (Exception ex)

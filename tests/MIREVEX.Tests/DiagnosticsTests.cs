@@ -96,6 +96,37 @@ namespace MIREVEX.Tests
             }
         }
 
+        /// <summary>
+        /// The question dialog (MIREVEX.Dialogs) files its question through the same client.
+        /// </summary>
+        [Fact]
+        public void ExceptionServiceFilesAQuestionWithTheCustomersDetails()
+        {
+            string url = Settings.Default.ExceptionServiceURL;
+            string prefix = String.Format("http://localhost:{0}/", FreePort());
+            try
+            {
+                Settings.Default.ExceptionServiceURL = prefix + "ExceptionService.asmx";
+                using (var service = new ExceptionServiceHost(prefix))
+                {
+                    service.Start();
+                    var client = new ExceptionServiceClient();
+
+                    int number = client.ReportQuestion("0", "1.0", "Submit a Question", "Unix", "KEY-1", IncidenceType.Question);
+                    client.SubmitCustomerInformation(number, "How do I export?", "Ann", "Lee", "ACME", "", "555", "ann@example.com");
+
+                    ExceptionServiceHost.Incident incident = service.Incidents.Single(i => i.Number == number);
+                    Assert.Equal("ReportQuestion", incident.Operation);
+                    Assert.Equal(new[] { "0", "1.0", "Submit a Question", "Unix", "KEY-1", "Question" }, incident.Fields.Values.ToArray());
+                    Assert.Equal("How do I export?", incident.CustomerInformation.Values.First());
+                }
+            }
+            finally
+            {
+                Settings.Default.ExceptionServiceURL = url;
+            }
+        }
+
         private static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -35,6 +35,18 @@ namespace BralaNex.Diagnostics.Quest {
             return ((int)(results[0]));
         }
         
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/ReportQuestion", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public int ReportQuestion(string serialNumber, string productVersion, string source, string osVersion, string licenseKey, IncidenceType incidenceType) {
+            object[] results = this.Invoke("ReportQuestion", new object[] {
+                        serialNumber,
+                        productVersion,
+                        source,
+                        osVersion,
+                        licenseKey,
+                        incidenceType});
+            return ((int)(results[0]));
+        }
+        
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SubmitCustomerInformation", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void SubmitCustomerInformation(int incidentID, string comments, string firstName, string lastName, string company, string title, string phone, string email) {
             this.Invoke("SubmitCustomerInformation", new object[] {
@@ -47,6 +59,17 @@ namespace BralaNex.Diagnostics.Quest {
                         phone,
                         email});
         }
+    }
+    
+    /// <summary>
+    /// The kind of incident a report files (the question dialog files questions).
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
+    public enum IncidenceType {
+        
+        Question,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
