@@ -138,7 +138,7 @@ namespace ProductViewUserControl
             // Setting all users full control permissions to directory.
             try
             {
-                SOLRIFENFileSecurity.AddDirectorySecurityAllUsers(rssPromoDirectory);
+                DMSFileSecurity.AddDirectorySecurityAllUsers(rssPromoDirectory);
             }
             catch { }
             }
@@ -160,7 +160,7 @@ namespace ProductViewUserControl
                     // Setting all users full control permissions to the file.
                     try
                     {
-                        SOLRIFENFileSecurity.AddFileSecurityAllUsers(bannerPath);
+                        DMSFileSecurity.AddFileSecurityAllUsers(bannerPath);
                     }
                     catch { }
                 }
@@ -189,7 +189,7 @@ namespace ProductViewUserControl
 
                 try
                 {
-                    SOLRIFENFileSecurity.AddDirectorySecurityAllUsers(rssPromoDir);
+                    DMSFileSecurity.AddDirectorySecurityAllUsers(rssPromoDir);
                 }
                 catch { }
 
@@ -205,7 +205,7 @@ namespace ProductViewUserControl
                 // Setting all users full control permissions to directory.
                 try
                 {
-                    SOLRIFENFileSecurity.AddFileSecurityAllUsers(rssPromoDirectory);
+                    DMSFileSecurity.AddFileSecurityAllUsers(rssPromoDirectory);
                 }
                 catch { }
 
@@ -393,7 +393,7 @@ namespace ProductViewUserControl
                 // Setting all users full control permissions to directory.
                 try
                 {
-                    SOLRIFENFileSecurity.AddDirectorySecurityAllUsers(rssPromoDir);
+                    DMSFileSecurity.AddDirectorySecurityAllUsers(rssPromoDir);
                 }
                 catch { }
                 }
@@ -409,7 +409,7 @@ namespace ProductViewUserControl
                 // Setting all users full control permissions to the file.
                 try
                 {
-                    SOLRIFENFileSecurity.AddFileSecurityAllUsers(RSSPromoPath);
+                    DMSFileSecurity.AddFileSecurityAllUsers(RSSPromoPath);
                 }
                 catch { }
 
@@ -532,7 +532,7 @@ namespace ProductViewUserControl
             // Setting all users full control permissions to directory.
             try
             {
-                SOLRIFENFileSecurity.AddDirectorySecurityAllUsers(sDir);
+                DMSFileSecurity.AddDirectorySecurityAllUsers(sDir);
             }
             catch { }
             }
@@ -547,7 +547,7 @@ namespace ProductViewUserControl
             // Setting all users full control permissions to the file.
             try
             {
-                SOLRIFENFileSecurity.AddFileSecurityAllUsers(imgPath);
+                DMSFileSecurity.AddFileSecurityAllUsers(imgPath);
             }
             catch { }
             }

@@ -62,6 +62,7 @@ namespace ProductViewUserControl
             GRID_LayoutRoot.DataContext = doc;
             TEXTBLOCK_NoConnection.Visibility = Visibility.Collapsed;
             LISTBOX_ProductView.Visibility = Visibility.Visible;
+            ANIMATION_TALTETOFeed.Visibility = Visibility.Collapsed;
         }
 
         private void UpdateFailedRssInfo(string message)

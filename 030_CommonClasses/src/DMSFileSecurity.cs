@@ -24,6 +24,19 @@ namespace MIREVEX.CommonClasses
             File.SetAccessControl(fileName, security);
         }
 
+        /// <summary>
+        /// Grants the built-in Users group full control of the folder and of what is created in it
+        /// (Windows ACLs; throws where the file system has none).
+        /// </summary>
+        public static void AddDirectorySecurityAllUsers(string directoryName)
+        {
+            SecurityIdentifier users = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
+            DirectorySecurity security = Directory.GetAccessControl(directoryName);
+            security.AddAccessRule(new FileSystemAccessRule(users, FileSystemRights.FullControl,
+                InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
+            Directory.SetAccessControl(directoryName, security);
+        }
+
         #endregion
     }
 }
