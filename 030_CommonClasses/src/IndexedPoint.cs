@@ -42,6 +42,14 @@ namespace MIREVEX.CommonClasses
 
         public bool IsSelected { get; set; }
 
+        /// <summary>
+        /// True when the value was changed from the one the instrument logged.
+        /// </summary>
+        public bool IsEdited
+        {
+            get { return Y != OrigY; }
+        }
+
         #endregion
     }
 }
