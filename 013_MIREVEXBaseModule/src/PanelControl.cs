@@ -18,6 +18,11 @@ namespace MIREVEX.BaseModule
         public event ClosePanelDelegate ClosePanel;
         public event ShowPanelEditorDelegate ShowPanelEditor;
 
+        static PanelControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(PanelControl), new FrameworkPropertyMetadata(typeof(PanelControl)));
+        }
+
         public PanelControl()
         {
             CommandBindings.Add(

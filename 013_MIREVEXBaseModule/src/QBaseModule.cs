@@ -437,9 +437,9 @@ namespace MIREVEX.BaseModule
             
             // some good info ZEN info units as well as comments are not in the summary table....hmmmm
             string fileName = Path.GetFileName(dal.FileName);
-            AddRecord(arc, table, "Info", true, studyID, "FileName", 0, fileName, string.Empty, INVALID_METER_ID, INVALID_FILTER_ID, parentSessionID);
-            AddRecord(arc, table, "Info", true, studyID, "FamilyName", 0, Family.ToString(), string.Empty, INVALID_METER_ID, INVALID_FILTER_ID, parentSessionID);
-            AddRecord(arc, table, "Info", true, studyID, "InstrumentName", 0, Name, string.Empty, INVALID_METER_ID, INVALID_FILTER_ID, parentSessionID);
+            AddRecord(arc, table, "Info", false, studyID, "FileName", 0, fileName, string.Empty, INVALID_METER_ID, INVALID_FILTER_ID, parentSessionID);
+            AddRecord(arc, table, "Info", false, studyID, "FamilyName", 0, Family.ToString(), string.Empty, INVALID_METER_ID, INVALID_FILTER_ID, parentSessionID);
+            AddRecord(arc, table, "Info", false, studyID, "InstrumentName", 0, Name, string.Empty, INVALID_METER_ID, INVALID_FILTER_ID, parentSessionID);
             AddRecord(arc, table, "Info", false, studyID, "ParentSessionID", 0, parentSessionID, string.Empty, INVALID_METER_ID, INVALID_FILTER_ID, parentSessionID);
            
             foreach (RosterEntryBase rosterRow in rosterEntries)
@@ -504,7 +504,7 @@ namespace MIREVEX.BaseModule
 
                             if (parameterInfo == null)
                             {
-                                parameterInfo = LoadSessionParameterInfo(dal, studyID);
+                                parameterInfo = LoadSessionParameterInfo(dal, parentSessionID);
                             }
                             
                             ParameterIDs paramID = ((RosterEntryParam)rosterRow).ParamID;

@@ -1,0 +1,4 @@
+using System.Windows;
+
+// The panels' look (PanelControl) is in Themes/Generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
