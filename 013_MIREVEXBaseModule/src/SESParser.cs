@@ -688,10 +688,11 @@ namespace MIREVEX.BaseModule
             DS_MIREVEX.tblStudiesRow row = null;
             BaseTables currentTable = (BaseTables)this._currentTable;
             Guid g = Guid.NewGuid();
-            // The study row is tied to sessionID, with zero and empty strings in the columns this
-            // method has no values for; its new Guid is returned for later rows.
+            // The study row is tied to sessionID and holds its name and location, with zero and
+            // empty strings in the columns this method has no values for; its new Guid is returned
+            // for later rows.
             row = currentTable.tblStudies.AddtblStudiesRow(g, Name, 0, string.Empty, string.Empty,
-                string.Empty, string.Empty, string.Empty, sessionID, StartTickCount, StopTickCount, string.Empty);
+                string.Empty, string.Empty, Location, sessionID, StartTickCount, StopTickCount, string.Empty);
             return g;
         }
 

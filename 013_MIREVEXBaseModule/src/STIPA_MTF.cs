@@ -42,7 +42,7 @@ namespace MIREVEX.BaseModule
 			{
 				get
 				{
-					return new double[] { 0.117, 0.117, 0.223, 0.216, 0.328, 0.250, 0.194 };
+					return new double[] { 0.0, 0.117, 0.223, 0.216, 0.328, 0.250, 0.194 };
 				}
 			}
 
@@ -50,7 +50,7 @@ namespace MIREVEX.BaseModule
 			{
 				get
 				{
-					return new double[] { 0.099, 0.099, 0.066, 0.062, 0.025, 0.076 };
+					return new double[] { 0.0, 0.099, 0.066, 0.062, 0.025, 0.076 };
 				}
 			}
 

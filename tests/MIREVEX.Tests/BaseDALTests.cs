@@ -11,8 +11,12 @@ using Xunit;
 
 namespace MIREVEX.Tests
 {
+    [Collection(BaseDALTests.StaticTablesCollection)]
     public class BaseDALTests : IDisposable
     {
+        /// <summary>The tests that load session files share BaseDAL's static lookup tables, so they run one at a time.</summary>
+        public const string StaticTablesCollection = "BaseDAL static tables";
+
         #region A module's typed data set and DAL, as the modules join BaseDAL
 
         private class SessionTables : DMSDataSet
