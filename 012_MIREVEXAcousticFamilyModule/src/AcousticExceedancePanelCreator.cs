@@ -80,18 +80,18 @@ namespace MIREVEX.AcousticFamilyModule
         public ToolbarButton[] MyButtons = new ToolbarButton[]
         {
             ToolbarButton.ExportData,
-            ToolbarButton.CopyChart,
+            ToolbarButton.CopyChartImage,
             ToolbarButton.Separator,
             ToolbarButton.AddLabel,
             ToolbarButton.Separator,
-            ToolbarButton.EditGridLines,
-            ToolbarButton.EditHorizontalAxes,
-            ToolbarButton.SetTitleHorizontalFont,
-            ToolbarButton.SetHorizontalFont,
+            ToolbarButton.HideGridLines,
+            ToolbarButton.XAxisTitle,
+            ToolbarButton.XAxisTitleFont,
+            ToolbarButton.XAxisFont,
             ToolbarButton.Separator,
-            ToolbarButton.EditVerticalAxes,
-            ToolbarButton.SetTitleVerticalFont,
-            ToolbarButton.SetVerticalFont,
+            ToolbarButton.YAxisTitle,
+            ToolbarButton.YAxisTitleFont,
+            ToolbarButton.YAxisFont,
         };
 
         public override string GetText(BaseModuleDAL dal, Selection sel)
@@ -410,12 +410,12 @@ namespace MIREVEX.AcousticFamilyModule
             // Since grid visibility is always applied, update the state of its toolbar button here
             ToolbarButtonManager.SetButtonState(
                 chart,
-                ToolbarButton.EditGridLines,
+                ToolbarButton.HideGridLines,
                 chart.GridVisibility
             );
 
             // The refresh loads data for the response selected above and rebuilds the header.
-            RefreshPanel(panelInfo, RefreshPanelMode.Always);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 
             return true;
         }
@@ -491,7 +491,7 @@ namespace MIREVEX.AcousticFamilyModule
             ApplyExceedanceAxesToChart(chart);
 
             // Refresh the chart so that it is fully setup with data, etc.
-            RefreshPanel(panelInfo, RefreshPanelMode.Always);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 
             // We want the chart to forcibly load being that this is a report
             chart.ForceChartLoad();
@@ -592,7 +592,7 @@ namespace MIREVEX.AcousticFamilyModule
                         ExportData(dm, MIREVEXLocalizer.TranslateString(_text));
                         break;
                     }
-                case ToolbarButton.CopyChart:
+                case ToolbarButton.CopyChartImage:
                     {
                         // Copies a JPEG screenshot of the chart to the system clipboard.
                         BitmapSource bxsource = chart.CreateJpegScreenshot();
@@ -604,13 +604,13 @@ namespace MIREVEX.AcousticFamilyModule
                         chart.AddLabel(BasePanelCreator.DefaultLabelText);
                         break;
                     }
-                case ToolbarButton.EditGridLines:
+                case ToolbarButton.HideGridLines:
                     {
                         // Call this to set its state so we don't have a binding lingering there
                         chart.GridVisibility = eventArgs.CurrentStateIsNormal;
                         break;
                     }
-                case ToolbarButton.EditHorizontalAxes:
+                case ToolbarButton.XAxisTitle:
                     {
                         // Turning off vertical edit mode before toggling horizontal means at most
                         // one axis is in edit mode at a time; the vertical case does the opposite.
@@ -618,7 +618,7 @@ namespace MIREVEX.AcousticFamilyModule
                         chart.SetHorizontalEditMode(!eventArgs.CurrentStateIsNormal);
                         break;
                     }
-                case ToolbarButton.SetTitleHorizontalFont:
+                case ToolbarButton.XAxisTitleFont:
                     {
                         axisProperty = new AxisPropertyStorage((TextBlock)chart.HorizontalAxisTitle.Content);
                         ShowChooseFontDialog(
@@ -627,7 +627,7 @@ namespace MIREVEX.AcousticFamilyModule
                         );
                         break;
                     }
-                case ToolbarButton.SetHorizontalFont:
+                case ToolbarButton.XAxisFont:
                     {
                         // The font dialog targets the axis itself, while the Title shown in the
                         // dialog is taken from the horizontal title's TextBlock.
@@ -638,13 +638,13 @@ namespace MIREVEX.AcousticFamilyModule
                         );
                         break;
                     }
-                case ToolbarButton.EditVerticalAxes:
+                case ToolbarButton.YAxisTitle:
                     {
                         chart.SetHorizontalEditMode(false);
                         chart.SetVerticalEditMode(!eventArgs.CurrentStateIsNormal);
                         break;
                     }
-                case ToolbarButton.SetTitleVerticalFont:
+                case ToolbarButton.YAxisTitleFont:
                     {
                         axisProperty = new AxisPropertyStorage((TextBlock)chart.VerticalAxisTitle.Content);
                         ShowChooseFontDialog(
@@ -653,7 +653,7 @@ namespace MIREVEX.AcousticFamilyModule
                         );
                         break;
                     }
-                case ToolbarButton.SetVerticalFont:
+                case ToolbarButton.YAxisFont:
                     {
                         // The font dialog targets the vertical axis, while the Title shown in the
                         // dialog is taken from the vertical title's TextBlock.

@@ -18,7 +18,6 @@ using MIREVEX.BaseDAL;
 using MIREVEX.Localizer;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
-using MIREVEX.BaseModule.BaseTables;
 using MIREVEX.BaseModule.RosterEntries;
 
 namespace MIREVEX.AcousticFamilyModule
@@ -43,7 +42,7 @@ namespace MIREVEX.AcousticFamilyModule
         /// </summary>
         static readonly List<ParameterIDs> ScaledParameters = new List<ParameterIDs>(new ParameterIDs[]
         {
-            ParameterIDs.ReferenceExposureDurationHours,
+            ParameterIDs.CriterionTime,
             ParameterIDs.ProjectedDose
         });
 
@@ -924,19 +923,19 @@ namespace MIREVEX.AcousticFamilyModule
 
         private static readonly List<int> WhatIfMeasurements = new List<int>(new int[]
         {
-            (int)MeasurementIDs.Tstd,
-            (int)MeasurementIDs.Tweighted,
-            (int)MeasurementIDs.EA8,
-            (int)MeasurementIDs.LavgAvg,
-            (int)MeasurementIDs.LnPeak,
-            (int)MeasurementIDs.LnSEL,
-            (int)MeasurementIDs.LnSjlTWA,
+            (int)MeasurementIDs.Dose,
+            (int)MeasurementIDs.Pdose,
+            (int)MeasurementIDs.Dose8,
+            (int)MeasurementIDs.Lavg,
+            (int)MeasurementIDs.ProjectedTWA,
+            (int)MeasurementIDs.SEL,
+            (int)MeasurementIDs.TWA,
         });
 
         private static readonly List<int> WhatIfParameters = new List<int>(new int[]
         {
-            (int)ParameterIDs.ReferenceExposureDurationHours,
-            (int)ParameterIDs.ProjectedTime8Hours,
+            (int)ParameterIDs.CriterionTime,
+            (int)ParameterIDs.ProjectionTime,
             (int)ParameterIDs.ProjectedDose8Hours,
             (int)ParameterIDs.ProjectedDose,
             (int)ParameterIDs.ProjectedTWA8Hours,
@@ -944,7 +943,7 @@ namespace MIREVEX.AcousticFamilyModule
         });
 
         /// <summary>
-        /// Reads the ProjectedTime8Hours parameter as hours and converts it to seconds, so 8
+        /// Reads the ProjectionTime parameter as hours and converts it to seconds, so 8
         /// becomes 28800. Single() throws unless exactly one row exists for that session and meter.
         /// </summary>
         public double ProjectedTimeSeconds(Guid sessionID, int meter)
@@ -953,7 +952,7 @@ namespace MIREVEX.AcousticFamilyModule
 
             double projTimeHrs = (from sap in ad.tblSessionAcousticParameters
                                   where sap.QS_SessionID == sessionID
-                                  && sap.ParameterID == (int)ParameterIDs.ProjectedTime8Hours
+                                  && sap.ParameterID == (int)ParameterIDs.ProjectionTime
                                   && sap.MeterNumber == meter
                                   select Convert.ToDouble(sap.ParameterValue)).Single();
 
@@ -1413,7 +1412,7 @@ namespace MIREVEX.AcousticFamilyModule
         }
 
         /// <summary>
-        /// Only MeasredTime is replaced, by GetSessionSeconds for the session times 10. Every other
+        /// Only Rtime is replaced, by GetSessionSeconds for the session times 10. Every other
         /// measurement returns the value passed in, and the meter and filter arguments are not
         /// used.
         /// </summary>
@@ -1421,7 +1420,7 @@ namespace MIREVEX.AcousticFamilyModule
         {
             switch ((MeasurementIDs)measID)
             {
-                case MeasurementIDs.MeasredTime:
+                case MeasurementIDs.Rtime:
                     measValue = GetSessionSeconds(sessionID) * 10;
                     break;
             }

@@ -61,19 +61,19 @@ namespace MIREVEX.AcousticFamilyModule
 			// The toolbar shows these buttons in this order; each one is handled by a case in
 			// panel_OnToolbarButtonPressed.
 			MyButtons = new ToolbarButton[] {
-				ToolbarButton.PngPanelExport,
-				ToolbarButton.ClipboardCopy,
-				ToolbarButton.Empty,
-				ToolbarButton.Label,
-				ToolbarButton.Empty,
-				ToolbarButton.ToggleGrid,
-				ToolbarButton.ToggleHorizontalEdit,
-				ToolbarButton.EditHorizontalText,
-				ToolbarButton.EditHorizontalLabel,
-				ToolbarButton.Empty,
-				ToolbarButton.ToggleVerticalEdit,
-				ToolbarButton.EditVerticalText,
-				ToolbarButton.EditVerticalLabel };
+				ToolbarButton.ExportData,
+				ToolbarButton.CopyChartImage,
+				ToolbarButton.Separator,
+				ToolbarButton.AddLabel,
+				ToolbarButton.Separator,
+				ToolbarButton.HideGridLines,
+				ToolbarButton.XAxisTitle,
+				ToolbarButton.XAxisTitleFont,
+				ToolbarButton.XAxisFont,
+				ToolbarButton.Separator,
+				ToolbarButton.YAxisTitle,
+				ToolbarButton.YAxisTitleFont,
+				ToolbarButton.YAxisFont };
 		}
 
 		/// <summary>
@@ -336,10 +336,10 @@ namespace MIREVEX.AcousticFamilyModule
 			aps = new AxisPropertyStorage(panel.MainVerticalAxis, VerticalAxisElementName);
 			aps.Serialize(writer);
 
-			aps = new AxisPropertyStorage(panel.HorizontalAxisTitle.Content, HorizontalAxisTitleElementName);
+			aps = new AxisPropertyStorage((DependencyObject)panel.HorizontalAxisTitle.Content, HorizontalAxisTitleElementName);
 			aps.Serialize(writer);
 
-			aps = new AxisPropertyStorage(panel.VerticalAxisTitle.Content, VerticalAxisTitleElementName);
+			aps = new AxisPropertyStorage((DependencyObject)panel.VerticalAxisTitle.Content, VerticalAxisTitleElementName);
 			aps.Serialize(writer);
 
 			// Each label is written inside its own Label element, which ApplyTemplate turns back
@@ -418,14 +418,14 @@ namespace MIREVEX.AcousticFamilyModule
 			axesPropertiesMapping.TryGetValue(HorizontalAxisTitleElementName, out ap);
 			if (ap != null)
 			{
-				ap.PopulateObject(panel.HorizontalAxisTitle.Content);
+				ap.PopulateObject((DependencyObject)panel.HorizontalAxisTitle.Content);
 			}
 
 			// Now do the title for the vertical axis
 			axesPropertiesMapping.TryGetValue(VerticalAxisTitleElementName, out ap);
 			if (ap != null)
 			{
-				ap.PopulateObject(panel.VerticalAxisTitle.Content);
+				ap.PopulateObject((DependencyObject)panel.VerticalAxisTitle.Content);
 			}
 
 			XmlNodeList labelNodes = settingsNode.SelectNodes(LabelElementName);
@@ -437,10 +437,10 @@ namespace MIREVEX.AcousticFamilyModule
 
 			// The grid toggle button is set to match the restored grid state, so later presses
 			// toggle from the right state.
-			ToolbarButtonManager.SetButtonState(panel, ToolbarButton.ToggleGrid, panel.GridVisibility);
+			ToolbarButtonManager.SetButtonState(panel, ToolbarButton.HideGridLines, panel.GridVisibility);
 
 			// This refresh uses the response and settings restored above.
-			this.RefreshPanel(panelInfo, RefreshPanelMode.All);
+			this.RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 
 			return true;
 		}
@@ -512,7 +512,7 @@ namespace MIREVEX.AcousticFamilyModule
 			// The report chart needs the same axes as a live panel before RefreshPanel sets its
 			// data.
 			ApplyStatisticsAxesToChart(chart);
-			this.RefreshPanel(panelInfo, RefreshPanelMode.All);
+			this.RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 			// The chart content is loaded before the image is taken, because the chart is not
 			// shown on screen.
 			chart.ForceChartLoad();
@@ -643,58 +643,58 @@ namespace MIREVEX.AcousticFamilyModule
 			switch (eventArgs.Button)
 			{
 				// This button exports the chart's data table under the translated chart name.
-				case ToolbarButton.PngPanelExport:
+				case ToolbarButton.ExportData:
 					DataMatrix dm = this.ExtractData(panelInfo);
 					this.ExportData(dm, MIREVEXLocalizer.TranslateString(AcousticStatisticsPanelCreator._text));
 					break;
 
-				case ToolbarButton.ClipboardCopy:
+				case ToolbarButton.CopyChartImage:
 					BitmapSource screenshot = chart.CreateJpegScreenshot();
 					Clipboard.SetImage(screenshot);
 					break;
 
-				case ToolbarButton.Label:
+				case ToolbarButton.AddLabel:
 					chart.AddLabel(BasePanelCreator.DefaultLabelText);
 					break;
 
-				case ToolbarButton.ToggleGrid:
+				case ToolbarButton.HideGridLines:
 					// The button's new state is used directly as the grid visibility.
 					chart.GridVisibility = eventArgs.CurrentStateIsNormal;
 					break;
 
-				case ToolbarButton.ToggleHorizontalEdit:
+				case ToolbarButton.XAxisTitle:
 					// The two axis edit modes are exclusive, so the other axis is turned off
 					// first.
 					chart.SetVerticalEditMode(false);
 					chart.SetHorizontalEditMode(!eventArgs.CurrentStateIsNormal);
 					break;
 
-				case ToolbarButton.EditHorizontalText:
+				case ToolbarButton.XAxisTitleFont:
 					// The font dialog for the title text takes its caption from the title's stored
 					// properties.
-					aps = new AxisPropertyStorage(chart.HorizontalAxisTitle.Content);
-					this.ShowChooseFontDialog(chart.HorizontalAxisTitle.Content, aps.Title);
+					aps = new AxisPropertyStorage((DependencyObject)chart.HorizontalAxisTitle.Content);
+					this.ShowChooseFontDialog((DependencyObject)chart.HorizontalAxisTitle.Content, aps.Title);
 					break;
 
-				case ToolbarButton.EditHorizontalLabel:
-					aps = new AxisPropertyStorage(chart.HorizontalAxisTitle.Content);
+				case ToolbarButton.XAxisFont:
+					aps = new AxisPropertyStorage((DependencyObject)chart.HorizontalAxisTitle.Content);
 					// The axis tick labels are edited in a dialog whose caption comes from the
 					// horizontal title's stored properties.
 					this.ShowChooseFontDialog(chart.MainHorizontalAxis, aps.Title);
 					break;
 
-				case ToolbarButton.ToggleVerticalEdit:
+				case ToolbarButton.YAxisTitle:
 					chart.SetHorizontalEditMode(false);
 					chart.SetVerticalEditMode(!eventArgs.CurrentStateIsNormal);
 					break;
 
-				case ToolbarButton.EditVerticalText:
-					aps = new AxisPropertyStorage(chart.VerticalAxisTitle.Content);
-					this.ShowChooseFontDialog(chart.VerticalAxisTitle.Content, aps.Title);
+				case ToolbarButton.YAxisTitleFont:
+					aps = new AxisPropertyStorage((DependencyObject)chart.VerticalAxisTitle.Content);
+					this.ShowChooseFontDialog((DependencyObject)chart.VerticalAxisTitle.Content, aps.Title);
 					break;
 
-				case ToolbarButton.EditVerticalLabel:
-					aps = new AxisPropertyStorage(chart.VerticalAxisTitle.Content);
+				case ToolbarButton.YAxisFont:
+					aps = new AxisPropertyStorage((DependencyObject)chart.VerticalAxisTitle.Content);
 					this.ShowChooseFontDialog(chart.MainVerticalAxis, aps.Title);
 					break;
 			}

@@ -32,7 +32,7 @@ namespace MIREVEX.AcousticFamilyModule
         /// </summary>
         public ToolbarButton[] MyButtons = new ToolbarButton[]
                                                   {
-                                                      ToolbarButton.Export,
+                                                      ToolbarButton.ExportData,
                                                       ToolbarButton.CopyToClipboard
                                                   };
 
@@ -211,7 +211,7 @@ namespace MIREVEX.AcousticFamilyModule
 
             }
 
-            RefreshPanel(panelInfo, RefreshPanelMode.ChildChange);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
             return true;
         }
 
@@ -465,7 +465,7 @@ namespace MIREVEX.AcousticFamilyModule
 
             switch (eventArgs.Button)
             {
-                case ToolbarButton.Export:
+                case ToolbarButton.ExportData:
                     ExportData(exportStorage, MIREVEXLocalizer.TranslateString(_text));
                     break;
 

@@ -5,7 +5,7 @@ namespace MIREVEX.AcousticFamilyModule {
     /// <summary>
     ///Represents a strongly typed in-memory cache of data.
     ///</summary>
-    public class AcousticTables : global::MIREVEX.BaseModule.BaseTables {
+    public partial class AcousticTables : global::MIREVEX.BaseModule.BaseTables {
         
         private tblCalibrationHistoryTable _tblCalibrationHistory;
         
@@ -38,6 +38,7 @@ namespace MIREVEX.AcousticFamilyModule {
         public AcousticTables() {
             this.BeginInit();
             this.InitClass();
+            this.InitValidations();
             this.EndInit();
         }
         

@@ -5,9 +5,7 @@
  */
 using DMS.DataTables;
 using MIREVEX.BaseDAL;
-using MIREVEX.DataTables;
 using MIREVEX.BaseModule;
-using MIREVEX.BaseModule.BaseTables;
 using DMS.ConfigTools;
 
 namespace MIREVEX.AcousticFamilyModule
@@ -18,7 +16,7 @@ namespace MIREVEX.AcousticFamilyModule
         /// Each table listed here gets the same message, so a failed read from any of them reports
         /// through one text. The table is named through the '{0}' placeholder.
         /// </summary>
-        public AcousticTables()
+        private void InitValidations()
         { // setup required validations
             // The message is built once with error severity and the acoustic source, then shared
             // by every table below.

@@ -23,6 +23,7 @@ namespace MIREVEX.BaseModule
 		ChartProperties,
 		ClearAll,
 		CopyChartImage,
+		CopyToClipboard,
 		ExportData,
 		HideGridLines,
 		NormalCursor,

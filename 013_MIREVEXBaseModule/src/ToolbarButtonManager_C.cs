@@ -455,6 +455,7 @@ namespace MIREVEX.BaseModule
             new ToolbarButtonDefinition(ToolbarButton.ChartProperties, "ChartProperties.png", "ChartProperties.png", true, "Set Chart properties"),
             new ToolbarButtonDefinition(ToolbarButton.ClearAll, "ClearAll.png", "ClearAll.png", true, "Clear Select regions and calculations"),
             new ToolbarButtonDefinition(ToolbarButton.CopyChartImage, "CopyChartImage.png", "CopyChartImage.png", true, "Copy chart image"),
+            new ToolbarButtonDefinition(ToolbarButton.CopyToClipboard, "CopyChartImage.png", "CopyChartImage.png", true, "Copy data to clipboard"),
             new ToolbarButtonDefinition(ToolbarButton.ExportData, "ExportData.png", "ExportData.png", true, "Export chart data to file"),
             new ToolbarButtonDefinition(ToolbarButton.HideGridLines, "HideGridLines.png", "ShowGridLines.png", true, "Show Grid Lines", "Hide Grid Lines"),
             new ToolbarButtonDefinition(ToolbarButton.QuickHelpButton, string.Empty, string.Empty, true, "View Quick Help"),

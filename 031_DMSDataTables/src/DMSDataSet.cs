@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 
 namespace DMS.DataTables
 {
@@ -42,6 +43,8 @@ namespace DMS.DataTables
 
         /// <summary>
         /// Begin and end of building the set's schema; nothing is checked or deferred meanwhile.
+        /// Each level of a typed set builds its own tables between the two, so EndInit hands on to
+        /// <see cref="AfterInitialized"/> only once every typed table of the set exists.
         /// </summary>
         public void BeginInit()
         {
@@ -49,6 +52,15 @@ namespace DMS.DataTables
 
         public void EndInit()
         {
+            foreach (PropertyInfo property in GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (typeof(DMSDataTable).IsAssignableFrom(property.PropertyType) &&
+                    property.GetIndexParameters().Length == 0 && property.GetValue(this, null) == null)
+                {
+                    return;
+                }
+            }
+            AfterInitialized();
         }
 
         /// <summary>
@@ -134,6 +146,17 @@ namespace DMS.DataTables
                     Tables.Add(table);
                 }
             }
+        }
+
+        #endregion
+
+        #region Protected Members
+
+        /// <summary>
+        /// Called by EndInit once the set's typed tables are all built.
+        /// </summary>
+        protected virtual void AfterInitialized()
+        {
         }
 
         #endregion

@@ -274,7 +274,12 @@ namespace MIREVEX.BaseDAL.Enumerations
         AlarmLevelSetting = 278,
         PrintRateSec = 279,
         PrintSetupObject = 280,
-        PIDPPBZeroCalEnabled = 281
+        PIDPPBZeroCalEnabled = 281,
+        UserDefinedField22 = 282,
+        ProjectedDose = 283,
+        ProjectedDose8Hours = 284,
+        ProjectedTWA8Hours = 285,
+        ProjectedTWA = 286
     };
     
     

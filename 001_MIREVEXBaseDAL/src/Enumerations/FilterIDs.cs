@@ -24,6 +24,8 @@ namespace MIREVEX.BaseDAL.Enumerations
 
         Timed = -5,
 
+        Slow = -6,
+
         OFF = 1,
 
         Hz12_5 = 2,

@@ -888,5 +888,13 @@ namespace MIREVEX.BaseDAL.Enumerations
         MoldTempMinTime,
 
         OralTempMinTime,
+
+        UserDefinedField10,
+
+        UserDefinedField11,
+
+        UserDefinedField12,
+
+        UserDefinedField13,
     }
 }
