@@ -22,89 +22,89 @@ namespace MIREVEX.NoiseFamilyModule
                 new RosterEntryBase[]
             {
                 new RosterEntryInfo() { Name = "UserName", FieldType = 
-                    ALLELIN_DataType.TEXT, PrettyName = "Employee Name",
+                    ALLELIN_DataType.STRING, PrettyName = "Employee Name",
                     IsSession = true, InResults = true},
                 new RosterEntryInfo() { Name = "Location", FieldType = 
-                    ALLELIN_DataType.TEXT, PrettyName = "Work Area",
+                    ALLELIN_DataType.STRING, PrettyName = "Work Area",
                     IsSession = true, InResults = true},
                 new RosterEntryParam() { Name = "SettingName", FieldType = 
-                    ALLELIN_DataType.TEXT, PrettyName = "Setting Name",
-                    ParamID = ParameterIDs.WpsSettingName, IsSession = true, MeterID = 0 },
+                    ALLELIN_DataType.STRING, PrettyName = "Setting Name",
+                    ParamID = ParameterIDs.DosimeterSettingName, IsSession = true, MeterID = 0 },
                 new RosterEntryMeas() { Name = "Lavg", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Lavg",
-                    MeasID = MeasurementIDs.BSleqL, IsSession = true, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Lavg",
+                    MeasID = MeasurementIDs.Lavg, IsSession = true, MeterID = 0 },
                 new RosterEntryMeas() { Name = "LEQ", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "LEQ",
-                    MeasID = MeasurementIDs.BSleqL_StopLevel, IsSession = true, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "LEQ",
+                    MeasID = MeasurementIDs.Leq, IsSession = true, MeterID = 0 },
                 new RosterEntryMeas() { Name = "Dose", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Dose",
-                    MeasID = MeasurementIDs.BSdoseL, IsSession = true, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Dose",
+                    MeasID = MeasurementIDs.Dose, IsSession = true, MeterID = 0 },
                 new RosterEntryMeas() { Name = "TWA", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "TWA",
-                    MeasID = MeasurementIDs.BSavgL,IsSession = true, MeterID = 0},
+                    ALLELIN_DataType.DOUBLE, PrettyName = "TWA",
+                    MeasID = MeasurementIDs.TWA,IsSession = true, MeterID = 0},
                 new RosterEntryParam() { Name = "CriterionLevel", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Criterion Level", ParamID = 
-                    ParameterIDs.WpsCriterionLevel , IsSession = true, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Criterion Level", ParamID = 
+                    ParameterIDs.CriterionLevel , IsSession = true, MeterID = 0 },
                 new RosterEntryParam() { Name = "SettingName", FieldType = 
-                    ALLELIN_DataType.TEXT, PrettyName = "Setting Name",
-                    ParamID = ParameterIDs.WpsSettingName, IsSession = true, MeterID = 1 },
+                    ALLELIN_DataType.STRING, PrettyName = "Setting Name",
+                    ParamID = ParameterIDs.DosimeterSettingName, IsSession = true, MeterID = 1 },
                 new RosterEntryMeas() { Name = "Lavg", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Lavg",
-                    MeasID = MeasurementIDs.BSleqL, IsSession = true, MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Lavg",
+                    MeasID = MeasurementIDs.Lavg, IsSession = true, MeterID = 1 },
                 new RosterEntryMeas() { Name = "LEQ", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "LEQ",
-                    MeasID = MeasurementIDs.BSleqL_StopLevel, IsSession = true, MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "LEQ",
+                    MeasID = MeasurementIDs.Leq, IsSession = true, MeterID = 1 },
                 new RosterEntryMeas() { Name = "Dose", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Dose",
-                    MeasID = MeasurementIDs.BSdoseL, IsSession = true, MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Dose",
+                    MeasID = MeasurementIDs.Dose, IsSession = true, MeterID = 1 },
                 new RosterEntryMeas() { Name = "TWA", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "TWA",
-                    MeasID = MeasurementIDs.BSavgL,IsSession = true, MeterID = 1},
+                    ALLELIN_DataType.DOUBLE, PrettyName = "TWA",
+                    MeasID = MeasurementIDs.TWA,IsSession = true, MeterID = 1},
                 new RosterEntryParam() { Name = "CriterionLevel", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Criterion Level", ParamID = 
-                    ParameterIDs.WpsCriterionLevel, IsSession = true, MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Criterion Level", ParamID = 
+                    ParameterIDs.CriterionLevel, IsSession = true, MeterID = 1 },
                 new RosterEntryInfo() { Name = "UserName", FieldType = 
-                    ALLELIN_DataType.TEXT, PrettyName = "Employee Name",
+                    ALLELIN_DataType.STRING, PrettyName = "Employee Name",
                     IsSession = false, InResults = true},
                 new RosterEntryInfo() { Name = "Location", FieldType = 
-                    ALLELIN_DataType.TEXT, PrettyName = "Work Area",
+                    ALLELIN_DataType.STRING, PrettyName = "Work Area",
                     IsSession = false, InResults = true},
                 new RosterEntryParam() { Name = "SettingName", FieldType = 
-                    ALLELIN_DataType.TEXT, PrettyName = "Setting Name",
-                    ParamID = ParameterIDs.WpsSettingName, IsSession = false, MeterID = 0 },
+                    ALLELIN_DataType.STRING, PrettyName = "Setting Name",
+                    ParamID = ParameterIDs.DosimeterSettingName, IsSession = false, MeterID = 0 },
                 new RosterEntryMeas() { Name = "Lavg", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Lavg",
-                    MeasID = MeasurementIDs.BSleqL, IsSession = false, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Lavg",
+                    MeasID = MeasurementIDs.Lavg, IsSession = false, MeterID = 0 },
                 new RosterEntryMeas() { Name = "LEQ", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "LEQ",
-                    MeasID = MeasurementIDs.BSleqL_StopLevel, IsSession = false, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "LEQ",
+                    MeasID = MeasurementIDs.Leq, IsSession = false, MeterID = 0 },
                 new RosterEntryMeas() { Name = "Dose", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Dose",
-                    MeasID = MeasurementIDs.BSdoseL, IsSession = false, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Dose",
+                    MeasID = MeasurementIDs.Dose, IsSession = false, MeterID = 0 },
                 new RosterEntryMeas() { Name = "TWA", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "TWA",
-                    MeasID = MeasurementIDs.BSavgL, IsSession = false, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "TWA",
+                    MeasID = MeasurementIDs.TWA, IsSession = false, MeterID = 0 },
                 new RosterEntryParam() { Name = "CriterionLevel", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Criterion Level", ParamID = 
-                    ParameterIDs.WpsCriterionLevel, IsSession = false, MeterID = 0 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Criterion Level", ParamID = 
+                    ParameterIDs.CriterionLevel, IsSession = false, MeterID = 0 },
                 new RosterEntryParam() { Name = "SettingName", FieldType = 
-                    ALLELIN_DataType.TEXT, PrettyName = "Setting Name",
-                    ParamID = ParameterIDs.WpsSettingName , IsSession = false, MeterID = 1 },
+                    ALLELIN_DataType.STRING, PrettyName = "Setting Name",
+                    ParamID = ParameterIDs.DosimeterSettingName , IsSession = false, MeterID = 1 },
                 new RosterEntryMeas() { Name = "Lavg", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Lavg",
-                    MeasID = MeasurementIDs.BSleqL, IsSession = false , MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Lavg",
+                    MeasID = MeasurementIDs.Lavg, IsSession = false , MeterID = 1 },
                 new RosterEntryMeas() { Name = "LEQ", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "LEQ",
-                    MeasID = MeasurementIDs.BSleqL_StopLevel, IsSession = false , MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "LEQ",
+                    MeasID = MeasurementIDs.Leq, IsSession = false , MeterID = 1 },
                 new RosterEntryMeas() { Name = "Dose", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Dose",
-                    MeasID = MeasurementIDs.BSdoseL, IsSession = false , MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Dose",
+                    MeasID = MeasurementIDs.Dose, IsSession = false , MeterID = 1 },
                 new RosterEntryMeas() { Name = "TWA", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "TWA",
-                    MeasID = MeasurementIDs.BSavgL, IsSession = false , MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "TWA",
+                    MeasID = MeasurementIDs.TWA, IsSession = false , MeterID = 1 },
                 new RosterEntryParam() { Name = "CriterionLevel", FieldType = 
-                    ALLELIN_DataType.REAL, PrettyName = "Criterion Level", ParamID = 
-                    ParameterIDs.WpsCriterionLevel, IsSession = false , MeterID = 1 },
+                    ALLELIN_DataType.DOUBLE, PrettyName = "Criterion Level", ParamID = 
+                    ParameterIDs.CriterionLevel, IsSession = false , MeterID = 1 },
             });
         }
 
