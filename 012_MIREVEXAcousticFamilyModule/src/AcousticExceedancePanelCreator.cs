@@ -169,7 +169,7 @@ namespace MIREVEX.AcousticFamilyModule
             Guid id = sel.ID;
 
             // With no response entries, index stays 0 and responseType stays empty; otherwise
-            // index becomes the selected entry's position plus one before it is passed to
+            // index becomes the selected entry's response ID before it is passed to
             // GetExceedanceStorage.
             int index = 0;
             string responseType = string.Empty;
@@ -180,7 +180,7 @@ namespace MIREVEX.AcousticFamilyModule
                 // that entry's name.
                 storage.ManageList(ref index);
                 responseType = entries[index].Name;
-                ++index;
+                index = ((ResponseStorageData)entries[index]).ID;
             }
 
             // Set Exceedance Table values

@@ -156,13 +156,12 @@ namespace MIREVEX.AcousticFamilyModule
 			if (responses.Count > 0)
 			{
 				// ManageList sets selectedIndex to the chosen entry's position in the list; that
-				// position is used to read the name before the increment below.
+				// position is used to read the name and the response ID.
 				storage.ManageList(ref selectedIndex);
 				storedResponseName = responses[selectedIndex].Name;
-				selectedIndex++;
+				selectedIndex = ((ResponseStorageData)responses[selectedIndex]).ID;
 
-				// The query receives the index one higher than the list position, so the first
-				// response is requested as 1.
+				// The query receives the selected entry's response ID.
 				statsList = dal.MakeStatisticsTableByResponse((sel.IsSession) ? true : false, sel.ID, selectedIndex);
 			}
 			else

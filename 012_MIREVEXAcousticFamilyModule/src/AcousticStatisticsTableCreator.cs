@@ -132,9 +132,8 @@ namespace MIREVEX.AcousticFamilyModule
             {
                 psc.ManageList(ref bnCurCount);
                 voTitle = respList[bnCurCount].Name;
-                // The increment comes after the name lookup, so respList uses the zero-based index
-                // while the DAL receives index plus one: respList[0] goes with 1.
-                bnCurCount++;
+                // The DAL receives the selected entry's response ID.
+                bnCurCount = ((ResponseStorageData)respList[bnCurCount]).ID;
 
                 data = myDAL.MakeStatisticsTableByResponse(sel.IsSession, sel.ID, bnCurCount);
             }
@@ -249,7 +248,7 @@ namespace MIREVEX.AcousticFamilyModule
             {
                 psc.ManageList(ref bnCurCount);
                 voTitle = respList[bnCurCount].Name;
-                bnCurCount++;
+                bnCurCount = ((ResponseStorageData)respList[bnCurCount]).ID;
 
                 data = myDAL.MakeStatisticsTableByResponse(sel.IsSession, sel.ID, bnCurCount);
             }
@@ -311,7 +310,7 @@ namespace MIREVEX.AcousticFamilyModule
             {
                 panelInfo.Storage.ManageList(ref bnCurCount);
                 voTitle = respList[bnCurCount].Name;
-                bnCurCount++;
+                bnCurCount = ((ResponseStorageData)respList[bnCurCount]).ID;
 
                 data = (dal as AcousticModuleDAL).MakeStatisticsTableByResponse(sel.IsSession, sel.ID, bnCurCount);
             }
@@ -320,16 +319,15 @@ namespace MIREVEX.AcousticFamilyModule
 
             List<StatisticsStorage> vaFormatted = FormatStatisticsTable(data);
             // Rows always go into the first storage entry, so brs must be a
-            // StatisticsTablePanelReportSection with at least one entry. Afterwards only the entry
-            // whose ID is bnCurCount + 1 stays: with no responses, bnCurCount is 0 and ID 1 is
-            // kept.
+            // StatisticsTablePanelReportSection with at least one entry. Afterwards only that entry
+            // stays.
             StatisticsTablePanelReportSection.ReportEntry setEntry = ((StatisticsTablePanelReportSection)brs).Storage[0];
             foreach (StatisticsStorage entry in vaFormatted)
             {
                 setEntry.StatisticsList.Add(entry.ToString());
             }
 
-            ((StatisticsTablePanelReportSection)brs).Storage.RemoveAll(item => item.ID != bnCurCount + 1);
+            ((StatisticsTablePanelReportSection)brs).Storage.RemoveAll(item => item != setEntry);
         }
 
         /// <summary>
