@@ -23,15 +23,16 @@ namespace MIREVEX.BaseDAL.HistoryManager
 
         public static readonly string[] DalMappingColumns = new string[]
 		{
-			DeviceIDAttributeName,
-			CertificationDateAttributeName,
+			DeviceSerialNumberColumnName,
 			CertificationNumberAttributeName,
+			CertificationDateAttributeName,
 			PerformedByAttributeName
 		};
 
         private static readonly string _xmlFileName = "CertificationHistory.xml";
         private static readonly string _xmlRootPath = "Certification";
         private const string DeviceIDAttributeName = "SerialNumber";
+        private const string DeviceSerialNumberColumnName = "DeviceSerialNumber";
         private const string CertificationDateAttributeName = "CertificationDate";
         private const string CertificationNumberAttributeName = "CertificationNumber";
         private const string PerformedByAttributeName = "PerformedBy";
@@ -207,7 +208,7 @@ namespace MIREVEX.BaseDAL.HistoryManager
         {
             CertificationInfo Entry = (CertificationInfo)MakeNewEntry();
 
-            Entry.DeviceSerialNumber = (string)LoadRowValue(row, DeviceIDAttributeName, String.Empty);
+            Entry.DeviceSerialNumber = (string)LoadRowValue(row, DeviceSerialNumberColumnName, String.Empty);
             Entry.CertificationDate = (DateTime)LoadRowValue(row, CertificationDateAttributeName, DateTime.MinValue);
             Entry.CertificationNumber = (string)LoadRowValue(row, CertificationNumberAttributeName, String.Empty);
             Entry.PerformedBy = (string)LoadRowValue(row, PerformedByAttributeName, String.Empty);
@@ -227,8 +228,8 @@ namespace MIREVEX.BaseDAL.HistoryManager
             object[] RowValues = new object[]
 			{
 				/* From attrDeviceSerialNumber */ Entry.DeviceSerialNumber, 
-				/* From attrCertificationDate */ Entry.CertificationDate, 
 				/* From attrCertificationNumber */ Entry.CertificationNumber, 
+				/* From attrCertificationDate */ Entry.CertificationDate, 
 				/* From attrPerformedBy */ Entry.PerformedBy,
 			};
 
