@@ -15,6 +15,7 @@ using System.Linq;
 using DMS.DataTables;
 
 using MIREVEX.BaseDAL;
+using Enumerations = MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.RosterEntries;
 

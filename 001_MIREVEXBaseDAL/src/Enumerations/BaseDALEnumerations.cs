@@ -274,7 +274,8 @@ namespace MIREVEX.BaseDAL.Enumerations
         AlarmLevelSetting = 278,
         PrintRateSec = 279,
         PrintSetupObject = 280,
-        PIDPPBZeroCalEnabled = 281
+        PIDPPBZeroCalEnabled = 281,
+        PF_SessionNotes = 282
     };
     
     
