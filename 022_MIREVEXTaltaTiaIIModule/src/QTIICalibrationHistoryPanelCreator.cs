@@ -19,7 +19,6 @@ using System.Windows.Controls.Primitives;
 
 #region using directive for required controls and BaseModule
 
-using CalibrationHistoryColumn = MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn;
 using MIREVEX.Config;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseDAL;
@@ -41,10 +40,10 @@ namespace MIREVEX.TaltaTiaIIModule
             {
                 return new CalibrationHistoryColumn[]
                 {
-                    CalibrationHistoryColumn.DateAndTime,
-                    CalibrationHistoryColumn.IsVerification,
+                    CalibrationHistoryColumn.Date,
+                    CalibrationHistoryColumn.Action,
                     CalibrationHistoryColumn.Temperature,
-                    CalibrationHistoryColumn.CalibratorSerial
+                    CalibrationHistoryColumn.CalibratorSerialNumber
                 };
             }
         }
@@ -95,11 +94,11 @@ namespace MIREVEX.TaltaTiaIIModule
                 // follow TableColumnDefinition.
                 string[] strArr = new string[] {
                     entry.CalibrationHistoryID.ToString(),
-                    FormatColumn(CalibrationHistoryColumn.DateAndTime,      entry.CalibrationDate),
-                    FormatColumn(CalibrationHistoryColumn.IsVerification,   entry.IsVerification),
+                    FormatColumn(CalibrationHistoryColumn.Date,      entry.CalibrationDate),
+                    FormatColumn(CalibrationHistoryColumn.Action,   entry.IsVerification),
                     FormatColumn(CalibrationHistoryColumn.Temperature,      entry.Temperature),
-                    FormatColumn(CalibrationHistoryColumn.CalibratorSerial, entry.CalibratorSerialNumber),
-                    FormatColumn(CalibrationHistoryColumn.CalibrationHistoryID, DateTime.MinValue)
+                    FormatColumn(CalibrationHistoryColumn.CalibratorSerialNumber, entry.CalibratorSerialNumber),
+                    FormatColumn(CalibrationHistoryColumn.CertificationDate, DateTime.MinValue)
                 };
                 strData.Add(strArr);
             }

@@ -27,7 +27,7 @@ namespace MIREVEX.TaltaTiaIIModule
         /// <returns>A set of tables to construct according to the data.</returns>
         public List<NDX_DataReader> BuildTables(ParsedData pd, LogNotificationMessageCallback callback)
         {
-            // The file type is always BGNDX, and the device type enum is stored as its integer
+            // The file type is always Recording, and the device type enum is stored as its integer
             // value.
             CreateDataFileInfo cdfi = new CreateDataFileInfo()
             {
@@ -37,7 +37,7 @@ namespace MIREVEX.TaltaTiaIIModule
                 LogManagerList = pd.LogManagerList,
                 OrigFileName = pd.FileName,
                 NewFileNameList = pd.NewFileNameList,
-                FileType = NDXFileType.BGNDX
+                FileType = NDXFileType.Recording
             };
             List<NDX_DataReader> retval = NDX_DataReader.CreateFile(cdfi, callback);
             //Clean up the files left by the log managers.

@@ -81,7 +81,7 @@ namespace MIREVEX.TaltaTiaIIModule
         /// click.
         /// </summary>
         private List<byte> _instrumentData = new List<byte>();
-        public static BaseDAL.Enumerations.DeviceModelTypes _model = BaseDAL.Enumerations.DeviceModelTypes.AlleNiaII;
+        public static BaseDAL.Enumerations.DeviceModelTypes _model = BaseDAL.Enumerations.DeviceModelTypes.AlleNia_II;
 
         public TaltaTiaIIDownloadPanel()
         {

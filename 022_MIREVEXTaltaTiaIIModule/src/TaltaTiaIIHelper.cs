@@ -242,7 +242,7 @@ namespace MIREVEX.TaltaTiaIIModule
             //Build the default storage object.
             QTIIStorage stor = new QTIIStorage();
             // The device type is fixed; nothing read from the report changes it.
-            stor.DeviceType = DeviceModelTypes.QTIIIDevice;
+            stor.DeviceType = DeviceModelTypes.AlleNia_II;
             //Find serial number
             stor.SerialNumber = FindTextField(data, SerialNumberKey, " ", ref pos, "Unknown");
             stor.FirmwareVersion = FindTextField(data, VersionNumberKey, " ", ref pos, "Unknown");
@@ -365,15 +365,9 @@ namespace MIREVEX.TaltaTiaIIModule
             // less than one day either way; for example, downloading at 10:00 with an end time of
             // 16:00 gives -0.25 days.
             double daysDifferential = (endTime - stopDate).TotalDays;
-            // Convert.ToInt32 rounds to the nearest whole number, with halves going to even, and
-            // any fractional remainder then moves the count one step further from zero: -0.25
-            // rounds to 0 and becomes -1, so everything moves back one day.
-            int days = Convert.ToInt32(daysDifferential);
-            if (Math.Abs(daysDifferential - Math.Round(daysDifferential)) > 0)
-            {
-                //A partial day moves the differential one more day away from zero.
-                days = daysDifferential > 0 ? days + 1 : days - 1;
-            }
+            // The session ended at or before the download: an end time later in the day than the
+            // download (-0.25) was the day before, so everything moves back one day.
+            int days = (int)Math.Floor(daysDifferential);
             //Ok the differential is all positive addition, we this is just a matter of adding stuff as you would expect.
             stor.StopDate = stor.StopDate.AddDays(days);
             stor.StartDate = stor.StartDate.AddDays(days);
@@ -455,7 +449,7 @@ namespace MIREVEX.TaltaTiaIIModule
                     posTime = rec.EventTime;
                     // Keeps the record's own date, hour and minute, replaces the seconds with the
                     // running slot, then adds the days already rolled over by earlier records.
-                    posTime = new DateTime(posTime.Year, posTime.Month, posTime.Day, posTime.Hour, posTime.Minute, Convert.ToInt32(seconds));
+                    posTime = new DateTime(posTime.Year, posTime.Month, posTime.Day, posTime.Hour, posTime.Minute, Math.Max(0, Math.Min(59, Convert.ToInt32(seconds))));
                     posTime = posTime.AddDays(moveDays);
                     //See if we either lost time (forecast next day) or have to roll over to the next day for this one.
                     double diff = (posTime - utime).TotalSeconds;

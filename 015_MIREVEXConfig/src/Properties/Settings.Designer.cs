@@ -528,6 +528,30 @@ namespace MIREVEX.Config.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string TaltaTiaDefaultTemplate {
+            get {
+                return ((string)(this["TaltaTiaDefaultTemplate"]));
+            }
+            set {
+                this["TaltaTiaDefaultTemplate"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string TaltaTiaIIDefaultTemplate {
+            get {
+                return ((string)(this["TaltaTiaIIDefaultTemplate"]));
+            }
+            set {
+                this["TaltaTiaIIDefaultTemplate"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(@"MM/dd/yyyy")]
         public string LogChartDateFormat {
             get {
