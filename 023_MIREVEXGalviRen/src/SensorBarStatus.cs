@@ -5,7 +5,6 @@
 using System;
 using System.Windows.Markup;
 
-using ALLELIN.LibraryExtension;
 
 namespace MIREVEX.GalviRen
 {

@@ -18,7 +18,7 @@ using System.Resources;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
-using MIREVEX.HeatStressFamilyModule.HeatStressHelper;
+using MIREVEX.HeatStressFamilyModule;
 using MIREVEX.CommonClasses.DynamicListView;
 
 using MIREVEX.ReportDefinition;
@@ -269,7 +269,7 @@ namespace MIREVEX.GalviRen
                 workingPanel.AddColumn(new TableColumnDefinition(MIREVEXLocalizer.TranslateString(c.Name), 60, columnBind));
             }
 
-            workingPanel.BindData(stayTimeList);
+            workingPanel.BindData(stayTimeList.Rows);
             return true;
         }
 
@@ -477,7 +477,7 @@ namespace MIREVEX.GalviRen
                 if (!String.IsNullOrEmpty(attr.Value))
                 {
                     StayTimeDataStorage.StayCalculation eTempValue;
-                    eTempValue = StayTimeDataStorage.StayCalculation.NAVY;
+                    eTempValue = StayTimeDataStorage.StayCalculation.Navy;
                     try
                     {
                         // Enum.Parse throws on a name the enum does not define, and the empty
@@ -500,7 +500,7 @@ namespace MIREVEX.GalviRen
                 if (!String.IsNullOrEmpty(attr.Value))
                 {
                     MeasurementIDs eTempValue;
-                    eTempValue = MeasurementIDs.STAYTIME_CORE_TEMP;
+                    eTempValue = MeasurementIDs.WBGTIn;
                     try
                     {
                         // Same fallback for the measurement: an unknown name keeps
@@ -587,7 +587,7 @@ namespace MIREVEX.GalviRen
             workingPanel.Storage = stds;
 
             //refresh the panel
-            RefreshPanel(panelInfo, RefreshPanelMode.NewData);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 
             return true;
         }
@@ -663,19 +663,19 @@ namespace MIREVEX.GalviRen
                     dataTable.AddColumn("");
                     dataTable.AddColumn("");
                     break;
-                case StayTimeDataStorage.StayCalculation.ERPI:
+                case StayTimeDataStorage.StayCalculation.EPRI:
                     dataTable.AddColumn("");
                     dataTable.AddColumn("");
                     dataTable.AddColumn("");
                     break;
-                case StayTimeDataStorage.StayCalculation.MARINE:
+                case StayTimeDataStorage.StayCalculation.MarineFlag:
                     dataTable.AddColumn("");
                     dataTable.AddColumn("");
                     dataTable.AddColumn("");
                     dataTable.AddColumn("");
                     dataTable.AddColumn("");
                     break;
-                case StayTimeDataStorage.StayCalculation.NAVY:
+                case StayTimeDataStorage.StayCalculation.Navy:
                     break;
             }
 
@@ -694,7 +694,7 @@ namespace MIREVEX.GalviRen
             // the clothing type name because EPRI adds the factor of the chosen type instead of
             // ClothingFactor. The bar is written one-based and the worker condition as its stored
             // number.
-            staticMatrix.Rows.Add(new List<object>{(stds.SelectedSensorBar + 1).ToString(), stds.Calculation.ToString(), stds.SelectedMeasurement.ToString(), (stds.Calculation != StayTimeDataStorage.StayCalculation.ERPI) ? stds.ClothingFactor.ToString() : StayTimeCalculatorPanelCreator.ClothingTypes[stds.SelectedClothingType], stds.SelectedWorkerCondition.ToString(), "", "", ""});
+            staticMatrix.Rows.Add(new List<object>{(stds.SelectedSensorBar + 1).ToString(), stds.Calculation.ToString(), stds.SelectedMeasurement.ToString(), (stds.Calculation != StayTimeDataStorage.StayCalculation.EPRI) ? stds.ClothingFactor.ToString() : StayTimeCalculatorPanelCreator.ClothingTypes[stds.SelectedClothingType], stds.SelectedWorkerCondition.ToString(), "", "", ""});
             // Blank row that separates the settings from the results.
             staticMatrix.Rows.Add(new List<object>{"", "", "", "", "", "", "", ""});
 
@@ -733,13 +733,13 @@ namespace MIREVEX.GalviRen
             int iSensorBar = stds.SelectedSensorBar;
             DataMatrix dMatrix = new DataMatrix();
             dMatrix.AddColumn(StayTimeCalculatorPanelCreator.TimetampColumnName);
-            dMatrix.AddColumn("#" + (iSensorBar + 1).ToString() + " " + dal.GetMeasurementText(sel.IsSession, sel.ID, stds.SelectedMeasurement, FilterIDs.NONE));
+            dMatrix.AddColumn("#" + (iSensorBar + 1).ToString() + " " + dal.GetMeasurementText(sel.IsSession, sel.ID, stds.SelectedMeasurement, FilterIDs.NotSpecified));
             //ISO shares the ACGIH calculation
             switch (stds.Calculation)
             {
                 // A Calculation value that matches no case leaves only the two base columns and no
                 // rows.
-                case StayTimeDataStorage.StayCalculation.NAVY:
+                case StayTimeDataStorage.StayCalculation.Navy:
                     UpdateNavyCalculation(dal, sel, dMatrix, stds);
                     break;
 
@@ -748,11 +748,11 @@ namespace MIREVEX.GalviRen
                     UpdateACGIH_ISOCalculation(dal, sel, dMatrix, stds);
                     break;
 
-                case StayTimeDataStorage.StayCalculation.MARINE:
+                case StayTimeDataStorage.StayCalculation.MarineFlag:
                     UpdateMarineFlagCalculation(dal, sel, dMatrix, stds);
                     break;
 
-                case StayTimeDataStorage.StayCalculation.ERPI:
+                case StayTimeDataStorage.StayCalculation.EPRI:
                     UpdateERPICalculation(dal, sel, dMatrix, stds);
                     break;
             }
@@ -972,7 +972,7 @@ namespace MIREVEX.GalviRen
             // The panel's Tag must hold its PanelInformation for this cast to work; RefreshPanel
             // then recalculates from the panel's current storage.
             PanelInformation panelInfo = (PanelInformation)panel.Tag;
-            RefreshPanel(panelInfo, RefreshPanelMode.NewData);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
         }
 
         //--------------------------------------------------------------------------------
@@ -1190,13 +1190,6 @@ namespace MIREVEX.GalviRen
                     {
                         tableEntry = oWhichData[_iWrkLvl][entryCount];
                         double temperature = Convert.ToDouble(((Array)tableEntry).GetValue(0));
-                        //If they want values in Fareneheit, we convert them, but they want Centrigrade none have to be changed.
-                        if (ConfigHelper.CentigradeUnitsSelected == false)
-                        {
-                            // When Fahrenheit units are selected, each threshold is converted
-                            // before the comparison, while _dWBGT is compared as it was given.
-                            temperature = HeatStressHelper.CentigradeToFarenheit(temperature);
-                        }
                         // The comparison is inclusive: a temperature that equals a threshold, e.g.
                         // 30.0 at level 1, gets that threshold's text.
                         if (_dWBGT <= temperature)

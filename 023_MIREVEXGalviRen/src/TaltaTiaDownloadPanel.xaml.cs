@@ -36,7 +36,7 @@ namespace MIREVEX.GalviRen
         /// Public and static, so the model read by the last download is shared by all panel
         /// instances and open to any caller.
         /// </summary>
-        public static DeviceModelTypes _model = DeviceModelTypes.UNKNOWN;
+        public static DeviceModelTypes _model = DeviceModelTypes.Unknown;
 
         private delegate void SetProgressDelegate(int currentVal);
         private System.Windows.Threading.DispatcherTimer TIMER_Download;
@@ -101,7 +101,7 @@ namespace MIREVEX.GalviRen
             // Setup COM Port takes effect on the next download.
             _Comm.PortName = MIREVEX.Config.Properties.Settings.Default.TaltaTiaCommPort;
             _Comm.BaudRate = 9600;
-            TimeSpan pause = new TimeSpan(4000);
+            TimeSpan pause = TimeSpan.FromMilliseconds(4000);
             TIMER_Download = new System.Windows.Threading.DispatcherTimer();
             TIMER_Download.Interval = pause;
             TIMER_Download.Tick += new EventHandler(TIMER_Download_Tick);
@@ -110,22 +110,21 @@ namespace MIREVEX.GalviRen
 
         public static DeviceModelTypes GetQTDeviceTypeFromModel(string model)
         {
-            DeviceModelTypes type = DeviceModelTypes.UNKNOWN;
-            // Matching is exact and case-sensitive, and any other text gives UNKNOWN. Note that
-            // "48N" maps to AlleNia36_2.
+            DeviceModelTypes type = DeviceModelTypes.Unknown;
+            // Matching is exact and case-sensitive, and any other text gives Unknown.
             switch (model)
             {
                 case "36":
-                    type = DeviceModelTypes.AlleNia36;
+                    type = DeviceModelTypes.AlleNia_36;
                     break;
                 case "44":
-                    type = DeviceModelTypes.AlleNia44;
+                    type = DeviceModelTypes.AlleNia_44;
                     break;
                 case "46":
-                    type = DeviceModelTypes.AlleNia46;
+                    type = DeviceModelTypes.AlleNia_46;
                     break;
                 case "48N":
-                    type = DeviceModelTypes.AlleNia36_2;
+                    type = DeviceModelTypes.AlleNia_48N;
                     break;
             }
             return type;
@@ -181,7 +180,7 @@ namespace MIREVEX.GalviRen
                         _Comm.GetModelNumber();
                         break;
                     case State.Model:
-                        // An unrecognised model does not stop the download. UNKNOWN is recorded
+                        // An unrecognised model does not stop the download. Unknown is recorded
                         // and the chain continues.
                         _model = GetQTDeviceTypeFromModel(receive.ToString());
                         this.SetState(State.MemorySize);

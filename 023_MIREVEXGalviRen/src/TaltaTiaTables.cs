@@ -3,11 +3,9 @@
  * only sets the set's name, namespace and constraint enforcement between BeginInit and EndInit.
  */
 using MIREVEX.BaseDAL;
-using MIREVEX.ErrorMessageHandling;
 using System.Data.SqlClient;
 using MIREVEX.HeatStressFamilyModule;
 using MIREVEX.BaseModule;
-using DMSDataTables;
 
 namespace MIREVEX.GalviRen
 {

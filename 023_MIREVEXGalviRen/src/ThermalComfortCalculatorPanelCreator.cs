@@ -71,8 +71,8 @@ namespace MIREVEX.GalviRen
         private static readonly MeasurementIDs[] ThermalMeasurements = new MeasurementIDs[]
         {
             MeasurementIDs.DryBulb,
-            MeasurementIDs.DewPoint,
-            MeasurementIDs.RelativeHumidity,
+            MeasurementIDs.LoggedDataDewPoint,
+            MeasurementIDs.Humidity,
             MeasurementIDs.WindSpeed
         };
 
@@ -160,7 +160,7 @@ namespace MIREVEX.GalviRen
             panelInfo.Storage = psc;
 
             // A full refresh loads the log data and fills the table straight away.
-            RefreshPanel(panelInfo, RefreshPanelMode.FullRefresh);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceReload);
         }
 
         public override void CleanupPanel(PanelInformation panelInfo)
@@ -207,7 +207,7 @@ namespace MIREVEX.GalviRen
                 panel.AddColumn(new TableColumnDefinition(MIREVEXLocalizer.TranslateString(column.Name), 60, binding));
             }
             
-            panel.BindData(resultSet);
+            panel.BindData(resultSet.Rows);
 
             return true;
         }
@@ -360,7 +360,7 @@ namespace MIREVEX.GalviRen
             // The refresh after replacing the storage shows results for the restored settings.
             panel.Storage = tcds;
 
-            RefreshPanel(panelInfo, RefreshPanelMode.FullRefresh);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceReload);
 
             return true;
         }
@@ -512,7 +512,7 @@ namespace MIREVEX.GalviRen
                 result.AddColumn("#" + (
                     selectedSensorBar + 1).ToString() + " " + 
                     dal.GetMeasurementText(
-                    sel.IsSession, sel.ID, measurement, FilterIDs.Unfiltered));
+                    sel.IsSession, sel.ID, measurement, FilterIDs.NotSpecified));
 
                 // Rows are added only when this log is longer than any before it, so logs of
                 // different lengths share rows by position.
@@ -535,7 +535,7 @@ namespace MIREVEX.GalviRen
                     // are not selected, and ApplyPredictiveCalculations converts them back for the
                     // equations.
                     if ((measurement == MeasurementIDs.DryBulb) ||
-                        (measurement == MeasurementIDs.DewPoint))
+                        (measurement == MeasurementIDs.LoggedDataDewPoint))
                     {
                         if (!Config.ConfigHelper.CentigradeUnitsSelected)
                         {
@@ -585,9 +585,9 @@ namespace MIREVEX.GalviRen
             int indexDryBulb = Array.IndexOf<MeasurementIDs>(
                 ThermalMeasurements, MeasurementIDs.DryBulb) + 1;
             int indexDewPoint = Array.IndexOf<MeasurementIDs>(
-                ThermalMeasurements, MeasurementIDs.DewPoint) + 1;
+                ThermalMeasurements, MeasurementIDs.LoggedDataDewPoint) + 1;
             int indexRelativeHumidity = Array.IndexOf<MeasurementIDs>(
-                ThermalMeasurements, MeasurementIDs.RelativeHumidity) + 1;
+                ThermalMeasurements, MeasurementIDs.Humidity) + 1;
             int indexWindSpeed = Array.IndexOf<MeasurementIDs>(
                 ThermalMeasurements, MeasurementIDs.WindSpeed) + 1;
 
@@ -816,7 +816,7 @@ namespace MIREVEX.GalviRen
             PanelInformation panelInfo = (PanelInformation)panel.Tag;
 
             panel.Storage = new ThermalComfortDataStorage();
-            RefreshPanel(panelInfo, RefreshPanelMode.FullRefresh);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceReload);
         }
 
         /// <summary>
@@ -825,7 +825,7 @@ namespace MIREVEX.GalviRen
         private void panel_OnCalculatePressed(ThermalComfortCalculatorPanel panel)
         {
             PanelInformation panelInfo = (PanelInformation)panel.Tag;
-            RefreshPanel(panelInfo, RefreshPanelMode.FullRefresh);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceReload);
         }
         #endregion Private
     }

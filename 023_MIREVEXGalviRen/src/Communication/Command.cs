@@ -11,7 +11,6 @@ using System.Linq;
 
 using System.IO.Ports;
 using System.Text.RegularExpressions;
-using MIREVEX.Communication;
 using MIREVEX.Localizer;
 
 namespace MIREVEX.GalviRen.Communication

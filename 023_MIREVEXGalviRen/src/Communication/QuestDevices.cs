@@ -7,8 +7,6 @@
 using System;
 using System.Windows.Markup;
 using ALLELIN.LibraryExtension;
-using ALLELIN.Utility;
-using ALLELIN.AtlasInterface.ObjectModel;
 
 namespace MIREVEX.GalviRen.Communication
 {
