@@ -285,7 +285,7 @@ namespace MIREVEX.TaltaTiaIIModule
                         }
                         // Each nonblank line yields one CalibrationStorage, with the value first
                         // and an optional time second.
-                        CalibrationStorage cs = LoadCalibration(line);
+                        CalibrationStorage cs = LoadCalibration(line, endTime);
                         if (cs != null)
                         {
                             stor.Calibrations.Add(cs);
@@ -386,8 +386,9 @@ namespace MIREVEX.TaltaTiaIIModule
         /// Load a calibration.
         /// </summary>
         /// <param name="calInfo">The calibration line.</param>
+        /// <param name="baseTime">The date the calibration times are placed on.</param>
         /// <returns>A fine calibration record object.  Never null.</returns>
-        private static CalibrationStorage LoadCalibration(string calInfo)
+        private static CalibrationStorage LoadCalibration(string calInfo, DateTime baseTime)
         {
             // Starts from the invalid temperature and DateTime.MinValue, so a line with no time
             // token keeps MinValue as its calibration time.
@@ -399,9 +400,9 @@ namespace MIREVEX.TaltaTiaIIModule
             cal.CalValue = ConvertToDoubleTemperature(toks[0], TempType.Centigrade, ConversionMode);
             if (toks.Length > 1)
             {
-                // Convert.ToDateTime parses a time-only token such as 10:22 onto the current date;
+                // A time such as 10:22 is placed on the date of the end time, as the samples are;
                 // RecalculateDates later shifts it by the same whole days as the samples.
-                cal.CalTime = Convert.ToDateTime(toks[1]);
+                cal.CalTime = ConvertTimeToDateTime(baseTime, toks[1]);
             }
             return cal;
         }
