@@ -1,7 +1,7 @@
 /*
  * Shared helpers of the heat-stress family. The instruments store temperatures, humidity and wind
  * speed as whole numbers scaled by a power of ten (FindMeasurementInfo gives the exponent and the
- * digits shown), and the times of the maxima and minima as seconds since 1 January 1970 (UTC).
+ * digits shown), and the times of the maxima and minima as Conversion.ConvertToUTC gives them.
  * Temperatures are kept in degrees Centigrade and shown in Farenheit when the settings ask for it.
  * GetLogData reads one logged measurement of a sensor bar as time-stamped values in the stored units.
  */
@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
+using MIREVEX.CommonClasses;
 using MIREVEX.Config;
 
 namespace MIREVEX.HeatStressFamilyModule
@@ -29,13 +30,11 @@ namespace MIREVEX.HeatStressFamilyModule
 
         #endregion
 
-        private static readonly DateTime UtcBase = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
         #region Units
 
         public static double CentigradeToFarenheit(double centigrade)
         {
-            return centigrade * 9.0 / 5.0 + 32.0;
+            return Conversion.CentigradeToFarenheit(centigrade);
         }
 
         /// <summary>
@@ -130,7 +129,7 @@ namespace MIREVEX.HeatStressFamilyModule
             }
             if (IsTimeMeasurement(measID))
             {
-                DateTime time = UtcBase.AddSeconds(Convert.ToDouble(rawValue)).ToLocalTime();
+                DateTime time = Conversion.ConvertFromUTC(Convert.ToInt32(rawValue));
                 dataValue = time;
                 return time.ToString();
             }

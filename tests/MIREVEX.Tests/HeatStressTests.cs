@@ -8,6 +8,7 @@ using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.Interfaces;
 using MIREVEX.BaseModule.RosterEntries;
+using MIREVEX.CommonClasses;
 using MIREVEX.Config.Properties;
 using MIREVEX.GalviRen;
 using MIREVEX.HeatStressFamilyModule;
@@ -101,7 +102,6 @@ namespace MIREVEX.Tests
         #region Session files, as the conversions build them
 
         private const int EarLogMeasurementID = 1;
-        private static readonly DateTime UtcBase = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         /// <summary>
         /// Adds the device, the session and its one study of a heat-stress session to the tables.
@@ -180,7 +180,7 @@ namespace MIREVEX.Tests
             tables.tblSessionHeatParameters.AddtblSessionHeatParametersRow(sessionID, (int)ParameterIDs.PrintRateSec, 0, (int)stor.PrintRateSec);
 
             DataRecord max = stor.Records.OrderByDescending(r => r.EarTemp).First();
-            int maxTime = (int)(max.EventTime.ToUniversalTime() - UtcBase).TotalSeconds;
+            int maxTime = Conversion.ConvertToUTC(max.EventTime);
             tables.tblSessionHeatSummary.AddtblSessionHeatSummaryRow(sessionID, 0, (int)MeasurementIDs.EarTempMax, (int)Math.Round(max.EarTemp * 100));
             tables.tblSessionHeatSummary.AddtblSessionHeatSummaryRow(sessionID, 0, (int)MeasurementIDs.EarTempMaxTime, maxTime);
             tables.tblStudyHeatSummary.AddtblStudyHeatSummaryRow(studyID, 0, (int)MeasurementIDs.EarTempMax, (int)Math.Round(max.EarTemp * 100));
