@@ -15,6 +15,7 @@ using System.Linq;
 using DMS.DataTables;
 
 using MIREVEX.BaseDAL;
+using Enumerations = MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.RosterEntries;
 
@@ -257,7 +258,7 @@ namespace MIREVEX.HeatStressFamilyModule
         }
 
         /// <summary>
-        /// Lists every parameter row of the session except PF_SessionNotes, keeping each meter's
+        /// Lists every parameter row of the session except UserDefinedField22, keeping each meter's
         /// row as a separate entry.
         /// </summary>
         public List<ParameterInfo> GetSessionParameters(Guid ID)
@@ -265,7 +266,7 @@ namespace MIREVEX.HeatStressFamilyModule
             HeatStressTables hsTables = (HeatStressTables)_tables;
 
             return hsTables.tblSessionHeatParameters.Where(parm => parm.QS_SessionID == ID &&
-                                                                   parm.ParameterID != (int)Enumerations.ParameterIDs.PF_SessionNotes)
+                                                                   parm.ParameterID != (int)Enumerations.ParameterIDs.UserDefinedField22)
                                                    .Select(parm => new ParameterInfo()
                                                    {
                                                        ID =  (Enumerations.ParameterIDs)parm.ParameterID,

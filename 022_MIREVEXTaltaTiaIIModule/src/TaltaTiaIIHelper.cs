@@ -242,7 +242,7 @@ namespace MIREVEX.TaltaTiaIIModule
             //Build the default storage object.
             QTIIStorage stor = new QTIIStorage();
             // The device type is fixed; nothing read from the report changes it.
-            stor.DeviceType = DeviceModelTypes.QTIIIDevice;
+            stor.DeviceType = DeviceModelTypes.AlleNia_II;
             //Find serial number
             stor.SerialNumber = FindTextField(data, SerialNumberKey, " ", ref pos, "Unknown");
             stor.FirmwareVersion = FindTextField(data, VersionNumberKey, " ", ref pos, "Unknown");
@@ -285,7 +285,7 @@ namespace MIREVEX.TaltaTiaIIModule
                         }
                         // Each nonblank line yields one CalibrationStorage, with the value first
                         // and an optional time second.
-                        CalibrationStorage cs = LoadCalibration(line);
+                        CalibrationStorage cs = LoadCalibration(line, endTime);
                         if (cs != null)
                         {
                             stor.Calibrations.Add(cs);
@@ -365,15 +365,9 @@ namespace MIREVEX.TaltaTiaIIModule
             // less than one day either way; for example, downloading at 10:00 with an end time of
             // 16:00 gives -0.25 days.
             double daysDifferential = (endTime - stopDate).TotalDays;
-            // Convert.ToInt32 rounds to the nearest whole number, with halves going to even, and
-            // any fractional remainder then moves the count one step further from zero: -0.25
-            // rounds to 0 and becomes -1, so everything moves back one day.
-            int days = Convert.ToInt32(daysDifferential);
-            if (Math.Abs(daysDifferential - Math.Round(daysDifferential)) > 0)
-            {
-                //A partial day moves the differential one more day away from zero.
-                days = daysDifferential > 0 ? days + 1 : days - 1;
-            }
+            // The session ended at or before the download: an end time later in the day than the
+            // download (-0.25) was the day before, so everything moves back one day.
+            int days = (int)Math.Floor(daysDifferential);
             //Ok the differential is all positive addition, we this is just a matter of adding stuff as you would expect.
             stor.StopDate = stor.StopDate.AddDays(days);
             stor.StartDate = stor.StartDate.AddDays(days);
@@ -392,8 +386,9 @@ namespace MIREVEX.TaltaTiaIIModule
         /// Load a calibration.
         /// </summary>
         /// <param name="calInfo">The calibration line.</param>
+        /// <param name="baseTime">The date the calibration times are placed on.</param>
         /// <returns>A fine calibration record object.  Never null.</returns>
-        private static CalibrationStorage LoadCalibration(string calInfo)
+        private static CalibrationStorage LoadCalibration(string calInfo, DateTime baseTime)
         {
             // Starts from the invalid temperature and DateTime.MinValue, so a line with no time
             // token keeps MinValue as its calibration time.
@@ -405,9 +400,9 @@ namespace MIREVEX.TaltaTiaIIModule
             cal.CalValue = ConvertToDoubleTemperature(toks[0], TempType.Centigrade, ConversionMode);
             if (toks.Length > 1)
             {
-                // Convert.ToDateTime parses a time-only token such as 10:22 onto the current date;
+                // A time such as 10:22 is placed on the date of the end time, as the samples are;
                 // RecalculateDates later shifts it by the same whole days as the samples.
-                cal.CalTime = Convert.ToDateTime(toks[1]);
+                cal.CalTime = ConvertTimeToDateTime(baseTime, toks[1]);
             }
             return cal;
         }
@@ -455,7 +450,7 @@ namespace MIREVEX.TaltaTiaIIModule
                     posTime = rec.EventTime;
                     // Keeps the record's own date, hour and minute, replaces the seconds with the
                     // running slot, then adds the days already rolled over by earlier records.
-                    posTime = new DateTime(posTime.Year, posTime.Month, posTime.Day, posTime.Hour, posTime.Minute, Convert.ToInt32(seconds));
+                    posTime = new DateTime(posTime.Year, posTime.Month, posTime.Day, posTime.Hour, posTime.Minute, Math.Max(0, Math.Min(59, Convert.ToInt32(seconds))));
                     posTime = posTime.AddDays(moveDays);
                     //See if we either lost time (forecast next day) or have to roll over to the next day for this one.
                     double diff = (posTime - utime).TotalSeconds;
