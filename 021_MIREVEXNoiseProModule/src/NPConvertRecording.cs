@@ -11,7 +11,6 @@ using MIREVEX.BaseDAL;  // NDX Builder
 
 using MIREVEX.BaseModule;
 using INTERFACE = MIREVEX.BaseModule.Interfaces;
-using DataList = System.Collections.Generic.List<MIREVEX.BaseDAL.DataSet>;
 
 namespace MIREVEX.NoiseProModule
 {
@@ -29,7 +28,7 @@ namespace MIREVEX.NoiseProModule
          createInfo.LogManagerList = pd.LogManagerList;
          createInfo.OrigFileName = pd.FileName;
          createInfo.NewFileNameList = pd.NewFileNameList;
-         createInfo.FileType = NDXFileType.DataFile;
+         createInfo.FileType = NDXFileType.Recording;
 
          // Build the files now.
          List<NDX_DataReader> readerList =

@@ -12,8 +12,8 @@ namespace MIREVEX.NoiseProModule
 
     using Localizer;
 
-    using NoiseProModule.Communication;
-    using NoiseProModule.MyInstruments.Forms.Data;
+    using MIREVEX.NoiseProModule.Communication;
+    using MIREVEX.NoiseProModule.MyInstruments.Forms.Data;
 
     using BaseDAL.Enumerations;
 
@@ -83,7 +83,7 @@ namespace MIREVEX.NoiseProModule
 
             if (OpenNoiseProCommPort()) SelectCOMPort.ComPort = _noisePro.PortName;
 
-            _currentModel = DeviceModelTypes.NOISEPRO_DLX_1;
+            _currentModel = DeviceModelTypes.NoisePro_DLX_1;
         }
         
 
@@ -176,7 +176,7 @@ namespace MIREVEX.NoiseProModule
 
                         Setup newSetup = msg.SetupStruct;
 
-                        byte deviceId = msg.GetDeviceId();
+                        int deviceId = msg.GetDeviceId();
 
                         PrepareFromConfiguration(ref newSetup);
 
@@ -203,7 +203,7 @@ namespace MIREVEX.NoiseProModule
         {
             try
             {
-                if ((msg.Id == (int)NoiseProMessageType.WhoIs) && (msg.ResponseMessage != null))
+                if ((msg.Id == (int)NoiseProMessageType.Null) && (msg.ResponseMessage != null))
                 {
                     ClearErrorMessage();
                     PROGRESSBAR_IO.Value = 0;
@@ -218,37 +218,37 @@ namespace MIREVEX.NoiseProModule
                     {
                         if (msg.ResponseMessage.StartsWith("NP"))
                         {
-                            _currentModel = DeviceModelTypes.NOISEPRO;
+                            _currentModel = DeviceModelTypes.NoisePro;
                             _mediator.SendMessage(new ModelSelectedCommand("NoisePro"));
                         }
                         else if (msg.ResponseMessage.StartsWith("NL"))
                         {
-                            _currentModel = DeviceModelTypes.NOISEPRO_DL;
+                            _currentModel = DeviceModelTypes.NoisePro_DL;
                             _mediator.SendMessage(new ModelSelectedCommand("NoisePro DL"));
                         }
                         else if (msg.ResponseMessage.StartsWith("NX"))
                         {
-                            _currentModel = DeviceModelTypes.NOISEPRO_DLX;
+                            _currentModel = DeviceModelTypes.NoisePro_DLX;
                             _mediator.SendMessage(new ModelSelectedCommand("NoisePro DLX"));
                         }
                         else if (msg.ResponseMessage.StartsWith("NN"))
                         {
-                            _currentModel = DeviceModelTypes.NOISEPRO_DLX_1;
+                            _currentModel = DeviceModelTypes.NoisePro_DLX_1;
                             _mediator.SendMessage(new ModelSelectedCommand("NoisePro DLX-1"));
                         }
                     }
                     else // Send ...
                     {
-                        DeviceModelTypes modelType = DeviceModelTypes.NOISEPRO_DLX_1;
+                        DeviceModelTypes modelType = DeviceModelTypes.NoisePro_DLX_1;
                     
                         if (msg.ResponseMessage.StartsWith("NP"))
-                            modelType = DeviceModelTypes.NOISEPRO;
+                            modelType = DeviceModelTypes.NoisePro;
                         else if (msg.ResponseMessage.StartsWith("NL"))
-                            modelType = DeviceModelTypes.NOISEPRO_DL;
+                            modelType = DeviceModelTypes.NoisePro_DL;
                         else if (msg.ResponseMessage.StartsWith("NX"))
-                            modelType = DeviceModelTypes.NOISEPRO_DLX;
+                            modelType = DeviceModelTypes.NoisePro_DLX;
                         else if (msg.ResponseMessage.StartsWith("NN"))
-                            modelType = DeviceModelTypes.NOISEPRO_DLX_1;
+                            modelType = DeviceModelTypes.NoisePro_DLX_1;
 
                         if (modelType != _currentModel)
                         {
@@ -257,17 +257,17 @@ namespace MIREVEX.NoiseProModule
                             string modelDescriptor = "NoisePro DLX-1";
                             switch (_currentModel)
                             {
-                                case DeviceModelTypes.NOISEPRO:
+                                case DeviceModelTypes.NoisePro:
                                     modelDescriptor = "NoisePro";
                                     // Send Setup failed! The connected instrument is not a base model NoisePro.
                                     DisplayErrorMessage(MIREVEXLocalizer.TranslateString("Send setup failed! The connected instrument is not a base model NoisePro."));
                                     break;
-                                case DeviceModelTypes.NOISEPRO_DL:
+                                case DeviceModelTypes.NoisePro_DL:
                                     modelDescriptor = "NoisePro DL";
                                     // Send Setup failed! The connected instrument is not a NoisePro DL.
                                     DisplayErrorMessage(string.Format(MIREVEXLocalizer.TranslateString("Send setup failed! The connected instrument is not a {0}."), modelDescriptor));
                                     break;
-                                case DeviceModelTypes.NOISEPRO_DLX:
+                                case DeviceModelTypes.NoisePro_DLX:
                                     modelDescriptor = "NoisePro DLX";
                                     // Send Setup failed! The connected instrument is not a NoisePro DLX.
                                     DisplayErrorMessage(string.Format(MIREVEXLocalizer.TranslateString("Send setup failed! The connected instrument is not a {0}."), modelDescriptor));
@@ -287,7 +287,7 @@ namespace MIREVEX.NoiseProModule
                         _noisePro.RequestWakeUp(msg.ResponseMessage);
                         
                         if (_ioMode == NoiseProIOMode.SendSetup && 
-                            (_currentModel == DeviceModelTypes.NOISEPRO || _currentModel == DeviceModelTypes.NOISEPRO_DL))
+                            (_currentModel == DeviceModelTypes.NoisePro || _currentModel == DeviceModelTypes.NoisePro_DL))
                             _noisePro.ClearUnit(msg.ResponseMessage);
                         else
                             _noisePro.GetSetupInfo();
@@ -360,7 +360,7 @@ namespace MIREVEX.NoiseProModule
         {
             TransmitSetupReader msg = new TransmitSetupReader(_noisePro.GetRawData);
 
-            byte deviceId = msg.GetDeviceId();
+            int deviceId = msg.GetDeviceId();
 
             NoiseProSetupData userOne = Configuration.GetSetupData(DosimeterSetting.User_1);
             GetUserSettings(userOne, msg.SetupStruct.CustomSetupName1.ToString(), msg.SetupStruct.CustomSetup1);
@@ -381,7 +381,7 @@ namespace MIREVEX.NoiseProModule
 
             Configuration.LogDataSettings.ProjectedTimeHours = (int)(msg.SetupStruct.instSetupEx.projTimeForDoseLEP.LittleEndian / 3600);
 
-            if ((this._currentModel == DeviceModelTypes.NOISEPRO_DLX) || (this._currentModel == DeviceModelTypes.NOISEPRO_DLX_1 ))
+            if ((this._currentModel == DeviceModelTypes.NoisePro_DLX) || (this._currentModel == DeviceModelTypes.NoisePro_DLX_1 ))
                 Configuration.LogDataSettings.LoggingIntervalSeconds = (int)msg.SetupStruct.instSetupEx.loggingInterval.LittleEndian;                 
 
             Configuration.LogDataSettings.LogDosimeter1Lavg = msg.SetupStruct.instSetupEx.LogDosimeter1Lavg;

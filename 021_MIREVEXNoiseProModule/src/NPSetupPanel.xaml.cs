@@ -191,7 +191,7 @@ namespace MIREVEX.NoiseProModule
             // members.
             InitializeSettingsOptions();
 
-            _selectedNoiseProModel = DeviceModelTypes.NoiseProSE;
+            _selectedNoiseProModel = DeviceModelTypes.NoisePro;
 
             InitializeSettingsColumn();
 
@@ -290,22 +290,22 @@ namespace MIREVEX.NoiseProModule
 		private void PersistValuesFromControls(NoiseProConfiguration cfg)
 		{
 			// Any other value of _selectedNoiseProModel leaves cfg.NoiseProModelType as it was.
-			if (_selectedNoiseProModel == DeviceModelTypes.NoiseProSE)
+			if (_selectedNoiseProModel == DeviceModelTypes.NoisePro)
 			{
 				cfg.NoiseProModelType = NoiseProModelType.NoiseProSE;
 			}
 
-			if (_selectedNoiseProModel == DeviceModelTypes.NoiseProDL)
+			if (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DL)
 			{
 				cfg.NoiseProModelType = NoiseProModelType.NoiseProDL;
 			}
 
-			if (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX)
+			if (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX)
 			{
 				cfg.NoiseProModelType = NoiseProModelType.NoiseProDLX;
 			}
 
-			if (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1)
+			if (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1)
 			{
 				cfg.NoiseProModelType = NoiseProModelType.NoiseProDLX_1;
 			}
@@ -436,7 +436,7 @@ namespace MIREVEX.NoiseProModule
 			COMBOBOX_DosimeterEdit2.SelectedValue = Convert.ToInt32(cfg.Dosimeter2Setting);
 			// Non-DLX models force columns 3 and 4 to index 0 and lock them, so the stored choices
 			// for those columns are not shown.
-			if (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1)
+			if (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1)
 			{
 				COMBOBOX_DosimeterEdit3.SelectedValue = Convert.ToInt32(cfg.Dosimeter3Setting);
 				COMBOBOX_DosimeterEdit4.SelectedValue = Convert.ToInt32(cfg.Dosimeter4Setting);
@@ -465,20 +465,20 @@ namespace MIREVEX.NoiseProModule
 			COMBOBOX_Language.SelectedValue = Convert.ToInt32(cfg.DisplaySettings.Language);
 
 			//Set Logging Settings
-			CHECKBOX_LPeakEnable.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_FastLMax.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_FastLmin.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_SlowLMax.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_SlowLmin.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_Dosimeter1Lavg.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_Dosimeter2Lavg.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_Dosimeter3Lavg.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_Dosimeter4Lavg.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_SlowCeilingExceedanceEnable.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-            CHECKBOX_FastCeilingExceedanceEnable.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1); ;
-			NUMUPDOWN_SlowCeilingLimit.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			NUMUPDOWN_FastCeilingLimit.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			COMBOBOX_LoggingInterval.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
+			CHECKBOX_LPeakEnable.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_FastLMax.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_FastLmin.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_SlowLMax.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_SlowLmin.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_Dosimeter1Lavg.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_Dosimeter2Lavg.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_Dosimeter3Lavg.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_Dosimeter4Lavg.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_SlowCeilingExceedanceEnable.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+            CHECKBOX_FastCeilingExceedanceEnable.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1); ;
+			NUMUPDOWN_SlowCeilingLimit.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			NUMUPDOWN_FastCeilingLimit.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			COMBOBOX_LoggingInterval.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
 
 
 			// SE turns all logging off. DL turns on fast and slow Lmax and the Lavg of dosimeters
@@ -486,7 +486,7 @@ namespace MIREVEX.NoiseProModule
 			// choices from cfg.
 			switch (_selectedNoiseProModel)
 			{
-				case DeviceModelTypes.NoiseProSE:
+				case DeviceModelTypes.NoisePro:
 
 					CHECKBOX_LPeakEnable.IsChecked = false;
 					CHECKBOX_FastLMax.IsChecked = false;
@@ -502,7 +502,7 @@ namespace MIREVEX.NoiseProModule
 					COMBOBOX_LoggingInterval.SelectedValue = 60;
 					break;
 
-				case DeviceModelTypes.NoiseProDL:
+				case DeviceModelTypes.NoisePro_DL:
 					CHECKBOX_LPeakEnable.IsChecked = false;
 					CHECKBOX_FastLMax.IsChecked = true;
 					CHECKBOX_FastLmin.IsChecked = false;
@@ -555,11 +555,11 @@ namespace MIREVEX.NoiseProModule
 			CHECKBOX_Dosimeter2.IsChecked = cfg.PrintSettings.PrintDosimeter2;
 			// Print options 3 and 4 need a DLX model, and logging print needs any model but SE.
 			// Options that are unavailable are unchecked below rather than loaded.
-			CHECKBOX_Dosimeter3.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_Dosimeter4.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			CHECKBOX_Logging.IsEnabled = (_selectedNoiseProModel != DeviceModelTypes.NoiseProSE);
+			CHECKBOX_Dosimeter3.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_Dosimeter4.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			CHECKBOX_Logging.IsEnabled = (_selectedNoiseProModel != DeviceModelTypes.NoisePro);
 
-			if (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1)
+			if (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1)
 			{
 				CHECKBOX_Dosimeter3.IsChecked = cfg.PrintSettings.PrintDosimeter3;
 				CHECKBOX_Dosimeter4.IsChecked = cfg.PrintSettings.PrintDosimeter4;
@@ -570,7 +570,7 @@ namespace MIREVEX.NoiseProModule
 				CHECKBOX_Dosimeter4.IsChecked = false;
 			}
 
-			if (_selectedNoiseProModel != DeviceModelTypes.NoiseProSE)
+			if (_selectedNoiseProModel != DeviceModelTypes.NoisePro)
 			{
 				CHECKBOX_Logging.IsChecked = cfg.PrintSettings.PrintLogging;
 			}
@@ -618,19 +618,19 @@ namespace MIREVEX.NoiseProModule
 			CHECKBOX_DOWSaturday1.IsChecked = ((cfg.AutoOn.DaysOfWeekRunMode.WeekDays & WeekDayFlags.Saturday) == WeekDayFlags.Saturday);
 
 			// The second, third and fourth Date runs can be edited only on DLX models.
-			CHECKBOX_DateAutoOnEnable2.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			DURATION_DateAuto2.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			DATETIME_DateStartAuto2.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
+			CHECKBOX_DateAutoOnEnable2.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			DURATION_DateAuto2.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			DATETIME_DateStartAuto2.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
 
-			CHECKBOX_DateAutoOnEnable3.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			DATETIME_DateStartAuto3.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
+			CHECKBOX_DateAutoOnEnable3.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			DATETIME_DateStartAuto3.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
 
-			CHECKBOX_DateAutoOnEnable4.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
-			DATETIME_DateStartAuto4.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1);
+			CHECKBOX_DateAutoOnEnable4.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
+			DATETIME_DateStartAuto4.IsEnabled = (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1);
 
 			// DLX models load the enable flags for the active run mode. For the other models, the
 			// branch below keeps only the first Date run and clears the rest.
-			if (_selectedNoiseProModel == DeviceModelTypes.NoiseProDLX || _selectedNoiseProModel == DeviceModelTypes.NoiseProDLX_1)
+			if (_selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DLX_1)
 			{
 				CHECKBOX_DateAutoOnEnable2.IsEnabled = true;
 				DURATION_DateAuto2.IsEnabled = true;
@@ -1332,7 +1332,7 @@ namespace MIREVEX.NoiseProModule
 			COLUMN_Dosimeter2.DisplayMemberBinding = new Binding("[1]");
 			COLUMN_Dosimeter3.DisplayMemberBinding = new Binding("[2]");
 			COLUMN_Dosimeter4.DisplayMemberBinding = new Binding("[3]");
-			LISTVIEW_Settings.ItemsSource = _workingStorage;
+			LISTVIEW_Settings.ItemsSource = _workingStorage.Rows;
 		}
 
 		/// <summary>
@@ -1893,16 +1893,16 @@ namespace MIREVEX.NoiseProModule
                 switch (modelName)
                 {
                     case "NoisePro":
-                        _selectedNoiseProModel = DeviceModelTypes.NoiseProSE;
+                        _selectedNoiseProModel = DeviceModelTypes.NoisePro;
                         break;
                     case "NoisePro DL":
-                        _selectedNoiseProModel = DeviceModelTypes.NoiseProDL;
+                        _selectedNoiseProModel = DeviceModelTypes.NoisePro_DL;
                         break;
                     case "NoisePro DLX":
-                        _selectedNoiseProModel = DeviceModelTypes.NoiseProDLX;
+                        _selectedNoiseProModel = DeviceModelTypes.NoisePro_DLX;
                         break;
                     case "NoisePro DLX-1":
-                        _selectedNoiseProModel = DeviceModelTypes.NoiseProDLX_1;
+                        _selectedNoiseProModel = DeviceModelTypes.NoisePro_DLX_1;
                         break;
                     default:
                         break;
@@ -2042,22 +2042,22 @@ namespace MIREVEX.NoiseProModule
 
 			switch (dlg.Model)
 			{
-				case DeviceModelTypes.NoiseProSE:
-					_selectedNoiseProModel = DeviceModelTypes.NoiseProSE;
+				case DeviceModelTypes.NoisePro:
+					_selectedNoiseProModel = DeviceModelTypes.NoisePro;
 					// This panel registered for ModelSelectedCommand in its constructor, and the
 					// names sent here are the ones ProcessMessage maps.
 					_mediator.SendMessage(new ModelSelectedCommand("NoisePro"));
 					break;
-				case DeviceModelTypes.NoiseProDL:
-					_selectedNoiseProModel = DeviceModelTypes.NoiseProDL;
+				case DeviceModelTypes.NoisePro_DL:
+					_selectedNoiseProModel = DeviceModelTypes.NoisePro_DL;
 					_mediator.SendMessage(new ModelSelectedCommand("NoisePro DL"));
 					break;
-				case DeviceModelTypes.NoiseProDLX:
-					_selectedNoiseProModel = DeviceModelTypes.NoiseProDLX;
+				case DeviceModelTypes.NoisePro_DLX:
+					_selectedNoiseProModel = DeviceModelTypes.NoisePro_DLX;
 					_mediator.SendMessage(new ModelSelectedCommand("NoisePro DLX"));
 					break;
 				default:
-					_selectedNoiseProModel = DeviceModelTypes.NoiseProDLX_1;
+					_selectedNoiseProModel = DeviceModelTypes.NoisePro_DLX_1;
 					_mediator.SendMessage(new ModelSelectedCommand("NoisePro DLX-1"));
 					break;
 			}
@@ -2076,7 +2076,7 @@ namespace MIREVEX.NoiseProModule
 
 			try
 			{
-				if (_selectedNoiseProModel == DeviceModelTypes.NoiseProSE || _selectedNoiseProModel == DeviceModelTypes.NoiseProDL)
+				if (_selectedNoiseProModel == DeviceModelTypes.NoisePro || _selectedNoiseProModel == DeviceModelTypes.NoisePro_DL)
 				{
 					QMessageBoxResult answer = QMessageBox.Show(MIREVEXLocalizer.TranslateString("DosimeterClearBeforeSetup"), MIREVEXLocalizer.TranslateString("WARNING"),
 											QMessageBoxButton.OKCancel, QMessageBoxImage.Warning, (Window)null);
@@ -2269,19 +2269,19 @@ namespace MIREVEX.NoiseProModule
 			switch (_currentProfile.Configuration.NoiseProModelType)
 			{
 				case NoiseProModelType.NoiseProSE:
-					_selectedNoiseProModel = DeviceModelTypes.NoiseProSE;
+					_selectedNoiseProModel = DeviceModelTypes.NoisePro;
                     _mediator.SendMessage(new ModelSelectedCommand("NoisePro"));
 					break;
 				case NoiseProModelType.NoiseProDL:
-					_selectedNoiseProModel = DeviceModelTypes.NoiseProDL;
+					_selectedNoiseProModel = DeviceModelTypes.NoisePro_DL;
                     _mediator.SendMessage(new ModelSelectedCommand("NoisePro DL"));
 					break;
 				case NoiseProModelType.NoiseProDLX:
-					_selectedNoiseProModel = DeviceModelTypes.NoiseProDLX;
+					_selectedNoiseProModel = DeviceModelTypes.NoisePro_DLX;
                     _mediator.SendMessage(new ModelSelectedCommand("NoisePro DLX"));
 					break;
 				case NoiseProModelType.NoiseProDLX_1:
-					_selectedNoiseProModel = DeviceModelTypes.NoiseProDLX_1;
+					_selectedNoiseProModel = DeviceModelTypes.NoisePro_DLX_1;
                     _mediator.SendMessage(new ModelSelectedCommand("NoisePro DLX-1"));
 					break;
 			}

@@ -1,6 +1,6 @@
 /*
  * Data access class for this module: MakeDataSet creates a NoiseProTables set, keeps it in the
- * inherited _tables field and returns it, and FamilyType reports the dBBadge family name.
+ * inherited _tables field and returns it, and FamilyType reports the Noise family name.
  */
 using DMS.DataTables;
 using MIREVEX.AcousticFamilyModule;
@@ -24,7 +24,7 @@ namespace MIREVEX.NoiseProModule
 
         public override string FamilyType
         {
-            get { return MIREVEX.CommonClasses.Enumerations.FamilyTypes.dBBadge.ToString(); }
+            get { return MIREVEX.CommonClasses.Enumerations.FamilyTypes.Noise.ToString(); }
         }
 
         public NP_DAL() {}

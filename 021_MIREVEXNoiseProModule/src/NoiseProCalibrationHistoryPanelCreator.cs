@@ -21,7 +21,7 @@ namespace MIREVEX.NoiseProModule
             {
                 // The level is divided by ten and shown with one decimal, so 943 shows as "94.3".
                 // A null value converts to 0 and shows as "0.0".
-                case CalibrationHistoryColumn.LEVEL: { result = String.Format("{0:0.0}", Convert.ToDouble(val) / 10.0); break; }
+                case CalibrationHistoryColumn.CalibratorLevel: { result = String.Format("{0:0.0}", Convert.ToDouble(val) / 10.0); break; }
                 default: { result = base.FormatColumn(col, val); break; }
             }
 
@@ -35,10 +35,10 @@ namespace MIREVEX.NoiseProModule
                 // Index 0 is left at the enum's default value. In the rows built by
                 // LoadCalibrationHistory, that position holds the record ID string.
                 CalibrationHistoryColumn[] columns = new CalibrationHistoryColumn[5]; // 0 thru 4
-                columns[1] = CalibrationHistoryColumn.CERTIFIED;
-                columns[2] = CalibrationHistoryColumn.LEVEL;
-                columns[3] = CalibrationHistoryColumn.CALIBRATOR;
-                columns[4] = CalibrationHistoryColumn.DUE;
+                columns[1] = CalibrationHistoryColumn.Action;
+                columns[2] = CalibrationHistoryColumn.CalibratorLevel;
+                columns[3] = CalibrationHistoryColumn.CalibratorSerialNumber;
+                columns[4] = CalibrationHistoryColumn.CertificationDate;
                 return columns;
             }
         }
@@ -60,11 +60,11 @@ namespace MIREVEX.NoiseProModule
                 // The first element is the unformatted record ID, followed by the formatted
                 // columns in a fixed order.
                 string[] data = new string[] { entry.CalibrationHistoryID.ToString(), 
-                    FormatColumn(CalibrationHistoryColumn.CREATED, entry.Date), 
-                    FormatColumn(CalibrationHistoryColumn.CERTIFIED, entry.IsVerification),
-                    FormatColumn(CalibrationHistoryColumn.LEVEL, entry.CalibratorLevel),
-                    FormatColumn(CalibrationHistoryColumn.SERIAL, entry.CalibratorSerialNumber), 
-                    FormatColumn(CalibrationHistoryColumn.DUE, entry.CertificationDate) };
+                    FormatColumn(CalibrationHistoryColumn.Date, entry.Date), 
+                    FormatColumn(CalibrationHistoryColumn.Action, entry.IsVerification),
+                    FormatColumn(CalibrationHistoryColumn.CalibratorLevel, entry.CalibratorLevel),
+                    FormatColumn(CalibrationHistoryColumn.CalibratorSerialNumber, entry.CalibratorSerialNumber), 
+                    FormatColumn(CalibrationHistoryColumn.CertificationDate, entry.CertificationDate) };
 
                 result.Add(data);
             }

@@ -137,12 +137,12 @@ namespace MIREVEX.NoiseProModule
                 switch (summary.MeasurementID)
                 {
                     case MeasurementIDs.Dose: { val = accum.Dose; break; } // yes this is dependant on the projected time
-                    case MeasurementIDs.ProjectedDose: { val = accum.ProjectedDose; break; }
-                    case MeasurementIDs.LAVG: { val = accum.Average; break; }
-                    case MeasurementIDs.PCT_TWA: { val = accum.TWA; break; }
+                    case MeasurementIDs.Pdose: { val = accum.ProjectedDose; break; }
+                    case MeasurementIDs.Lavg: { val = accum.Average; break; }
+                    case MeasurementIDs.TWA: { val = accum.TWA; break; }
                     case MeasurementIDs.SEL: { val = accum.SEL; break; }
-                    case MeasurementIDs.PCT_Projected_TWA: { val = (accum.ProjectedTWA); break; }
-                    case MeasurementIDs.PCT_Dose8: { val = (accum.Dose8); break; }
+                    case MeasurementIDs.ProjectedTWA: { val = (accum.ProjectedTWA); break; }
+                    case MeasurementIDs.Dose8: { val = (accum.Dose8); break; }
                 }
 
                 // format results

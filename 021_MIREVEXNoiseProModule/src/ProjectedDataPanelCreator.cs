@@ -167,7 +167,7 @@ namespace MIREVEX.NoiseProModule
                 panel.AddColumn(new TableColumnDefinition(mcol.Name, 75.0, binding));
             }
 
-            panel.BindData(table);
+            panel.BindData(table.Rows);
             // Replaces the header that AddPanel set, now using the storage title.
             panel.HeaderText = MakeHeaderText(panelInfo.SessionName, pStor.Title, String.Empty);
 
@@ -259,7 +259,7 @@ namespace MIREVEX.NoiseProModule
             }
             
             // Refreshes so the table shows the restored meter, duration and increment.
-            RefreshPanel(panelInfo, MIREVEX.BaseModule.RefreshPanelMode.LogManagerChange);
+            RefreshPanel(panelInfo, MIREVEX.BaseModule.RefreshPanelMode.ForceRefresh);
             return true;
         }
         

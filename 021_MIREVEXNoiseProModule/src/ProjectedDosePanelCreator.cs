@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseDAL;
+using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
 using MIREVEX.CommonClasses.DynamicListView;
 using MIREVEX.Localizer;

@@ -303,7 +303,7 @@ namespace MIREVEX.NoiseProModule
                 source.Rows.Insert(idxRows++, rowItem);
             }
 
-            LISTVIEW_Instrumentation.ItemsSource = source;
+            LISTVIEW_Instrumentation.ItemsSource = source.Rows;
 
             // The bindings index into each row list: [0] is the name and [1] the status text.
             COLUMN_Instrument.DisplayMemberBinding = new System.Windows.Data.Binding("[0]");

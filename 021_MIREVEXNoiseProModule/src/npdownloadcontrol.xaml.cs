@@ -1130,7 +1130,7 @@ namespace MIREVEX.NoiseProModule
                 data.Rows.Insert(i, row);
             }
 
-            LISTVIEW_Instrumentation.ItemsSource = data;
+            LISTVIEW_Instrumentation.ItemsSource = data.Rows;
             // Each row is a List<object>, so the columns bind by index: [0] is the device name and
             // [1] the status text.
             COLUMN_Instrument.DisplayMemberBinding = new System.Windows.Data.Binding("[0]");
@@ -1302,7 +1302,7 @@ namespace MIREVEX.NoiseProModule
             //We continue to get the info for completeness, but we don't do anything with it for this application,
             //beyond updating the progress bar to indicate a successful operation.
             TransmitSetupReader tReader = new TransmitSetupReader(_noisePro.GetRawData);
-            string devId = tReader.GetDeviceId();
+            int devId = tReader.GetDeviceId();
 
             if (RefreshInstrumentList != null)
                 Dispatcher.Invoke(RefreshInstrumentList, "Setup command completed.", EventArgs.Empty);

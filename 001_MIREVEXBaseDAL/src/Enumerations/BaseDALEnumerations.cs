@@ -279,7 +279,9 @@ namespace MIREVEX.BaseDAL.Enumerations
         ProjectedDose = 283,
         ProjectedDose8Hours = 284,
         ProjectedTWA8Hours = 285,
-        ProjectedTWA = 286
+        ProjectedTWA = 286,
+        NoiseProModelType = 287,
+        ExceptUse = 288
     };
     
     

@@ -896,5 +896,9 @@ namespace MIREVEX.BaseDAL.Enumerations
         UserDefinedField12,
 
         UserDefinedField13,
+
+        TrimmedThresholdLevel = 449,
+
+        ExchangeRate = 450,
     }
 }

@@ -480,6 +480,18 @@ namespace MIREVEX.Config.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string NoiseProDefaultTemplate {
+            get {
+                return ((string)(this["NoiseProDefaultTemplate"]));
+            }
+            set {
+                this["NoiseProDefaultTemplate"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(@"00000000-0000-0000-0000-000000000000")]
         public string SoundProDefaultProfile {
             get {

@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using MIREVEX.BaseDAL;
-using MIREVEX.BaseDAL.BaseClasses;
 using MIREVEX.BaseDAL.Enumerations;
 using System.Xml;
 using MIREVEX.NoiseProModule.MyInstruments.Forms;
@@ -71,7 +70,7 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         /// </summary>
         public npProfileIO()
         {
-            _DeviceModelType = (DeviceModelTypes)DeviceModelTypes.PlatformNoiseProDoseBadgeDosimeter;
+            _DeviceModelType = (DeviceModelTypes)DeviceModelTypes.NoisePro;
             _profileId = 0;
             SetConfiguration(new NoiseProConfiguration());
         }
@@ -82,7 +81,7 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         /// </summary>
         public npProfileIO(NoiseProConfiguration cfg)
         {
-            _DeviceModelType = (DeviceModelTypes)DeviceModelTypes.PlatformNoiseProDoseBadgeDosimeter;
+            _DeviceModelType = (DeviceModelTypes)DeviceModelTypes.NoisePro;
             SetConfiguration(cfg);
         }
 
@@ -255,59 +254,59 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
                 SaveProfileTrigger(writer, _configuration.VibrationSettings.IntervalLavgTrigger * 10, _configuration.VibrationSettings.IntervalLavgTriggerEnabled, ProfileTriggerTypeIDs.IntervalLavg);
                 // Display values go out as the enum's integer value. On load they come back
                 // through Enum.ToObject, which accepts any integer even when no member has it.
-                SaveProfileParameter(writer, ParameterIDs.DisplayContrast, _configuration.DisplaySettings.Contrast);
-                SaveProfileParameter(writer, ParameterIDs.SetupDescriptor, (int)_configuration.DisplaySettings.Descriptor);
-                SaveProfileParameter(writer, ParameterIDs.SetupBacklight, (int)_configuration.DisplaySettings.Backlight);
-                SaveProfileParameter(writer, ParameterIDs.SetupLanguage, (int)_configuration.DisplaySettings.Language);
+                SaveProfileParameter(writer, ParameterIDs.Contrast, _configuration.DisplaySettings.Contrast);
+                SaveProfileParameter(writer, ParameterIDs.Descriptor, (int)_configuration.DisplaySettings.Descriptor);
+                SaveProfileParameter(writer, ParameterIDs.BacklightSetting, (int)_configuration.DisplaySettings.Backlight);
+                SaveProfileParameter(writer, ParameterIDs.LanguageID, (int)_configuration.DisplaySettings.Language);
                 //print setup parameters
-                SaveProfileParameter(writer, 0, ParameterIDs.SetupPrint, _configuration.PrintSettings.PrintDosimeter1 ? 1 : 0);
+                SaveProfileParameter(writer, 0, ParameterIDs.PrintDosimeterOn, _configuration.PrintSettings.PrintDosimeter1 ? 1 : 0);
                 // All four print flags share one ParameterIDs value and are told apart by the
                 // meter-index prefix 0–3. Each is stored as 1 or 0.
-                SaveProfileParameter(writer, 1, ParameterIDs.SetupPrint, _configuration.PrintSettings.PrintDosimeter2 ? 1 : 0);
-                SaveProfileParameter(writer, 2, ParameterIDs.SetupPrint, _configuration.PrintSettings.PrintDosimeter3 ? 1 : 0);
-                SaveProfileParameter(writer, 3, ParameterIDs.SetupPrint, _configuration.PrintSettings.PrintDosimeter4 ? 1 : 0);
+                SaveProfileParameter(writer, 1, ParameterIDs.PrintDosimeterOn, _configuration.PrintSettings.PrintDosimeter2 ? 1 : 0);
+                SaveProfileParameter(writer, 2, ParameterIDs.PrintDosimeterOn, _configuration.PrintSettings.PrintDosimeter3 ? 1 : 0);
+                SaveProfileParameter(writer, 3, ParameterIDs.PrintDosimeterOn, _configuration.PrintSettings.PrintDosimeter4 ? 1 : 0);
 
-                SaveProfileParameter(writer, ParameterIDs.SetupPrintLogging, _configuration.PrintSettings.PrintLogging ? 1 : 0);
+                SaveProfileParameter(writer, ParameterIDs.PrintLoggingOn, _configuration.PrintSettings.PrintLogging ? 1 : 0);
                 //security setup parameters
-                SaveProfileParameter(writer, ParameterIDs.SetupSecureRunModeEnabled, _configuration.SecuritySettings.SecureRunModeEnabled ? 1 : 0);
+                SaveProfileParameter(writer, ParameterIDs.SecureRunEnabled, _configuration.SecuritySettings.SecureRunModeEnabled ? 1 : 0);
                 // The run and setup codes are written with ToString and read back with
                 // Convert.ToInt32, so they round-trip as plain integers. Their enabled flags use 1
                 // or 0.
-                SaveProfileParameter(writer, ParameterIDs.SetupSecureRunModeCode, _configuration.SecuritySettings.SecureRunCode.ToString());
-                SaveProfileParameter(writer, ParameterIDs.SetupSecureSetupModeEnabled, _configuration.SecuritySettings.SecureSetupModeEnabled ? 1 : 0);
-                SaveProfileParameter(writer, ParameterIDs.SetupSecureSetupModeCode, _configuration.SecuritySettings.SecureSetupCode.ToString());
+                SaveProfileParameter(writer, ParameterIDs.SecureRunCode, _configuration.SecuritySettings.SecureRunCode.ToString());
+                SaveProfileParameter(writer, ParameterIDs.SecureSetupEnabled, _configuration.SecuritySettings.SecureSetupModeEnabled ? 1 : 0);
+                SaveProfileParameter(writer, ParameterIDs.SecureSetupCode, _configuration.SecuritySettings.SecureSetupCode.ToString());
 
                 // Projected time is stored in minutes: 8 hours become 480 and load back as 8.
                 // LoadLoggingData divides by 60 with integer division, so 500 minutes would also
                 // load as 8.
-                SaveProfileParameter(writer, ParameterIDs.LogProjectedTime, _configuration.LogDataSettings.ProjectedTimeHours * 60);
-                SaveProfileParameter(writer, ParameterIDs.LogInterval, _configuration.LogDataSettings.LoggingIntervalSeconds);
+                SaveProfileParameter(writer, ParameterIDs.ProjectionTime, _configuration.LogDataSettings.ProjectedTimeHours * 60);
+                SaveProfileParameter(writer, ParameterIDs.LogRate, _configuration.LogDataSettings.LoggingIntervalSeconds);
                 // These log selection flags are bools written with ToString as True or False,
                 // unlike the 1/0 flags elsewhere. LoadLoggingData parses that text with
                 // Convert.ToBoolean.
-                SaveProfileParameter(writer, ParameterIDs.LogLPeak, _configuration.LogDataSettings.LogLPeak);
-                SaveProfileParameter(writer, ParameterIDs.LogDosimeter1Lavg, _configuration.LogDataSettings.LogDosimeter1Lavg);
-                SaveProfileParameter(writer, ParameterIDs.LogDosimeter2Lavg, _configuration.LogDataSettings.LogDosimeter2Lavg);
-                SaveProfileParameter(writer, ParameterIDs.LogDosimeter3Lavg, _configuration.LogDataSettings.LogDosimeter3Lavg);
-                SaveProfileParameter(writer, ParameterIDs.LogDosimeter4Lavg, _configuration.LogDataSettings.LogDosimeter4Lavg);
-                SaveProfileParameter(writer, ParameterIDs.LogSlowLmax, _configuration.LogDataSettings.LogSlowLmax);
-                SaveProfileParameter(writer, ParameterIDs.LogFastLmax, _configuration.LogDataSettings.LogFastLmax);
-                SaveProfileParameter(writer, ParameterIDs.LogSlowLmin, _configuration.LogDataSettings.LogSlowLmin);
-                SaveProfileParameter(writer, ParameterIDs.LogFastLmin, _configuration.LogDataSettings.LogFastLmin);
-                SaveProfileParameter(writer, ParameterIDs.LogSlowCeilingExceedance, _configuration.LogDataSettings.LogSlowCeilingExceedance);
-                SaveProfileParameter(writer, ParameterIDs.LogFastCeilingExceedance, _configuration.LogDataSettings.LogFastCeilingExceedance);
+                SaveProfileParameter(writer, ParameterIDs.LpkEnable, _configuration.LogDataSettings.LogLPeak);
+                SaveProfileParameter(writer, ParameterIDs.LavgEnable1, _configuration.LogDataSettings.LogDosimeter1Lavg);
+                SaveProfileParameter(writer, ParameterIDs.LavgEnable2, _configuration.LogDataSettings.LogDosimeter2Lavg);
+                SaveProfileParameter(writer, ParameterIDs.LavgEnable3, _configuration.LogDataSettings.LogDosimeter3Lavg);
+                SaveProfileParameter(writer, ParameterIDs.LavgEnable4, _configuration.LogDataSettings.LogDosimeter4Lavg);
+                SaveProfileParameter(writer, ParameterIDs.SlowMaxEnable, _configuration.LogDataSettings.LogSlowLmax);
+                SaveProfileParameter(writer, ParameterIDs.FastMaxEnable, _configuration.LogDataSettings.LogFastLmax);
+                SaveProfileParameter(writer, ParameterIDs.SlowMinEnable, _configuration.LogDataSettings.LogSlowLmin);
+                SaveProfileParameter(writer, ParameterIDs.FastMinEnable, _configuration.LogDataSettings.LogFastLmin);
+                SaveProfileParameter(writer, ParameterIDs.SlowCeilingExcEnabled, _configuration.LogDataSettings.LogSlowCeilingExceedance);
+                SaveProfileParameter(writer, ParameterIDs.FastCeilingExcEnabled, _configuration.LogDataSettings.LogFastCeilingExceedance);
                 //Log ceiling limits are stored in tenths of a dB
-                SaveProfileParameter(writer, ParameterIDs.LogSlowCeilingExceedanceLimit, _configuration.LogDataSettings.SlowCeilingLimitDb * 10);
+                SaveProfileParameter(writer, ParameterIDs.SlowCeilingExcThresh, _configuration.LogDataSettings.SlowCeilingLimitDb * 10);
                 // For example, a 115 dB fast ceiling is stored as 1150. Both ceilings load back
                 // through integer division by 10.
-                SaveProfileParameter(writer, ParameterIDs.LogFastCeilingExceedanceLimit, _configuration.LogDataSettings.FastCeilingLimitDb * 10);
+                SaveProfileParameter(writer, ParameterIDs.FastCeilingExcThresh, _configuration.LogDataSettings.FastCeilingLimitDb * 10);
 
                 //Autoon setup parameters
-                SaveProfileParameter(writer, ParameterIDs.SetupAutoRunEnabled, _configuration.AutoOn.AutoRunEnabled ? 1 : 0);
+                SaveProfileParameter(writer, ParameterIDs.AutoOnEnabled, _configuration.AutoOn.AutoRunEnabled ? 1 : 0);
                 // Run mode is stored as its integer. The time-format flag is inverted, with 0 for
                 // 24-hour and 1 otherwise, and LoadAutoOnInfo negates it back.
-                SaveProfileParameter(writer, ParameterIDs.SetupAutoRunMode, (int)_configuration.AutoOn.RunMode);
-                SaveProfileParameter(writer, ParameterIDs.SetupTimeFormat, _configuration.AutoOn.TimeFormat24Hour ? 0 : 1);
+                SaveProfileParameter(writer, ParameterIDs.AutoOnModeID, (int)_configuration.AutoOn.RunMode);
+                SaveProfileParameter(writer, ParameterIDs.TwelveHourFormat, _configuration.AutoOn.TimeFormat24Hour ? 0 : 1);
 
                 // Each date slot rebuilds one DateTime from the current year, the stored month and
                 // day, and the start time, because SaveProfileAutoOn writes a single combined
@@ -416,11 +415,11 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
 
         /// <summary>
         /// The chosen setting for each dosimeter goes under a tag built from the meter index 0–3
-        /// and NP_SetupActiveSubProfileName. LoadSelectedSubProfiles reads the same four tags.
+        /// and DosimeterSettingName. LoadSelectedSubProfiles reads the same four tags.
         /// </summary>
         private void SaveSelectedSubProfile(XmlWriter writer, int meterNumber, object subProfileId)
         {
-            SaveProfileParameter(writer, meterNumber, ParameterIDs.NP_SetupActiveSubProfileName, subProfileId);
+            SaveProfileParameter(writer, meterNumber, ParameterIDs.DosimeterSettingName, subProfileId);
         }
 
         /// <summary>
@@ -431,29 +430,29 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         private void SaveSubProfile(XmlWriter writer, DosimeterSetting setting, string profileName)
         {
             NoiseProSetupData data = _configuration.GetSetupData(setting);
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileName, (object)data.SetupName);
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileResponse, ResponseTypeToInt(data.Response));
+            SaveProfileParameter(writer, setting, ParameterIDs.SubProfileName, (object)data.SetupName);
+            SaveProfileParameter(writer, setting, ParameterIDs.ResponseID, ResponseTypeToInt(data.Response));
             //Exchange rates are stored in tenths of a dB
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileExchangeRate, data.ExchangeRate * 10);
+            SaveProfileParameter(writer, setting, ParameterIDs.Exchange_Rate, data.ExchangeRate * 10);
             //Criterion levels are stored in tenths of a dB
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileCriterionLevel, data.CiterionLevel * 10);
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileCriterionTime, data.CriterionTime);
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileThresholdEnabled, data.ThresholdEnabled ? 1 : 0);
+            SaveProfileParameter(writer, setting, ParameterIDs.CriterionLevel, data.CiterionLevel * 10);
+            SaveProfileParameter(writer, setting, ParameterIDs.CriterionTime, data.CriterionTime);
+            SaveProfileParameter(writer, setting, ParameterIDs.IntegratingThresholdEnable, data.ThresholdEnabled ? 1 : 0);
             //NoiseProSetupData.Threshold value is given in dB whereas criteria is in tenths of a dB
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileThreshold, data.Threshold * 10);
+            SaveProfileParameter(writer, setting, ParameterIDs.IntegratingThreshold, data.Threshold * 10);
             //NoiseProSetupData.UpperLimit value is given in dB whereas criteria is in tenths of a dB
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileUpperLimit, data.UpperLimit * 10);
+            SaveProfileParameter(writer, setting, ParameterIDs.ULL, data.UpperLimit * 10);
             // Range is coded as 1400 for High and 1100 for anything else. ConvertIntToRangeType
             // maps every value except 1400 back to Low.
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileRange, data.Range == RangeType.High ? 1400 : 1100);
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileRmsWeighting, (int)data.RmsWeighting);
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofilePeakWeighting, (int)data.PeakWeighting);
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileAlertLevel1Enabled, data.AlertLevel1Enabled ? 1 : 0);
+            SaveProfileParameter(writer, setting, ParameterIDs.RangeCeiling, data.Range == RangeType.High ? 1400 : 1100);
+            SaveProfileParameter(writer, setting, ParameterIDs.WeightingID, (int)data.RmsWeighting);
+            SaveProfileParameter(writer, setting, ParameterIDs.PeakWeightingId, (int)data.PeakWeighting);
+            SaveProfileParameter(writer, setting, ParameterIDs.AlarmLevel1Enabled, data.AlertLevel1Enabled ? 1 : 0);
             //Alert levels are stored in tenths of a dB
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileAlertLevel1, data.AlertLevel1 * 10);
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileAlertLevel2Enabled, data.AlertLevel2Enabled ? 1 : 0);
+            SaveProfileParameter(writer, setting, ParameterIDs.AlarmLevel1, data.AlertLevel1 * 10);
+            SaveProfileParameter(writer, setting, ParameterIDs.AlarmLevel2Enabled, data.AlertLevel2Enabled ? 1 : 0);
             //Alert levels are stored in tenths of a dB
-            SaveProfileParameter(writer, setting, ParameterIDs.NP_SubprofileAlertLevel2, data.AlertLevel2 * 10);
+            SaveProfileParameter(writer, setting, ParameterIDs.AlarmLevel2, data.AlertLevel2 * 10);
         }
 
         /// <summary>
@@ -501,13 +500,13 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         {
             // The inner text of an element with no content is empty, and GetSelectedSubProfileById
             // turns empty text into Disabled.
-            string s = GetProfileMeterParameter(filename, 0, ParameterIDs.NP_SetupActiveSubProfileName).ToString();
+            string s = GetProfileMeterParameter(filename, 0, ParameterIDs.DosimeterSettingName).ToString();
             _configuration.Dosimeter1Setting = GetSelectedSubProfileById(s);
-            s = GetProfileMeterParameter(filename, 1, ParameterIDs.NP_SetupActiveSubProfileName).ToString();
+            s = GetProfileMeterParameter(filename, 1, ParameterIDs.DosimeterSettingName).ToString();
             _configuration.Dosimeter2Setting = GetSelectedSubProfileById(s);
-            s = GetProfileMeterParameter(filename, 2, ParameterIDs.NP_SetupActiveSubProfileName).ToString();
+            s = GetProfileMeterParameter(filename, 2, ParameterIDs.DosimeterSettingName).ToString();
             _configuration.Dosimeter3Setting = GetSelectedSubProfileById(s);
-            s = GetProfileMeterParameter(filename, 3, ParameterIDs.NP_SetupActiveSubProfileName).ToString();
+            s = GetProfileMeterParameter(filename, 3, ParameterIDs.DosimeterSettingName).ToString();
             _configuration.Dosimeter4Setting = GetSelectedSubProfileById(s);
         }
 
@@ -599,10 +598,10 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         /// </summary>
         void LoadDisplayInfo(string profileName)
         {
-            _configuration.DisplaySettings.Contrast = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.DisplayContrast));
-            _configuration.DisplaySettings.Descriptor = (DescriptorType)Enum.ToObject(typeof(DescriptorType), Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SetupDescriptor)));
-            _configuration.DisplaySettings.Backlight = (BacklightSetting)Enum.ToObject(typeof(BacklightSetting), Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SetupBacklight)));
-            _configuration.DisplaySettings.Language = (LanguageType)Enum.ToObject(typeof(LanguageType), Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SetupLanguage)));
+            _configuration.DisplaySettings.Contrast = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.Contrast));
+            _configuration.DisplaySettings.Descriptor = (DescriptorType)Enum.ToObject(typeof(DescriptorType), Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.Descriptor)));
+            _configuration.DisplaySettings.Backlight = (BacklightSetting)Enum.ToObject(typeof(BacklightSetting), Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.BacklightSetting)));
+            _configuration.DisplaySettings.Language = (LanguageType)Enum.ToObject(typeof(LanguageType), Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.LanguageID)));
 
         }
 
@@ -614,8 +613,8 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         /// </summary>
         void LoadLoggingData(string profileName)
         {
-            _configuration.LogDataSettings.ProjectedTimeHours = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.LogProjectedTime)) / 60;
-            _configuration.LogDataSettings.LoggingIntervalSeconds = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.LogInterval));
+            _configuration.LogDataSettings.ProjectedTimeHours = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.ProjectionTime)) / 60;
+            _configuration.LogDataSettings.LoggingIntervalSeconds = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.LogRate));
             _configuration.LogDataSettings.LogLPeak = false;
             _configuration.LogDataSettings.LogDosimeter1Lavg = false;
             _configuration.LogDataSettings.LogDosimeter2Lavg = false;
@@ -627,21 +626,21 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
             _configuration.LogDataSettings.LogFastLmin = false;
             _configuration.LogDataSettings.LogSlowCeilingExceedance = false;
             _configuration.LogDataSettings.LogFastCeilingExceedance = false;
-            _configuration.LogDataSettings.LogLPeak = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogLPeak));
-            _configuration.LogDataSettings.LogDosimeter1Lavg = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogDosimeter1Lavg));
-            _configuration.LogDataSettings.LogDosimeter2Lavg = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogDosimeter2Lavg));
-            _configuration.LogDataSettings.LogDosimeter3Lavg = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogDosimeter3Lavg));
-            _configuration.LogDataSettings.LogDosimeter4Lavg = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogDosimeter4Lavg));
+            _configuration.LogDataSettings.LogLPeak = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LpkEnable));
+            _configuration.LogDataSettings.LogDosimeter1Lavg = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LavgEnable1));
+            _configuration.LogDataSettings.LogDosimeter2Lavg = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LavgEnable2));
+            _configuration.LogDataSettings.LogDosimeter3Lavg = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LavgEnable3));
+            _configuration.LogDataSettings.LogDosimeter4Lavg = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LavgEnable4));
 
-            _configuration.LogDataSettings.LogSlowLmax = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogSlowLmax));
-            _configuration.LogDataSettings.LogFastLmax = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogFastLmax));
-            _configuration.LogDataSettings.LogSlowLmin = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogSlowLmin));
-            _configuration.LogDataSettings.LogFastLmin = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogFastLmin));
-            _configuration.LogDataSettings.LogSlowCeilingExceedance = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogSlowCeilingExceedance));
-            _configuration.LogDataSettings.LogFastCeilingExceedance = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.LogFastCeilingExceedance));
+            _configuration.LogDataSettings.LogSlowLmax = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.SlowMaxEnable));
+            _configuration.LogDataSettings.LogFastLmax = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.FastMaxEnable));
+            _configuration.LogDataSettings.LogSlowLmin = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.SlowMinEnable));
+            _configuration.LogDataSettings.LogFastLmin = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.FastMinEnable));
+            _configuration.LogDataSettings.LogSlowCeilingExceedance = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.SlowCeilingExcEnabled));
+            _configuration.LogDataSettings.LogFastCeilingExceedance = Convert.ToBoolean(GetProfileParameter(profileName, ParameterIDs.FastCeilingExcEnabled));
             //the profiles stores log ceilings as tenths of a DB
-            _configuration.LogDataSettings.SlowCeilingLimitDb = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.LogSlowCeilingExceedanceLimit)) / 10;
-            _configuration.LogDataSettings.FastCeilingLimitDb = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.LogFastCeilingExceedanceLimit)) / 10;
+            _configuration.LogDataSettings.SlowCeilingLimitDb = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SlowCeilingExcThresh)) / 10;
+            _configuration.LogDataSettings.FastCeilingLimitDb = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.FastCeilingExcThresh)) / 10;
 
         }
 
@@ -651,11 +650,11 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         /// </summary>
         void LoadAutoOnInfo(string profileName)
         {
-            _configuration.AutoOn.AutoRunEnabled = Convert.ToBoolean(Convert.ToInt16(GetProfileParameter(profileName, ParameterIDs.SetupAutoRunEnabled)));
-            _configuration.AutoOn.RunMode = (RunModeSetting)Enum.ToObject(typeof(RunModeSetting), Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SetupAutoRunMode)));
+            _configuration.AutoOn.AutoRunEnabled = Convert.ToBoolean(Convert.ToInt16(GetProfileParameter(profileName, ParameterIDs.AutoOnEnabled)));
+            _configuration.AutoOn.RunMode = (RunModeSetting)Enum.ToObject(typeof(RunModeSetting), Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.AutoOnModeID)));
             // A stored 0 means 24-hour, so the parsed flag is negated: 0 gives TimeFormat24Hour
             // true.
-            _configuration.AutoOn.TimeFormat24Hour = !Convert.ToBoolean(Convert.ToInt16(GetProfileParameter(profileName, ParameterIDs.SetupTimeFormat)));
+            _configuration.AutoOn.TimeFormat24Hour = !Convert.ToBoolean(Convert.ToInt16(GetProfileParameter(profileName, ParameterIDs.TwelveHourFormat)));
 
             object[] values;
             // Each slot's element is split into the AutoRunAttributes fields. Start date-times
@@ -741,10 +740,10 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         /// </summary>
         void LoadSecurityInfo(string profileName)
         {
-            _configuration.SecuritySettings.SecureRunModeEnabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileParameter(profileName, ParameterIDs.SetupSecureRunModeEnabled)));
-            _configuration.SecuritySettings.SecureRunCode = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SetupSecureRunModeCode));
-            _configuration.SecuritySettings.SecureSetupModeEnabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileParameter(profileName, ParameterIDs.SetupSecureSetupModeEnabled)));
-            _configuration.SecuritySettings.SecureSetupCode = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SetupSecureSetupModeCode));
+            _configuration.SecuritySettings.SecureRunModeEnabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileParameter(profileName, ParameterIDs.SecureRunEnabled)));
+            _configuration.SecuritySettings.SecureRunCode = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SecureRunCode));
+            _configuration.SecuritySettings.SecureSetupModeEnabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileParameter(profileName, ParameterIDs.SecureSetupEnabled)));
+            _configuration.SecuritySettings.SecureSetupCode = Convert.ToInt32(GetProfileParameter(profileName, ParameterIDs.SecureSetupCode));
 
         }
 
@@ -754,11 +753,11 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         /// </summary>
         void LoadPrintInfo(string profileName)
         {
-            _configuration.PrintSettings.PrintDosimeter1 = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, 0, ParameterIDs.SetupPrint)));
-            _configuration.PrintSettings.PrintDosimeter2 = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, 1, ParameterIDs.SetupPrint)));
-            _configuration.PrintSettings.PrintDosimeter3 = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, 2, ParameterIDs.SetupPrint)));
-            _configuration.PrintSettings.PrintDosimeter4 = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, 3, ParameterIDs.SetupPrint)));
-            _configuration.PrintSettings.PrintLogging = Convert.ToBoolean(Convert.ToUInt16(GetProfileParameter(profileName, ParameterIDs.SetupPrintLogging)));
+            _configuration.PrintSettings.PrintDosimeter1 = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, 0, ParameterIDs.PrintDosimeterOn)));
+            _configuration.PrintSettings.PrintDosimeter2 = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, 1, ParameterIDs.PrintDosimeterOn)));
+            _configuration.PrintSettings.PrintDosimeter3 = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, 2, ParameterIDs.PrintDosimeterOn)));
+            _configuration.PrintSettings.PrintDosimeter4 = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, 3, ParameterIDs.PrintDosimeterOn)));
+            _configuration.PrintSettings.PrintLogging = Convert.ToBoolean(Convert.ToUInt16(GetProfileParameter(profileName, ParameterIDs.PrintLoggingOn)));
         }
 
         /// <summary>
@@ -790,39 +789,39 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         /// </summary>
         private void LoadSubProfile(string profileName, NoiseProSetupData userSetup, string subProfileName, int parentProfileId)
         {
-            userSetup.SetupName = GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileName).ToString();
+            userSetup.SetupName = GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.SubProfileName).ToString();
             // Response codes 1–3 map to Fast, Slow and Impulse; 0 or any other number loads as
             // Unknown.
-            userSetup.Response = ConvertIntToResponseType(Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileResponse)));
+            userSetup.Response = ConvertIntToResponseType(Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.ResponseID)));
             //Exchange rates are stored in tenths of a dB
-            userSetup.ExchangeRate = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileExchangeRate))) / 10;
+            userSetup.ExchangeRate = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.Exchange_Rate))) / 10;
             //Criterion levels are stored in tenths of a dB
-            userSetup.CiterionLevel = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileCriterionLevel))) / 10;
-            userSetup.CriterionTime = Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileCriterionTime));
-            userSetup.ThresholdEnabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileThresholdEnabled)));
+            userSetup.CiterionLevel = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.CriterionLevel))) / 10;
+            userSetup.CriterionTime = Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.CriterionTime));
+            userSetup.ThresholdEnabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.IntegratingThresholdEnable)));
             //Threshold values are stored in tenths of a DB
-            int tmpThreshold = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileThreshold))) / 10;
+            int tmpThreshold = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.IntegratingThreshold))) / 10;
             if (tmpThreshold < 40)
                 tmpThreshold = 40;
             else if (tmpThreshold > 140)
                 tmpThreshold = 140;
             userSetup.Threshold = tmpThreshold;
             //Upper limit values are stored in tenths of a DB
-            userSetup.UpperLimit = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileUpperLimit))) / 10;
-            userSetup.Range = ConvertIntToRangeType(Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileRange)));
-            userSetup.RmsWeighting = (RMSWeightingType)Enum.ToObject(typeof(RMSWeightingType), Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileRmsWeighting)));
-            userSetup.PeakWeighting = (PeakWeightingType)Enum.ToObject(typeof(PeakWeightingType), Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofilePeakWeighting)));
-            userSetup.AlertLevel1Enabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileAlertLevel1Enabled)));
+            userSetup.UpperLimit = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.ULL))) / 10;
+            userSetup.Range = ConvertIntToRangeType(Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.RangeCeiling)));
+            userSetup.RmsWeighting = (RMSWeightingType)Enum.ToObject(typeof(RMSWeightingType), Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.WeightingID)));
+            userSetup.PeakWeighting = (PeakWeightingType)Enum.ToObject(typeof(PeakWeightingType), Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.PeakWeightingId)));
+            userSetup.AlertLevel1Enabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.AlarmLevel1Enabled)));
             //Alert level 1 values are stored in tenths of a DB
-            int tmpAlvl1 = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileAlertLevel1))) / 10;
+            int tmpAlvl1 = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.AlarmLevel1))) / 10;
             if (tmpAlvl1 < 40)
                 tmpAlvl1 = 40;
             else if (tmpAlvl1 > 140)
                 tmpAlvl1 = 140;
             userSetup.AlertLevel1 = tmpAlvl1;
-            userSetup.AlertLevel2Enabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileAlertLevel2Enabled)));
+            userSetup.AlertLevel2Enabled = Convert.ToBoolean(Convert.ToUInt16(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.AlarmLevel2Enabled)));
             //Alert level 2 values are stored in tenths of a DB
-            int tmpAlvl2 = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.NP_SubprofileAlertLevel2))) / 10;
+            int tmpAlvl2 = (Convert.ToInt32(GetProfileMeterParameter(profileName, subProfileName, ParameterIDs.AlarmLevel2))) / 10;
             if (tmpAlvl2 < 40)
                 tmpAlvl2 = 40;
             else if (tmpAlvl2 > 140)

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace MIREVEX.ModuleManager
+namespace MIREVEX.NoiseProModule.Communication
 {
     public enum DescriptorType
     {

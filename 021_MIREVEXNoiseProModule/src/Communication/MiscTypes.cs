@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace MIREVEX.ModuleManager
+namespace MIREVEX.NoiseProModule.Communication
 {
 	public enum DataPacketLoggingFlags
 	{
