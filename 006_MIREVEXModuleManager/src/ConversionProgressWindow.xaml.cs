@@ -154,7 +154,7 @@ namespace MIREVEX.ModuleManager
             {
                 foreach (var fls in _storage.Values)
                 {
-                    if (fls.EventType != LogNotificationType.Complete)
+                    if (fls.EventType != LogNotificationType.ExtractError)
                     {
                         canExecute = true;
                         break;
@@ -188,8 +188,8 @@ namespace MIREVEX.ModuleManager
                 {
                     // Any state other than Complete or Converted counts as still running; an empty
                     // table counts as finished.
-                    if (fls.EventType != LogNotificationType.Complete &&
-                        fls.EventType != LogNotificationType.Converted)
+                    if (fls.EventType != LogNotificationType.ExtractError &&
+                        fls.EventType != LogNotificationType.ExtractComplete)
                     {
                         stillRunning = true;
                     }
@@ -275,17 +275,21 @@ namespace MIREVEX.ModuleManager
                 _storage.TryGetValue(path, out fls);
                 if (fls == null)
                 {
-                    if (eventType != LogNotificationType.Converted)
+                    if (eventType != LogNotificationType.ExtractComplete)
                     {
                         fls = new FileLoadStatus(eventType, path, message, progress);
                         _storage.Add(path, fls);
+                        if (eventType == LogNotificationType.ExtractError)
+                        {
+                            ErrorCount++;
+                        }
                     }
                 }
                 else
                 {
-                    if (eventType == LogNotificationType.Converted)
+                    if (eventType == LogNotificationType.ExtractComplete)
                     {
-                        if (fls.EventType != LogNotificationType.Complete)
+                        if (fls.EventType != LogNotificationType.ExtractError)
                         {
                             retireFls.Add(fls);
                         }
@@ -299,7 +303,7 @@ namespace MIREVEX.ModuleManager
                         var sb = new StringBuilder();
 
                         fls.EventType = eventType;
-                        if (eventType == LogNotificationType.Complete)
+                        if (eventType == LogNotificationType.ExtractError)
                         {
                             // A Complete event is counted as an error: with message m, the entry
                             // stores the translated error label followed by m translated, and

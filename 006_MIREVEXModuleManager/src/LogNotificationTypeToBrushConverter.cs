@@ -15,12 +15,12 @@ namespace MIREVEX.ModuleManager
         {
             switch((LogNotificationType)value)
             {
-                case LogNotificationType.Error:
+                case LogNotificationType.ExtractError:
                         return Brushes.Red;
                 
-                case LogNotificationType.Debug:
-                case LogNotificationType.Warning:
-                case LogNotificationType.Normal:
+                case LogNotificationType.LoadMessage:
+                case LogNotificationType.ExtractMessage:
+                case LogNotificationType.ExtractComplete:
                 default:
                     return Brushes.Black;
             }

@@ -10,7 +10,9 @@ using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
 using DMS.DataTables;
 using MIREVEX.NoiseProModule;
+using MIREVEX.NoiseProModule.Communication;
 using MIREVEX.Localizer;
+using MIREVEX.SESObjectLibrary;
 
 namespace MIREVEX.ModuleManager
 {
@@ -100,12 +102,12 @@ namespace MIREVEX.ModuleManager
 
             try
             {
-                ShowEvent(LogNotificationType.Status, "Loading file", -1);
+                ShowEvent(LogNotificationType.LoadMessage, "Loading file", -1);
                 BuildTables();
             }
             catch (Exception ex)
             {
-                ShowEvent(LogNotificationType.Error, "Failed to load file: " + ex.Message, -1);
+                ShowEvent(LogNotificationType.ExtractError, "Failed to load file: " + ex.Message, -1);
                 return null;
             }
 
@@ -193,7 +195,7 @@ namespace MIREVEX.ModuleManager
                     }
                 }
 
-                _logManager.LogDataType = LoggingDataType.Session;
+                _logManager.LogDataType = LoggingDataType.INT16;
                 _logManager.Flags = this._flags;
                 _logManager.Ticks = this._ticks;
                 _logManager.StartTicks = _startTicks;
@@ -210,7 +212,7 @@ namespace MIREVEX.ModuleManager
             this._modelType = (DeviceModelTypes)GetModelTypeId(DeviceSerialNumber);
             string deviceType = AddNewDevice(DeviceSerialNumber, DeviceSerialNumber, _firmwareRevision, (int)_modelType);
 
-            if (_modelType == DeviceModelTypes.NoiseProX || _modelType == DeviceModelTypes.NoiseProNF)
+            if (_modelType == DeviceModelTypes.NoisePro_DLX || _modelType == DeviceModelTypes.NoisePro_DLX_1)
             {
                 _meterCount = 4;
             }
@@ -315,7 +317,7 @@ namespace MIREVEX.ModuleManager
             this.StoreParameterSet(sessionId, 0, session.instSetupEx.SettingD1, session.instSetupEx.NamedSetupD1.ToString());
             this.StoreParameterSet(sessionId, 1, session.instSetupEx.SettingD2, session.instSetupEx.NamedSetupD2.ToString());
 
-            if (this._modelType == DeviceModelTypes.NoiseProX || this._modelType == DeviceModelTypes.NoiseProNF)
+            if (this._modelType == DeviceModelTypes.NoisePro_DLX || this._modelType == DeviceModelTypes.NoisePro_DLX_1)
             {
                 this.StoreParameterSet(sessionId, 2, session.instSetupEx.SettingD3, session.instSetupEx.NamedSetupD3.ToString());
                 this.StoreParameterSet(sessionId, 3, session.instSetupEx.SettingD4, session.instSetupEx.NamedSetupD4.ToString());
@@ -431,33 +433,33 @@ namespace MIREVEX.ModuleManager
             DateTime startTime = summary.data.startTime.ToDateTime();
 
 
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.SLOWLMAX, (int)summary.data.SlowMaxLevel.LittleEndian);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.SlowMax, (int)summary.data.SlowMaxLevel.LittleEndian);
             int seconds = this.TimeOffsetSeconds(summary.data.SlowMaxLevelTime.ToDateTime(), startTime) * 10; //sec to 10th
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.SLOWLMAXTIME, seconds);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.SlowMaxTm, seconds);
 
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.FASTLMAX, (int)summary.data.FastMaxLevel.LittleEndian);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.FastMax, (int)summary.data.FastMaxLevel.LittleEndian);
             seconds = this.TimeOffsetSeconds(summary.data.FastMaxLevelTime.ToDateTime(), startTime) * 10;
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.FASTLMAXTIME, seconds);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.FastMaxTm, seconds);
 
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.SLOWLMIN, (int)summary.data.SlowMinLevel.LittleEndian);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.SlowMin, (int)summary.data.SlowMinLevel.LittleEndian);
             seconds = this.TimeOffsetSeconds(summary.data.SlowMinLevelTime.ToDateTime(), startTime) * 10;
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.SLOWLMINTIME, seconds);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.SlowMinTm, seconds);
 
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.FASTLMin, (int)summary.data.FastMinLevel.LittleEndian);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.FastMin, (int)summary.data.FastMinLevel.LittleEndian);
             seconds = this.TimeOffsetSeconds(summary.data.FastMinLevelTime.ToDateTime(), startTime) * 10;
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.FASTLMInTIME, seconds);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.FastMinTm, seconds);
 
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.LPEAK, (int)summary.data.PeakLevel.LittleEndian);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.Lpk, (int)summary.data.PeakLevel.LittleEndian);
             seconds = this.TimeOffsetSeconds(summary.data.PeakLevelTime.ToDateTime(), startTime) * 10;
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.LPEAKTIME, seconds);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.PKtime, seconds);
 
             int overloadFlag = (summary.data.ol_count.LittleEndian > 0 ? 1 : 0);
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.OLINSESSION, overloadFlag);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.OL, overloadFlag);
 
             int percent = System.Convert.ToInt32((double)summary.data.ol_count.LittleEndian / (double)summary.data.s_count.LittleEndian * VALUE_FACTOR_DOUBLE_TWO_DIGIT_ROUND);
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.OLPERCENTINSESSION, percent);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.OLPercent, percent);
             int seconds1 = System.Convert.ToInt32(summary.data.ol_count.LittleEndian / summary.instSetupEx.sampleRate); // overload count is reported in # of samples. Not seconds!
-            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.OVERLOADS, seconds1);
+            this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.OLtime, seconds1);
 
             int noiseProTwoHundred = 0;
 
@@ -470,26 +472,26 @@ namespace MIREVEX.ModuleManager
             if (summary.instSetupEx.SettingD1.Enabled)
             {
                 int ul = (int)summary.data.ul_countD1.LittleEndian / summary.instSetupEx.sampleRate;
-                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.USL, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.TIMEMOREINSESSION, (int)noiseProTwoHundred * 10);
+                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.ULtime, (int)ul * 10);
+                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.Rtime, (int)noiseProTwoHundred * 10);
             }
             if (summary.instSetupEx.SettingD2.Enabled)
             {
                 int ul = (int)summary.data.ul_countD2.LittleEndian / summary.instSetupEx.sampleRate;
-                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.USL, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.TIMEMOREINSESSION, (int)noiseProTwoHundred * 10);
+                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.ULtime, (int)ul * 10);
+                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.Rtime, (int)noiseProTwoHundred * 10);
             }
             if (summary.instSetupEx.SettingD3.Enabled)
             {
                 int ul = (int)summary.data.ul_countD3.LittleEndian / summary.instSetupEx.sampleRate;
-                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.USL, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.TIMEMOREINSESSION, (int)noiseProTwoHundred * 10);
+                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.ULtime, (int)ul * 10);
+                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.Rtime, (int)noiseProTwoHundred * 10);
             }
             if (summary.instSetupEx.SettingD4.Enabled)
             {
                 int ul = (int)summary.data.ul_countD4.LittleEndian / summary.instSetupEx.sampleRate;
-                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.USL, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.TIMEMOREINSESSION, (int)noiseProTwoHundred * 10);
+                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.ULtime, (int)ul * 10);
+                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.Rtime, (int)noiseProTwoHundred * 10);
             }
         }
 
@@ -544,23 +546,23 @@ namespace MIREVEX.ModuleManager
                         // store the data as we have it.. let the calculator figure it out
                         if (customSetup.TH == 0 && customSetup.EX == 3)
                         {
-                            this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.ESL, (invalid ? 0 : (int)(accumulated.Average * 10)));
+                            this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.Leq, (invalid ? 0 : (int)(accumulated.Average * 10)));
                         }
                         else
                         {
-                            this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.AVG, (invalid ? 0 : (int)(accumulated.Average * 10)));
+                            this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.Lavg, (invalid ? 0 : (int)(accumulated.Average * 10)));
                         }
-                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.DOSE, (int)(accumulated.Dose * 10));
-                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.PROJECTEDDOSE, (int)(accumulated.ProjectedDose * 10));
-                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.DOSE8HRUSP, (int)(accumulated.Dose8 * 10));
+                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.Dose, (int)(accumulated.Dose * 10));
+                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.Pdose, (int)(accumulated.ProjectedDose * 10));
+                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.Dose8, (int)(accumulated.Dose8 * 10));
                         this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.SEL, (invalid ? 0 : (int)(accumulated.SEL * 10)));
                         this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.TWA, (invalid ? 0 : (int)(accumulated.TWA * 10)));
-                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.PROJECTEDTWA, (invalid ? 0 : (int)(accumulated.ProjectedTWA * 10)));
+                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.ProjectedTWA, (invalid ? 0 : (int)(accumulated.ProjectedTWA * 10)));
                     }
                         // EXPOSURE
-                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.EXPOSURE, (int)(accumulated.ExpSec * 10));//Exposure time
-                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.LOGDURATION, (int)(accumulated.ExpHrs * VALUE_FACTOR_DOUBLE_TWO_DIGIT_ROUND)); // LDur
-                        this.AddSessionAccumulator(sessionId, meter, MeasurementIDs.None, FilterIDs.None, accumulator);
+                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.ExpSec, (int)(accumulated.ExpSec * 10));//Exposure time
+                        this.AddSessionDosimeterSummary(sessionId, meter, MeasurementIDs.ExpHrsTwoDigitRound, (int)(accumulated.ExpHrs * VALUE_FACTOR_DOUBLE_TWO_DIGIT_ROUND)); // LDur
+                        this.AddSessionAccumulator(sessionId, meter, MeasurementIDs.NotApplicable, FilterIDs.NotSpecified, accumulator);
                 }
             }
         }
@@ -702,7 +704,7 @@ namespace MIREVEX.ModuleManager
             exceedanceTable = this.BuildExceedanceTable(statTable, rangeCeiling);
             for (int i = 0; i < exceedanceTable.Length; i++)
             {
-                this.AddSessionExceedance(sessionId, exceedanceTable[i], i + 1, responseType, FilterIDs.None);
+                this.AddSessionExceedance(sessionId, exceedanceTable[i], i + 1, responseType, FilterIDs.NotSpecified);
             }
 
             if (sessionHeader.instSetupEx.SettingD1.ResponseSetting != ResponseType.Impulse)
@@ -717,7 +719,7 @@ namespace MIREVEX.ModuleManager
                 exceedanceTable = this.BuildExceedanceTable(statTable, rangeCeiling);
                 for (int i = 0; i < exceedanceTable.Length; i++)
                 {
-                    this.AddSessionExceedance(sessionId, exceedanceTable[i], i + 1, 2, FilterIDs.None); // 2 = slow response
+                    this.AddSessionExceedance(sessionId, exceedanceTable[i], i + 1, 2, FilterIDs.NotSpecified); // 2 = slow response
                 }
             }
 
@@ -752,44 +754,44 @@ namespace MIREVEX.ModuleManager
             }
 
             //set the overall maximums for the study
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.SLOWLMAX, (int)study.SlowMaxLevel.LittleEndian);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.SlowMax, (int)study.SlowMaxLevel.LittleEndian);
             int seconds = this.TimeOffsetSeconds(study.SlowMaxLevelTime.ToDateTime(), sessionStart) * 10;//sec to 10th
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.SLOWLMAXTIME, seconds);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.SlowMaxTm, seconds);
 
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.FASTLMAX, (int)study.FastMaxLevel.LittleEndian);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.FastMax, (int)study.FastMaxLevel.LittleEndian);
             seconds = this.TimeOffsetSeconds(study.FastMaxLevelTime.ToDateTime(), sessionStart) * 10;//sec to 10th
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.FASTLMAXTIME, seconds);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.FastMaxTm, seconds);
 
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.SLOWLMIN, (int)study.SlowMinLevel.LittleEndian);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.SlowMin, (int)study.SlowMinLevel.LittleEndian);
             seconds = this.TimeOffsetSeconds(study.SlowMinLevelTime.ToDateTime(), sessionStart) * 10;//sec to 10th
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.SLOWLMINTIME, seconds);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.SlowMinTm, seconds);
 
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.FASTLMin, (int)study.FastMinLevel.LittleEndian);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.FastMin, (int)study.FastMinLevel.LittleEndian);
             seconds = this.TimeOffsetSeconds(study.FastMinLevelTime.ToDateTime(), sessionStart) * 10;//sec to 10th
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.FASTLMInTIME, seconds);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.FastMinTm, seconds);
 
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.LPEAK, (int)study.PeakLevel.LittleEndian);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.Lpk, (int)study.PeakLevel.LittleEndian);
             seconds = this.TimeOffsetSeconds(study.PeakLevelTime.ToDateTime(), sessionStart) * 10;//sec to 10th
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.LPEAKTIME, seconds);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.PKtime, seconds);
 
 
             // overload count overall
             int overloadFlag = (session.data.ol_count.LittleEndian > 0 ? 1 : 0);
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.OLINSESSION, overloadFlag); // boolean for data queries of all sessions with an overload
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.OL, overloadFlag); // boolean for data queries of all sessions with an overload
 
             // overload count overall -> Percent
             int percent = System.Convert.ToInt32((double)session.data.ol_count.LittleEndian / (double)session.data.s_count.LittleEndian * VALUE_FACTOR_DOUBLE_TWO_DIGIT_ROUND);
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.OLPERCENTINSESSION, percent);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.OLPercent, percent);
 
             // overload count overall samples -> converted into seconds of overload detected
             int seconds1 = System.Convert.ToInt32((int)session.data.ol_count.LittleEndian / session.instSetupEx.sampleRate); // overload count is reported in # of samples. Not seconds!
-            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.OVERLOADS, seconds1);
+            this.AddStudyDosimeterSummary(studyId, MeasurementIDs.OLtime, seconds1);
 
             // Microphone and battery states are only reported by later firmware versions.
             if (Convert.ToInt32(_firmwareRevision.Substring(1, _firmwareRevision.Length-1)) > 157)
             {
-                this.AddStudyDosimeterSummary(studyId, MeasurementIDs.MICROPHONE, (int)study.noMic);
-                this.AddStudyDosimeterSummary(studyId, MeasurementIDs.LOWBATTERYSHUTDOWN, (int)study.lowBatteryShutdown);
+                this.AddStudyDosimeterSummary(studyId, MeasurementIDs.NoMic, (int)study.noMic);
+                this.AddStudyDosimeterSummary(studyId, MeasurementIDs.LowBattShutdown, (int)study.lowBatteryShutdown);
             }
 
             // store the data in the table for meter 0, 1, 2, and 3
@@ -797,26 +799,26 @@ namespace MIREVEX.ModuleManager
             if (session.instSetupEx.SettingD1.Enabled)
             {
                 ule = (int)study.ul_countD1.LittleEndian / session.instSetupEx.sampleRate; ;
-                this.AddStudyDosimeterSummary(studyId, 0, MeasurementIDs.USL, ule * 10);
-                this.AddStudyDosimeterSummary(studyId, 0, MeasurementIDs.TIMEMOREINSESSION, (int)duration * 10);
+                this.AddStudyDosimeterSummary(studyId, 0, MeasurementIDs.ULtime, ule * 10);
+                this.AddStudyDosimeterSummary(studyId, 0, MeasurementIDs.Rtime, (int)duration * 10);
             }
             if (session.instSetupEx.SettingD2.Enabled)
             {
                 ule = (int)study.ul_countD2.LittleEndian / session.instSetupEx.sampleRate; ;
-                this.AddStudyDosimeterSummary(studyId, 1, MeasurementIDs.USL, ule * 10);
-                this.AddStudyDosimeterSummary(studyId, 1, MeasurementIDs.TIMEMOREINSESSION, (int)duration * 10);
+                this.AddStudyDosimeterSummary(studyId, 1, MeasurementIDs.ULtime, ule * 10);
+                this.AddStudyDosimeterSummary(studyId, 1, MeasurementIDs.Rtime, (int)duration * 10);
             }
             if (session.instSetupEx.SettingD3.Enabled)
             {
                 ule = (int)study.ul_countD3.LittleEndian / session.instSetupEx.sampleRate; ;
-                this.AddStudyDosimeterSummary(studyId, 2, MeasurementIDs.USL, ule * 10);
-                this.AddStudyDosimeterSummary(studyId, 2, MeasurementIDs.TIMEMOREINSESSION, (int)duration * 10);
+                this.AddStudyDosimeterSummary(studyId, 2, MeasurementIDs.ULtime, ule * 10);
+                this.AddStudyDosimeterSummary(studyId, 2, MeasurementIDs.Rtime, (int)duration * 10);
             }
             if (session.instSetupEx.SettingD4.Enabled)
             {
                 ule = (int)study.ul_countD4.LittleEndian / session.instSetupEx.sampleRate; ;
-                this.AddStudyDosimeterSummary(studyId, 3, MeasurementIDs.USL, ule * 10);
-                this.AddStudyDosimeterSummary(studyId, 3, MeasurementIDs.TIMEMOREINSESSION, (int)duration * 10);
+                this.AddStudyDosimeterSummary(studyId, 3, MeasurementIDs.ULtime, ule * 10);
+                this.AddStudyDosimeterSummary(studyId, 3, MeasurementIDs.Rtime, (int)duration * 10);
             }
             
 
@@ -882,25 +884,25 @@ namespace MIREVEX.ModuleManager
 
                         if (customSetup.TH == 0 && customSetup.EX == 3)
                         {
-                            this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.ESL, (invalid ? 0 : (int)(accumulated.Average * 10)));
+                            this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.Leq, (invalid ? 0 : (int)(accumulated.Average * 10)));
                         }
                         else
                         {
-                            this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.AVG, (invalid ? 0 : (int)(accumulated.Average * 10)));
+                            this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.Lavg, (invalid ? 0 : (int)(accumulated.Average * 10)));
                         }
 
-                        this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.DOSE, (int)(accumulated.Dose * 10));
-                        this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.PROJECTEDDOSE, (int)(accumulated.ProjectedDose * 10));
+                        this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.Dose, (int)(accumulated.Dose * 10));
+                        this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.Pdose, (int)(accumulated.ProjectedDose * 10));
 
-                        this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.DOSE8HRUSP, (int)(accumulated.Dose8 * 10));
+                        this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.Dose8, (int)(accumulated.Dose8 * 10));
 
                         this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.SEL, (invalid ? 0 : (int)(accumulated.SEL * 10)));
                         this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.TWA, (invalid ? 0 : (int)(accumulated.TWA * 10)));
-                        this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.PROJECTEDTWA, (invalid ? 0 : (int)(accumulated.ProjectedTWA * 10)));
+                        this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.ProjectedTWA, (invalid ? 0 : (int)(accumulated.ProjectedTWA * 10)));
                      }
 
-                    this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.EXPOSURE, (invalid ? 0 : (int)(accumulated.ExpSec * 10)));
-                    this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.LOGDURATION, (invalid ? 0 : (int)(accumulated.ExpHrs * VALUE_FACTOR_DOUBLE_TWO_DIGIT_ROUND)));
+                    this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.ExpSec, (invalid ? 0 : (int)(accumulated.ExpSec * 10)));
+                    this.AddStudyDosimeterSummary(studyId, meter, MeasurementIDs.ExpHrsTwoDigitRound, (invalid ? 0 : (int)(accumulated.ExpHrs * VALUE_FACTOR_DOUBLE_TWO_DIGIT_ROUND)));
             
                     this.AddStudyAccumulator(studyId, meter, -1, -1, accumulator); // DEFAULTS OF NEGATIVE ONE (1) must be used
                 }
@@ -959,11 +961,11 @@ namespace MIREVEX.ModuleManager
             {
                 if (session.instSetupEx.SettingD1.EX == 3 && session.instSetupEx.SettingD1.TH == 0)
                 {
-                    measurementId = MeasurementIDs.ESL;
+                    measurementId = MeasurementIDs.Leq;
                 }
                 else
                 {
-                    measurementId = MeasurementIDs.AVG;
+                    measurementId = MeasurementIDs.Lavg;
                 }
 
                 this.AddSessionStudyLoggedData(studyId, 0, measurementId, ip.d1, -1, tickCount);
@@ -973,28 +975,28 @@ namespace MIREVEX.ModuleManager
             {
                 if (session.instSetupEx.SettingD2.EX == 3 && session.instSetupEx.SettingD2.TH == 0)
                 {
-                    measurementId = MeasurementIDs.ESL;
+                    measurementId = MeasurementIDs.Leq;
                 }
                 else
                 {
-                    measurementId = MeasurementIDs.AVG;
+                    measurementId = MeasurementIDs.Lavg;
                 }
 
                 this.AddSessionStudyLoggedData(studyId, 1, measurementId, ip.d2, -1, tickCount);
             }
             // d3 and d4 for noise pro x only
-            if (this._modelType == DeviceModelTypes.NoiseProX || this._modelType == DeviceModelTypes.NoiseProNF) // NoiseProX
+            if (this._modelType == DeviceModelTypes.NoisePro_DLX || this._modelType == DeviceModelTypes.NoisePro_DLX_1) // NoiseProX
             {
                 // d3
                 if (LoggingFlagSet(flagMeasuredItems, DataPacketLoggingFlags.Dosimeter3LAvg) && session.instSetupEx.SettingD3.Enabled)
                 {
                     if (session.instSetupEx.SettingD3.EX == 3 && session.instSetupEx.SettingD3.TH == 0)
                     {
-                        measurementId = MeasurementIDs.ESL;
+                        measurementId = MeasurementIDs.Leq;
                     }
                     else
                     {
-                        measurementId = MeasurementIDs.AVG;
+                        measurementId = MeasurementIDs.Lavg;
                     }
 
                     this.AddSessionStudyLoggedData(studyId, 2, measurementId, ip.d3, -1, tickCount);
@@ -1004,11 +1006,11 @@ namespace MIREVEX.ModuleManager
                 {
                     if (session.instSetupEx.SettingD4.EX == 3 && session.instSetupEx.SettingD4.TH == 0)
                     {
-                        measurementId = MeasurementIDs.ESL;
+                        measurementId = MeasurementIDs.Leq;
                     }
                     else
                     {
-                        measurementId = MeasurementIDs.AVG;
+                        measurementId = MeasurementIDs.Lavg;
                     }
 
                     this.AddSessionStudyLoggedData(studyId, 3, measurementId, ip.d4, -1, tickCount);
@@ -1017,37 +1019,37 @@ namespace MIREVEX.ModuleManager
             // Metrics
             if (LoggingFlagSet(flagMeasuredItems, DataPacketLoggingFlags.SlowLMax))
             {
-                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.SLOWLMAX, ip.slowMax, -1, tickCount);
+                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.SlowMax, ip.slowMax, -1, tickCount);
             }
             if (LoggingFlagSet(flagMeasuredItems, DataPacketLoggingFlags.FastLMax))
             {
-                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.FASTLMAX, ip.fastMax, -1, tickCount);
+                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.FastMax, ip.fastMax, -1, tickCount);
             }
             if (LoggingFlagSet(flagMeasuredItems, DataPacketLoggingFlags.SlowLMin))
             {
-                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.SLOWLMIN, ip.slowMin, -1, tickCount);
+                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.SlowMin, ip.slowMin, -1, tickCount);
             }
             if (LoggingFlagSet(flagMeasuredItems, DataPacketLoggingFlags.FastLMin))
             {
-                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.FASTLMin, ip.fastMin, -1, tickCount);
+                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.FastMin, ip.fastMin, -1, tickCount);
             }
             if (LoggingFlagSet(flagMeasuredItems, DataPacketLoggingFlags.LPeak))
             {
-                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.LPEAK, ip.peak, -1, tickCount);
+                this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.Lpk, ip.peak, -1, tickCount);
             }
 
             // NFX specific Ceiling count
 
-            if (this._modelType == DeviceModelTypes.NoiseProX || this._modelType == DeviceModelTypes.NoiseProNF)
+            if (this._modelType == DeviceModelTypes.NoisePro_DLX || this._modelType == DeviceModelTypes.NoisePro_DLX_1)
             {
                 if (LoggingFlagSet(flagMeasuredItems, DataPacketLoggingFlags.FastCeilingCount))
                 {
-                    this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.FASTLOGCEILINGCOUNT, ip.intervalFastCeilingCount, -1, tickCount); // 2 bytes
+                    this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.FastCeiling, ip.intervalFastCeilingCount, -1, tickCount); // 2 bytes
                 }
 
                 if (LoggingFlagSet(flagMeasuredItems, DataPacketLoggingFlags.SlowCeilingCount))
                 {
-                    this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.SLOWLOGCEILINGCOUNT, ip.intervalSlowCeilingCount, -1, tickCount); // 2 bytes
+                    this.AddSessionStudyLoggedData(studyId, -1, MeasurementIDs.SlowCeiling, ip.intervalSlowCeilingCount, -1, tickCount); // 2 bytes
                 }
             }
         }
@@ -1102,7 +1104,7 @@ namespace MIREVEX.ModuleManager
             {
                 this._modelType = (DeviceModelTypes)modelType;
 
-                if (this._modelType == DeviceModelTypes.NoiseProX || this._modelType == DeviceModelTypes.NoiseProNF)
+                if (this._modelType == DeviceModelTypes.NoisePro_DLX || this._modelType == DeviceModelTypes.NoisePro_DLX_1)
                 {
                     this._meterCount = 4;
                 }
@@ -1166,12 +1168,12 @@ namespace MIREVEX.ModuleManager
 
         private void AddSessionDosimeterSummary(Guid sessionId, MeasurementIDs measurementId, int summaryValue)
         {
-            this.AddSessionDosimeterSummary(sessionId, -1, measurementId, summaryValue, FilterIDs.None);
+            this.AddSessionDosimeterSummary(sessionId, -1, measurementId, summaryValue, FilterIDs.NotSpecified);
         }
 
         private void AddSessionDosimeterSummary(Guid sessionId, int meterNumber, MeasurementIDs measurementId, int summaryValue)
         {
-            this.AddSessionDosimeterSummary(sessionId, meterNumber, measurementId, summaryValue, FilterIDs.None);
+            this.AddSessionDosimeterSummary(sessionId, meterNumber, measurementId, summaryValue, FilterIDs.NotSpecified);
         }
 
         public void AddSessionDosimeterSummary(Guid sessionId, int meterNumber, MeasurementIDs measurementId, int summaryValue, FilterIDs filterId)
@@ -1195,7 +1197,7 @@ namespace MIREVEX.ModuleManager
 
         private void AddSessionStatistic(Guid sessionId, int dbValue, int percentValue, int responseId)
         {
-            this.AddSessionStatistic(sessionId, dbValue, percentValue, -1, FilterIDs.None, responseId);
+            this.AddSessionStatistic(sessionId, dbValue, percentValue, -1, FilterIDs.NotSpecified, responseId);
         }
 
         private void AddSessionStatistic(Guid sessionId, int dbValue, int percentValue, int meterNumber, FilterIDs filterId, int responseId)
@@ -1206,7 +1208,7 @@ namespace MIREVEX.ModuleManager
 
         private void AddSessionExceedance(Guid sessionId, int dbValue, int percentValue, int meterNumber)
         {
-            this.AddSessionExceedance(sessionId, dbValue, percentValue, meterNumber, FilterIDs.None, -1);
+            this.AddSessionExceedance(sessionId, dbValue, percentValue, meterNumber, FilterIDs.NotSpecified, -1);
         }
 
         private void AddSessionExceedance(Guid sessionId, int dbValue, int percentValue, int responseId, FilterIDs filterId)
@@ -1271,12 +1273,12 @@ namespace MIREVEX.ModuleManager
 
         private void AddStudyDosimeterSummary(Guid studyId, int meterNumber, MeasurementIDs measurementId, int summaryValue)
         {
-            this.AddStudyDosimeterSummary(studyId, meterNumber, measurementId, summaryValue, FilterIDs.None);
+            this.AddStudyDosimeterSummary(studyId, meterNumber, measurementId, summaryValue, FilterIDs.NotSpecified);
         }
 
         private void AddStudyDosimeterSummary(Guid studyId, MeasurementIDs measurementId, int summaryValue)
         {
-            this.AddStudyDosimeterSummary(studyId, -1, measurementId, summaryValue, FilterIDs.None);
+            this.AddStudyDosimeterSummary(studyId, -1, measurementId, summaryValue, FilterIDs.NotSpecified);
         }
 
         private void AddStudyDosimeterSummary(Guid studyId, int meterNumber, MeasurementIDs measurementId, int summaryValue, FilterIDs filterId)

@@ -24,7 +24,7 @@ namespace MIREVEX.ModuleManager
         protected IBinaryReader _reader;
         protected int _rowPosition;
 
-        private static readonly int MAX_BUFFER_SIZE = Marshal.SizeOf(ALLELINDataTypeConverter.FindColumnType(ALLELIN_DataType.Decimal));
+        private static readonly int MAX_BUFFER_SIZE = Marshal.SizeOf(ALLELINDataTypeConverter.FindColumnType(ALLELIN_DataType.ACCUMULATOR));
         private static byte[] NULL_BUFFER = new byte[] { NULL_VALUE, NULL_VALUE };
         private static byte[] NOT_NULL_BUFFER = new byte[] { NULL_VALUE, NOT_NULL_VALUE };
 
@@ -59,7 +59,7 @@ namespace MIREVEX.ModuleManager
                 ALLELIN_DataType type = curColumn.ColumnType;
                 int len = curColumn.Size;
 
-                if (type == ALLELIN_DataType.Unknown)
+                if (type == ALLELIN_DataType.VARIANT)
                 {
                     type = (ALLELIN_DataType)_reader.ReadInt32();
                     len = ALLELINDataTypeConverter.FindColumnSize(type);
@@ -83,7 +83,7 @@ namespace MIREVEX.ModuleManager
                 //as a 1 returns the Null Value. If the type is binary, we'd always run into this problem.
                 //Therefore, if the version is the original and the type is binary, we'll skip this because
                 //we know it's not null
-                if (Version > Q3F_Header.VERSION_1 || type != ALLELIN_DataType.Binary)
+                if (Version > Q3F_Header.VERSION_1 || type != ALLELIN_DataType.BLOB)
                 {
                     bytesRead = 0;
                     _stream.Read(peekBuffer, 0, 1);
@@ -109,56 +109,56 @@ namespace MIREVEX.ModuleManager
             object value = null;
             switch (type)
             {
-                case ALLELIN_DataType.Byte:
+                case ALLELIN_DataType.INT8:
                     value = peekBuffer[0];
                     break;
-                case ALLELIN_DataType.Short:
+                case ALLELIN_DataType.INT16:
                     value = BitConverter.ToInt16(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.UShort:
+                case ALLELIN_DataType.UINT16:
                     value = BitConverter.ToUInt16(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.Int:
+                case ALLELIN_DataType.INT32:
                     value = BitConverter.ToInt32(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.UInt:
+                case ALLELIN_DataType.UINT32:
                     value = BitConverter.ToUInt32(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.UShort2:
+                case ALLELIN_DataType.STREAM:
                     value = BitConverter.ToInt64(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.Long:
+                case ALLELIN_DataType.INT64:
                     value = BitConverter.ToInt64(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.ULong:
+                case ALLELIN_DataType.UINT64:
                     value = BitConverter.ToUInt64(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.Double:
+                case ALLELIN_DataType.DOUBLE:
                     value = BitConverter.ToDouble(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.DateTime:
+                case ALLELIN_DataType.DATETIME:
                     value = new DateTime(BitConverter.ToInt64(peekBuffer, 0));
                     break;
-                case ALLELIN_DataType.TimeSpan:
+                case ALLELIN_DataType.TIMESPAN:
                     value = new TimeSpan(BitConverter.ToInt64(peekBuffer, 0));
                     break;
-                case ALLELIN_DataType.Bool:
+                case ALLELIN_DataType.BOOLEAN:
                     value = BitConverter.ToBoolean(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.Decimal:
+                case ALLELIN_DataType.ACCUMULATOR:
                     value = MIREVEX.BaseDAL.DecimalTypeExtensions.ToDecimal(peekBuffer, 0);
                     break;
-                case ALLELIN_DataType.Guid:
+                case ALLELIN_DataType.GUID:
                     value = new Guid(peekBuffer);
                     break;
-                case ALLELIN_DataType.String:
+                case ALLELIN_DataType.STRING:
                     value = LoadString(_reader, BitConverter.ToInt32(peekBuffer, 0));
                     break;
-                case ALLELIN_DataType.Binary:
+                case ALLELIN_DataType.BLOB:
                     int byteLength = BitConverter.ToInt32(peekBuffer, 0);
                     value = _reader.ReadBytes(byteLength);
                     break;
-                case ALLELIN_DataType.Unknown:
+                case ALLELIN_DataType.VARIANT:
                 default:
                     throw new Exception("Unknown type found");
             }

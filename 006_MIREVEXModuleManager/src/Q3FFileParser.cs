@@ -110,9 +110,9 @@ namespace MIREVEX.ModuleManager
 		private static List<DeviceModelTypes> Int32LogTypes = new List<DeviceModelTypes> 
 			{ 
 				DeviceModelTypes.EVM_7, 
-				DeviceModelTypes.TALTATIA_34, 
+				DeviceModelTypes.AlleNia_34, 
 				DeviceModelTypes.TALTATIA_34_1_SD, 
-				DeviceModelTypes.TALTATIA_36, 
+				DeviceModelTypes.AlleNia_36, 
 				DeviceModelTypes.TALTATIA_36_1_SD, 
 				DeviceModelTypes.TALTATIA_36_1_SD_RTD 
 			};
@@ -289,13 +289,13 @@ namespace MIREVEX.ModuleManager
 						FindMeasurementStartTime(dataSet);
 						fs.Position = dataTablesFilePosition;
 						MakeLoggedDataStorage(dataSet, q3fFileName, q3fFileReader, callback);
-						ShowEvent(callback, LogNotificationType.Info, q3fFileName, @"Finished loading file", -1);
+						ShowEvent(callback, LogNotificationType.ExtractMessage, q3fFileName, @"Finished loading file", -1);
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				ShowEvent(callback, LogNotificationType.Error, q3fFileName, MIREVEXLocalizer.TranslateString(@"Failed parsing") + @": " + ex.Message, -1);
+				ShowEvent(callback, LogNotificationType.ExtractError, q3fFileName, MIREVEXLocalizer.TranslateString(@"Failed parsing") + @": " + ex.Message, -1);
 			}
 			finally
 			{
@@ -371,7 +371,7 @@ namespace MIREVEX.ModuleManager
 					}
 				}
 				int percent = (int)(tableIndex * percentPerTable);
-				ShowEvent(callback, LogNotificationType.Info, origFileName, @"Loading table: " + tableName, percent);
+				ShowEvent(callback, LogNotificationType.ExtractMessage, origFileName, @"Loading table: " + tableName, percent);
 			}
 
 
@@ -393,7 +393,7 @@ namespace MIREVEX.ModuleManager
 			DMSDataSet moduleSet = MakeModuleDataSet(dataSet, origFileName, callback);
 			if (moduleSet != null)
 			{
-				ShowEvent(callback, LogNotificationType.Info, origFileName, @"Finished loading file", -1);
+				ShowEvent(callback, LogNotificationType.ExtractMessage, origFileName, @"Finished loading file", -1);
 			}
 			return moduleSet;
 		}
@@ -550,7 +550,7 @@ namespace MIREVEX.ModuleManager
                     foreach (DMSDataRow row in paramTable.Rows)
                     {
                         ParameterIDs paramID = (ParameterIDs)row[ordinal];
-                        if (paramID == ParameterIDs.FirmwareRevision)
+                        if (paramID == ParameterIDs.SessionDeviceFirmwareRev)
                         {
                             firmwareRows.Add(row);
                         }
@@ -562,7 +562,7 @@ namespace MIREVEX.ModuleManager
                         DMSDataRow row = paramTable.NewRow();
 
                         row["QS_SessionID"] = FindSessionID();
-                        row["ParameterID"] = (int)ParameterIDs.FirmwareRevision;
+                        row["ParameterID"] = (int)ParameterIDs.SessionDeviceFirmwareRev;
                         row["MeterNumber"] = QBaseModule.INVALID_METER_ID;
                         row["ParameterValue"] = deviceFirmwareRev;
                         paramTable.Rows.Add(row);
@@ -604,7 +604,7 @@ namespace MIREVEX.ModuleManager
             foreach (DMSDataRow row in measTable.Rows)
             {
                 MeasurementIDs measId = (MeasurementIDs)Convert.ToInt32(row["MeasurementID"]);
-                if (measId == MeasurementIDs.ReverberationTime)
+                if (measId == MeasurementIDs.Rtime)
                 {
                     row["SummaryValue"] = rTimeSeconds;
                 }
@@ -725,7 +725,7 @@ namespace MIREVEX.ModuleManager
 			QBaseModule module = QModuleManager.ModuleFromDeviceType(deviceType);
 			if (module == null)
 			{
-				ShowEvent(callback, LogNotificationType.Error, origFileName, @"DMS " + MIREVEXLocalizer.TranslateString("does not support the") + @" " + deviceType.ToString(), -1);
+				ShowEvent(callback, LogNotificationType.ExtractError, origFileName, @"DMS " + MIREVEXLocalizer.TranslateString("does not support the") + @" " + deviceType.ToString(), -1);
 				return null;
 			}
 			DMSDataSet nuDataSet = module.MakeDataSet();
@@ -971,7 +971,7 @@ namespace MIREVEX.ModuleManager
 			foreach (DMSDataRow row in paramTable.Rows)
 			{
 				ParameterIDs paramId = (ParameterIDs)row["ParameterID"];
-				if (paramId == ParameterIDs.LoggingRate)
+				if (paramId == ParameterIDs.LogRate)
 				{
 					int val = Convert.ToInt32(row["ParameterValue"]);
 					switch (deviceType)
@@ -982,9 +982,9 @@ namespace MIREVEX.ModuleManager
 						case DeviceModelTypes.QP_6602:
 							logRate = val / 10;
 							break;
-						case DeviceModelTypes.TALTATIA_34:
+						case DeviceModelTypes.AlleNia_34:
 						case DeviceModelTypes.TALTATIA_34_1_SD:
-						case DeviceModelTypes.TALTATIA_36:
+						case DeviceModelTypes.AlleNia_36:
 						case DeviceModelTypes.TALTATIA_36_1_SD:
 						case DeviceModelTypes.TALTATIA_36_1_SD_RTD:
 							logRate = val * 1000;
@@ -1005,11 +1005,11 @@ namespace MIREVEX.ModuleManager
             DeviceModelTypes deviceType = FindDeviceModelType(ds);
             if (Int32LogTypes.Contains(deviceType))
             {
-                result = LoggingDataType.e_Int32Data;
+                result = LoggingDataType.INT32;
             }
             else
             {
-                result = LoggingDataType.e_Int16Data;
+                result = LoggingDataType.INT16;
             }
             return result;
         }
@@ -1024,9 +1024,9 @@ namespace MIREVEX.ModuleManager
 	            case DeviceModelTypes.EVM_7:
                     EVMHelper.FindMeasurementInfo(measID, ref scaleFactor, ref sigDigits);
 					break;
-                case DeviceModelTypes.TALTATIA_34:
+                case DeviceModelTypes.AlleNia_34:
                 case DeviceModelTypes.TALTATIA_34_1_SD:
-                case DeviceModelTypes.TALTATIA_36:
+                case DeviceModelTypes.AlleNia_36:
                 case DeviceModelTypes.TALTATIA_36_1_SD:
                 case DeviceModelTypes.TALTATIA_36_1_SD_RTD:
                     HeatStressHelper.FindMeasurementInfo(modelType, measID, ref scaleFactor, ref sigDigits);
@@ -1051,7 +1051,7 @@ namespace MIREVEX.ModuleManager
             }
             int logMeasurementIDordinal = measTable.Columns["QS_LogMeasurementID"].Ordinal;
             int measurementIDordinal = measTable.Columns["MeasurementID"].Ordinal;
-            MeasurementIDs measID = MeasurementIDs.ReverberationTime;
+            MeasurementIDs measID = MeasurementIDs.Rtime;
             foreach (DMSDataRow row in measTable.Rows)
             {
                 if ((int)row[logMeasurementIDordinal] == logMeasurementID)
@@ -1112,14 +1112,14 @@ namespace MIREVEX.ModuleManager
 			logDataRow.SetReader(q3fReader);
 
 			var rowData = new object[logDataTable.Columns.Length];
-			ShowEvent(callback, LogNotificationType.Info, q3fFileName, @"Loading log data. Phase I", 0);
+			ShowEvent(callback, LogNotificationType.ExtractMessage, q3fFileName, @"Loading log data. Phase I", 0);
             //Phase I - put the log data into log data storage - sorted by log id - keeping logtimes in the q3f file.
             ManageLogData newLogManager = new ManageLogData();
 			for (int i = 0; i < logDataTable.RowCount; i++)
 			{
 				logDataRow.LoadRowData(logDataTable.Columns, rowData);
 				int percent = (100 * i) / logDataTable.RowCount;
-				ShowEvent(callback, LogNotificationType.Info, q3fFileName, @"Loading log data. Phase I", percent);
+				ShowEvent(callback, LogNotificationType.ExtractMessage, q3fFileName, @"Loading log data. Phase I", percent);
 				int logID = (int)rowData[measurementIdCol];
 				object logValueObj = rowData[logValueCol];
 				if (!DAL.IsNull(logValueObj))
@@ -1138,7 +1138,7 @@ namespace MIREVEX.ModuleManager
             newLogManager.FinishUp();
             
             // QHM needs to know when data is missing to we obtain tick counts from the data
-            ShowEvent(callback, LogNotificationType.Info, q3fFileName, @"Loading log data. Phase II", 0);
+            ShowEvent(callback, LogNotificationType.ExtractMessage, q3fFileName, @"Loading log data. Phase II", 0);
             int index = 0;
             foreach (KeyValuePair<int, LogDataStorage> logDataPair in newLogManager.Storage)
             {
@@ -1172,7 +1172,7 @@ namespace MIREVEX.ModuleManager
                 {
                     LogDataRecord r = antiORderedLogData[c];
                     int percent = (100 * index) / logDataTable.RowCount;
-                    ShowEvent(callback, LogNotificationType.Info, q3fFileName, @"Loading log data. Phase II", percent);
+                    ShowEvent(callback, LogNotificationType.ExtractMessage, q3fFileName, @"Loading log data. Phase II", percent);
                     if (c == 0) // First record in storage
                     {
                         lastTickCount = r.TickCount;
@@ -1202,7 +1202,7 @@ namespace MIREVEX.ModuleManager
                     } while (!lastRecord);
 
                     LogDataStorage dataStore = null;
-                    if (logDataType == LoggingDataType.e_Int16Data)
+                    if (logDataType == LoggingDataType.INT16)
                     {
                         dataStore = _logManager.AddLoggedData(logID, (short)r.LogValue, (short)r.EditedLogValue);
                     } else
@@ -1249,7 +1249,7 @@ namespace MIREVEX.ModuleManager
 
             _logManager.FinishUp();
 
-			ShowEvent(callback, LogNotificationType.Info, q3fFileName, @"Finished with log data", -1);
+			ShowEvent(callback, LogNotificationType.ExtractMessage, q3fFileName, @"Finished with log data", -1);
 		}
 
 		private static DMSDataTable LoadTableFromFile(string tableName, IBinaryReader reader)

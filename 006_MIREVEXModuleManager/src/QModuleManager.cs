@@ -57,7 +57,7 @@ namespace MIREVEX.ModuleManager
     private const string Q3F_FILE_EXTENSION = ".Q3F";
     private const string QTF_FILE_EXTENSION = ".QTF";
     private const string QT2_FILE_EXTENSION = ".QT2";
-    private static readonly string[] FilePatterns = new string[] {"*" + Q3F_FILE_EXTENSION, "*" + SES_FILE_EXTENSION, "*" + NFD_FILE_EXTENSION, "*" + QTF_FILE_EXTENSION, "*" + QT2_FILE_EXTENSION};
+    private static readonly string[] FilePatterns = new string[] {"*" + Q3F_FILE_EXTENSION, "*" + SES_FILE_EXTENSION, "*" + NFD_FILE_EXTENSION, "*" + QTF_FILE_EXTENSION, "*" + QT2_FILE_EXTENSION, "*" + NDX_DataReader.NDXDatabaseExtension};
 
     private static readonly int KEEP_ALL_SESSIONS = -1;
 
@@ -71,7 +71,7 @@ namespace MIREVEX.ModuleManager
 
     private static ModuleStorage LoadModuleFromNDX(string ndxFileName, string origFileName, LogNotificationMessageCallback callback)
     {
-      DeviceModelTypes deviceType = NDX_DataReader.FindDeviceID(ndxFileName);  
+      DeviceModelTypes deviceType = (DeviceModelTypes)NDX_DataReader.FindDeviceID(ndxFileName);  
       QBaseModule module = ModuleFromDeviceType(deviceType);
       if (module == null)
         return null;
@@ -83,7 +83,7 @@ namespace MIREVEX.ModuleManager
       if (dal.SchemaVersion != module.SchemaVersion)
       {
         ExTrace.WriteLineIf(trace.TraceInfo, string.Format("Schema Version of [{0}] was out-of-date - rebuilding", ndxFileName));
-        ShowEvent(callback, LogNotificationType.WarningMessage, ndxFileName, "Schema Version of file was out-of-date - rebuilding");
+        ShowEvent(callback, LogNotificationType.ExtractMessage, ndxFileName, "Schema Version of file was out-of-date - rebuilding");
 
         string errorMessage = string.Empty;
         try
@@ -96,7 +96,7 @@ namespace MIREVEX.ModuleManager
           }
           else
           {
-            UpdateDataFileToLatestVersion(origFileName, module, dal, ref errorMessage);
+            UpdateDataFileToLatestVersion(origFileName, module, ref dal, ref errorMessage);
           }
         }
         catch (Exception e)
@@ -117,7 +117,7 @@ namespace MIREVEX.ModuleManager
       ModuleStorage ms = null;
 
       string message = string.Format("Building NDX file from [{0}]", origFileName);
-      ShowEvent(callback, LogNotificationType.InformationMessage, origFileName, message);
+      ShowEvent(callback, LogNotificationType.ExtractMessage, origFileName, message);
       ExTrace.WriteLineIf(trace.TraceInfo, message);
 
       ParsedData pd = BuildParsedData(origFileName, studyMapping, callback);
@@ -139,7 +139,7 @@ namespace MIREVEX.ModuleManager
       ModuleStorage ms = null;
 
       string message = string.Format("Building NDX file from [{0}]", origFileName);
-      ShowEvent(callback, LogNotificationType.InformationMessage, origFileName, message);
+      ShowEvent(callback, LogNotificationType.ExtractMessage, origFileName, message);
       ExTrace.WriteLineIf(trace.TraceInfo, message);
 
       ParsedData pd = BuildParsedData(origFileName, callback);
@@ -236,11 +236,11 @@ namespace MIREVEX.ModuleManager
         }
         else
         {
-          DeviceModelTypes deviceType = NDX_DataReader.FindDeviceID(fileName);
+          DeviceModelTypes deviceType = (DeviceModelTypes)NDX_DataReader.FindDeviceID(fileName);
           module = ModuleFromDeviceType(deviceType);
           if (module == null)
           {
-            ShowEvent(callback, LogNotificationType.ProblemMessage, fileName, MIREVEXLocalizer.TranslateString("Failed to parse file"), 0);
+            ShowEvent(callback, LogNotificationType.ExtractError, fileName, MIREVEXLocalizer.TranslateString("Failed to parse file"), 0);
             return;
           }
 
@@ -249,15 +249,15 @@ namespace MIREVEX.ModuleManager
           dal.LoadNDXFile(fileName, fileName, callback);
 
           string errorMessage = string.Empty;
-          UpdateDataFileToLatestVersion(fileName, module, dal, ref errorMessage);
+          UpdateDataFileToLatestVersion(fileName, module, ref dal, ref errorMessage);
         }
       }
       catch (Exception e)
       {
-        ShowEvent(callback, LogNotificationType.ProblemMessage, fileName, e.Message, 0);
+        ShowEvent(callback, LogNotificationType.ExtractError, fileName, e.Message, 0);
       }
 
-      ShowEvent(callback, LogNotificationType.ConversionComplete, fileName, null, 0);
+      ShowEvent(callback, LogNotificationType.ExtractComplete, fileName, null, 0);
     }
 
     private static ParsedData BuildParsedData(string origFileName, LogNotificationMessageCallback callback)
@@ -548,7 +548,7 @@ namespace MIREVEX.ModuleManager
       return _rosterMap;
     }
 
-    private static bool UpdateDataFileToLatestVersion(string origFileName, QBaseModule module, BaseModuleDAL dal, ref string errorMessage)
+    private static bool UpdateDataFileToLatestVersion(string origFileName, QBaseModule module, ref BaseModuleDAL dal, ref string errorMessage)
     {
       // Save off the folder containing the Session file - and the session file name
       string directory = Path.GetDirectoryName(origFileName);

@@ -74,7 +74,7 @@ namespace MIREVEX.ModuleManager
             }
 
             // all done
-            _logManager.LogDataType = LoggingDataType.RecordID;
+            _logManager.LogDataType = LoggingDataType.INT32;
             _logManager.Flags = _flags;
             _logManager.Ticks = _ticks;
             _logManager.StartTicks = _startTicks;
@@ -148,11 +148,11 @@ namespace MIREVEX.ModuleManager
             bool ret = true;
             if ((Convert.ToByte(buffer[0]) &
                 // Look for empty memory...
-                Convert.ToByte(GalviRen.Communication.StatusByte1.MemEmpty)) ==
-                    Convert.ToByte(GalviRen.Communication.StatusByte1.MemEmpty))
+                Convert.ToByte(GalviRen.Communication.StatusByte1.FirstSession)) ==
+                    Convert.ToByte(GalviRen.Communication.StatusByte1.FirstSession))
             {
                 string msg = MIREVEXLocalizer.TranslateString("The connected instrument contains no tests");
-                ShowEvent(_callback, _fileName, LogNotificationType.Message, msg, -1);
+                ShowEvent(_callback, _fileName, LogNotificationType.ExtractMessage, msg, -1);
                 ret = false;
             }
             return ret;
@@ -170,22 +170,22 @@ namespace MIREVEX.ModuleManager
 
         private bool ProcessModel(byte[] buffer, LogNotificationMessageCallback callback)
         {
-            _deviceType = DeviceModelTypes.QT30;
+            _deviceType = DeviceModelTypes.AlleNia_30;
             string mdl = Encoding.UTF8.GetString(buffer);
             mdl = mdl.Replace("HQT", "");
             switch (mdl)
             {
                 case "36":
-                    _deviceType = DeviceModelTypes.QT36;
+                    _deviceType = DeviceModelTypes.AlleNia_36;
                     break;
                 case "44":
-                    _deviceType = DeviceModelTypes.QT44;
+                    _deviceType = DeviceModelTypes.AlleNia_44;
                     break;
                 case "46":
-                    _deviceType = DeviceModelTypes.QT46;
+                    _deviceType = DeviceModelTypes.AlleNia_46;
                     break;
                 case "48N":
-                    _deviceType = DeviceModelTypes.QT48N;
+                    _deviceType = DeviceModelTypes.AlleNia_48N;
                     break;
                 default:
                     // pass
@@ -884,7 +884,7 @@ namespace MIREVEX.ModuleManager
 
         private int CalcHeatIndex(int DryBulbCelsius, int RelativeHumidity)
         {
-            if (_deviceType == DeviceModelTypes.QT30 || _deviceType == DeviceModelTypes.QT36)
+            if (_deviceType == DeviceModelTypes.AlleNia_30 || _deviceType == DeviceModelTypes.AlleNia_36)
             {
                 RelativeHumidity = RelativeHumidity / 100;
             }
@@ -923,7 +923,7 @@ namespace MIREVEX.ModuleManager
 
         private int CalcHumidex(int DryBulbCelsius, int RelativeHumidity)
         {
-            if (_deviceType == DeviceModelTypes.QT30 || _deviceType == DeviceModelTypes.QT36)
+            if (_deviceType == DeviceModelTypes.AlleNia_30 || _deviceType == DeviceModelTypes.AlleNia_36)
             {
                 RelativeHumidity = RelativeHumidity / 100;
             }
@@ -1145,95 +1145,95 @@ namespace MIREVEX.ModuleManager
             {
                 HeatStressValue val = ValueWetBulb1;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WetBulb1o1,
-                    MeasurementIDs.WetBulb1o1Date,
+                    MeasurementIDs.WetBulbMax,
+                    MeasurementIDs.WetBulbMaxTime,
 
-                    MeasurementIDs.WetBulb1o2,
-                    MeasurementIDs.WetBulb1o2Date,
+                    MeasurementIDs.WetBulbMin,
+                    MeasurementIDs.WetBulbMinTime,
 
-                    MeasurementIDs.WetBulb1Avg }, 0);
+                    MeasurementIDs.WetBulbAvg }, 0);
 
                 val = ValueDryBulb1;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.DryBulb1o1,
-                    MeasurementIDs.DryBulb1o1Date,
+                    MeasurementIDs.DryBulbMax,
+                    MeasurementIDs.DryBulbMaxTime,
 
-                    MeasurementIDs.DryBulb1o2,
-                    MeasurementIDs.DryBulb1o2Date,
+                    MeasurementIDs.DryBulbMin,
+                    MeasurementIDs.DryBulbMinTime,
 
-                    MeasurementIDs.DryBulb1Avg }, 0);
+                    MeasurementIDs.DryBulbAvg }, 0);
 
                 val = ValueGlobe1;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.Globe1o1,
-                    MeasurementIDs.Globe1o1Date,
+                    MeasurementIDs.GlobeMax,
+                    MeasurementIDs.GlobeMaxTime,
 
-                    MeasurementIDs.Globe1o2,
-                    MeasurementIDs.Globe1o2Date,
+                    MeasurementIDs.GlobeMin,
+                    MeasurementIDs.GlobeMinTime,
 
-                    MeasurementIDs.Globe1Avg }, 0);
+                    MeasurementIDs.GlobeAvg }, 0);
 
                 val = ValueWBGTIn1;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTIn1o1,
-                    MeasurementIDs.WBGTIn1o1Date,
+                    MeasurementIDs.WBGTInMax,
+                    MeasurementIDs.WBGTInMaxTime,
 
-                    MeasurementIDs.WBGTIn1o2,
-                    MeasurementIDs.WBGTIn1o2Date,
+                    MeasurementIDs.WBGTInMin,
+                    MeasurementIDs.WBGTInMinTime,
 
-                    MeasurementIDs.WBGTIn1Avg }, 0);
+                    MeasurementIDs.WBGTInAvg }, 0);
 
                 val = ValueWBGTOut1;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTOut1o1,
-                    MeasurementIDs.WBGTOut1o1Date,
+                    MeasurementIDs.WBGTOutMax,
+                    MeasurementIDs.WBGTOutMaxTime,
 
-                    MeasurementIDs.WBGTOut1o2,
-                    MeasurementIDs.WBGTOut1o2Date,
+                    MeasurementIDs.WBGTOutMin,
+                    MeasurementIDs.WBGTOutMinTime,
 
-                    MeasurementIDs.WBGTOut1Avg }, 0);
+                    MeasurementIDs.WBGTOutAvg }, 0);
 
                 val = ValueWBGTCustom1;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTCustom1o1,
-                    MeasurementIDs.WBGTCustom1o1Date,
+                    MeasurementIDs.WBGTCustomMax,
+                    MeasurementIDs.WBGTCustomMaxTime,
 
-                    MeasurementIDs.WBGTCustom1o2,
-                    MeasurementIDs.WBGTCustom1o2Date,
+                    MeasurementIDs.WBGTCustomMin,
+                    MeasurementIDs.WBGTCustomMinTime,
 
-                    MeasurementIDs.WBGTCustom1Avg }, 0);
+                    MeasurementIDs.WBGTCustomAvg }, 0);
 
                 val = ValueHumidity1;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.Humidity1o1,
-                    MeasurementIDs.Humidity1o1Date,
+                    MeasurementIDs.HumidityMax,
+                    MeasurementIDs.HumidityMaxTime,
 
-                    MeasurementIDs.Humidity1o2,
-                    MeasurementIDs.Humidity1o2Date,
+                    MeasurementIDs.HumidityMin,
+                    MeasurementIDs.HumidityMinTime,
 
-                    MeasurementIDs.Humidity1Avg }, 0);
+                    MeasurementIDs.HumidityAvg }, 0);
 
                 val = ValueHeatIndex1;
                 if (IsHeatIndex())
                 {
                     InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                        MeasurementIDs.HeatIndex1o1,
-                        MeasurementIDs.HeatIndex1o1Date,
+                        MeasurementIDs.HeatIndexMax,
+                        MeasurementIDs.HeatIndexMaxTime,
 
-                        MeasurementIDs.HeatIndex1o2,
-                        MeasurementIDs.HeatIndex1o2Date,
+                        MeasurementIDs.HeatIndexMin,
+                        MeasurementIDs.HeatIndexMinTime,
 
-                        MeasurementIDs.HeatIndex1Avg }, 0);
+                        MeasurementIDs.HeatIndexAvg }, 0);
                 } else
                 {
                     InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                        MeasurementIDs.Humidex1o1,
-                        MeasurementIDs.Humidex1o1Date,
+                        MeasurementIDs.HumidexMax,
+                        MeasurementIDs.HumidexMaxTime,
 
-                        MeasurementIDs.Humidex1o2,
-                        MeasurementIDs.Humidex1o2Date,
+                        MeasurementIDs.HumidexMin,
+                        MeasurementIDs.HumidexMinTime,
 
-                        MeasurementIDs.Humidex1Avg }, 0);
+                        MeasurementIDs.HumidexAvg }, 0);
                 }
 
                 call(ID, 0, stopTickCount, (int)MeasurementIDs.LogTickCountTime);
@@ -1243,96 +1243,96 @@ namespace MIREVEX.ModuleManager
             {
                 HeatStressValue val = ValueWetBulb2;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WetBulb1o1,
-                    MeasurementIDs.WetBulb1o1Date,
+                    MeasurementIDs.WetBulbMax,
+                    MeasurementIDs.WetBulbMaxTime,
 
-                    MeasurementIDs.WetBulb1o2,
-                    MeasurementIDs.WetBulb1o2Date,
+                    MeasurementIDs.WetBulbMin,
+                    MeasurementIDs.WetBulbMinTime,
 
-                    MeasurementIDs.WetBulb1Avg }, 1);
+                    MeasurementIDs.WetBulbAvg }, 1);
 
                 val = ValueDryBulb2;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.DryBulb1o1,
-                    MeasurementIDs.DryBulb1o1Date,
+                    MeasurementIDs.DryBulbMax,
+                    MeasurementIDs.DryBulbMaxTime,
 
-                    MeasurementIDs.DryBulb1o2,
-                    MeasurementIDs.DryBulb1o2Date,
+                    MeasurementIDs.DryBulbMin,
+                    MeasurementIDs.DryBulbMinTime,
 
-                    MeasurementIDs.DryBulb1Avg }, 1);
+                    MeasurementIDs.DryBulbAvg }, 1);
 
                 val = ValueGlobe2;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.Globe1o1,
-                    MeasurementIDs.Globe1o1Date,
+                    MeasurementIDs.GlobeMax,
+                    MeasurementIDs.GlobeMaxTime,
 
-                    MeasurementIDs.Globe1o2,
-                    MeasurementIDs.Globe1o2Date,
+                    MeasurementIDs.GlobeMin,
+                    MeasurementIDs.GlobeMinTime,
 
-                    MeasurementIDs.Globe1Avg }, 1);
+                    MeasurementIDs.GlobeAvg }, 1);
 
                 val = ValueWBGTIn2;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTIn1o1,
-                    MeasurementIDs.WBGTIn1o1Date,
+                    MeasurementIDs.WBGTInMax,
+                    MeasurementIDs.WBGTInMaxTime,
 
-                    MeasurementIDs.WBGTIn1o2,
-                    MeasurementIDs.WBGTIn1o2Date,
+                    MeasurementIDs.WBGTInMin,
+                    MeasurementIDs.WBGTInMinTime,
 
-                    MeasurementIDs.WBGTIn1Avg }, 1);
+                    MeasurementIDs.WBGTInAvg }, 1);
 
                 val = ValueWBGTOut2;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTOut1o1,
-                    MeasurementIDs.WBGTOut1o1Date,
+                    MeasurementIDs.WBGTOutMax,
+                    MeasurementIDs.WBGTOutMaxTime,
 
-                    MeasurementIDs.WBGTOut1o2,
-                    MeasurementIDs.WBGTOut1o2Date,
+                    MeasurementIDs.WBGTOutMin,
+                    MeasurementIDs.WBGTOutMinTime,
 
-                    MeasurementIDs.WBGTOut1Avg }, 1);
+                    MeasurementIDs.WBGTOutAvg }, 1);
 
                 val = ValueWBGTCustom2;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTCustom1o1,
-                    MeasurementIDs.WBGTCustom1o1Date,
+                    MeasurementIDs.WBGTCustomMax,
+                    MeasurementIDs.WBGTCustomMaxTime,
 
-                    MeasurementIDs.WBGTCustom1o2,
-                    MeasurementIDs.WBGTCustom1o2Date,
+                    MeasurementIDs.WBGTCustomMin,
+                    MeasurementIDs.WBGTCustomMinTime,
 
-                    MeasurementIDs.WBGTCustom1Avg }, 1);
+                    MeasurementIDs.WBGTCustomAvg }, 1);
 
                 val = ValueHumidity2;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.Humidity1o1,
-                    MeasurementIDs.Humidity1o1Date,
+                    MeasurementIDs.HumidityMax,
+                    MeasurementIDs.HumidityMaxTime,
 
-                    MeasurementIDs.Humidity1o2,
-                    MeasurementIDs.Humidity1o2Date,
+                    MeasurementIDs.HumidityMin,
+                    MeasurementIDs.HumidityMinTime,
 
-                    MeasurementIDs.Humidity1Avg }, 1);
+                    MeasurementIDs.HumidityAvg }, 1);
 
                 val = ValueHeatIndex2;
                 if (IsHeatIndex())
                 {
                     InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                        MeasurementIDs.HeatIndex1o1,
-                        MeasurementIDs.HeatIndex1o1Date,
+                        MeasurementIDs.HeatIndexMax,
+                        MeasurementIDs.HeatIndexMaxTime,
 
-                        MeasurementIDs.HeatIndex1o2,
-                        MeasurementIDs.HeatIndex1o2Date,
+                        MeasurementIDs.HeatIndexMin,
+                        MeasurementIDs.HeatIndexMinTime,
 
-                        MeasurementIDs.HeatIndex1Avg }, 1);
+                        MeasurementIDs.HeatIndexAvg }, 1);
                 }
                 else
                 {
                     InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                        MeasurementIDs.Humidex1o1,
-                        MeasurementIDs.Humidex1o1Date,
+                        MeasurementIDs.HumidexMax,
+                        MeasurementIDs.HumidexMaxTime,
 
-                        MeasurementIDs.Humidex1o2,
-                        MeasurementIDs.Humidex1o2Date,
+                        MeasurementIDs.HumidexMin,
+                        MeasurementIDs.HumidexMinTime,
 
-                        MeasurementIDs.Humidex1Avg }, 1);
+                        MeasurementIDs.HumidexAvg }, 1);
                 }
 
                 call(ID, 1, stopTickCount, (int)MeasurementIDs.LogTickCountTime);
@@ -1342,96 +1342,96 @@ namespace MIREVEX.ModuleManager
             {
                 HeatStressValue val = ValueWetBulb3;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WetBulb1o1,
-                    MeasurementIDs.WetBulb1o1Date,
+                    MeasurementIDs.WetBulbMax,
+                    MeasurementIDs.WetBulbMaxTime,
 
-                    MeasurementIDs.WetBulb1o2,
-                    MeasurementIDs.WetBulb1o2Date,
+                    MeasurementIDs.WetBulbMin,
+                    MeasurementIDs.WetBulbMinTime,
 
-                    MeasurementIDs.WetBulb1Avg }, 2);
+                    MeasurementIDs.WetBulbAvg }, 2);
 
                 val = ValueDryBulb3;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.DryBulb1o1,
-                    MeasurementIDs.DryBulb1o1Date,
+                    MeasurementIDs.DryBulbMax,
+                    MeasurementIDs.DryBulbMaxTime,
 
-                    MeasurementIDs.DryBulb1o2,
-                    MeasurementIDs.DryBulb1o2Date,
+                    MeasurementIDs.DryBulbMin,
+                    MeasurementIDs.DryBulbMinTime,
 
-                    MeasurementIDs.DryBulb1Avg }, 2);
+                    MeasurementIDs.DryBulbAvg }, 2);
 
                 val = ValueGlobe3;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.Globe1o1,
-                    MeasurementIDs.Globe1o1Date,
+                    MeasurementIDs.GlobeMax,
+                    MeasurementIDs.GlobeMaxTime,
 
-                    MeasurementIDs.Globe1o2,
-                    MeasurementIDs.Globe1o2Date,
+                    MeasurementIDs.GlobeMin,
+                    MeasurementIDs.GlobeMinTime,
 
-                    MeasurementIDs.Globe1Avg }, 2);
+                    MeasurementIDs.GlobeAvg }, 2);
 
                 val = ValueWBGTIn3;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTIn1o1,
-                    MeasurementIDs.WBGTIn1o1Date,
+                    MeasurementIDs.WBGTInMax,
+                    MeasurementIDs.WBGTInMaxTime,
 
-                    MeasurementIDs.WBGTIn1o2,
-                    MeasurementIDs.WBGTIn1o2Date,
+                    MeasurementIDs.WBGTInMin,
+                    MeasurementIDs.WBGTInMinTime,
 
-                    MeasurementIDs.WBGTIn1Avg }, 2);
+                    MeasurementIDs.WBGTInAvg }, 2);
 
                 val = ValueWBGTOut3;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTOut1o1,
-                    MeasurementIDs.WBGTOut1o1Date,
+                    MeasurementIDs.WBGTOutMax,
+                    MeasurementIDs.WBGTOutMaxTime,
 
-                    MeasurementIDs.WBGTOut1o2,
-                    MeasurementIDs.WBGTOut1o2Date,
+                    MeasurementIDs.WBGTOutMin,
+                    MeasurementIDs.WBGTOutMinTime,
 
-                    MeasurementIDs.WBGTOut1Avg }, 2);
+                    MeasurementIDs.WBGTOutAvg }, 2);
 
                 val = ValueWBGTCustom3;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WBGTCustom1o1,
-                    MeasurementIDs.WBGTCustom1o1Date,
+                    MeasurementIDs.WBGTCustomMax,
+                    MeasurementIDs.WBGTCustomMaxTime,
 
-                    MeasurementIDs.WBGTCustom1o2,
-                    MeasurementIDs.WBGTCustom1o2Date,
+                    MeasurementIDs.WBGTCustomMin,
+                    MeasurementIDs.WBGTCustomMinTime,
 
-                    MeasurementIDs.WBGTCustom1Avg }, 2);
+                    MeasurementIDs.WBGTCustomAvg }, 2);
 
                 val = ValueHumidity3;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.Humidity1o1,
-                    MeasurementIDs.Humidity1o1Date,
+                    MeasurementIDs.HumidityMax,
+                    MeasurementIDs.HumidityMaxTime,
 
-                    MeasurementIDs.Humidity1o2,
-                    MeasurementIDs.Humidity1o2Date,
+                    MeasurementIDs.HumidityMin,
+                    MeasurementIDs.HumidityMinTime,
 
-                    MeasurementIDs.Humidity1Avg }, 2);
+                    MeasurementIDs.HumidityAvg }, 2);
 
                 val = ValueHeatIndex3;
                 if (IsHeatIndex())
                 {
                     InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                        MeasurementIDs.HeatIndex1o1,
-                        MeasurementIDs.HeatIndex1o1Date,
+                        MeasurementIDs.HeatIndexMax,
+                        MeasurementIDs.HeatIndexMaxTime,
 
-                        MeasurementIDs.HeatIndex1o2,
-                        MeasurementIDs.HeatIndex1o2Date,
+                        MeasurementIDs.HeatIndexMin,
+                        MeasurementIDs.HeatIndexMinTime,
 
-                        MeasurementIDs.HeatIndex1Avg }, 2);
+                        MeasurementIDs.HeatIndexAvg }, 2);
                 }
                 else
                 {
                     InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                        MeasurementIDs.Humidex1o1,
-                        MeasurementIDs.Humidex1o1Date,
+                        MeasurementIDs.HumidexMax,
+                        MeasurementIDs.HumidexMaxTime,
 
-                        MeasurementIDs.Humidex1o2,
-                        MeasurementIDs.Humidex1o2Date,
+                        MeasurementIDs.HumidexMin,
+                        MeasurementIDs.HumidexMinTime,
 
-                        MeasurementIDs.Humidex1Avg }, 2);
+                        MeasurementIDs.HumidexAvg }, 2);
                 }
 
                 call(ID, 2, stopTickCount, (int)MeasurementIDs.LogTickCountTime);
@@ -1440,11 +1440,11 @@ namespace MIREVEX.ModuleManager
             {
                 HeatStressValue val = this.WindSpeed;
                 InsertSummaryValue(ref val, call, ID, new MeasurementIDs[] {
-                    MeasurementIDs.WindSpeed1,
-                    MeasurementIDs.WindSpeed1Date,
+                    MeasurementIDs.WindSpeedMax,
+                    MeasurementIDs.WindSpeedMaxTime,
 
-                    MeasurementIDs.WindSpeed2,
-                    MeasurementIDs.WindSpeed2Date,
+                    MeasurementIDs.WindSpeedMin,
+                    MeasurementIDs.WindSpeedMinTime,
 
                     MeasurementIDs.WindSpeedAvg }, 3);
             }
@@ -1465,27 +1465,27 @@ namespace MIREVEX.ModuleManager
                 {
                     // Nomenclature adjusted for legacy QSTemp version:
                     //  TWB = Wet Bulb Temp, TDB = Dry Bulb Temp, TG = Globe Temp, RH = Relative Humidity
-                    idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.TWB));
-                    idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.TDB));
-                    idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.TG));
-                    idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.RH));
+                    idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.WetBulb));
+                    idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.DryBulb));
+                    idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.Globe));
+                    idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.Humidity));
                     idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.WBGTIn));
                     idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.WBGTOut));
                     idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.WBGTCustom));
                     if (this.IsHeatIndex())
                     {
-                        idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.HI));
+                        idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.HeatIndex));
                     }
                     else
                     {
-                        idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.HD));
+                        idEntries.Add(MakeIDEntry(studyID, id, MeasurementIDs.Humidex));
                     }
                 }
             }
 
             if (this.IsWindSpeedValid())
             {
-                idEntries.Add(MakeIDEntry(studyID, 3, MeasurementIDs.Wind));
+                idEntries.Add(MakeIDEntry(studyID, 3, MeasurementIDs.WindSpeed));
             }
 
             // iterate through time

@@ -546,5 +546,24 @@ namespace MIREVEX.BaseDAL.Enumerations
         /// The evolution 2900.
         /// </summary>
         evolution2900,
+
+        /// <summary>
+        /// The EVM-7 environmental monitor (no module opens its sessions).
+        /// </summary>
+        EVM_7,
+
+        /// <summary>
+        /// Heat-stress monitors of old table exports (.Q3F).
+        /// </summary>
+        TALTATIA_34_1_SD,
+        TALTATIA_36_1_SD,
+        TALTATIA_36_1_SD_RTD,
+
+        /// <summary>
+        /// QP-6601, QP-6602 and QP-6603 instruments of old table exports (.Q3F).
+        /// </summary>
+        QP_6601,
+        QP_6602,
+        QP_6603,
     }
 }

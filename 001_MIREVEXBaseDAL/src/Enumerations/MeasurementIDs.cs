@@ -900,5 +900,7 @@ namespace MIREVEX.BaseDAL.Enumerations
         TrimmedThresholdLevel = 449,
 
         ExchangeRate = 450,
+
+        LogTickCountTime = 451,
     }
 }

@@ -237,11 +237,11 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
 
                 ConfigurationManager.ProfileInfo profileInfo = new ConfigurationManager.ProfileInfo();
                 // Header data for ConfigurationManager.WriteHeaderInfo: format version 3, the
-                // caller's profile GUID, and the device folder name taken from a new NPSetupPanel.
+                // caller's profile GUID, and the device folder name, which the setup panel gives
+                // as the root directory before every save.
                 profileInfo.Version = 3;
                 profileInfo.ProfileID = profileID;
-                NPSetupPanel p = new NPSetupPanel();
-                profileInfo.Device = p.ConfigurationRootDirectoryName;
+                profileInfo.Device = _configRootDirectory;
                 ConfigurationManager.WriteHeaderInfo(writer, profileInfo);
 
 
