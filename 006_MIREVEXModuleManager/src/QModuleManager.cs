@@ -91,7 +91,7 @@ namespace MIREVEX.ModuleManager
           FileInfo fi = new FileInfo(origFileName);
           if (fi.IsReadOnly)
           {
-            QMessageBox.Show(string.Format(MIREVEXLocalizer.TranslateString("Unable to convert file {0} because it is read-only."), origFileName), MIREVEXLocalizer.TranslateString("Update Session File"), QMessageBoxButton.OK);
+            ShowUpdateError(string.Format(MIREVEXLocalizer.TranslateString("Unable to convert file {0} because it is read-only."), origFileName));
             ms = ModuleStorage.Empty;
           }
           else
@@ -101,7 +101,7 @@ namespace MIREVEX.ModuleManager
         }
         catch (Exception e)
         {
-          QMessageBox.Show(string.Format(MIREVEXLocalizer.TranslateString("Unable to convert file {0} because {1}."), origFileName, e.Message), MIREVEXLocalizer.TranslateString("Update Session File"), QMessageBoxButton.OK);
+          ShowUpdateError(string.Format(MIREVEXLocalizer.TranslateString("Unable to convert file {0} because {1}."), origFileName, e.Message));
           ms = ModuleStorage.Empty;
         }
       }
@@ -110,6 +110,14 @@ namespace MIREVEX.ModuleManager
         ms = new ModuleStorage() { Module = module, ModuleDAL = dal };
 
       return ms;
+    }
+
+    /// <summary>
+    /// Tells the user why a session file could not be updated (kept apart so that opening a file needs no WPF).
+    /// </summary>
+    private static void ShowUpdateError(string message)
+    {
+      QMessageBox.Show(message, MIREVEXLocalizer.TranslateString("Update Session File"), QMessageBoxButton.OK);
     }
 
     internal static ModuleStorage BuildModuleUsingDefaultDataFileName(string origFileName, StudyMapping studyMapping, LogNotificationMessageCallback callback)
@@ -428,11 +436,10 @@ namespace MIREVEX.ModuleManager
       return ms;
     }
 
-    private static ConversionProgressWindow _conversionWindow;
     public static void RebuildNDXFilesWithUI(List<string> directoryNames, bool recursiveSearch)
     {
-      _conversionWindow = new ConversionProgressWindow() { DirectoryNames = directoryNames, RecursiveSearch = recursiveSearch };
-      _conversionWindow.ShowDialog();
+      ConversionProgressWindow conversionWindow = new ConversionProgressWindow() { DirectoryNames = directoryNames, RecursiveSearch = recursiveSearch };
+      conversionWindow.ShowDialog();
     }
 
     public static int FindInstrumentSchemaVersion(DeviceModelTypes deviceType)

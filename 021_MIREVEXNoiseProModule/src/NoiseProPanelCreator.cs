@@ -12,7 +12,16 @@ namespace MIREVEX.NoiseProModule
 {
     public class NoiseProPanelCreator : IPanelCreator
     {
-        private static BasePanelCreator[] panels =
+        /// <summary>
+        /// Built on the first request, so that the module can be made where the panels can't (no WPF).
+        /// </summary>
+        private static BasePanelCreator[] panels;
+
+        public List<PanelInformation> RetrievePanelList(BaseModuleDAL dal, Selection sel)
+        {
+            if (panels == null)
+            {
+                panels = new BasePanelCreator[]
                     {new NoiseProCalibrationHistoryPanelCreator(),
                      new InformationPanelCreator(),
                      new AcousticExceedancePanelCreator(),
@@ -25,9 +34,8 @@ namespace MIREVEX.NoiseProModule
                      new ProjectedTWAPanelCreator(),
                      new NoiseProWhatIfPanelCreator(),
                     };
+            }
 
-        public List<PanelInformation> RetrievePanelList(BaseModuleDAL dal, Selection sel)
-        {
             List<PanelInformation> retVal = new List<PanelInformation>();
 
             foreach (BasePanelCreator creator in NoiseProPanelCreator.panels)

@@ -134,6 +134,14 @@ namespace MIREVEX.NoiseProModule
             int meterID = 0;
             pStor.ManageList(ref meterID);
 
+            // The increment and duration the user set, in the order MakeList added them.
+            List<BasePanelEntry> timeEntries = BasePanelEntry.LoadAllFromType(pStor.PanelEntries, typeof(TimeSpanPanelEntry));
+            if (timeEntries.Count == 2)
+            {
+                _increment = ((TimeSpanPanelEntry)timeEntries[0]).SelectedTime;
+                _duration = ((TimeSpanPanelEntry)timeEntries[1]).SelectedTime;
+            }
+
             // NOTE: In this case, each row is the result of projected data from
             //       different dosimeters.  This is a little different than most other
             //       cases where each row contains data from a given dosimeter and each
@@ -359,9 +367,8 @@ namespace MIREVEX.NoiseProModule
         }
 
         /// <summary>
-        /// Builds the table with meterID fixed at 0 rather than read from storage, and gives the
-        /// columns short names only. The export entry uses the panel's current header, without
-        /// header styling.
+        /// Builds the table for the meter chosen in storage, and gives the columns short names
+        /// only. The export entry uses the panel's current header, without header styling.
         /// </summary>
         public override ExportEntry CreateExportEntry(PanelInformation panelInfo)
         {
@@ -370,6 +377,7 @@ namespace MIREVEX.NoiseProModule
             TablePanel panel = (TablePanel)panelInfo.WorkingPanel;
 
             int meterID = 0;
+            panelInfo.Storage.ManageList(ref meterID);
             DataMatrix dataTable = new DataMatrix();
             dataTable.AddColumn(MIREVEXLocalizer.TranslateString("Time"));
             dataTable.AddColumn(String.Format("+0 {0}", MIREVEXLocalizer.TranslateString("Increments")));
