@@ -413,8 +413,8 @@ namespace MIREVEX.NoiseProModule
             cfg.AutoOn.DaysOfWeekRunMode.WeekDays = (CHECKBOX_DOWSaturday1.IsChecked.Value) ? cfg.AutoOn.DaysOfWeekRunMode.WeekDays |= WeekDayFlags.Saturday : cfg.AutoOn.DaysOfWeekRunMode.WeekDays;
 
             //for the days of the week run time settings
-            cfg.AutoOn.DaysOfWeekRunMode.AutoRun1Enabled = CHECKBOX_DateAutoOnEnable1.IsChecked.Value;
-            cfg.AutoOn.DaysOfWeekRunMode.AutoRun2Enabled = CHECKBOX_DateAutoOnEnable2.IsChecked.Value;
+            cfg.AutoOn.DaysOfWeekRunMode.AutoRun1Enabled = CHECKBOX_DOWEnabled1.IsChecked.Value;
+            cfg.AutoOn.DaysOfWeekRunMode.AutoRun2Enabled = CHECKBOX_DOWEnabled2.IsChecked.Value;
 
             // persist the per user settings
             PersistUser1InitialValues(cfg);
@@ -592,13 +592,12 @@ namespace MIREVEX.NoiseProModule
 			//Set Auto On Options
 			CHECKBOX_EnableAutoOn.IsChecked = cfg.AutoOn.AutoRunEnabled;
 
-			// SetRunModeOptions picks its branch from the radio buttons as they stand at this
-			// point, before the next three lines set them from cfg.AutoOn.RunMode.
-			SetRunModeOptions(cfg);
-
 			RADIOBUTTON_Date.IsChecked = (cfg.AutoOn.RunMode == RunModeSetting.Date);
 			RADIOBUTTON_DayOfWeek.IsChecked = (cfg.AutoOn.RunMode == RunModeSetting.DaysOfWeek);
 			RADIOBUTTON_TimedRun.IsChecked = (cfg.AutoOn.RunMode == RunModeSetting.TimedRun);
+
+			// SetRunModeOptions picks its branch from the radio buttons just set.
+			SetRunModeOptions(cfg);
 
 			// Convert.ToInt16 maps false to 0 and true to 1, matching the 12 Hour and 24 Hour
 			// items.
@@ -795,8 +794,8 @@ namespace MIREVEX.NoiseProModule
 			}
 			else if (RADIOBUTTON_DayOfWeek.IsChecked.Value)
 			{
-				CHECKBOX_DateAutoOnEnable1.IsChecked = cfg.AutoOn.DaysOfWeekRunMode.AutoRun1Enabled;
-				CHECKBOX_DateAutoOnEnable2.IsChecked = cfg.AutoOn.DaysOfWeekRunMode.AutoRun2Enabled;
+				CHECKBOX_DOWEnabled1.IsChecked = cfg.AutoOn.DaysOfWeekRunMode.AutoRun1Enabled;
+				CHECKBOX_DOWEnabled2.IsChecked = cfg.AutoOn.DaysOfWeekRunMode.AutoRun2Enabled;
 
 
 				DATETIME_DOWStart1.SelectedTime=new ALLELINTimeSpan(cfg.AutoOn.DaysOfWeekRunMode.AutoRun1StartTime.Hour,
@@ -810,7 +809,7 @@ namespace MIREVEX.NoiseProModule
 			}
 			else if (RADIOBUTTON_TimedRun.IsChecked.Value)
 			{
-				CHECKBOX_DateAutoOnEnable1.IsChecked = cfg.AutoOn.TimedRunMode.AutoRun1Enabled;
+				CHECKBOX_TimedRunEnabled.IsChecked = cfg.AutoOn.TimedRunMode.AutoRun1Enabled;
 				DURATION_TimedRun.SelectedTime = new ALLELINTimeSpan(cfg.AutoOn.TimedRunMode.AutoRun1Duration.Hour,
 											cfg.AutoOn.TimedRunMode.AutoRun1Duration.Minute, cfg.AutoOn.TimedRunMode.AutoRun1Duration.Second);
 			}
@@ -1944,14 +1943,14 @@ namespace MIREVEX.NoiseProModule
 
 		#region QuickSetup
 		/// <summary>
-		/// Removes this panel's own forwarding handlers before an expander adds them again, so
-		/// repeated expansion does not stack duplicate subscriptions. Removing a handler that was
-		/// never added does nothing.
+		/// Removes this panel's forwarding handlers from the download pane's events before an
+		/// expander adds them again, so repeated expansion does not stack duplicate subscriptions.
+		/// Removing a handler that was never added does nothing.
 		/// </summary>
 		private void DetatchOldEvents()
 		{
-			if (this.RefreshDownloadNode != null) { this.RefreshDownloadNode -= this.FireRefreshDownloadNode; }
-			if (this.RefreshInstrumentList != null) { this.RefreshInstrumentList -= this.FireRefreshInstrumentList; }
+			USERCONTROL_DownloadPane.RefreshDownloadNode -= this.FireRefreshDownloadNode;
+			USERCONTROL_DownloadPane.RefreshInstrumentList -= this.FireRefreshInstrumentList;
 
 		}
 		/// <summary>
@@ -1964,8 +1963,8 @@ namespace MIREVEX.NoiseProModule
 			this.EXPANDER_DownloadRegion.IsExpanded = false;
 			this.EXPANDER_SetupRegion.IsExpanded = false;
 			DetatchOldEvents();
-			this.RefreshDownloadNode += this.FireRefreshDownloadNode;
-			this.RefreshInstrumentList += this.FireRefreshInstrumentList;
+			USERCONTROL_DownloadPane.RefreshDownloadNode += this.FireRefreshDownloadNode;
+			USERCONTROL_DownloadPane.RefreshInstrumentList += this.FireRefreshInstrumentList;
 			USERCONTROL_QuickSetup.InitializeQuickSetup(this.LISTBOX_Status);
 
 		}
@@ -1979,8 +1978,8 @@ namespace MIREVEX.NoiseProModule
 			this.EXPANDER_QuickSetupRegion.IsExpanded = false;
 			this.EXPANDER_SetupRegion.IsExpanded = false;
 			DetatchOldEvents();
-			this.RefreshDownloadNode += this.FireRefreshDownloadNode;
-			this.RefreshInstrumentList += this.FireRefreshInstrumentList;
+			USERCONTROL_DownloadPane.RefreshDownloadNode += this.FireRefreshDownloadNode;
+			USERCONTROL_DownloadPane.RefreshInstrumentList += this.FireRefreshInstrumentList;
             USERCONTROL_DownloadPane.NPDownloadInitialize(OnCreateModule, this.LISTBOX_Status);
 		}
 
