@@ -8,6 +8,15 @@ namespace MIREVEX.CommonClasses
 {
     public static class Conversion
     {
+        /// <summary>
+        /// The unit a temperature is shown in.
+        /// </summary>
+        public enum HeatUnit
+        {
+            C,
+            F
+        }
+
         #region Constants
         private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         #endregion
@@ -36,6 +45,15 @@ namespace MIREVEX.CommonClasses
         public static double CentigradeToFarenheit(double centigrade)
         {
             return centigrade * 9.0 / 5.0 + 32.0;
+        }
+
+        /// <summary>
+        /// A temperature stored in hundredths (or another scale) of a degree Centigrade, in the given unit.
+        /// </summary>
+        public static double ConvertMeasurement(HeatUnit unit, int value, double scale)
+        {
+            double centigrade = value / scale;
+            return unit == HeatUnit.F ? CentigradeToFarenheit(centigrade) : centigrade;
         }
 
         #endregion

@@ -896,5 +896,11 @@ namespace MIREVEX.BaseDAL.Enumerations
         UserDefinedField12,
 
         UserDefinedField13,
+
+        TrimmedThresholdLevel = 449,
+
+        ExchangeRate = 450,
+
+        LogTickCountTime = 451,
     }
 }
