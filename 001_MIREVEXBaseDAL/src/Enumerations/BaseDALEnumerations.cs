@@ -279,7 +279,8 @@ namespace MIREVEX.BaseDAL.Enumerations
         ProjectedDose = 283,
         ProjectedDose8Hours = 284,
         ProjectedTWA8Hours = 285,
-        ProjectedTWA = 286
+        ProjectedTWA = 286,
+        OverloadPrecisionThreshold = 289
     };
     
     
@@ -376,5 +377,6 @@ namespace MIREVEX.BaseDAL.Enumerations
         Ws = 36,
         G = 37,
         Linear = 38,
+        R = 39,
     };
 }

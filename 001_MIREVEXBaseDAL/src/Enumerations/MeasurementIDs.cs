@@ -896,5 +896,9 @@ namespace MIREVEX.BaseDAL.Enumerations
         UserDefinedField12,
 
         UserDefinedField13,
+
+        Leqt = 451,
+
+        Lavgt = 452,
     }
 }

@@ -66,7 +66,9 @@ namespace ALLELIN.EdgeUpdater
         CrawlStateBay5Jump = 27,
         CrawlStateDone = 28,
         CrawlStateError = 29,
-        CrawlStateLast = 30
+        CrawlStateLast = 30,
+        CrawlStateStepsPerBay = CrawlStateBay2EnterMon - CrawlStateBay1EnterMon, // states of one bay's programming
+        CrawlStateCount = CrawlStateDone // the states a crawl reports before it is done
     };
 
     public enum EDGE_DEVICE_STATE

@@ -1,5 +1,3 @@
-using DataTable=DMSDataTables.DataTable;
-
 namespace MIREVEX.EdgeModule
 {
     public enum EventType

@@ -10,8 +10,6 @@ using MIREVEX.BaseModule;
 using MIREVEX.SESObjectLibrary;
 using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseModule.DataFiles;
-using MIREVEX.BaseModule.Database.DatabaseV2;
-using MIREVEX.BaseModule.SLMDevice;
 using MIREVEX.CommonClasses;
 using MIREVEX.EdgeParserObjects;
 
@@ -152,7 +150,7 @@ namespace MIREVEX.EdgeModule
             // Set device model based off features values
             _deviceModel = _mtrFtr.Personality == (byte)SLMPersonalities.EdgeNoise ||
                 _mtrFtr.Personality == (byte)SLMPersonalities.EdgeOctave
-                ? DeviceModelTypes.EdgeNoiseII : DeviceModelTypes.EdgeII;
+                ? DeviceModelTypes.Edge_eg_5 : DeviceModelTypes.Edge;
             _isCMinusAEnabledInSession = GetIsCMinusAEnabledInSession(_deviceModel);
 
             // Slm names - for setup notes
@@ -221,7 +219,7 @@ namespace MIREVEX.EdgeModule
                 BuildEdgeDerivedObjects(fileName, objList, studies);
 
                 Guid sessionID = AddSessionToDatabase(devSerialNumber, 0, sessionName, string.Empty, _edgeSession.StartTime, _edgeSession.StopTime);
-                AddSessionParameter(sessionID, ParameterIDs.FirmwareRevision, -1, _rev.FirmwareRevision);
+                AddSessionParameter(sessionID, ParameterIDs.SessionDeviceFirmwareRev, -1, _rev.FirmwareRevision);
                 AddEdgeSetupToDB(sessionID);
                 SetFeatureCode(sessionID, _mtrFtr.Features);
 
@@ -525,9 +523,9 @@ namespace MIREVEX.EdgeModule
         {
             LoggedMeasurement lm = new LoggedMeasurement();
             lm.FilterID = filterID;
-            if (lm.FilterID == FilterIDs.BWA || meter == 1)
+            if (lm.FilterID == FilterIDs.A_Weighting || meter == 1)
             {
-                lm.FilterID = FilterIDs.BWF;
+                lm.FilterID = FilterIDs.OFF;
             }
             lm.Meter = meter;
             lm.MeasurementID = measureID;
@@ -564,33 +562,33 @@ namespace MIREVEX.EdgeModule
                             // don't use lavg ior leq for meter 2 on log data since rmsWeighting broadband data can be change independant of meter
                             lavgCLogIndex = _studyDataLogs[studyIndex].Count;
                         }
-                        AddLoggedMeasurement(studyIndex, GetLeqLavgForMeter(meter), meter, FilterIDs.BWF);
+                        AddLoggedMeasurement(studyIndex, GetLeqLavgForMeter(meter), meter, FilterIDs.OFF);
                     }
                     // I use lwpeak because it can be handled as a U16
                     if (_logConfig.ContainsMeasurement(meter, LoggingMeasurement.LPeak))
                     {
-                        AddLoggedMeasurement(studyIndex, MeasurementIDs.LPeak, meter, FilterIDs.BWF);
+                        AddLoggedMeasurement(studyIndex, MeasurementIDs.Lpk, meter, FilterIDs.OFF);
                     }
                     if (_logConfig.ContainsMeasurement(meter, LoggingMeasurement.Max))
                     {
-                        AddLoggedMeasurement(studyIndex, MeasurementIDs.Lmax, meter, FilterIDs.BWF);
+                        AddLoggedMeasurement(studyIndex, MeasurementIDs.Lmax, meter, FilterIDs.OFF);
                     }
                     if (_logConfig.ContainsMeasurement(meter, LoggingMeasurement.Min))
                     {
-                        AddLoggedMeasurement(studyIndex, MeasurementIDs.Lmin, meter, FilterIDs.BWF);
+                        AddLoggedMeasurement(studyIndex, MeasurementIDs.Lmin, meter, FilterIDs.OFF);
                     }
                     if (meter == 0)
                     {
                         // Leqt
                         if (_logConfig.ContainsMeasurement(meter, meter, LoggingMeasurement.Time))
                         {
-                            AddLoggedMeasurement(studyIndex, MeasurementIDs.Leqt, meter, FilterIDs.BWF);
+                            AddLoggedMeasurement(studyIndex, MeasurementIDs.Leqt, meter, FilterIDs.OFF);
                         }
 
                         // Lavgt
                         if (_logConfig.ContainsMeasurement(meter, meter, LoggingMeasurement.Time))
                         {
-                            AddLoggedMeasurement(studyIndex, MeasurementIDs.Lavgt, meter, FilterIDs.BWF);
+                            AddLoggedMeasurement(studyIndex, MeasurementIDs.Lavgt, meter, FilterIDs.OFF);
                         }
                     }
                     // flags log data is always derived
@@ -740,7 +738,7 @@ namespace MIREVEX.EdgeModule
                         throw new SLMObjectException(string.Format("Logged data is missing necessary Lavg sample data to derive C-A measurement.  File name: {0}, Study: {1}", FileName, studyIndex + 1));
                     }
                     int derivedIndex = _studyDataLogs[studyIndex].Count;
-                    AddLoggedMeasurement(studyIndex, MeasurementIDs.Cminusa, -1, FilterIDs.BWF);
+                    AddLoggedMeasurement(studyIndex, MeasurementIDs.LCMinusA, -1, FilterIDs.OFF);
                     LoggedMeasurement derivedMeasurement = _studyDataLogs[studyIndex][derivedIndex];
                     LoggedMeasurement lavgCRaw = _studyDataLogs[studyIndex][lavgCLogIndex];
                     LoggedMeasurement lavgARaw = _studyDataLogs[studyIndex][lavgALogIndex];
@@ -890,19 +888,19 @@ namespace MIREVEX.EdgeModule
             for (int i = 0; i < soList.Length; ++i)
             {
                 EdgeSessionMeterSummaryObject so = soList[i];
-                SummaryPercentHelper(sessionID, i, MeasurementIDs.OverloadTime, FilterIDs.BWF, session.RunTimeTicks, so.Overload, DBCall);
-                SummaryPercentHelper(sessionID, i, MeasurementIDs.UnderRangeTime, FilterIDs.BWF, session.RunTimeTicks, so.UnderRange, DBCall);
-                SummaryTimeHelper(sessionID, i, MeasurementIDs.UpperLimitTime, FilterIDs.BWF, (int)so.UpperLimitLevel / _slmConfig.SampleCountPerSecond, DBCall);
+                SummaryPercentHelper(sessionID, i, MeasurementIDs.OLPercent, FilterIDs.OFF, session.RunTimeTicks, so.Overload, DBCall);
+                SummaryPercentHelper(sessionID, i, MeasurementIDs.URPercent, FilterIDs.OFF, session.RunTimeTicks, so.UnderRange, DBCall);
+                SummaryTimeHelper(sessionID, i, MeasurementIDs.ULtime, FilterIDs.OFF, (int)so.UpperLimitLevel / _slmConfig.SampleCountPerSecond, DBCall);
                 int Lt = session.RunTimeTicks / _slmConfig.SampleCountPerSecond;
-                SummaryTimeHelper(sessionID, i, MeasurementIDs.RunTime, FilterIDs.BWF, Lt, DBCall);
-                SummaryMeasurementHelper(sessionID, i, so.MinLevel, so.MinTime, so.MaxLevel, so.MaxTime, so.PeakLevel, so.PeakTime, FilterIDs.BWF, DBCall, true);
-                wasIntegrationComputedSuccessfully[i] = SummaryIntegrationMeasurementHelper(sessionID, i, so.Accumulator.Value, FilterIDs.BWF, DBCall, session.RunTimeTicks, out lavgs[i]);
+                SummaryTimeHelper(sessionID, i, MeasurementIDs.Rtime, FilterIDs.OFF, Lt, DBCall);
+                SummaryMeasurementHelper(sessionID, i, so.MinLevel, so.MinTime, so.MaxLevel, so.MaxTime, so.PeakLevel, so.PeakTime, FilterIDs.OFF, DBCall, true);
+                wasIntegrationComputedSuccessfully[i] = SummaryIntegrationMeasurementHelper(sessionID, i, so.Accumulator.Value, FilterIDs.OFF, DBCall, session.RunTimeTicks, out lavgs[i]);
             }
 
             // C-A is derived
             if (isCMinusAEnabledInSession && wasIntegrationComputedSuccessfully[0] && wasIntegrationComputedSuccessfully[1])
             {
-                SummaryCMinusAMeasurementHelper(sessionID, -1, FilterIDs.BWF, new AddDBSummary(AddSessionSummaryValue), lavgs[0], lavgs[1]);
+                SummaryCMinusAMeasurementHelper(sessionID, -1, FilterIDs.OFF, new AddDBSummary(AddSessionSummaryValue), lavgs[0], lavgs[1]);
             }
 
             // insert calibration verification records into database
@@ -961,7 +959,7 @@ namespace MIREVEX.EdgeModule
                 int meter = mset.MeterNumber - 1;	// matches DMS lists
 
                 parameterValue = Convert.ToInt32(mset.ExchangeRate);
-                AddSessionParameter(SessionID, ParameterIDs.DoseRate, meter, parameterValue);
+                AddSessionParameter(SessionID, ParameterIDs.Exchange_Rate, meter, parameterValue);
 
                 parameterValue = Convert.ToInt32(mset.CriterionLevel) * 10;
                 AddSessionParameter(SessionID, ParameterIDs.CriterionLevel, meter, parameterValue);
@@ -969,7 +967,7 @@ namespace MIREVEX.EdgeModule
                 AddSessionParameter(SessionID, ParameterIDs.OverloadPrecisionThreshold, meter, 8);
 
                 parameterValue = Convert.ToInt32(_slmConfig.SampleCountPerSecond);
-                AddSessionParameter(SessionID, ParameterIDs.SampleCount, meter, parameterValue);
+                AddSessionParameter(SessionID, ParameterIDs.CountRate, meter, parameterValue);
 
                 parameterValue = Convert.ToInt32(mset.ProjectionTime) * 60;
                 AddSessionParameter(SessionID, ParameterIDs.ProjectionTime, meter, parameterValue);
@@ -980,24 +978,24 @@ namespace MIREVEX.EdgeModule
                     AddSessionParameter(SessionID, ParameterIDs.Threshold, meter, parameterValue);
                 }
 
-                AddSessionParameter(SessionID, ParameterIDs.IntegratorEnabled, meter, !(mset.Threshold == 0));
+                AddSessionParameter(SessionID, ParameterIDs.IntegratingThresholdEnable, meter, !(mset.Threshold == 0));
 
                 parameterValue = Convert.ToInt32(mset.UpperLimitLevel) * 10;
-                AddSessionParameter(SessionID, ParameterIDs.UpperLimitLevel, meter, parameterValue);
+                AddSessionParameter(SessionID, ParameterIDs.ULL, meter, parameterValue);
 
                 // log interval if given
                 if (_logConfig != null)
                 {
-                    AddSessionParameter(SessionID, ParameterIDs.LoggingDataInterval, meter, _logConfig.DataLoggingInterval);
+                    AddSessionParameter(SessionID, ParameterIDs.LogRate, meter, _logConfig.DataLoggingInterval);
                 }
             }
 
             // Mic floor and background level
             parameterValue = _mic == null ? MicrophoneFloorDefault : Convert.ToInt32(_mic.Floor);
-            AddSessionParameter(SessionID, ParameterIDs.MicrophoneFloor, -1, parameterValue);
+            AddSessionParameter(SessionID, ParameterIDs.MeterFloor, -1, parameterValue);
 
             // Weightings of the first meter apply to all meters unless each meter has its own
-            if (_deviceModel != DeviceModelTypes.EdgeNoiseII)
+            if (_deviceModel != DeviceModelTypes.Edge_eg_5)
             {
                 MeterConfigObject firstMeterConfig = _meterConfig[0];
                 MeterConfigObject.Weighting[] weightings = { firstMeterConfig.RMSWeighting, firstMeterConfig.PeakWeighting };
@@ -1006,7 +1004,7 @@ namespace MIREVEX.EdgeModule
                     parameterValue = GetWeightingParameterValue(weightings[w]);
                     foreach (MeterConfigObject meterConfig in _meterConfig)
                     {
-                        AddSessionParameter(SessionID, w == 0 ? ParameterIDs.Weighting : ParameterIDs.PeakWeighting, meterConfig.MeterNumber - 1, parameterValue);
+                        AddSessionParameter(SessionID, w == 0 ? ParameterIDs.WeightingID : ParameterIDs.PeakWeightingId, meterConfig.MeterNumber - 1, parameterValue);
                     }
                 }
             }
@@ -1018,7 +1016,7 @@ namespace MIREVEX.EdgeModule
                     for (int w = 0; w < weightings.Length; ++w)
                     {
                         parameterValue = GetWeightingParameterValue(weightings[w]);
-                        AddSessionParameter(SessionID, w == 0 ? ParameterIDs.Weighting : ParameterIDs.PeakWeighting, meterConfig.MeterNumber - 1, parameterValue);
+                        AddSessionParameter(SessionID, w == 0 ? ParameterIDs.WeightingID : ParameterIDs.PeakWeightingId, meterConfig.MeterNumber - 1, parameterValue);
                     }
                 }
             }
@@ -1040,33 +1038,33 @@ namespace MIREVEX.EdgeModule
                         key = Convert.ToInt32(ResponseIDs.Fast);
                         break;
                 }
-                AddSessionParameter(SessionID, ParameterIDs.ResponseType, i, key);
+                AddSessionParameter(SessionID, ParameterIDs.ResponseID, i, key);
             }
 
-            parameterValue = Convert.ToInt32(BandwidthIDs.BWF);
+            parameterValue = Convert.ToInt32(BandwidthIDs.OFF);
             switch ((MeterMode)_slmConfig.MeterMode)
             {
                 case MeterMode.NoiseOctave:
-                    parameterValue = Convert.ToInt32(BandwidthIDs.BW27);
+                    parameterValue = Convert.ToInt32(BandwidthIDs.Octave1_1);
                     break;
 
                 case MeterMode.OctaveOnly:
-                    parameterValue = Convert.ToInt32(BandwidthIDs.BW33);
+                    parameterValue = Convert.ToInt32(BandwidthIDs.Octave1_3);
                     break;
 
                 case MeterMode.Slm:
-                    parameterValue = Convert.ToInt32(BandwidthIDs.BWF);
+                    parameterValue = Convert.ToInt32(BandwidthIDs.OFF);
                     break;
             }
-            AddSessionParameter(SessionID, ParameterIDs.BandwidthEnable, 0, parameterValue);
+            AddSessionParameter(SessionID, ParameterIDs.BandwidthID, 0, parameterValue);
 
             // Add RangeCeiling as MaxLevel since this is the new name.
             // In the SoundPro app this was known as MeterRangeHigh
             parameterValue = Convert.ToInt32(_slmConfig.RangeCeiling);
-            AddSessionParameter(SessionID, ParameterIDs.NominalRange, 0, parameterValue * 10);
+            AddSessionParameter(SessionID, ParameterIDs.RangeCeiling, 0, parameterValue * 10);
 
             // Update AMPLITUDE WINDOW
-            AddSessionParameter(SessionID, ParameterIDs.AmplitudeWindow, 0, 800);
+            AddSessionParameter(SessionID, ParameterIDs.DynamicRange, 0, 800);
 
             // Used for notes
             foreach (SLMNamesObject slmName in _slmNames)
@@ -1075,7 +1073,7 @@ namespace MIREVEX.EdgeModule
                 {
                     foreach (var t in slmName.ConfigNames)
                     {
-                        AddSessionParameter(SessionID, ParameterIDs.CharSetup, t.MeterID, t.Text);
+                        AddSessionParameter(SessionID, ParameterIDs.DosimeterSettingName, t.MeterID, t.Text);
                     }
                 }
                 catch (ApplicationException ex)
@@ -1084,9 +1082,9 @@ namespace MIREVEX.EdgeModule
                 }
             }
 
-            if (_deviceModel == DeviceModelTypes.EdgeNoiseII)
+            if (_deviceModel == DeviceModelTypes.Edge_eg_5)
             {
-                AddSessionParameter(SessionID, ParameterIDs.NoiseModeCMinusAEnabled, -1, _isCMinusAEnabledInSession);
+                AddSessionParameter(SessionID, ParameterIDs.CMinusAEnabled, -1, _isCMinusAEnabledInSession);
             }
         }
 
@@ -1102,17 +1100,17 @@ namespace MIREVEX.EdgeModule
             {
                 MeterSummaryObject studySummary = _meterSummaries[studyIndex][meterIx];
                 int DBMeter = studySummary.MeterNumber - 1;     // Must be compatible with list index
-                SummaryPercentHelper(StudyID, DBMeter, MeasurementIDs.OverloadTime, FilterIDs.BWF, runTimeTicks, (int)studySummary.Overload, DBCall);
-                SummaryPercentHelper(StudyID, DBMeter, MeasurementIDs.UnderRangeTime, FilterIDs.BWF, runTimeTicks, (int)studySummary.UnderRange, DBCall);
-                SummaryTimeHelper(StudyID, DBMeter, MeasurementIDs.UpperLimitTime, FilterIDs.BWF, (int)studySummary.UpperLimitLevel / _slmConfig.SampleCountPerSecond, DBCall);
-                DBCall(StudyID, MeasurementIDs.RunTime, DBMeter, FilterIDs.BWF, (int)(studyStuff.RunTime * 10 / _slmConfig.SampleCountPerSecond));
-                SummaryMeasurementHelper(StudyID, DBMeter, studySummary.MinLevel, studySummary.MinTime.Value, studySummary.MaxLevel, studySummary.MaxTime.Value, studySummary.PeakLevel, studySummary.PeakTime.Value, FilterIDs.BWF, DBCall, true);
-                SummaryIntegrationMeasurementHelper(StudyID, DBMeter, studySummary.Accumulator.Value, FilterIDs.BWF, DBCall, (int)(studyStuff.RunTime), out lavgs[meterIx]);
+                SummaryPercentHelper(StudyID, DBMeter, MeasurementIDs.OLPercent, FilterIDs.OFF, runTimeTicks, (int)studySummary.Overload, DBCall);
+                SummaryPercentHelper(StudyID, DBMeter, MeasurementIDs.URPercent, FilterIDs.OFF, runTimeTicks, (int)studySummary.UnderRange, DBCall);
+                SummaryTimeHelper(StudyID, DBMeter, MeasurementIDs.ULtime, FilterIDs.OFF, (int)studySummary.UpperLimitLevel / _slmConfig.SampleCountPerSecond, DBCall);
+                DBCall(StudyID, MeasurementIDs.Rtime, DBMeter, FilterIDs.OFF, (int)(studyStuff.RunTime * 10 / _slmConfig.SampleCountPerSecond));
+                SummaryMeasurementHelper(StudyID, DBMeter, studySummary.MinLevel, studySummary.MinTime.Value, studySummary.MaxLevel, studySummary.MaxTime.Value, studySummary.PeakLevel, studySummary.PeakTime.Value, FilterIDs.OFF, DBCall, true);
+                SummaryIntegrationMeasurementHelper(StudyID, DBMeter, studySummary.Accumulator.Value, FilterIDs.OFF, DBCall, (int)(studyStuff.RunTime), out lavgs[meterIx]);
             }
 
             if (isCMinusAEnabledInSession)
             {
-                SummaryCMinusAMeasurementHelper(StudyID, -1, FilterIDs.BWF, DBCall, lavgs[0], lavgs[1]);
+                SummaryCMinusAMeasurementHelper(StudyID, -1, FilterIDs.OFF, DBCall, lavgs[0], lavgs[1]);
             }
         }
 
@@ -1124,7 +1122,7 @@ namespace MIREVEX.EdgeModule
             {
                 MeterSummaryObject soKeys = _meterSummaries[studyIndex][m];
                 int meter = soKeys.MeterNumber - 1;     // Must be compatible with list index
-                DBCall(ID, MeasurementIDs.AccumulatorData, meter, FilterIDs.BWF, soKeys.Accumulator.Value);
+                DBCall(ID, MeasurementIDs.NotApplicable, meter, FilterIDs.OFF, soKeys.Accumulator.Value);
             }
         }
 
@@ -1202,7 +1200,7 @@ namespace MIREVEX.EdgeModule
                         bool isFast = config.TimeResponse == MeterConfigObject.Response.Fast;
                         bool isRMSFlat = config.RMSWeighting == MeterConfigObject.Weighting.Flat;
                         var peakWeighting = config.PeakWeighting;
-                        var deviceFilterId = FilterIDs.BWF;
+                        var deviceFilterId = FilterIDs.OFF;
 
                         if ((int)lm.FilterID > 0)
                         {
@@ -1210,41 +1208,41 @@ namespace MIREVEX.EdgeModule
                         }
 
                         // Convert to proper definition
-                        if (lm.MeasurementID == MeasurementIDs.LPeak)
+                        if (lm.MeasurementID == MeasurementIDs.Lpk)
                         {
                              if (peakWeighting == MeterConfigObject.Weighting.Flat)
                              {
-                                 lm.MeasurementID = MeasurementIDs.LZPeak;
+                                 lm.MeasurementID = MeasurementIDs.Lzpk;
                              }
                              else if (peakWeighting == MeterConfigObject.Weighting.A)
                              {
-                                 lm.MeasurementID = MeasurementIDs.LAPeak;
+                                 lm.MeasurementID = MeasurementIDs.Lapk;
                              }
                              else
                              {
-                                 lm.MeasurementID = MeasurementIDs.LCPeak;
+                                 lm.MeasurementID = MeasurementIDs.Lcpk;
                              }
                         }
                         else if (lm.MeasurementID == MeasurementIDs.Lmin)
                         {
                             if (isFast)
                             {
-                                lm.MeasurementID = isRMSFlat ? MeasurementIDs.LZF : MeasurementIDs.LA;
+                                lm.MeasurementID = isRMSFlat ? MeasurementIDs.FastMin : MeasurementIDs.Lafmn;
                             }
                             else
                             {
-                                lm.MeasurementID = isRMSFlat ? MeasurementIDs.LZI : MeasurementIDs.LAI; 
+                                lm.MeasurementID = isRMSFlat ? MeasurementIDs.SlowMin : MeasurementIDs.Lasmn; 
                             }
                         }
                         else if (lm.MeasurementID == MeasurementIDs.Lmax)
                         {
                             if (isFast)
                             {
-                                lm.MeasurementID = isRMSFlat ? MeasurementIDs.LZFmax : MeasurementIDs.LAFmax;
+                                lm.MeasurementID = isRMSFlat ? MeasurementIDs.FastMax : MeasurementIDs.Lafmx;
                             }
                             else
                             {
-                                lm.MeasurementID = isRMSFlat ? MeasurementIDs.LZImax : MeasurementIDs.LAImax; 
+                                lm.MeasurementID = isRMSFlat ? MeasurementIDs.SlowMax : MeasurementIDs.Lasmx; 
                             }
                         }
                         int graphIndex = AddLogAcousticMeasurement(studyID, lm.MeasurementID, lm.Meter, deviceFilterId, true);
@@ -1284,7 +1282,7 @@ namespace MIREVEX.EdgeModule
                             {
                                 invalidCount++;
                                 // We don't want to leave blank entries for C-A measurement
-                                if (lm.MeasurementID == MeasurementIDs.Cminusa)
+                                if (lm.MeasurementID == MeasurementIDs.LCMinusA)
                                 {
                                     addDataToArray = false;
                                 }
@@ -1317,7 +1315,7 @@ namespace MIREVEX.EdgeModule
                         } // for(i) log record insert
                         counter++;
 
-                        ShowEvent(LogNotificationType.Progress,
+                        ShowEvent(LogNotificationType.ExtractMessage,
                             string.Format("Log data read {0} of {1}.", counter,
                                 _studyDataLogs[studyIndex].Count));
 
@@ -1339,7 +1337,7 @@ namespace MIREVEX.EdgeModule
                 }
 
             } // for(studyIndex)
-            _logManager.LogDataType = LoggingDataType.unsignedint;
+            _logManager.LogDataType = LoggingDataType.INT16;
             _logManager.StartTicks = ticksLogged;
             _logManager.Flags = premasterFlagLists;
             _logManager.Ticks = premasterArrayLists;
@@ -1373,44 +1371,44 @@ namespace MIREVEX.EdgeModule
             // Min/Max
             if (isFast)
             {
-                minLevelID = isRMSFlat ? MeasurementIDs.LZF : MeasurementIDs.LA;
-                maxLevelID = isRMSFlat ? MeasurementIDs.LZFmax : MeasurementIDs.LAFmax;
+                minLevelID = isRMSFlat ? MeasurementIDs.FastMin : MeasurementIDs.Lafmn;
+                maxLevelID = isRMSFlat ? MeasurementIDs.FastMax : MeasurementIDs.Lafmx;
             }
             else
             {
-                minLevelID = isRMSFlat ? MeasurementIDs.LZI : MeasurementIDs.LAI;
-                maxLevelID = isRMSFlat ? MeasurementIDs.LZImax : MeasurementIDs.LAImax;
+                minLevelID = isRMSFlat ? MeasurementIDs.SlowMin : MeasurementIDs.Lasmn;
+                maxLevelID = isRMSFlat ? MeasurementIDs.SlowMax : MeasurementIDs.Lasmx;
             }
 
             // Peak
             if (peakWeighting == MeterConfigObject.Weighting.Flat)
             {
-                peakLevelID = MeasurementIDs.LZPeak;
+                peakLevelID = MeasurementIDs.Lzpk;
             }
             else if (peakWeighting == MeterConfigObject.Weighting.A)
             {
-                peakLevelID = MeasurementIDs.LAPeak;
+                peakLevelID = MeasurementIDs.Lapk;
             }
             else
             {
                 // C or R
-                peakLevelID = MeasurementIDs.LCPeak;
+                peakLevelID = MeasurementIDs.Lcpk;
             }
 
             DBCall(ID, minLevelID, meter, FilterID, minLevel);
             if(InsertTime)
             {
-                DBCall(ID, MeasurementIDs.LZFminTime, meter, FilterID, Conversion.ConvertToUTC(minTime + _timeOffset));
+                DBCall(ID, MeasurementIDs.Mntime, meter, FilterID, Conversion.ConvertToUTC(minTime + _timeOffset));
             }
             DBCall(ID, maxLevelID, meter, FilterID, maxLevel);
             if(InsertTime)
             {
-                DBCall(ID, MeasurementIDs.LZFmaxTime, meter, FilterID, Conversion.ConvertToUTC(maxTime + _timeOffset));
+                DBCall(ID, MeasurementIDs.Mxtime, meter, FilterID, Conversion.ConvertToUTC(maxTime + _timeOffset));
             }
             DBCall(ID, peakLevelID, meter, FilterID, peakLevel);
             if(InsertTime)
             {
-                DBCall(ID, MeasurementIDs.LZPeakTime, meter, FilterID, Conversion.ConvertToUTC(peakTime + _timeOffset));
+                DBCall(ID, MeasurementIDs.PKtime, meter, FilterID, Conversion.ConvertToUTC(peakTime + _timeOffset));
             }
         }
 
@@ -1444,10 +1442,10 @@ namespace MIREVEX.EdgeModule
                     DBCall(ID, MeasurementIDs.Lavg, meter, FilterID, Lavg);
                 }
                 DBCall(ID, MeasurementIDs.SEL, meter, FilterID, (int) (a.SEL * 10));
-                DBCall(ID, MeasurementIDs.Twa, meter, FilterID, (int) (a.TWA * 10));
-                DBCall(ID, MeasurementIDs.ProjectedTwa, meter, FilterID, (int)(a.ProjectedTWA * 10));
+                DBCall(ID, MeasurementIDs.TWA, meter, FilterID, (int) (a.TWA * 10));
+                DBCall(ID, MeasurementIDs.ProjectedTWA, meter, FilterID, (int)(a.ProjectedTWA * 10));
                 DBCall(ID, MeasurementIDs.Dose, meter, FilterID, (int)(a.Dose * 10));
-                DBCall(ID, MeasurementIDs.ProjectedDose, meter, FilterID, (int)(a.ProjectedDose * 10));
+                DBCall(ID, MeasurementIDs.Pdose, meter, FilterID, (int)(a.ProjectedDose * 10));
                 DBCall(ID, MeasurementIDs.Dose8, meter, FilterID, (int)(a.Dose8 * 10));
                 if (exchangeRate == 3)
                 {
@@ -1473,7 +1471,7 @@ namespace MIREVEX.EdgeModule
             int returnVal;
             returnVal = LavgC - LavgA;
 
-            DBCall(ID, MeasurementIDs.Cminusa, Meter, FilterID, returnVal);
+            DBCall(ID, MeasurementIDs.LCMinusA, Meter, FilterID, returnVal);
         }
 
         #endregion

@@ -41,7 +41,7 @@ namespace MIREVEX.EdgeModule
 		private const string DeviceCheckBoxName = "DeviceCheckBox";
 
 		private DELL.EdgeDevices _currentEdgeDevices;
-		private DeviceModelTypes _modelFilter = DeviceModelTypes.AllDevices;
+		private DeviceModelTypes _modelFilter = DeviceModelTypes.Unspecified;
 
 		#endregion attributes
 
@@ -207,7 +207,7 @@ namespace MIREVEX.EdgeModule
 
 			edgeDeviceTree.Items.Clear( );
 
-			bool firstDeviceFound = _modelFilter == DeviceModelTypes.AllDevices;
+			bool firstDeviceFound = _modelFilter == DeviceModelTypes.Unspecified;
 
 			foreach (DELL.USBDevice edgeDevice in edgeDevices)
 			{
@@ -272,8 +272,8 @@ namespace MIREVEX.EdgeModule
 						if (firstDeviceFound)
 						{
 							_modelFilter = currentDevice.ModelID == DELL.EdgeModelTypes.Eg5 || currentDevice.ModelID == DELL.EdgeModelTypes.Eg5a
-								               ? DeviceModelTypes.Eg5
-								               : DeviceModelTypes.Eg3;
+								               ? DeviceModelTypes.Edge_eg_5
+								               : DeviceModelTypes.Edge;
 							firstDeviceFound = false;
 						}
 
@@ -337,9 +337,9 @@ namespace MIREVEX.EdgeModule
 					{
 						childNode.Tag = currentDevice;
 
-						if (_modelFilter == DeviceModelTypes.Eg3 && (currentDevice.ModelID != DELL.EdgeModelTypes.Eg3
+						if (_modelFilter == DeviceModelTypes.Edge && (currentDevice.ModelID != DELL.EdgeModelTypes.Eg3
 						    && currentDevice.ModelID != DELL.EdgeModelTypes.Eg4)
-						    || _modelFilter == DeviceModelTypes.Eg5 && (
+						    || _modelFilter == DeviceModelTypes.Edge_eg_5 && (
 							    currentDevice.ModelID != DELL.EdgeModelTypes.Eg5
 						    && currentDevice.ModelID != DELL.EdgeModelTypes.Eg5a))
 						{

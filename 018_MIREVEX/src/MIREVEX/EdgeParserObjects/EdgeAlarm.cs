@@ -20,7 +20,7 @@ namespace MIREVEX.EdgeParserObjects
 
         public byte DayOfWeek;
 
-        public Byte24 Runtime;
+        public Byte24 Runtime = new Byte24();
 
     }
 }

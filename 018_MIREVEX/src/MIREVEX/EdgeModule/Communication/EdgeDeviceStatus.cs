@@ -21,5 +21,9 @@ namespace MIREVEX.EdgeModule.Communication
         /// The device is in error
         /// </summary>
         Error, // The device is in error.
+        /// <summary>
+        /// The device's battery is low
+        /// </summary>
+        BatteryLow,
     }
 }
