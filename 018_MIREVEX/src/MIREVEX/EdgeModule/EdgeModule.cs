@@ -1,3 +1,21 @@
+/*
+ * The Edge module: the noise family's module for the Edge dosimeters (Edge and Edge eg 5). Their session files
+ * (.SES) are converted by EdgeConvertRecording into session files that EdgeDAL reads, their panels come from
+ * EdgePanelCreator, their downloads and memory clears from EdgeDownloadPanel and their setups from
+ * EdgeSetupControl. Both models share one system template, which opens with no panels; the user's default
+ * template is kept in the settings. Also here: the download events and confirmations of the Edge extractor.
+ */
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using MIREVEX.AcousticFamilyModule;
+using MIREVEX.BaseDAL.Enumerations;
+using MIREVEX.BaseModule;
+using MIREVEX.BaseModule.Interfaces;
+using MIREVEX.BaseModule.RosterEntries;
+using MIREVEX.Config.Properties;
+using MIREVEX.NoiseFamilyModule;
+
 namespace MIREVEX.EdgeModule
 {
     public enum EventType
@@ -22,4 +40,162 @@ namespace MIREVEX.EdgeModule
     }
 
     public delegate MIREVEX.Controls.QMessageBoxResult DownloadConfirm(ConfirmType type, object Parameter);
+
+    public class EdgeModule : NoiseModule
+    {
+        private const string _deviceName = "Edge";
+        private const string _eg5Name = "Edge eg 5";
+        private const string _iconName = "Edge.png";
+        private const string _systemTemplateName = "Edge System Template";
+        private const string _systemTemplate = "<ALLELINPanelTemplate DeviceModel=\"Edge\"><Session /><Study /></ALLELINPanelTemplate>";
+
+        private static readonly string _moduleName = Assembly.GetExecutingAssembly().GetName().Name;
+        private static List<DeviceImageAndInfo> _modelList;
+        private static RosterGroup Roster = new RosterGroup(_deviceName)
+        {
+            ParentType = typeof(EdgeModule).BaseType,
+            Entries = new List<RosterEntryBase>()
+        };
+
+        private IDownloadManager _downloadManager;
+        private ISetupInfo _setupPanel;
+
+        public EdgeModule()
+            : base(_deviceName, new EdgeConvertRecording(), new EdgePanelCreator(), _moduleName, _iconName, new EdgeDAL())
+        { }
+
+        public override string RosterName
+        {
+            get { return _deviceName; }
+        }
+
+        public override IDownloadManager DownloadManager
+        {
+            get
+            {
+                if (_downloadManager == null)
+                {
+                    _downloadManager = new EdgeDownloadPanel();
+                }
+                return _downloadManager;
+            }
+        }
+
+        public override ISetupInfo SetupPanel
+        {
+            get
+            {
+                if (_setupPanel == null)
+                {
+                    _setupPanel = new EdgeSetupControl((EdgeDownloadPanel)DownloadManager);
+                }
+                return _setupPanel;
+            }
+        }
+
+        public override int SchemaVersion
+        {
+            get { return EdgeDAL.EdgeSchemaVersion; }
+        }
+
+        public override List<DeviceImageAndInfo> ModelList
+        {
+            get
+            {
+                if (_modelList == null)
+                {
+                    _modelList = new List<DeviceImageAndInfo>
+                    {
+                        new DeviceImageAndInfo(LoadImage("Images/" + _iconName), _deviceName, DeviceModelTypes.Edge),
+                        new DeviceImageAndInfo(LoadImage("Images/" + _iconName), _eg5Name, DeviceModelTypes.Edge_eg_5)
+                    };
+                }
+                return _modelList;
+            }
+        }
+
+        public override bool SupportsDeviceType(DeviceModelTypes modelType)
+        {
+            return modelType == DeviceModelTypes.Edge || modelType == DeviceModelTypes.Edge_eg_5;
+        }
+
+        /// <summary>
+        /// Each meter's Lavg (its Leq when it has none) against the protection threshold of the settings, in tenths
+        /// of a decibel as the summaries hold them.
+        /// </summary>
+        public override HPDHelper HPDEvaulation(BaseModuleDAL dal, bool isSession, Guid ID)
+        {
+            AcousticModuleDAL edgeDal = (AcousticModuleDAL)dal;
+            double hpdThreshold = Settings.Default.ProtectionThresholdValue * 10;
+            HPDHelper helper = new HPDHelper();
+
+            helper.measText0 = helper.measText1 = "Lavg";
+            helper.measValue0 = ValidateHPDAverage(edgeDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Lavg, 0));
+            helper.measValue1 = ValidateHPDAverage(edgeDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Lavg, 1));
+            if (helper.measValue0 == null)
+            {
+                helper.measValue0 = ValidateHPDAverage(edgeDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Leq, 0));
+                helper.measText0 = "Leq";
+            }
+            if (helper.measValue1 == null)
+            {
+                helper.measValue1 = ValidateHPDAverage(edgeDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Leq, 1));
+                helper.measText1 = "Leq";
+            }
+            if (helper.measValue0 != null)
+            {
+                helper.HPDStatus0 = Convert.ToDouble(helper.measValue0) > hpdThreshold;
+            }
+            if (helper.measValue1 != null)
+            {
+                helper.HPDStatus1 = Convert.ToDouble(helper.measValue1) > hpdThreshold;
+            }
+            return helper;
+        }
+
+        public override DMS.DataTables.DMSDataSet MakeDataSet()
+        {
+            return new EdgeDAL().MakeDataSet();
+        }
+
+        public override BaseModuleDAL MakeEmptyDAL()
+        {
+            return new EdgeDAL();
+        }
+
+        #region ITemplates
+
+        public override string GetDefaultTemplateName(DeviceModelTypes deviceTypeID)
+        {
+            return SelectTemplateName(Settings.Default.EdgeDefaultTemplate, _systemTemplateName);
+        }
+
+        public override string GetSystemTemplateName(DeviceModelTypes deviceTypeID)
+        {
+            return _systemTemplateName;
+        }
+
+        public override string GetSystemTemplate(DeviceModelTypes deviceTypeID)
+        {
+            return _systemTemplate;
+        }
+
+        public override void SetDefaultTemplateName(DeviceModelTypes deviceTypeID, string templateName)
+        {
+            Settings.Default.EdgeDefaultTemplate = templateName;
+            Settings.Default.Save();
+        }
+
+        public override string GetDefaultTemplate(DeviceModelTypes deviceTypeID)
+        {
+            return LoadALLELINTemplate(Settings.Default.EdgeDefaultTemplate, _systemTemplate);
+        }
+
+        #endregion
+
+        public static new RosterGroup GetRosterTable()
+        {
+            return Roster;
+        }
+    }
 }

@@ -1,6 +1,7 @@
 /*
  * Classes with a sequential, 2-byte-packed layout so they can be marshalled to and from binary
- * images; EdgeMeter is the meter block held three times in an Edge setup file.
+ * images; EdgeMeter is the meter block held three times in an Edge setup file. The session summary keeps
+ * its times as ticks, so that it can be filled by marshalling (GetEmptyStructure).
  */
 using System.Runtime.InteropServices;
 using MIREVEX.SESObjectLibrary;
@@ -16,11 +17,14 @@ namespace MIREVEX.EdgeParserObjects
         /// </summary>
         public byte MeterNumber;
         public int MaxLevel;
-        public DateTime MaxTime;
+        private long _maxTime;
+        public DateTime MaxTime { get { return new DateTime(_maxTime); } set { _maxTime = value.Ticks; } }
         public int MinLevel;
-        public DateTime MinTime;
+        private long _minTime;
+        public DateTime MinTime { get { return new DateTime(_minTime); } set { _minTime = value.Ticks; } }
         public int PeakLevel;
-        public DateTime PeakTime;
+        private long _peakTime;
+        public DateTime PeakTime { get { return new DateTime(_peakTime); } set { _peakTime = value.Ticks; } }
         public Accumulator12Packed Accumulator;
         public int Overload;
         public int UnderRange;
