@@ -3,11 +3,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using ALLELIN.EdgeUpdater;
 using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
+using MIREVEX.Config.Properties;
 using MIREVEX.EdgeModule;
+using MIREVEX.EdgeModule.Communication;
+using MIREVEX.EdgeParserObjects;
 using MIREVEX.SESObjectLibrary;
 using Xunit;
 
@@ -29,6 +34,7 @@ namespace MIREVEX.Tests
 
         public void Dispose()
         {
+            FTD2XXInterop.Docks.Clear();
             try { Directory.Delete(_folder, true); } catch { }
         }
 
@@ -164,6 +170,251 @@ namespace MIREVEX.Tests
 
             var ex = Assert.Throws<SESException>(() => new EdgeConvertRecording().BuildTables(Parse(sesFile), null));
             Assert.Contains("personality", ex.Message);
+        }
+
+        #region A dock with scripted instruments, on the FTDI driver's stand-in
+
+        private const byte SOH = 0x01, STX = 0x02, EOT = 0x04, ACK = 0x05, NAK = 0x15;
+
+        /// <summary>
+        /// An instrument in a bay: answers the identity commands, clears its memory, sends its memory (getdata, on
+        /// the receiver's NAK, 1K blocks) and its setup (getcfg, 128-byte blocks) by XModem and takes a setup
+        /// (setcfg). The program's XModem acknowledges with 0x05, so the instrument does too.
+        /// </summary>
+        private class Instrument
+        {
+            public string SerialNumber = "EG1234";
+            public string Personality = "4";
+            public byte[] Memory = new byte[0];
+            public byte[] Setup = new byte[0];
+            public bool CorruptBlocks;
+            private List<byte[]> _blocks;
+            private int _next;
+            private bool _takingSetup;
+
+            public byte[] Answer(byte[] written)
+            {
+                switch (Encoding.ASCII.GetString(written))
+                {
+                    case "rev\r": return Encoding.ASCII.GetBytes("R2.1J\r\n");
+                    case "qs\r": return Encoding.ASCII.GetBytes(SerialNumber + "\r\n");
+                    case "getident\r": return Encoding.ASCII.GetBytes("Line 3\r\n");
+                    case "pb\r": return Encoding.ASCII.GetBytes("PB " + Personality + "\r\n");
+                    case "cleardata\r": Memory = new byte[0]; return Encoding.ASCII.GetBytes("OK\r\n");
+                    case "getdata\r": Send(Memory, 1024, STX); return null;
+                    case "getcfg\r": Send(Setup, 128, SOH); return NextBlock();
+                    case "setcfg\r": _takingSetup = true; Setup = new byte[0]; return new[] { NAK };
+                }
+                if (_takingSetup)
+                {
+                    if (written.Length == 132 && written[0] == SOH)
+                    {
+                        Setup = Setup.Concat(written.Skip(3).Take(128)).ToArray();
+                        return new[] { ACK };
+                    }
+                    _takingSetup = written[0] != EOT;
+                    return new[] { ACK };
+                }
+                if (_blocks != null && written.Length == 1 && (written[0] == NAK || written[0] == ACK))
+                {
+                    _next += written[0] == ACK ? 1 : 0;
+                    return NextBlock();
+                }
+                return null;
+            }
+
+            private void Send(byte[] data, int size, byte header)
+            {
+                _blocks = new List<byte[]>();
+                _next = 0;
+                for (int offset = 0; offset < data.Length; offset += size)
+                {
+                    byte number = (byte)(_blocks.Count + 1);
+                    byte[] payload = data.Skip(offset).Take(size).Concat(Enumerable.Repeat((byte)0x1A, size)).Take(size).ToArray();
+                    byte checksum = (byte)(payload.Sum(b => b) + (CorruptBlocks ? 1 : 0));
+                    _blocks.Add(new[] { header, number, (byte)~number }.Concat(payload).Concat(new[] { checksum }).ToArray());
+                }
+            }
+
+            private byte[] NextBlock()
+            {
+                if (_next < _blocks.Count)
+                    return _blocks[_next];
+                if (_next == _blocks.Count)
+                    return new[] { EOT };
+                _blocks = null;
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// A five-bay Edge dock (product 7) on the driver's stand-in with the instruments in the given bays.
+        /// </summary>
+        private static void Dock(params Instrument[] bays)
+        {
+            var dock = new FTD2XXDock { SerialNumber = "FT5BAY01", Description = "Edge Dock 5", VendorID = 0x130C, ProductID = 7 };
+            for (int bay = 0; bay < bays.Length; bay++)
+            {
+                if (bays[bay] != null)
+                    dock.Bays[bay] = bays[bay].Answer;
+            }
+            FTD2XXInterop.Docks.Add(dock);
+        }
+
+        #endregion
+
+        [Fact]
+        public void DocksAreEnumeratedWithTheInstrumentsInTheirBays()
+        {
+            var edge5 = new Instrument();
+            var unknown = new Instrument { SerialNumber = "EG5678", Personality = "9" };
+            Dock(null, edge5, null, unknown);
+            USBDevices found = null;
+            var done = new ManualResetEventSlim();
+            EnumDevicesEventHandler handler = (sender, e) => { found = e.enumDevices; done.Set(); };
+            USBComm.EnumDevicesComplete += handler;
+            try
+            {
+                new EDGComm().DetectUSBDevices();
+                Assert.True(done.Wait(30000));
+            }
+            finally
+            {
+                USBComm.EnumDevicesComplete -= handler;
+            }
+
+            USBDevice charger = Assert.Single(found);
+            Assert.Equal("FT5BAY01", charger.SerialNumber);
+            Assert.Equal(EdgeChargerTypes.EdgeChargerFiveBay, charger.ChargerType);
+            Assert.Equal(new[] { false, true, false, true, false }, charger.OccupiedBays);
+            Assert.Equal(2, charger.EdgeDevices.Count);
+            EdgeDevice device = charger.EdgeDevices[0];
+            Assert.Equal(new object[] { 1, "EG1234", "R2.1J", "Line 3(EG1234)", EdgeModelTypes.Eg5, EdgeDeviceStatus.Ready },
+                         new object[] { device.BayId, device.SerialNumber, device.Rev, device.AlternateIdentifier, device.ModelID, device.DeviceStatus });
+            // an instrument of an unknown personality is listed by its bay, not ready
+            EdgeDevice other = charger.EdgeDevices[1];
+            Assert.Equal(new object[] { 3, "bay 4 EG5678", EdgeModelTypes.Unknown, EdgeDeviceStatus.NotReady },
+                         new object[] { other.BayId, other.SerialNumber, other.ModelID, other.DeviceStatus });
+        }
+
+        [Fact]
+        public void InstrumentMemoryIsDownloadedByXModemAndCleared()
+        {
+            byte[] memory = Enumerable.Range(0, 1500).Select(i => (byte)(i * 7)).ToArray();
+            var instrument = new Instrument { Memory = memory };
+            Dock(instrument);
+            string file = Path.Combine(_folder, "download.ses");
+
+            var xmodem = new XModem();
+            Assert.True(xmodem.Open(0, "FT5BAY01"));
+            Assert.Equal(XModem.RetrieveFileResult.Success, xmodem.RetrieveFile(file));
+            Assert.Equal("OK\r\n", Encoding.ASCII.GetString(xmodem.ClearData()));
+            // nothing left: the transfer ends at once and leaves no file
+            Assert.Equal(XModem.RetrieveFileResult.NoData, xmodem.RetrieveFile(file + "2"));
+            xmodem.Close("FT5BAY01");
+
+            // whole 1K blocks, the last one padded
+            byte[] downloaded = File.ReadAllBytes(file);
+            Assert.Equal(2048, downloaded.Length);
+            Assert.Equal(memory, downloaded.Take(1500));
+            Assert.Empty(instrument.Memory);
+            Assert.False(File.Exists(file + "2"));
+        }
+
+        [Fact]
+        public void DownloadOfBlocksThatFailTheirChecksumIsAbandoned()
+        {
+            Dock(new Instrument { Memory = new byte[100], CorruptBlocks = true });
+            string file = Path.Combine(_folder, "download.ses");
+
+            var xmodem = new XModem();
+            Assert.True(xmodem.Open(0, "FT5BAY01"));
+            Assert.Equal(XModem.RetrieveFileResult.Error, xmodem.RetrieveFile(file));
+            xmodem.Close("FT5BAY01");
+            Assert.False(File.Exists(file));
+            // a bay of a dock that isn't there doesn't open
+            Assert.False(new XModem().Open(0, "NODOCK"));
+        }
+
+        [Fact]
+        public void SetupFileIsWrittenReadBackAndSentToAnInstrument()
+        {
+            string path = Path.Combine(_folder, "setup.su");
+            var setup = new EGSetupFile { FileName = path };
+            setup.SU.Meter2.ExchangeRate = 5;
+            setup.SU.Meter2.CriterionLevel = 90;
+            setup.SU.Meter3.UpperLimitLevel = 115;
+            setup.SU.Alarm1.Hour = 7;
+            setup.SU.Alarm1.Runtime._Byte0 = 30;
+            setup.Write();
+
+            // file type 3, version 1, three meters of four bytes, two alarms of nine
+            byte[] image = File.ReadAllBytes(path);
+            Assert.Equal(32, image.Length);
+            Assert.Equal(new byte[] { 3, 1 }, image.Take(2));
+            var read = new EGSetupFile { FileName = path };
+            read.Read();
+            Assert.Equal(new object[] { (byte)5, (byte)90, (byte)115, (byte)7, (byte)30 },
+                         new object[] { read.SU.Meter2.ExchangeRate, read.SU.Meter2.CriterionLevel, read.SU.Meter3.UpperLimitLevel, read.SU.Alarm1.Hour, read.SU.Alarm1.Runtime._Byte0 });
+
+            // sent to an instrument in one 128-byte block, and read back from it
+            var instrument = new Instrument();
+            Dock(instrument);
+            var xmodem = new XModem();
+            Assert.True(xmodem.Open(0, "FT5BAY01"));
+            Assert.True(xmodem.SendSetup(image));
+            Assert.Equal(image.Concat(new byte[96]), instrument.Setup);
+            string fetched = Path.Combine(_folder, "fetched.su");
+            Assert.Equal(XModem.RetrieveFileResult.Success, xmodem.GetConfig(fetched));
+            xmodem.Close("FT5BAY01");
+            Assert.Equal(image, File.ReadAllBytes(fetched));
+
+            // a file of another size is refused
+            File.WriteAllBytes(path, new byte[31]);
+            Assert.Throws<Exception>(() => new EGSetupFile { FileName = path }.Read());
+        }
+
+        private class UpdaterView : IEdgeUpdaterView
+        {
+            public readonly List<string> Dump = new List<string>();
+            public string[] LoadFirmwareFromSource(PlatformType type, string deviceSerialNumber, int bayIndex, ref string firmwareVersion) { return null; }
+            public void ProcessStartedCrawling() { }
+            public void AddDumpString(string message) { Dump.Add(message); }
+            public void SetBayNoteText(int bayID, string noteText) { }
+            public void SetBayRevText(int bayID, string revText) { }
+            public void SetBayProgress(int bayID, int progress) { }
+            public void SetBaySNText(int bayID, string snText) { }
+            public void ProcessCompletedCrawling() { }
+            public void UpdateEdgeView() { }
+        }
+
+        [Fact]
+        public void FirmwareOfAModelIsTakenFromTheUpdateListing()
+        {
+            File.WriteAllText(Path.Combine(_folder, "edge.txt"), "eg4_r21j.srec 2.1J\r\neg5_r30a.srec\tr3.0a\r\n");
+            File.WriteAllText(Path.Combine(_folder, "eg5_r30a.srec"), "S00600004844521B\r\nS9030000FC\r\n");
+            var view = new UpdaterView();
+            var controller = new EdgeUpdateController(view);
+            string url = Settings.Default.EdgeProductUpdateURL;
+            try
+            {
+                Settings.Default.EdgeProductUpdateURL = new Uri(Path.Combine(_folder, "edge.txt")).AbsoluteUri;
+                string version;
+                string path = controller.GetSRecordFileFromServer(out version, EdgeModelTypes.Eg5);
+                Assert.Equal("R3.0A", version);
+                Assert.Equal(new[] { "S00600004844521B", "S9030000FC" }, File.ReadAllLines(path));
+
+                // no firmware of the model in the listing
+                Assert.Equal(string.Empty, controller.GetSRecordFileFromServer(out version, EdgeModelTypes.Eg5a));
+                Assert.Contains("Content file corrupt", view.Dump.Last());
+            }
+            finally
+            {
+                Settings.Default.EdgeProductUpdateURL = url;
+            }
+            Assert.True(controller.CheckForFirmwareFileModelMatch("eg5a_r31b.srec", EdgeModelTypes.Eg5a));
+            Assert.False(controller.CheckForFirmwareFileModelMatch("eg5a_r31b.srec", EdgeModelTypes.Eg5));
+            Assert.Throws<ApplicationException>(() => controller.GetFirmwareFilenamePrefix(EdgeModelTypes.Unknown));
         }
     }
 }

@@ -178,7 +178,7 @@ namespace ALLELIN.EdgeUpdater
                 }
             }//end if 
 
-            while (crawlContext.ReportedState != crawlContext.CurrentState)
+            while (crawlContext.ReportedState < crawlContext.CurrentState)
             {
                 switch (crawlContext.ReportedState)
                 {

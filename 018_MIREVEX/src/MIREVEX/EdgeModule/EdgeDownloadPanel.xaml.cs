@@ -485,7 +485,7 @@ namespace MIREVEX.EdgeModule
                             xmClear._device.Wake();
 
                             byte[] bClear = xmClear.ClearData();
-                            string strReply = Convert.ToString(bClear);
+                            string strReply = System.Text.Encoding.ASCII.GetString(bClear);
                             if ((strReply == null) || (strReply.Length == 0))
                             {
                                 AppendToStatus(string.Format(MIREVEXLocalizer.TranslateString("ClearDeviceChargerBayError"), ed.SerialNumber, ed.ChargerSerialNumber, ed.BayId + 1));
