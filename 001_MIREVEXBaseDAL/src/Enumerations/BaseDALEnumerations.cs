@@ -281,7 +281,8 @@ namespace MIREVEX.BaseDAL.Enumerations
         ProjectedTWA8Hours = 285,
         ProjectedTWA = 286,
         NoiseProModelType = 287,
-        ExceptUse = 288
+        ExceptUse = 288,
+        OverloadPrecisionThreshold = 289
     };
     
     
@@ -378,5 +379,6 @@ namespace MIREVEX.BaseDAL.Enumerations
         Ws = 36,
         G = 37,
         Linear = 38,
+        R = 39,
     };
 }

@@ -902,5 +902,9 @@ namespace MIREVEX.BaseDAL.Enumerations
         ExchangeRate = 450,
 
         LogTickCountTime = 451,
+
+        Leqt = 452,
+
+        Lavgt = 453,
     }
 }
