@@ -421,7 +421,7 @@ namespace MIREVEX.QPanelManager
       {
         TimeSpanPanelEntry tc = (TimeSpanPanelEntry)entry;
 
-        var tp = new TimePicker();
+        var tp = new TimePicker { DataContext = tc };
         Binding tpBind = new Binding("SelectedTime");
         tp.SetBinding(TimePicker.SelectedTimeProperty, tpBind);
         var sp = new StackPanel() { Orientation = Orientation.Horizontal };

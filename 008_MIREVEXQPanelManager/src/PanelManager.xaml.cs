@@ -36,6 +36,7 @@ using MIREVEX.Controls;
 using MIREVEX.Controls.DragDropper;
 using MIREVEX.ExportManager;
 using MIREVEX.MAPIManager;
+using MIREVEX.MasterFileList;
 using MIREVEX.Mediator;
 using MIREVEX.ModuleManager;
 using MIREVEX.ReportDefinition;
@@ -201,7 +202,7 @@ namespace MIREVEX.QPanelManager
 						_modules.TryGetValue(panel.Selection.FileName, out storage);
 						PanelInformation newPanelInformation = AddPanelToCanvas(panel, null, storage.ModuleDAL, false);
 						TryToAddCurrentTemplate(newPanelInformation);
-						newPanelInformation.RefreshPanel(RefreshPanelMode.CalcGatheredDataAndRefreshPanel);
+						newPanelInformation.RefreshPanel(RefreshPanelMode.ForceRefresh);
 						if (PanelsLoaded != null)
 						{
 							PanelsLoaded(this, new EventArgs());
@@ -232,6 +233,10 @@ namespace MIREVEX.QPanelManager
 				panelInfo.CleanupPanel();
 			}
 			_loadedPanels.Clear();
+			foreach (string fileName in _modules.Keys)
+			{
+				MasterFileListSingleton.Instance.Remove(fileName);
+			}
 			_modules.Clear();
 			SetEditorStatus(null); //hide it and clean it
 			_currentPanelOptions = null;
@@ -281,7 +286,7 @@ namespace MIREVEX.QPanelManager
 		/// </summary>
 		public bool LoadPanels(List<Selection> sessionSelections)
 		{
-			bool result = true;
+			bool result = false;
 
 			ClearPanels();
 			bool applyTemplate = true;  //only apply on first session
@@ -694,6 +699,7 @@ namespace MIREVEX.QPanelManager
 			{
 				QBaseModule module = storage.Module;
 				BaseModuleDAL dal = storage.ModuleDAL;
+				result = true;
 
 				IPanelCreator panelCreator = module.PanelCreator;
 
@@ -724,6 +730,7 @@ namespace MIREVEX.QPanelManager
 				if (_modules.ContainsKey(sessionSelection.FileName) == false)
 				{
 					_modules.Add(sessionSelection.FileName, storage);
+					MasterFileListSingleton.Instance.Add(sessionSelection.FileName);
 				}
 				SetEditorStatus(null); // hide it and clean it
 
@@ -748,7 +755,7 @@ namespace MIREVEX.QPanelManager
 					}
 				}
 			}
-			NotifyStatusBar(LogNotificationType.CommunicationsEnded, sessionSelection.FileName, Settings.Default.StatusReadyText, 0);
+			NotifyStatusBar(LogNotificationType.Complete, sessionSelection.FileName, Settings.Default.StatusReadyText, 0);
 			return result;
 		}
 
@@ -1164,7 +1171,7 @@ namespace MIREVEX.QPanelManager
 		/// </summary>
 		private void OnPanelDataChanged(PanelInformation panelInfo, string whatChanged)
 		{
-			RefreshAllPanels(RefreshPanelMode.RefreshPanelOnly);
+			RefreshAllPanels(RefreshPanelMode.DoNothing);
 		}
 
 		/// <summary>
@@ -1261,7 +1268,7 @@ namespace MIREVEX.QPanelManager
 			_alreadyInsideThePanelRefresh = true;
 			PanelStorageCollection storage = (PanelStorageCollection)sender;
 			PanelInformation panelInfo = storage.GetParent();
-			panelInfo.RefreshPanel(RefreshPanelMode.PseudonymChanged);
+			panelInfo.RefreshPanel(RefreshPanelMode.ApplyChanges);
 			if (this.PanelRefreshed != null)
 			{
 				this.PanelRefreshed(this, new EventArgs());
@@ -1291,7 +1298,7 @@ namespace MIREVEX.QPanelManager
 				_modules.TryGetValue(panel.Selection.FileName, out storage);
 				PanelInformation newPanelInformation = AddPanelToCanvas(panel, null, storage.ModuleDAL, false);
 				TryToAddCurrentTemplate(newPanelInformation);
-				newPanelInformation.RefreshPanel(RefreshPanelMode.CalcGatheredDataAndRefreshPanel);
+				newPanelInformation.RefreshPanel(RefreshPanelMode.ForceRefresh);
 			}
 
 			// Panel Count has changed, fire off Event alerting new count
@@ -1814,15 +1821,15 @@ namespace MIREVEX.QPanelManager
 						}
 					}
 				}
-				RefreshAllPanels(RefreshPanelMode.RefreshPanelOnly);
+				RefreshAllPanels(RefreshPanelMode.DoNothing);
 			}
 			else if (command is UnitsChangedCommand)
 			{
-				RefreshAllPanels(RefreshPanelMode.CalcGatheredDataAndRefreshPanel);
+				RefreshAllPanels(RefreshPanelMode.ForceRefresh);
 			}
 			else if (command is ChartDateTimeFormatChangedCommand)
 			{
-				RefreshAllPanels(RefreshPanelMode.CalcGatheredDataAndRefreshPanel);
+				RefreshAllPanels(RefreshPanelMode.ForceRefresh);
 			}
 
 		}

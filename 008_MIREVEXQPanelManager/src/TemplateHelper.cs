@@ -12,6 +12,7 @@ using MIREVEX.CommonClasses;
 using MIREVEX.Config.Properties;
 using MIREVEX.Controls;
 using MIREVEX.Localizer;
+using Enumerations = MIREVEX.BaseDAL.Enumerations;
 
 namespace MIREVEX.QPanelManager
 {

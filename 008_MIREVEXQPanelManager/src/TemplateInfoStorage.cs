@@ -4,7 +4,6 @@
  * value still raises the event.
  */
 using System.ComponentModel;
-using BralaNex.Diagnostics.ExTrace;
 
 namespace MIREVEX.QPanelManager {
     public class TemplateInfoStorage : INotifyPropertyChanged {

@@ -128,6 +128,7 @@ namespace MIREVEX.QPanelManager
                     {
                         AddTemplateInfoToList(fileName);
                     }));
+                return;
             }
 
             // Check if the template is in the filter modality.
@@ -177,6 +178,7 @@ namespace MIREVEX.QPanelManager
                     {
                         RemoveTemplateInfoFromList(fileName);
                     }));
+                return;
             }
 
             string templateName = TemplateHelper.MakeTemplateNameFromFileName(fileName);
