@@ -45,11 +45,9 @@ namespace MIREVEX.ReportManager
                 FamilyTypes tt = e;
                 switch (tt)
                 {
-                    case FamilyTypes.ACOUSTIC:
+                    case FamilyTypes.Noise:
+                    case FamilyTypes.Sound:
                         result = (Brush)Application.Current.TryFindResource("FamilyAcousticBrush");
-                        break;
-                    case FamilyTypes.ENVIRONMENT:
-                        result = (Brush)Application.Current.TryFindResource("FamilyEnvAndIaqBrush");
                         break;
                     case FamilyTypes.HeatStress:
                         result = (Brush)Application.Current.TryFindResource("FamilyHeatStressBrush");
@@ -57,7 +55,7 @@ namespace MIREVEX.ReportManager
                     case FamilyTypes.IAQ:
                         result = (Brush)Application.Current.TryFindResource("FamilyEnvAndIaqBrush");
                         break;
-                    case FamilyTypes.FORTIFIEDLIST:
+                    case FamilyTypes.None:
                         break;
                 }
             }

@@ -95,6 +95,10 @@ namespace MIREVEX.ReportManager
       tbFooter.EnableIndent = false;
       tbFooter.EnableImage = false;
       tbFooter.EnableHyperlink = false;
+      tbHeader.EditorDocument = Properties.Settings.Default.HeaderText;
+      tbFooter.EditorDocument = Properties.Settings.Default.FooterText;
+      rbHeaderRight.IsChecked = Properties.Settings.Default.HeaderImageJustify == Justification.Right;
+      rbFooterRight.IsChecked = Properties.Settings.Default.FooterImageJustify == Justification.Right;
 
       // Image & URI customization
       txtEditor.ImageAdded += new EventHandler<ReportItemAddedEventArgs>(txtEditor_ImageAdded);
@@ -109,6 +113,7 @@ namespace MIREVEX.ReportManager
       Dictionary<string, string> coverPagesSaved = new Dictionary<string, string>();
       if (Properties.Settings.Default.CoverPagesSaved == null)
       {
+        Properties.Settings.Default.CoverPagesSaved = new System.Collections.Specialized.StringCollection();
         string sampleCoverPage = MIREVEXLocalizer.TranslateString("Cover Page One") + ";<FlowDocument xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"><Paragraph>" + MIREVEXLocalizer.TranslateString("Cover Page One.") + "</Paragraph></FlowDocument>";
         Properties.Settings.Default.CoverPagesSaved.Add(sampleCoverPage);
       }
@@ -544,6 +549,10 @@ namespace MIREVEX.ReportManager
     {
       // Unload Settings and Save
       UnloadCoverPageSettings();
+      Properties.Settings.Default.HeaderText = tbHeader.EditorDocument;
+      Properties.Settings.Default.FooterText = tbFooter.EditorDocument;
+      Properties.Settings.Default.HeaderImageJustify = rbHeaderRight.IsChecked == true ? Justification.Right : Justification.Left;
+      Properties.Settings.Default.FooterImageJustify = rbFooterRight.IsChecked == true ? Justification.Right : Justification.Left;
       Properties.Settings.Default.Save();
     }
 

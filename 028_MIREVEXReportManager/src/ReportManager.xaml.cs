@@ -123,6 +123,7 @@ namespace MIREVEX.ReportManager
             reportCaptionClose.ReportManager = this;
             windowIcon.ReportManager = this;
             mainFrame.NavigationFailed += mainFrame_NavigationFailed;
+            _contentDir = Settings.Default.SavedReportsFolderUser;
         }
 
         public static void UpgradeConfigSettings()
@@ -189,8 +190,8 @@ namespace MIREVEX.ReportManager
                     break;
 
                 case "EVM":
-                case "SLM":
-                case "Heat":
+                case "Sound":
+                case "HeatStress":
                     reportTypeList.Add(ReportTypeSelection.SessionReportDefault, MIREVEXLocalizer.TranslateString("Default"));
                     break;
             }
@@ -591,7 +592,7 @@ namespace MIREVEX.ReportManager
                 // load the report xslt file to an XML document
                 reportFooterDef.LoadXml( reportFooter );
 
-                reportFooter = reportFooterDef.DocumentElement.InnerXml;
+                reportFooter = reportFooterDef.DocumentElement.OuterXml;
 			}
             return reportFooter;
         }
@@ -758,6 +759,12 @@ namespace MIREVEX.ReportManager
             {
                 isOpen = OpenFromXps(fileName);
             }
+            else if (fileName.EndsWith(".xaml"))
+            {
+                _xaml = File.ReadAllText(fileName);
+                LoadReportPreviewerDocument();
+                isOpen = true;
+            }
 
             return isOpen;
         }
@@ -799,7 +806,7 @@ namespace MIREVEX.ReportManager
             if (DisableNormalView != null)
             {
                 string[] words = _xpsDocumentPath.Split('\\');
-                _xpsDocumentPath = words[words.Length-1].Replace(".xaml", "");
+                _xpsDocumentPath = words[words.Length-1].Replace(".xps", "");
                 DisableNormalView( _xpsDocumentPath, new EventArgs() );
             }
 
