@@ -45,6 +45,7 @@ namespace MIREVEX
         protected override void OnExit(ExitEventArgs e)
         {
             Settings.Default.Save();
+            MIREVEX.ReportManager.Properties.Settings.Default.Save();
             base.OnExit(e);
         }
 
