@@ -538,8 +538,16 @@ namespace MIREVEX.ModuleManager
           if (fileName.Contains("IKVM") || fileName.Contains("fop-0.95"))
             continue;
 
-          Assembly a = Assembly.LoadFrom(fileName);
-          Type[] types = a.GetTypes();
+          // An assembly that can't be loaded or give up its types holds no module (as in the constructor).
+          Type[] types;
+          try
+          {
+            types = Assembly.LoadFrom(fileName).GetTypes();
+          }
+          catch
+          {
+            continue;
+          }
 
           foreach (Type t in types)
           {

@@ -46,7 +46,7 @@ namespace MIREVEX.Metadata
                     fullName = string.Format("{0}-{1}", PrettyName, this.MeterID + 1);
                 }
 
-                if (this.FilterID != FilterIDs.Unknown && this.FilterID != FilterIDs.Unfiltered)
+                if (this.FilterID != FilterIDs.NotSpecified && this.FilterID != FilterIDs.OFF)
                 {
                     fullName += " " + FilterID;
                 }

@@ -246,7 +246,7 @@ namespace MIREVEX.Metadata
                             {
                                 string name;
                                 idName.TryGetValue(rowTypeID, out name);
-                                Selection newSelection = new Selection(itemCount++, rowTypeID, name==string.Empty?"STUDY":name, Selection.StoredNodeType.StoredStudy, sessionFilename);
+                                Selection newSelection = new Selection(itemCount++, rowTypeID, string.IsNullOrEmpty(name)?"STUDY":name, Selection.StoredNodeType.Study, sessionFilename);
                                 returnDict.Add(rowTypeID, newSelection);
                             }
                         }
@@ -310,7 +310,7 @@ namespace MIREVEX.Metadata
                     if (isSession && (string)row[MetadataManager.NamePos] == "Name")
                     {
                         returnSelection = new Selection(0, (Guid)row[MetadataManager.IdPos], (string)row[MetadataManager.RawValuePos],
-                            Selection.StoredNodeType.StoredSession, sessionFilename, MetadataManager.GetChildStudies(sessionFilename));
+                            Selection.StoredNodeType.Session, sessionFilename, MetadataManager.GetChildStudies(sessionFilename));
                         break;
                     }
                 }
@@ -380,7 +380,7 @@ namespace MIREVEX.Metadata
             CreateDataFileInfo newFile =
                 new CreateDataFileInfo() { DataSetList = new List<DMSDataSet>() { newFindSet },
                 OrigFileName = ndxname, SchemaVersion = MetadataManager.MetaDataSchemaVersion, NewFileNameList = new List<string> { ndxname },
-                FileType = NDXFileType.QSingleTableFile };
+                FileType = NDXFileType.Metadata };
 
             NDX_DataReader.CreateFile(newFile, null);
 
@@ -672,7 +672,7 @@ namespace MIREVEX.Metadata
                     OrigFileName = metaDataFileName,
                     SchemaVersion = MetadataManager.MetaDataSchemaVersion,
                     NewFileNameList = new List<string>() { metaDataFileName },
-                    FileType = NDXFileType.QSingleTableFile
+                    FileType = NDXFileType.Metadata
                 };
 
             // create it and remind QSessionFinder to update prior results

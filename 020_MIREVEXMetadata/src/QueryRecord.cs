@@ -7,7 +7,6 @@
  */
 namespace MIREVEX.Metadata
 {
-    using BralaNex.Diagnostics.ExTrace;
     using MIREVEX.CommonClasses;
     using System.ComponentModel;
 

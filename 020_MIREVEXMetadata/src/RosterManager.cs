@@ -218,8 +218,8 @@ namespace MIREVEX.Metadata
         {
             // Need to add new fields
             RosterEntryInfo[] entries = new RosterEntryInfo[2];
-            entries[0] = new RosterEntryInfo() { Name = "File Type", FieldType = ALLELIN_DataType.ALLELIN_INT, PrettyName = "File Type", IsSession = true, InResults = false };
-            entries[1] = new RosterEntryInfo() { Name = "Roster Version Number", FieldType = ALLELIN_DataType.ALLELIN_INT, PrettyName = "Roster File Version", IsSession = true, InResults = false };
+            entries[0] = new RosterEntryInfo() { Name = "File Type", FieldType = ALLELIN_DataType.INT32, PrettyName = "File Type", IsSession = true, InResults = false };
+            entries[1] = new RosterEntryInfo() { Name = "Roster Version Number", FieldType = ALLELIN_DataType.INT32, PrettyName = "Roster File Version", IsSession = true, InResults = false };
 
             AddRecordsToRoster(RosterManager.Roster, QBaseModule.RosterGroupName, entries);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 
 namespace MIREVEX.CommonClasses
 {
@@ -22,6 +23,21 @@ namespace MIREVEX.CommonClasses
             {
                 return defaultValue;
             }
+        }
+
+        /// <summary>
+        /// The text shown for an enum member: its FieldDisplayName, or else its name.
+        /// </summary>
+        public static string GetDescription(Enum value)
+        {
+            FieldInfo field = value.GetType().GetField(value.ToString());
+            if (field != null)
+            {
+                var attribute = (FieldDisplayNameAttribute)Attribute.GetCustomAttribute(field, typeof(FieldDisplayNameAttribute));
+                if (attribute != null)
+                    return attribute.DisplayName;
+            }
+            return value.ToString();
         }
     }
 }
