@@ -6,6 +6,11 @@ namespace MIREVEX.Mediator
     {
         public StringCollection RebuildFolders;
 
+        public ReloadSessionFinderCommand()
+            : this(null)
+        {
+        }
+
         public ReloadSessionFinderCommand(StringCollection rebuildFolders)
         {
             this.RebuildFolders = rebuildFolders;

@@ -30,12 +30,32 @@ namespace MIREVEX.Metadata
 
         static RosterManager()
         {
-            if ((bool)(DesignerProperties.IsInDesignModeProperty.GetMetadata(typeof(DependencyObject)).DefaultValue))
+            if (IsInDesignMode())
                 return;
 
             _filePath = Path.Combine(ApplicationAttributes.UserDataRootPath, Settings.Default.RosterFileName);
 
             Load();
+        }
+
+        /// <summary>
+        /// True in a designer. Where WPF is missing (a headless run, as the tests' under Mono) there is no designer.
+        /// </summary>
+        private static bool IsInDesignMode()
+        {
+            try
+            {
+                return IsInWpfDesignMode();
+            }
+            catch (FileNotFoundException)
+            {
+                return false;
+            }
+        }
+
+        private static bool IsInWpfDesignMode()
+        {
+            return (bool)(DesignerProperties.IsInDesignModeProperty.GetMetadata(typeof(DependencyObject)).DefaultValue);
         }
         #endregion Class Constructor
 
@@ -388,8 +408,7 @@ namespace MIREVEX.Metadata
             }
             catch (Exception ex)
             {
-                QMessageBox.Show("Failed to load metadata roster file: " + ex.Message,
-                    ApplicationAttributes.ProductName);
+                ShowRosterError("Failed to load metadata roster file: " + ex.Message);
             }
             return fileRosterVersion;
         }
@@ -440,8 +459,7 @@ namespace MIREVEX.Metadata
                     }
                     catch (Exception ex)
                     {
-                        QMessageBox.Show("Failed to write metadata roster to file: " + ex.Message,
-                            ApplicationAttributes.ProductName);
+                        ShowRosterError("Failed to write metadata roster to file: " + ex.Message);
                     }
                     finally
                     {
@@ -462,9 +480,16 @@ namespace MIREVEX.Metadata
             }
             catch (Exception ex)
             {
-                QMessageBox.Show("Failed to create metadata roster file or folder: " + ex.Message,
-                    ApplicationAttributes.ProductName);
+                ShowRosterError("Failed to create metadata roster file or folder: " + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Tells the user why the roster file could not be read or written (kept apart so that the roster needs no WPF).
+        /// </summary>
+        private static void ShowRosterError(string message)
+        {
+            QMessageBox.Show(message, ApplicationAttributes.ProductName);
         }
 
         #endregion Private Roster Methods

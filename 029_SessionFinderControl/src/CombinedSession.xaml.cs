@@ -225,7 +225,7 @@ namespace SessionFinderControl
             var result = false;
 
             if ((dest.ModuleDAL.DeviceModeTypeID
-                != Enumerations.DeviceModelTypes.Undefined)
+                != MIREVEX.BaseDAL.Enumerations.DeviceModelTypes.Unknown)
                 && (dest.ModuleDAL.DeviceModeTypeID != src.ModuleDAL.DeviceModeTypeID
                 )
                 )
@@ -238,7 +238,7 @@ namespace SessionFinderControl
             try
             {
                 combinableDataModule = dest.Module;
-                result = CombinableDataRule(dest.ModuleDAL, src.ModuleDAL);
+                result = CombinableDataRule(src.ModuleDAL, dest.ModuleDAL);
                 if( !result ){
                     QMessageBox.Show(MIREVEXLocalizer.TranslateString("Unable to combine study data from the source study")
                         + " '" + studyName + "'. "
@@ -271,8 +271,9 @@ namespace SessionFinderControl
 
         private void SetCombinedDataSession()
         {
-            if (_storageList != null)
+            if (_storageList != null && _storageList.Count > 0)
             {
+                combinableDataModule = _storageList[0].Module;
                 combinableDataModule.SetCombinedDataSession(_storageList[0].ModuleDAL);
             }
         }

@@ -1,6 +1,5 @@
 namespace SessionFinderControl
 {
-	using BagOTricks.Mediator;
 	using MIREVEX.Localizer;
 	using System.IO;
 	using System.Runtime.CompilerServices;

@@ -29,10 +29,10 @@ namespace SessionFinderControl
 
                 switch (fileType)
                 {
-                    case NDXFileType.Complete:
+                    case NDXFileType.Combined:
                         retVal = ConverterHelper.GetImage(this.GetType().Namespace, "find.png");
                         break;
-                    case NDXFileType.LiveData:
+                    case NDXFileType.Recording:
                         retVal = ConverterHelper.GetImage(this.GetType().Namespace, "scroll_add.png");
                         break;
 

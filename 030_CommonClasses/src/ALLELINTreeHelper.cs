@@ -57,6 +57,53 @@ namespace MIREVEX.CommonClasses
             return null;
         }
 
+        /// <summary>
+        /// The nearest element of type <typeparamref name="T"/> above <paramref name="child"/> (not the
+        /// element itself), or null.
+        /// </summary>
+        public static T TryFindParent<T>(this DependencyObject child) where T : DependencyObject
+        {
+            DependencyObject parent = GetParent(child);
+            while (parent != null)
+            {
+                T found = parent as T;
+                if (found != null)
+                    return found;
+                parent = GetParent(parent);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The element of type <typeparamref name="T"/> at <paramref name="point"/> (relative to
+        /// <paramref name="reference"/>): the element hit there or the nearest one above it, or null.
+        /// </summary>
+        public static T TryFindFromPoint<T>(UIElement reference, Point point) where T : DependencyObject
+        {
+            var element = reference.InputHitTest(point) as DependencyObject;
+            if (element == null)
+                return null;
+            return element as T ?? element.TryFindParent<T>();
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        /// <summary>
+        /// The visual parent of an element, or its logical parent where it has none (e.g. inside a text).
+        /// </summary>
+        private static DependencyObject GetParent(DependencyObject child)
+        {
+            if (child is Visual || child is System.Windows.Media.Media3D.Visual3D)
+            {
+                DependencyObject parent = VisualTreeHelper.GetParent(child);
+                if (parent != null)
+                    return parent;
+            }
+            return LogicalTreeHelper.GetParent(child);
+        }
+
         #endregion
     }
 }

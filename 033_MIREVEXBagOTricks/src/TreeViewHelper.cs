@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
+using MIREVEX.CommonClasses;
 
 namespace MIREVEX.BagOTricks
 {
@@ -79,11 +81,68 @@ namespace MIREVEX.BagOTricks
                 item.IsSelected = true;
         }
 
+        /// <summary>
+        /// The folder <paramref name="path"/> among <paramref name="folders"/> or below them, or null.
+        /// </summary>
+        public static SelectableDirectory Find(this IEnumerable<SelectableDirectory> folders, string path)
+        {
+            return folders.Select(sd => sd.FirstRecursive(path)).FirstOrDefault(sd => sd != null);
+        }
+
+        /// <summary>
+        /// The TreeViewItem on which the context menu of <paramref name="menuItem"/> was opened, or null
+        /// when it was opened on the tree itself.
+        /// </summary>
+        public static TreeViewItem GetTreeViewItemFromContextMenuItem(MenuItem menuItem)
+        {
+            var menu = menuItem.Parent as ContextMenu;
+            if (menu == null || menu.PlacementTarget == null)
+                return null;
+            return menu.PlacementTarget.TryFindParent<TreeViewItem>();
+        }
+
+        /// <summary>
+        /// Selects (or deselects) the item's folder and all folders below it, and opens them all.
+        /// </summary>
+        public static void ExpandAndSelectAll(this TreeViewItem item, bool select)
+        {
+            var folder = item.Header as SelectableDirectory;
+            if (folder != null)
+                folder.SelectAll(select);
+            item.ExpandSubtree();
+        }
+
+        /// <summary>
+        /// Selects (or deselects) every folder of the tree, and opens them all.
+        /// </summary>
+        public static void ExpandAndSelectAll(this TreeView tree, bool select)
+        {
+            foreach (SelectableDirectory folder in tree.Items.OfType<SelectableDirectory>().ToList())
+            {
+                folder.SelectAll(select);
+                var item = tree.ItemContainerGenerator.ContainerFromItem(folder) as TreeViewItem;
+                if (item != null)
+                    item.ExpandSubtree();
+            }
+        }
+
+        /// <summary>
+        /// Opens the folders above each selected folder, so that all selected folders show.
+        /// </summary>
+        public static void ExpandAllSelectedFolderAncestors(this TreeView tree)
+        {
+            foreach (SelectableDirectory folder in SelectableDirectory.SelectedIn(tree.Items.OfType<SelectableDirectory>()).ToList())
+            {
+                TreeViewItem item;
+                tree.ExpandItemAncestors(folder, false, out item);
+            }
+        }
+
         #endregion
 
-        #region Private Methods
+        #region Internal Methods
 
-        private static bool IsSame(SelectableDirectory folder, string path)
+        internal static bool IsSame(SelectableDirectory folder, string path)
         {
             return String.Compare(folder.Path.TrimEnd('\\', '/'), path.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase) == 0;
         }
@@ -91,7 +150,7 @@ namespace MIREVEX.BagOTricks
         /// <summary>
         /// True when <paramref name="path"/> is <paramref name="folder"/> or lies below it.
         /// </summary>
-        private static bool Holds(SelectableDirectory folder, string path)
+        internal static bool Holds(SelectableDirectory folder, string path)
         {
             string own = folder.Path.TrimEnd('\\', '/');
             string other = path.TrimEnd('\\', '/');

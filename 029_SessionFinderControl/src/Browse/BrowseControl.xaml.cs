@@ -853,7 +853,7 @@ namespace SessionFinderControl.Browse
                     studiesAtThisLocation.Add(fmColumn);
                 }
 
-                fmColumn.Selection = new Selection(order, record.ID, fmColumn.Name, record.IsSession ? Selection.StoredNodeType.Session : Selection.StoredNodeType.Record, fmColumn.FileLocation);
+                fmColumn.Selection = new Selection(order, record.ID, fmColumn.Name, record.IsSession ? Selection.StoredNodeType.Session : Selection.StoredNodeType.Study, fmColumn.FileLocation);
             }
 
             lock (_selections)

@@ -114,27 +114,27 @@ namespace SessionFinderControl.Recent
                             case AgeFilters.LessThan1HourOld:
                                 theTime = DateTime.Now;
                                 var theHour = theTime.AddHours(-1);
-                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.dtDateTime, QueryOperation.GreaterEqual, theHour.ToString());
+                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.DATETIME, QueryOperation.GE, theHour.ToString());
                                 break;
                             case AgeFilters.LessThan1DayOld:
                                 theTime = DateTime.Now;
                                 var theDay = theTime.AddHours(-24);
-                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.dtDateTime, QueryOperation.GreaterEqual, theDay.ToString());
+                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.DATETIME, QueryOperation.GE, theDay.ToString());
                                 break;
                             case AgeFilters.LessThan1WeekOld:
                                 theTime = DateTime.Now;
                                 var theWeek = theTime.AddDays(-7);
-                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.dtDateTime, QueryOperation.GreaterEqual, theWeek.ToString());
+                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.DATETIME, QueryOperation.GE, theWeek.ToString());
                                 break;
                             case AgeFilters.LessThan1MonthOld:
                                 theTime = DateTime.Now;
                                 var theMonth = theTime.AddMonths(-1);
-                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.dtDateTime, QueryOperation.GreaterEqual, theMonth.ToString());
+                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.DATETIME, QueryOperation.GE, theMonth.ToString());
                                 break;
                             case AgeFilters.LessThan1YearOld:
                                 theTime = DateTime.Now;
                                 var theYear = theTime.AddYears(-1);
-                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.dtDateTime, QueryOperation.GreaterEqual, theYear.ToString());
+                                thisRecord = new QueryRecord(theFieldTag, "", ALLELIN_DataType.DATETIME, QueryOperation.GE, theYear.ToString());
                                 break;
                         }
 
@@ -291,7 +291,7 @@ namespace SessionFinderControl.Recent
             var dict = new Dictionary<string, ObservableCollection<FMColumn>>();
             foreach (FamilyTypes family in Enum.GetValues(typeof(FamilyTypes)))
             {
-                if (family != FamilyTypes.Unknown)
+                if (family != FamilyTypes.None)
                 {
                     var familyName = family.ToString();
                     ObservableCollection<FMColumn> familyColumns = null;

@@ -1,9 +1,7 @@
 using System.Windows;
 
 using MIREVEX.CommonClasses;
-using MIREVEX.CommonClasses.ViewModelBase;
 using MIREVEX.BaseDAL;
-using MIREVEX.Controls.DataSelection;
 using MIREVEX.Localizer;
 using MIREVEX.ModuleManager;
 using BralaNex.Diagnostics;
