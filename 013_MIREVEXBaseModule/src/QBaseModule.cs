@@ -55,9 +55,9 @@ namespace MIREVEX.BaseModule
                 new RosterEntryInfo() { Name = "InstrumentName", FieldType = ALLELIN_DataType.STRING,   PrettyName = "Device",                IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "Created Date",   FieldType = ALLELIN_DataType.DATETIME, PrettyName = "Created Date",         IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "File Type",      FieldType = ALLELIN_DataType.INT32,      PrettyName = "File Type",             IsSession = true, InResults = false},
-                new RosterEntryInfo() { Name = "SerialNumber",   FieldType = ALLELIN_DataType.STRING,   PrettyName = "Serial Number",         IsSession = true, InResults = false},
-                new RosterEntryInfo() { Name = "ModelName",      FieldType = ALLELIN_DataType.STRING,   PrettyName = "Model Name",            IsSession = true, InResults = false},
-                new RosterEntryInfo() { Name = "FirmwareRev",    FieldType = ALLELIN_DataType.STRING,   PrettyName = "Firmware Revison",      IsSession = true, InResults = false},
+                new RosterEntryInfo() { Name = "Serial Number",  FieldType = ALLELIN_DataType.STRING,   PrettyName = "Serial Number",         IsSession = true, InResults = false},
+                new RosterEntryInfo() { Name = "Model Type",     FieldType = ALLELIN_DataType.STRING,   PrettyName = "Model Name",            IsSession = true, InResults = false},
+                new RosterEntryInfo() { Name = "Device Firmware Rev",FieldType = ALLELIN_DataType.STRING,   PrettyName = "Firmware Revison",      IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "CompanyName",    FieldType = ALLELIN_DataType.STRING,   PrettyName = "Company",               IsSession = true, InResults = false},
                 new RosterEntryInfo() { Name = "Description",    FieldType = ALLELIN_DataType.STRING,   PrettyName = "Description",           IsSession = true, InResults = false},
 
