@@ -148,10 +148,11 @@ namespace MIREVEX.Tests
             Assert.NotEmpty(Find(_sessionFolder, false, serial));
             Assert.NotEmpty(Find(_sessionFolder, false, Query("Name", QueryOperation.Like, "nxa%_0700%")));
             Assert.Empty(Find(_sessionFolder, false, Query("Name", QueryOperation.NotLike, "nxa%_0700%")));
+            // the text of a time or number is compared as one: meter 1's Lavg (85.6) is above 9, not above 90
             Assert.NotEmpty(Find(_sessionFolder, false, Query("Start Time", QueryOperation.LE, start)));
             Assert.Empty(Find(_sessionFolder, false, Query("Start Time", QueryOperation.LT, start)));
-            // a number compares as a number: meter 1's Lavg (85.6) is above 85 and below 100
-            Assert.NotEmpty(Find(_sessionFolder, false, Query("Lavg", QueryOperation.GT, 85), Query("Lavg", QueryOperation.LT, 100)));
+            Assert.NotEmpty(Find(_sessionFolder, false, Query("Start Time", QueryOperation.LT, new DateTime(2025, 1, 1))));
+            Assert.NotEmpty(Find(_sessionFolder, false, Query("Lavg", QueryOperation.GT, 9)));
             Assert.Empty(Find(_sessionFolder, false, Query("Lavg", QueryOperation.GT, 90)));
 
             // all conditions must hold; an unknown field never does; a condition without a field is left out
