@@ -39,7 +39,7 @@ namespace MIREVEX.Metadata
         }
 
         /// <summary>
-        /// True in a designer. Where WPF is missing (a headless run, as the tests' under Mono) there is no designer.
+        /// True in a designer. Where WPF is missing (a headless run, such as the tests under Mono) there is no designer.
         /// </summary>
         private static bool IsInDesignMode()
         {
