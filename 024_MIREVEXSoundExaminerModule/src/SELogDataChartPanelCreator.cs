@@ -1,6 +1,6 @@
 /*
- * Provides the SoundExaminer's scale factor for logged points to the shared acoustic log-data
- * chart code.
+ * Provides the SoundExaminer's time per log tick (one millisecond) to the shared acoustic
+ * log-data chart code.
  */
 using MIREVEX.AcousticFamilyModule;
 
@@ -12,10 +12,9 @@ namespace MIREVEX.SoundExaminerModule
         {
             get
             {
-                //the original value sent by the SoundExaminer in the SnapShot has to be 
-                //multiplied by 1E-6 (which is equivalent to divide by 1000000)
+                //the SoundExaminer counts its log ticks in milliseconds (its logging interval is
+                //given in ms), so one tick is 1E-6 chart time units (DateTime ticks / 1E10)
                 double microPascals = 0.000001;
-                // A raw logged value of 2,500,000 becomes 2.5 after scaling by 1E-6.
                 return microPascals;
             }
         }

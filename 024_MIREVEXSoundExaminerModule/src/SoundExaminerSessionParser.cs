@@ -15,7 +15,6 @@ using System.Linq;
 using System.IO;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
-using MIREVEX.BaseModule.ControlModules;
 using MIREVEX.BaseDAL;
 using MIREVEX.Mediator;
 using MIREVEX.CommonClasses;
@@ -203,7 +202,7 @@ namespace MIREVEX.SoundExaminerModule
             // The session spans the first study's start to the last study's end, as computed in
             // BuildSoundExaminerDerivedObjects.
             System.Guid sessionTag = this.AddSessionToDatabase(serial, 0, name, String.Empty, this._session.StartTime, this._session.StopTime);
-            this.AddSessionParameter(sessionTag, ParameterIDs.FirmwareVersion, -1, this._revision.FirmwareRevision);
+            this.AddSessionParameter(sessionTag, ParameterIDs.SessionDeviceFirmwareRev, -1, this._revision.FirmwareRevision);
             this.AddSoundExaminerSetupToDB(sessionTag);
 
             if (this._cal != null)
@@ -383,7 +382,7 @@ namespace MIREVEX.SoundExaminerModule
         {
             // An exchange rate of 3 with no threshold is reported as LAeq, anything else as LAvg;
             // SummaryIntegrationMeasurementHelper applies the same rule.
-            MeasurementIDs ret = this._meterConfig.ExchangeRate == 3 && this._meterConfig.Threshold == 0 ? MeasurementIDs.LAeq : MeasurementIDs.LAvg;
+            MeasurementIDs ret = this._meterConfig.ExchangeRate == 3 && this._meterConfig.Threshold == 0 ? MeasurementIDs.Leq : MeasurementIDs.Lavg;
             return ret;
         }
 
@@ -394,8 +393,8 @@ namespace MIREVEX.SoundExaminerModule
 
             // The filter is replaced by NoFilter for a linear, unweighted filter or for meter 1;
             // the only caller passes meter 0 and NoFilter.
-            if (mLog.FilterID == FilterIDs.LinearUnweighted ||  meter == 1)
-                mLog.FilterID = FilterIDs.NoFilter;
+            if (mLog.FilterID == FilterIDs.OFF ||  meter == 1)
+                mLog.FilterID = FilterIDs.OFF;
  
             mLog.Meter = meter;
             mLog.MeasurementID = measureID;
@@ -426,7 +425,7 @@ namespace MIREVEX.SoundExaminerModule
                             mID = this.GetLeqLavgForMeter();
                             break;
                         case LoggingMeasurement.Peak:
-                            mID = MeasurementIDs.Peak;
+                            mID = MeasurementIDs.Lpk;
                             break;
                         case LoggingMeasurement.LMax:
                             mID = MeasurementIDs.Lmax;
@@ -444,12 +443,12 @@ namespace MIREVEX.SoundExaminerModule
 
                     if (mID != null)
                     {
-                        this.AddLoggedMeasurement(studyIndex, mID.Value, 0, FilterIDs.NoFilter);
+                        this.AddLoggedMeasurement(studyIndex, mID.Value, 0, FilterIDs.OFF);
                     }
                 }
 
                 // Calc a length for the data
-                int totalLogRecordCount = (int)(this._studyInfoObjects[studyIndex].RunTime / this._slmConfig.SampleCountPerSecond / (this._loggingDefinition.DataLoggingInterval / 1000u));
+                int totalLogRecordCount = (int)(this._studyInfoObjects[studyIndex].RunTime * 1000L / this._slmConfig.SampleCountPerSecond / this._loggingDefinition.DataLoggingInterval);
                 int totalCount = totalLogRecordCount * this._studyDataLogs[studyIndex].Count;
 
                 var key = studyIndex + 1;
@@ -667,25 +666,25 @@ namespace MIREVEX.SoundExaminerModule
         {
             // Only meter index 0 of the session summaries is written, and every row uses meter 0
             // and NoFilter.
-            SummaryPercentHelper(SessionID, 0, MeasurementIDs.OverloadTime, FilterIDs.NoFilter, s.RunTimeTicks, so[0].Overload, DBCall);
-            SummaryPercentHelper(SessionID, 0, MeasurementIDs.UnderrangeTime, FilterIDs.NoFilter, s.RunTimeTicks, so[0].UnderRange, DBCall);
+            SummaryPercentHelper(SessionID, 0, MeasurementIDs.OLPercent, FilterIDs.OFF, s.RunTimeTicks, so[0].Overload, DBCall);
+            SummaryPercentHelper(SessionID, 0, MeasurementIDs.URPercent, FilterIDs.OFF, s.RunTimeTicks, so[0].UnderRange, DBCall);
 
             // Upper-limit samples are turned into whole seconds, then into tenths by
             // SummaryTimeHelper. For example, 55 samples at 10 per second gives 5 s, stored as 50.
-            SummaryTimeHelper(SessionID, 0, MeasurementIDs.UpperLimitTime, FilterIDs.NoFilter, so[0].UpperLimitLevel / this._slmConfig.SampleCountPerSecond, DBCall);
+            SummaryTimeHelper(SessionID, 0, MeasurementIDs.ULtime, FilterIDs.OFF, so[0].UpperLimitLevel / this._slmConfig.SampleCountPerSecond, DBCall);
 
             int SessionRunSeconds = s.RunTimeTicks / this._slmConfig.SampleCountPerSecond;
 
-            SummaryTimeHelper(SessionID, 0, MeasurementIDs.RunTime, FilterIDs.NoFilter, SessionRunSeconds, DBCall);
+            SummaryTimeHelper(SessionID, 0, MeasurementIDs.Rtime, FilterIDs.OFF, SessionRunSeconds, DBCall);
 
             int dummyInt = 0;
 
             SummaryMeasurementHelper(SessionID, 0, so[0].MinLevel, so[0].MinTime, so[0].MaxLevel, so[0].MaxTime, so[0].PeakLevel, so[0].PeakTime,
-                FilterIDs.NoFilter, DBCall, true);
+                FilterIDs.OFF, DBCall, true);
 
             // The average is returned through the out value but not used here; nothing is written
             // when the session accumulator is zero.
-            SummaryIntegrationMeasurementHelper(SessionID, so[0].Accumulator.Value, FilterIDs.NoFilter, DBCall, 
+            SummaryIntegrationMeasurementHelper(SessionID, so[0].Accumulator.Value, FilterIDs.OFF, DBCall, 
                 s.RunTimeTicks, out dummyInt);
 
             if (this._calVer != null)
@@ -712,13 +711,13 @@ namespace MIREVEX.SoundExaminerModule
 
         private void AddSoundExaminerSetupToDB(System.Guid SessionID)
         {
-            this.AddSessionParameter(SessionID, ParameterIDs.ExchangeRate, 0, Convert.ToInt32(this._meterConfig.ExchangeRate));
+            this.AddSessionParameter(SessionID, ParameterIDs.Exchange_Rate, 0, Convert.ToInt32(this._meterConfig.ExchangeRate));
             // Criterion level and range ceiling are stored multiplied by 10; projection time is
             // multiplied by 60, and the accumulator path multiplies the same value by 3600 to get
             // seconds.
             this.AddSessionParameter(SessionID, ParameterIDs.CriterionLevel, 0, Convert.ToInt32(this._meterConfig.CriterionLevel) * 10);
             this.AddSessionParameter(SessionID, ParameterIDs.IntegrationTime, 0, 8);
-            this.AddSessionParameter(SessionID, ParameterIDs.SamplesPerSecond, 0, Convert.ToInt32(this._slmConfig.SampleCountPerSecond));
+            this.AddSessionParameter(SessionID, ParameterIDs.CountRate, 0, Convert.ToInt32(this._slmConfig.SampleCountPerSecond));
             this.AddSessionParameter(SessionID, ParameterIDs.ProjectionTime, 0, Convert.ToInt32(this._meterConfig.ProjectionTime)*60);
 
             // A threshold row is written only when a threshold is set, and IsExchangeActive is
@@ -726,13 +725,13 @@ namespace MIREVEX.SoundExaminerModule
             if (this._meterConfig.Threshold != 0)
                 this.AddSessionParameter(SessionID, ParameterIDs.Threshold, 0, Convert.ToInt32(this._meterConfig.Threshold));
 
-            this.AddSessionParameter(SessionID, ParameterIDs.IsExchangeActive, 0, this._meterConfig.Threshold == 0 ? false : true);
+            this.AddSessionParameter(SessionID, ParameterIDs.IntegratingThresholdEnable, 0, this._meterConfig.Threshold == 0 ? false : true);
 
-            this.AddSessionParameter(SessionID, ParameterIDs.MicrophoneFloor, -1, this._mic == null ? MicrophoneFloorDefault : Convert.ToInt32(this._mic.Floor));
+            this.AddSessionParameter(SessionID, ParameterIDs.MeterFloor, -1, this._mic == null ? MicrophoneFloorDefault : Convert.ToInt32(this._mic.Floor));
 
             if (this._loggingDefinition != null)
             {
-                this.AddSessionParameter(SessionID, ParameterIDs.DataLogInterval, 0, this._loggingDefinition.DataLoggingInterval);
+                this.AddSessionParameter(SessionID, ParameterIDs.LogRate, 0, this._loggingDefinition.DataLoggingInterval);
             }
 
             int val;
@@ -741,24 +740,24 @@ namespace MIREVEX.SoundExaminerModule
             MeterConfigObject.Weighting[] w = new MeterConfigObject.Weighting[] { this._meterConfig.RMSWeighting, this._meterConfig.PeakWeighting };
             for (int i = 0; i < w.Length; i++)
             {
-                val = Convert.ToInt32(WeightingIDs.AWeighted);
+                val = Convert.ToInt32(WeightingIDs.A);
                 switch (w[i])
                 {
                     case MeterConfigObject.Weighting.A:
-                        val = Convert.ToInt32(WeightingIDs.AWeighted);
+                        val = Convert.ToInt32(WeightingIDs.A);
                         break;
                     case MeterConfigObject.Weighting.C:
-                        val = Convert.ToInt32(WeightingIDs.CWeighted);
+                        val = Convert.ToInt32(WeightingIDs.C);
                         break;
                     case MeterConfigObject.Weighting.Z:
-                        val = Convert.ToInt32(WeightingIDs.ZWeighted);
+                        val = Convert.ToInt32(WeightingIDs.Z);
                         break;
                     case MeterConfigObject.Weighting.Linear:
                         val = Convert.ToInt32(WeightingIDs.Linear);
                         break;
                 }
 
-                this.AddSessionParameter(SessionID, i == 0 ? ParameterIDs.RMSWeighting : ParameterIDs.PeakWeighting, 0, val);
+                this.AddSessionParameter(SessionID, i == 0 ? ParameterIDs.WeightingID : ParameterIDs.PeakWeightingId, 0, val);
             }
 
             // Only one response is stored, at index 0; unlisted values default to Fast.
@@ -779,30 +778,30 @@ namespace MIREVEX.SoundExaminerModule
                         break;
                 }
 
-                this.AddSessionParameter(SessionID, ParameterIDs.TimeResponse, i, val);
+                this.AddSessionParameter(SessionID, ParameterIDs.ResponseID, i, val);
             }
 
-            val = Convert.ToInt32(BandwidthIDs.NoFilter);
+            val = Convert.ToInt32(BandwidthIDs.OFF);
             // Since a nonzero MeterMode is rejected at parse time, this always stores NoFilter.
             switch (this._slmConfig.MeterMode)
             {
                 case 1:
-                    val = Convert.ToInt32(BandwidthIDs.Octave);
+                    val = Convert.ToInt32(BandwidthIDs.Octave1_1);
                     break;
                 case 2:
-                    val = Convert.ToInt32(BandwidthIDs.OneThirdOctave);
+                    val = Convert.ToInt32(BandwidthIDs.Octave1_3);
                     break;
                 case 0:
-                    val = Convert.ToInt32(BandwidthIDs.NoFilter);
+                    val = Convert.ToInt32(BandwidthIDs.OFF);
                     break;
             }
-            this.AddSessionParameter(SessionID, ParameterIDs.Bandwidth, 0, val);
+            this.AddSessionParameter(SessionID, ParameterIDs.BandwidthID, 0, val);
 
             val = Convert.ToInt32(this._slmConfig.RangeCeiling);
 
             this.AddSessionParameter(SessionID, ParameterIDs.RangeCeiling, 0, val * 10);
             // The range floor is always 800, regardless of configuration.
-            this.AddSessionParameter(SessionID, ParameterIDs.RangeFloor, 0, 800);
+            this.AddSessionParameter(SessionID, ParameterIDs.DynamicRange, 0, 800);
         }
 
         private void AddSoundExaminerStudySummaryToDB(Guid StudyID, int studyIndex, AddDBSummary DBCall)
@@ -816,21 +815,21 @@ namespace MIREVEX.SoundExaminerModule
 
             // Percentages for the study are taken against RunTime in samples, the same unit as the
             // overload and under-range counts.
-            this.SummaryPercentHelper(StudyID, 0, MeasurementIDs.OverloadTime, FilterIDs.NoFilter, RunSeconds, (int)mo.Overload, DBCall);
-            this.SummaryPercentHelper(StudyID, 0, MeasurementIDs.UnderrangeTime, FilterIDs.NoFilter, RunSeconds, (int)mo.UnderRange, DBCall);
+            this.SummaryPercentHelper(StudyID, 0, MeasurementIDs.OLPercent, FilterIDs.OFF, RunSeconds, (int)mo.Overload, DBCall);
+            this.SummaryPercentHelper(StudyID, 0, MeasurementIDs.URPercent, FilterIDs.OFF, RunSeconds, (int)mo.UnderRange, DBCall);
 
             // Run time in tenths of a second: RunTime × 10 / samples per second. For example,
             // 36000 samples at 10 per second gives 36000, which is 3600 s.
-            DBCall(StudyID, MeasurementIDs.RunTime, 0, FilterIDs.NoFilter, (int)(so.RunTime*10 / this._slmConfig.SampleCountPerSecond));
+            DBCall(StudyID, MeasurementIDs.Rtime, 0, FilterIDs.OFF, (int)(so.RunTime*10 / this._slmConfig.SampleCountPerSecond));
 
             // True asks the helper to also store the UTC times of min, max and peak.
-            this.SummaryMeasurementHelper(StudyID, 0, mo.MinLevel, mo.MinTime.Value, mo.MaxLevel, mo.MaxTime.Value, mo.PeakLevel, mo.PeakTime.Value, FilterIDs.NoFilter, DBCall, true);
+            this.SummaryMeasurementHelper(StudyID, 0, mo.MinLevel, mo.MinTime.Value, mo.MaxLevel, mo.MaxTime.Value, mo.PeakLevel, mo.PeakTime.Value, FilterIDs.OFF, DBCall, true);
 
             int dummyInt = 0;
 
             // The out average is discarded; this study gets no integration rows when its
             // accumulator is zero.
-            this.SummaryIntegrationMeasurementHelper(StudyID, mo.Accumulator.Value, FilterIDs.NoFilter, DBCall, (int) so.RunTime, out dummyInt);
+            this.SummaryIntegrationMeasurementHelper(StudyID, mo.Accumulator.Value, FilterIDs.OFF, DBCall, (int) so.RunTime, out dummyInt);
         }
 
         private void AddAccumulatorsToDB(Guid ID, int studyIndex, AddDBAccumulator DBCall)
@@ -841,11 +840,11 @@ namespace MIREVEX.SoundExaminerModule
              // _meterCount of 1, only meter 0 is stored.
              MeterSummaryObject mo2 = this._soundExaminerSummaries[studyIndex].Length > 1 ? this._soundExaminerSummaries[studyIndex][1] : null;
 
-             DBCall(ID, MeasurementIDs.NoMeasurement, 0, FilterIDs.NoFilter, mo1.Accumulator.Value);
+             DBCall(ID, MeasurementIDs.NotApplicable, 0, FilterIDs.OFF, mo1.Accumulator.Value);
 
              if (mo2 != null)
              {
-                 DBCall(ID, MeasurementIDs.NoMeasurement, 1, FilterIDs.NoFilter, mo2.Accumulator.Value);
+                 DBCall(ID, MeasurementIDs.NotApplicable, 1, FilterIDs.OFF, mo2.Accumulator.Value);
              }
         }
 
@@ -866,8 +865,9 @@ namespace MIREVEX.SoundExaminerModule
                 TimeSpan stop = stopTime - this._session.StartTime;
 
                 // Start and stop are offsets from the session start in tenths of a second. For
-                // example, a study starting 90 s into the session gives 900.
-                int startms = Convert.ToInt32(start.TotalSeconds) * 10;
+                // example, a study starting 90 s into the session gives 900. Its logged streams
+                // start at the same offset in milliseconds, the unit of their ticks (90000).
+                int startms = Convert.ToInt32(start.TotalSeconds) * 1000;
 
                 var sTag = CreateStudy(sessionID, this.Translate("Study") + " " + Convert.ToString(studyIndex + 1), comment, (int)start.TotalSeconds * 10, (int)stop.TotalSeconds * 10, 0);
 
@@ -894,36 +894,36 @@ namespace MIREVEX.SoundExaminerModule
                     {
                         newList = new RLEList();
 
-                        // Response Impulse selects the fast IDs and RMS weighting A selects the
+                        // Response Fast selects the fast IDs and RMS weighting A selects the
                         // A-weighted IDs; otherwise the F IDs are used. Peak weighting A or C
                         // selects its own peak ID, and anything else falls to Z, as in
                         // SummaryMeasurementHelper.
-                        isFastResponse = this._meterConfig.TimeResponse == MeterConfigObject.Response.Impulse;
+                        isFastResponse = this._meterConfig.TimeResponse == MeterConfigObject.Response.Fast;
                         isAWeighted = this._meterConfig.RMSWeighting == MeterConfigObject.Weighting.A;
                         peakWeighting = this._meterConfig.PeakWeighting;
 
-                        FilterIDs filterID = FilterIDs.NoFilter;
-                        if (mLog.FilterID > FilterIDs.NoFilter)
+                        FilterIDs filterID = FilterIDs.OFF;
+                        if (mLog.FilterID > FilterIDs.OFF)
                             filterID = mLog.FilterID;
 
-                        if (mLog.MeasurementID == MeasurementIDs.Peak)
+                        if (mLog.MeasurementID == MeasurementIDs.Lpk)
                         {
                             if (peakWeighting == MeterConfigObject.Weighting.A)
-                                mLog.MeasurementID = MeasurementIDs.LAPeakA;
+                                mLog.MeasurementID = MeasurementIDs.Lapk;
                             else
                                 if (peakWeighting == MeterConfigObject.Weighting.C)
-                                    mLog.MeasurementID = MeasurementIDs.LAPeakC;
+                                    mLog.MeasurementID = MeasurementIDs.Lcpk;
                                 else
-                                    mLog.MeasurementID = MeasurementIDs.LAPeakZ;
+                                    mLog.MeasurementID = MeasurementIDs.Lzpk;
                         }
                         else
                         {
                             if (mLog.MeasurementID == MeasurementIDs.Lmax)
                             {
                                 if (isFastResponse)
-                                    mLog.MeasurementID = isAWeighted ? MeasurementIDs.LAFmax : MeasurementIDs.LFFmax;
+                                    mLog.MeasurementID = isAWeighted ? MeasurementIDs.Lafmx : MeasurementIDs.FastMax;
                                 else
-                                    mLog.MeasurementID = isAWeighted ? MeasurementIDs.LASmax : MeasurementIDs.LFSmax;
+                                    mLog.MeasurementID = isAWeighted ? MeasurementIDs.Lasmx : MeasurementIDs.SlowMax;
 
                             }
                             else
@@ -931,9 +931,9 @@ namespace MIREVEX.SoundExaminerModule
                                 if (mLog.MeasurementID == MeasurementIDs.Lmin)
                                 {
                                     if (isFastResponse)
-                                        mLog.MeasurementID = isAWeighted ? MeasurementIDs.LAFmin : MeasurementIDs.LFFmin;
+                                        mLog.MeasurementID = isAWeighted ? MeasurementIDs.Lafmn : MeasurementIDs.FastMin;
                                     else
-                                        mLog.MeasurementID = isAWeighted ? MeasurementIDs.LASmin : MeasurementIDs.LFSmin;
+                                        mLog.MeasurementID = isAWeighted ? MeasurementIDs.Lasmn : MeasurementIDs.SlowMin;
                                 }
                             }
                         }
@@ -973,7 +973,7 @@ namespace MIREVEX.SoundExaminerModule
                             if ((ushort)val == SoundExaminerSessionParser.InvalidSamplePoint)
                             {
                                 invalidCount++;
-                                if (mLog.MeasurementID == MeasurementIDs.LCA)
+                                if (mLog.MeasurementID == MeasurementIDs.LCMinusA)
                                 {
                                     keep = false;
                                 }
@@ -1007,10 +1007,10 @@ namespace MIREVEX.SoundExaminerModule
                             }
                         }
                         studyLogPointCount++;
-                        this.ShowEvent(LogNotificationType.LogDataInserting, String.Format("Log data read {0} of {1}.", studyLogPointCount, this._studyDataLogs[studyIndex].Count));
+                        this.ShowEvent(LogNotificationType.ExtractMessage, String.Format("Log data read {0} of {1}.", studyLogPointCount, this._studyDataLogs[studyIndex].Count));
 
                         // Every measurement of the study shares that study's start offset in
-                        // tenths.
+                        // milliseconds.
                         StartTicks.Add(studyLogMeasurementId, startms);
                         RecordLMax.Add(studyLogMeasurementId, newList);
                     }
@@ -1033,7 +1033,7 @@ namespace MIREVEX.SoundExaminerModule
 
             // Ticks, flags and start offsets are handed over together, and all three maps share
             // the same log measurement ids as keys.
-            this._logManager.LogDataType = LoggingDataType.Acoustic;
+            this._logManager.LogDataType = LoggingDataType.INT16;
             this._logManager.StartTicks = StartTicks;
             this._logManager.Flags = RecordActual;
             this._logManager.Ticks = RecordLMax;
@@ -1057,38 +1057,38 @@ namespace MIREVEX.SoundExaminerModule
         private void SummaryMeasurementHelper(Guid ID, int Meter, int minLevel, DateTime minTime, int maxLevel, DateTime maxTime, int peakLevel, DateTime peakTime, FilterIDs FilterID, AddDBSummary DBCall, bool InsertTime)
         {
             MeasurementIDs minID, maxID, peakID;
-            bool isFastResponse = this._meterConfig.TimeResponse == MeterConfigObject.Response.Impulse;
+            bool isFastResponse = this._meterConfig.TimeResponse == MeterConfigObject.Response.Fast;
             bool isAWeighted = this._meterConfig.RMSWeighting == MeterConfigObject.Weighting.A;
             MeterConfigObject.Weighting peakWeighting = this._meterConfig.PeakWeighting;
 
             if (isFastResponse)
             {
-                minID = isAWeighted ? MeasurementIDs.LAFmin : MeasurementIDs.LFFmin;
-                maxID = isAWeighted ? MeasurementIDs.LAFmax : MeasurementIDs.LFFmax;
+                minID = isAWeighted ? MeasurementIDs.Lafmn : MeasurementIDs.FastMin;
+                maxID = isAWeighted ? MeasurementIDs.Lafmx : MeasurementIDs.FastMax;
             }
             else
             {
-                minID = isAWeighted ? MeasurementIDs.LASmin : MeasurementIDs.LFSmin;
-                maxID = isAWeighted ? MeasurementIDs.LASmax : MeasurementIDs.LFSmax;
+                minID = isAWeighted ? MeasurementIDs.Lasmn : MeasurementIDs.SlowMin;
+                maxID = isAWeighted ? MeasurementIDs.Lasmx : MeasurementIDs.SlowMax;
             }
 
             if (peakWeighting == MeterConfigObject.Weighting.A)
-                peakID = MeasurementIDs.LAPeakA;
+                peakID = MeasurementIDs.Lapk;
             else
                 if (peakWeighting == MeterConfigObject.Weighting.C)
-                    peakID = MeasurementIDs.LAPeakC;
+                    peakID = MeasurementIDs.Lcpk;
                 else
-                    peakID = MeasurementIDs.LAPeakZ;
+                    peakID = MeasurementIDs.Lzpk;
 
             DBCall(ID, minID, Meter, FilterID, minLevel);
             if (InsertTime)
-                DBCall(ID, MeasurementIDs.LAeqMinTime, Meter, FilterID, Conversion.ConvertToUTC(minTime + this._timeOffset));
+                DBCall(ID, MeasurementIDs.Mntime, Meter, FilterID, Conversion.ConvertToUTC(minTime + this._timeOffset));
             DBCall(ID, maxID, Meter, FilterID, maxLevel);
             if (InsertTime)
-                DBCall(ID, MeasurementIDs.LeqMaxTime, Meter, FilterID, Conversion.ConvertToUTC(maxTime + this._timeOffset));
+                DBCall(ID, MeasurementIDs.Mxtime, Meter, FilterID, Conversion.ConvertToUTC(maxTime + this._timeOffset));
             DBCall(ID, peakID, Meter, FilterID, peakLevel);
             if (InsertTime)
-                DBCall(ID, MeasurementIDs.LeqPkTime, Meter, FilterID, Conversion.ConvertToUTC(peakTime + this._timeOffset));
+                DBCall(ID, MeasurementIDs.PKtime, Meter, FilterID, Conversion.ConvertToUTC(peakTime + this._timeOffset));
         }
 
         /// <summary>
@@ -1125,23 +1125,23 @@ namespace MIREVEX.SoundExaminerModule
 
                 if (exchangeRate == 3 && !useThreshold)
                 {
-                    DBCall(ID, MeasurementIDs.LAeq, 0, filterID, Lavg);
+                    DBCall(ID, MeasurementIDs.Leq, 0, filterID, Lavg);
                 }
                 else
                 {
-                    DBCall(ID, MeasurementIDs.LAvg, 0, filterID, Lavg);
+                    DBCall(ID, MeasurementIDs.Lavg, 0, filterID, Lavg);
                 }
-                DBCall(ID, MeasurementIDs.LAE, 0, filterID, (int)(a.SEL * 10.0));
-                DBCall(ID, MeasurementIDs.LTM, 0, filterID, (int)(a.TWA * 10.0));
-                DBCall(ID, MeasurementIDs.LTM8, 0, filterID, (int)(a.ProjectedTWA * 10.0));
-                DBCall(ID, MeasurementIDs.RetDos, 0, filterID, (int)(a.Dose * 10.0));
-                DBCall(ID, MeasurementIDs.Dose, 0, filterID, (int)(a.ProjectedDose * 10.0));
+                DBCall(ID, MeasurementIDs.SEL, 0, filterID, (int)(a.SEL * 10.0));
+                DBCall(ID, MeasurementIDs.TWA, 0, filterID, (int)(a.TWA * 10.0));
+                DBCall(ID, MeasurementIDs.ProjectedTWA, 0, filterID, (int)(a.ProjectedTWA * 10.0));
+                DBCall(ID, MeasurementIDs.Dose, 0, filterID, (int)(a.Dose * 10.0));
+                DBCall(ID, MeasurementIDs.Pdose, 0, filterID, (int)(a.ProjectedDose * 10.0));
                 DBCall(ID, MeasurementIDs.Dose8, 0, filterID, (int)(a.Dose8 * 10.0));
 
                 if (exchangeRate == 3)
                 {
-                    DBCall(ID, MeasurementIDs.Exp, 0, filterID, (int)(a.ExpSec * 10.0));
-                    DBCall(ID, MeasurementIDs.ExpPercent, 0, filterID, (int)(a.ExpHrs * 1000.0));
+                    DBCall(ID, MeasurementIDs.ExpSec, 0, filterID, (int)(a.ExpSec * 10.0));
+                    DBCall(ID, MeasurementIDs.ExpHrs, 0, filterID, (int)(a.ExpHrs * 1000.0));
                 }
                 ret = true;
             }
@@ -1158,7 +1158,7 @@ namespace MIREVEX.SoundExaminerModule
             // Stores C minus A for one meter. For example, LavgC 905 and LavgA 880 give 25.
             int Val = LavgC - LavgA;
 
-            DBCall(ID, MeasurementIDs.LCA, Meter, FilterID, Val);
+            DBCall(ID, MeasurementIDs.LCMinusA, Meter, FilterID, Val);
         }
         #endregion Private Methods
     }

@@ -468,6 +468,18 @@ namespace MIREVEX.Config.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string SoundExaminerDefaultTemplate {
+            get {
+                return ((string)(this["SoundExaminerDefaultTemplate"]));
+            }
+            set {
+                this["SoundExaminerDefaultTemplate"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(@"00000000-0000-0000-0000-000000000000")]
         public string TaltaTiaDefaultProfile {
             get {
