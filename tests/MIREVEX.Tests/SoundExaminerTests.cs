@@ -11,6 +11,7 @@ using MIREVEX.BaseModule;
 using MIREVEX.ModuleManager;
 using MIREVEX.SESObjectLibrary;
 using MIREVEX.SoundExaminerModule;
+using MIREVEX.SoundExaminerModule.Communication;
 using MIREVEX.SoundExaminerModule.DataFiles;
 using Xunit;
 
@@ -198,6 +199,34 @@ namespace MIREVEX.Tests
             File.WriteAllText(fileName, "not a setup");
             read.ReadAndParse();
             Assert.Null(read.ParsedData);
+        }
+
+        [Fact]
+        public void MetersFileListingIsReadIntoItsEntries()
+        {
+            // the DIRD reply: 40 bytes an entry (name, size, seconds since 1970), then CR LF
+            var reply = new List<byte>();
+            foreach (var file in new[] { new { Name = "S1.SES", Size = 5120, Time = At(0) }, new { Name = "S2.SES", Size = 256, Time = At(3600) } })
+            {
+                byte[] name = new byte[32];
+                Encoding.ASCII.GetBytes(file.Name).CopyTo(name, 0);
+                reply.AddRange(name);
+                reply.AddRange(BitConverter.GetBytes(file.Size));
+                reply.AddRange(BitConverter.GetBytes((uint)(file.Time.Value - new DateTime(1970, 1, 1)).TotalSeconds));
+            }
+            reply.AddRange(new byte[] { 0x0D, 0x0A });
+
+            var listing = new CommandDataFiles();
+            listing.ReceiveData.AddRange(reply);
+            Assert.True(listing.VerifyReceiveData());
+            var entries = (SoundExaminerFileEntry[])listing.FormatReceiveData(2);
+            Assert.Equal(new[] { "S1.SES", "S2.SES" }, entries.Select(e => e.File));
+            Assert.Equal(new[] { 5120, 256 }, entries.Select(e => e.Size));
+            Assert.Equal(new[] { Start, Start.AddHours(1) }, entries.Select(e => e.Date));
+
+            // a listing cut short is no whole number of entries
+            listing.ReceiveData.RemoveRange(60, 20);
+            Assert.False(listing.VerifyReceiveData());
         }
     }
 }
