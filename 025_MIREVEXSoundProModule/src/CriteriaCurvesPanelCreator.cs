@@ -164,20 +164,20 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private static ButtonInfoStorage[] MyButtons = new ButtonInfoStorage[]
         {
-            new ButtonInfoStorage( ToolbarButton.CopyToClipboard, ButtonInfoStorage.ButtonShowState.Both ),
+            new ButtonInfoStorage( ToolbarButton.CopyChartImage, ButtonInfoStorage.ButtonShowState.Both ),
             new ButtonInfoStorage( ToolbarButton.ExportData, ButtonInfoStorage.ButtonShowState.List ),
             new ButtonInfoStorage( ToolbarButton.Separator, ButtonInfoStorage.ButtonShowState.Graph, 0 ),
-            new ButtonInfoStorage( ToolbarButton.GridLines, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.TextLabel, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.HideGridLines, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.AddLabel, ButtonInfoStorage.ButtonShowState.Graph ),
             new ButtonInfoStorage( ToolbarButton.Separator, ButtonInfoStorage.ButtonShowState.Graph, 1 ),
-            new ButtonInfoStorage( ToolbarButton.EditHorizontalRange, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.FontDialogHorizontalAxisTitle, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.FontDialog, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.XAxisTitle, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.XAxisTitleFont, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.XAxisFont, ButtonInfoStorage.ButtonShowState.Graph ),
             new ButtonInfoStorage( ToolbarButton.Separator, ButtonInfoStorage.ButtonShowState.Graph, 2 ),
-            new ButtonInfoStorage( ToolbarButton.Autoscale, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.EditVerticalRange, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.FontDialogVerticalAxisTitle, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.ColorDialog, ButtonInfoStorage.ButtonShowState.Graph )
+            new ButtonInfoStorage( ToolbarButton.ResetView, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.YAxisTitle, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.YAxisTitleFont, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.YAxisFont, ButtonInfoStorage.ButtonShowState.Graph )
         };
         #endregion
 
@@ -607,7 +607,7 @@ namespace MIREVEX.SoundProModule
 
             // The refresh loads the measurement chosen above and rebuilds every view with the
             // restored settings.
-            this.RefreshPanel( panelInfo, RefreshPanelMode.ReApply );
+            this.RefreshPanel( panelInfo, RefreshPanelMode.ApplyChanges );
 
             // The method reports true whenever node and panelInfo were non-null, whether or not a
             // Value element was found.
@@ -916,7 +916,7 @@ namespace MIREVEX.SoundProModule
 
             SoundCurveTypeIDs soundCurveType = SoundCurveTypeIDs.NC;
 
-            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveMode, 0, String.Empty );
+            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveModeID, 0, String.Empty );
             if( value != null )
             {
                 // Survey mode is on only when the stored mode equals Survey.
@@ -924,7 +924,7 @@ namespace MIREVEX.SoundProModule
                 panel.SetSurveyMode( surveyMode );
             }
 
-            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveType, 0, String.Empty );
+            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveTypeID, 0, String.Empty );
             if( value != null )
             {
                 soundCurveType = (SoundCurveTypeIDs)value;
@@ -935,7 +935,7 @@ namespace MIREVEX.SoundProModule
                 panel.SelectCurveType( index );
             }
 
-            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveMethod, 0, String.Empty );
+            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveMethodID, 0, String.Empty );
             if( value != null )
             {
                 SoundCurveMethodIDs soundCurveMethod = (SoundCurveMethodIDs)value;
@@ -943,7 +943,7 @@ namespace MIREVEX.SoundProModule
                 panel.UseTangency = ( soundCurveMethod == SoundCurveMethodIDs.Tangency );
             }
 
-            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveLabel, 0, String.Empty );
+            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveCriterionIndex, 0, String.Empty );
             if( value != null )
             {
                 int index = Convert.ToInt32( value );
@@ -1660,7 +1660,7 @@ namespace MIREVEX.SoundProModule
 
             switch( eventArgs.Button )
             {
-                case ToolbarButton.CopyToClipboard:
+                case ToolbarButton.CopyChartImage:
                 {
                     // On the Values tab the table is copied as text, and on either chart tab a
                     // screenshot is copied as an image.
@@ -1686,7 +1686,7 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.GridLines:
+                case ToolbarButton.HideGridLines:
                 {
                     // Grid line visibility follows the button's toggle state.
                     criteriaCurvePanel.SetGridLineVisibility( eventArgs.CurrentStateIsNormal );
@@ -1694,7 +1694,7 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.EditHorizontalRange:
+                case ToolbarButton.XAxisTitle:
                 {
                     // Horizontal and vertical range editing exclude each other, so each case turns
                     // the other mode off first. Horizontal editing toggles with the button state,
@@ -1705,7 +1705,7 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.EditVerticalRange:
+                case ToolbarButton.YAxisTitle:
                 {
                     criteriaCurvePanel.SetHorizontalEditMode( false );
                     criteriaCurvePanel.SetVerticalEditMode( true );
@@ -1713,14 +1713,14 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.TextLabel:
+                case ToolbarButton.AddLabel:
                 {
                     criteriaCurvePanel.AddLabel( BasePanelCreator.DefaultLabelText );
 
                     break;
                 }
 
-                case ToolbarButton.FontDialogHorizontalAxisTitle:
+                case ToolbarButton.XAxisTitleFont:
                 {
                     axisTitleContent = criteriaCurvePanel.GetAxisTitleContent( true );
                     this.ShowChooseFontDialog( criteriaCurvePanel.GetHorizontalAxisTitleContent(), axisTitleContent.Title );
@@ -1728,21 +1728,21 @@ namespace MIREVEX.SoundProModule
                 }
 
                 // Axis Label
-                case ToolbarButton.FontDialog:
+                case ToolbarButton.XAxisFont:
                 {
                     axisTitleContent = criteriaCurvePanel.GetAxisTitleContent( true );
                     this.ShowChooseFontDialog( criteriaCurvePanel.GetHorizontalAxis(), axisTitleContent.Title );
                     break;
                 }
 
-                case ToolbarButton.Autoscale:
+                case ToolbarButton.ResetView:
                 {
                     criteriaCurvePanel.SetVerticalAxisRange();
 
                     break;
                 }
 
-                case ToolbarButton.FontDialogVerticalAxisTitle:
+                case ToolbarButton.YAxisTitleFont:
                 {
                     axisTitleContent = criteriaCurvePanel.GetAxisTitleContent( false );
                     this.ShowChooseFontDialog( criteriaCurvePanel.GetVerticalAxisTitleContent(), axisTitleContent.Title );
@@ -1750,7 +1750,7 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.ColorDialog:
+                case ToolbarButton.YAxisFont:
                 {
                     // Both range edit modes are turned off before the dialog opens.
                     criteriaCurvePanel.SetHorizontalEditMode( false );
@@ -1851,7 +1851,7 @@ namespace MIREVEX.SoundProModule
 
                 // Each chart tab keeps its own grid visibility, so the toggle is reset to the
                 // state of the tab now shown.
-                ToolbarButtonManager.SetButtonState( panel, ToolbarButton.GridLines, gridLineVisibility );
+                ToolbarButtonManager.SetButtonState( panel, ToolbarButton.HideGridLines, gridLineVisibility );
             }
 
             foreach( ButtonInfoStorage buttonInfo in MyButtons )

@@ -54,20 +54,20 @@ namespace MIREVEX.SoundProModule
             MyButtons = new ToolbarButton[]
                 { 
                     ToolbarButton.ExportData,
-                    ToolbarButton.Copy,
+                    ToolbarButton.CopyChartImage,
                     ToolbarButton.Separator,
-                    ToolbarButton.NewLabel,
+                    ToolbarButton.AddLabel,
                     ToolbarButton.Separator,
-                    ToolbarButton.ChartSetup,
+                    ToolbarButton.ChartProperties,
                     ToolbarButton.Separator,
-                    ToolbarButton.DefaultGridLines,
-                    ToolbarButton.EditHorizontalAxisTitle,
-                    ToolbarButton.EditHorizontalAxisFont,
-                    ToolbarButton.EditHorizontalAxisTicks,
+                    ToolbarButton.HideGridLines,
+                    ToolbarButton.XAxisTitle,
+                    ToolbarButton.XAxisTitleFont,
+                    ToolbarButton.XAxisFont,
                     ToolbarButton.Separator,
-                    ToolbarButton.EditVerticalAxis,
-                    ToolbarButton.EditVerticalAxisTitle,
-                    ToolbarButton.EditVerticalAxisFont
+                    ToolbarButton.YAxisTitle,
+                    ToolbarButton.YAxisTitleFont,
+                    ToolbarButton.YAxisFont
                 };
         }
 
@@ -144,7 +144,7 @@ namespace MIREVEX.SoundProModule
                 for (int i = 0; i < entries.Count; i++)
                 {
                     FilterSummaryEntry entry = (FilterSummaryEntry)entries[i];
-                    if (entry.MeasurementID == MeasurementIDs.OARaw || entry.MeasurementID == MeasurementIDs.OAA)
+                    if (entry.MeasurementID == MeasurementIDs.Leq || entry.MeasurementID == MeasurementIDs.Lavg)
                     {
                         selectIndex = i;
                         break;
@@ -397,8 +397,8 @@ namespace MIREVEX.SoundProModule
             }
 
             // The grid toggle button is synced to the restored grid state before the refresh.
-            ToolbarButtonManager.SetButtonState(panel, ToolbarButton.DefaultGridLines, panel.GridVisibility);
-            RefreshPanel(panelInfo, RefreshPanelMode.DataChanged);
+            ToolbarButtonManager.SetButtonState(panel, ToolbarButton.HideGridLines, panel.GridVisibility);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
             return true;
         }
 
@@ -457,7 +457,7 @@ namespace MIREVEX.SoundProModule
                 for (int i = 0; i < entries.Count; i++)
                 {
                     FilterSummaryEntry entry = (FilterSummaryEntry)entries[i];
-                    if (entry.MeasurementID == MeasurementIDs.OARaw || entry.MeasurementID == MeasurementIDs.OAA)
+                    if (entry.MeasurementID == MeasurementIDs.Leq || entry.MeasurementID == MeasurementIDs.Lavg)
                     {
                         selectIndex = i;
                         break;
@@ -468,7 +468,7 @@ namespace MIREVEX.SoundProModule
 
             // The refresh loads the data and axis labels, ForceChartLoad runs next, and only then
             // is the image file written.
-            RefreshPanel(panelInfo,RefreshPanelMode.DataChanged);
+            RefreshPanel(panelInfo,RefreshPanelMode.ForceRefresh);
 
             barChart.ForceChartLoad();
 
@@ -505,7 +505,7 @@ namespace MIREVEX.SoundProModule
                     Y = value,
                     Origin = 0.0,
                     Name = string.Format(culture, "{0} {1:0.0} {2}", result.Label, value, dbTranslated),
-                    FamilyType = FamilyTypes.SoundLevelMeter.ToString(),
+                    FamilyType = FamilyTypes.Sound.ToString(),
                 };
 
                 // Negative bar or bar below the axis
@@ -609,7 +609,7 @@ namespace MIREVEX.SoundProModule
                 dialog.UpdateEnabledStorageList();
                 barChart.PlotterBackground = dialog.PlotterBackground;
 
-                RefreshPanel(panelInfo, RefreshPanelMode.DataChanged);
+                RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
             }
             return;
         }
@@ -635,7 +635,7 @@ namespace MIREVEX.SoundProModule
                         ExportData(matrix, MIREVEXLocalizer.TranslateString(_text));
                         break;
                     }
-                case ToolbarButton.Copy:
+                case ToolbarButton.CopyChartImage:
                     {
                         // Copies a JPEG-style screenshot of the chart to the clipboard as an
                         // image.
@@ -643,50 +643,50 @@ namespace MIREVEX.SoundProModule
                         Clipboard.SetImage(from);
                         break;
                     }
-                case ToolbarButton.NewLabel:
+                case ToolbarButton.AddLabel:
                     barChart.AddLabel(BasePanelCreator.DefaultLabelText);
                     break;
-                case ToolbarButton.ChartSetup:
+                case ToolbarButton.ChartProperties:
                     SetChartProperties(panelInfo);
                     break;
-                case ToolbarButton.DefaultGridLines:
+                case ToolbarButton.HideGridLines:
                     // The grid shows when the button is in its normal state.
                     barChart.GridVisibility = eventArgs.CurrentStateIsNormal;
                     break;
-                case ToolbarButton.EditHorizontalAxisTitle:
+                case ToolbarButton.XAxisTitle:
                     // Horizontal and vertical edit modes exclude each other: turning one on first
                     // turns the other off.
                     barChart.SetVerticalEditMode(false);
                     barChart.SetHorizontalEditMode(!eventArgs.CurrentStateIsNormal);
                     break;
-                case ToolbarButton.EditHorizontalAxisFont:
+                case ToolbarButton.XAxisTitleFont:
                     // The title's AxisPropertyStorage only supplies the dialog title; the font
                     // dialog edits the horizontal title element.
                     storage = new AxisPropertyStorage(barChart.HorizontalAxisTitle.Content as DependencyObject);
                     ShowChooseFontDialog(barChart.HorizontalAxisTitle.Content as DependencyObject, storage.Title);
                     break;
-                case ToolbarButton.EditHorizontalAxisTicks:
+                case ToolbarButton.XAxisFont:
                     // This targets the horizontal axis itself, so its tick label font changes,
                     // though the dialog title still comes from the horizontal title's storage.
                     storage = new AxisPropertyStorage(barChart.HorizontalAxisTitle.Content as DependencyObject);
                     ShowChooseFontDialog(barChart.MainHorizontalAxis, storage.Title);
                     break;
-                case ToolbarButton.EditVerticalAxis:
+                case ToolbarButton.YAxisTitle:
                     barChart.SetHorizontalEditMode(false);
                     barChart.SetVerticalEditMode(!eventArgs.CurrentStateIsNormal);
                     break;
-                case ToolbarButton.EditVerticalAxisTitle:
+                case ToolbarButton.YAxisTitleFont:
                     // Edits the vertical title element's font.
                     storage = new AxisPropertyStorage(barChart.VerticalAxisTitle.Content as DependencyObject);
                     ShowChooseFontDialog(barChart.VerticalAxisTitle.Content as DependencyObject, storage.Title);
                     break;
-                case ToolbarButton.EditVerticalAxisFont:
+                case ToolbarButton.YAxisFont:
                     // Edits the vertical axis itself, so its tick label font changes, using the
                     // vertical title's storage for the dialog title.
                     storage = new AxisPropertyStorage(barChart.VerticalAxisTitle.Content as DependencyObject);
                     ShowChooseFontDialog(barChart.MainVerticalAxis, storage.Title);
                     break;
-                case ToolbarButton.EditVerticalAxisTicks:
+                case ToolbarButton.YSetRange:
                 default:
                     break;
             }

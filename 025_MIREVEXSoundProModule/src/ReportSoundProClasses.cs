@@ -11,7 +11,6 @@ using System.Linq.Expressions;
 using System.Windows.Documents;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseDAL;
-using CommonClasses;
 using System.Windows;
 using System.Windows.Controls;
 using MIREVEX.BaseDAL.DataCombiners;

@@ -23,11 +23,9 @@ using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.Interfaces;
 using MIREVEX.CommonClasses.Converters;
 using MIREVEX.Controls;
-using MIREVEX.Controls.Interfaces;
 using MIREVEX.Localizer;
 using MIREVEX.ReportDefinition;
 
-using DMSDataTables;
 
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
@@ -365,7 +363,7 @@ namespace MIREVEX.SoundProModule
                 att = rc.Attributes[RCC_FilterIDName];
                 if (att != null)
                 {
-                    int temp = (int)FilterIDs.NotFound;
+                    int temp = (int)FilterIDs.NotSpecified;
                     Int32.TryParse(att.Value, out temp);
                     SetFilterID(panelInfo.Storage, (FilterIDs)temp);
                 }
@@ -392,7 +390,7 @@ namespace MIREVEX.SoundProModule
 
             // The refresh redraws the curves and the header with the filter and switch just
             // restored.
-            RefreshPanel(panelInfo, RefreshPanelMode.RefreshCurrent); // Refreshes the UI Properties             
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh); // Refreshes the UI Properties             
 
             return true;
         }
@@ -585,7 +583,7 @@ namespace MIREVEX.SoundProModule
         {
             // AWeight is returned when the storage has no selection entry. Otherwise the selected
             // item of the first selection entry gives the result.
-            FilterIDs result = FilterIDs.AWeight;
+            FilterIDs result = FilterIDs.A_Weighting;
             List<BasePanelEntry> list = BasePanelEntry.LoadAllFromType(stor.PanelEntries, typeof(SelectionPanelEntry));
             foreach (SelectionPanelEntry sl in list)
             {
@@ -707,11 +705,11 @@ namespace MIREVEX.SoundProModule
             // default text. Any other button is ignored.
             switch (eventArgs.Button)
             {
-                case ToolbarButton.Copy:
+                case ToolbarButton.CopyChartImage:
                     var screenshot = myPanel.CreateJpegScreenshot();
                     Clipboard.SetImage(screenshot);
                     break;
-                case ToolbarButton.TextAnnotation:
+                case ToolbarButton.AddLabel:
                     myPanel.AddLabel(BasePanelCreator.DefaultLabelText);
                     break;
                 default:
@@ -778,8 +776,8 @@ namespace MIREVEX.SoundProModule
         /// <summary>
         /// These buttons match the two cases handled in panel_OnToolbarButtonPressed.
         /// </summary>
-        private ToolbarButton[] MyButtons = new ToolbarButton[] { ToolbarButton.Copy, 
-                                                                  ToolbarButton.TextAnnotation};
+        private ToolbarButton[] MyButtons = new ToolbarButton[] { ToolbarButton.CopyChartImage, 
+                                                                  ToolbarButton.AddLabel};
 
         // XML templates for saving this panel's verbage
         private const int ThirdsBandWidthID = 3;

@@ -49,7 +49,7 @@ namespace MIREVEX.SoundProModule
         /// Buttons attached to every panel this creator builds; presses are handled in
         /// panel_OnToolbarButtonPressed.
         /// </summary>
-        private ToolbarButton[] MyButtons = new ToolbarButton[] { ToolbarButton.Report, ToolbarButton.CreateLabel };
+        private ToolbarButton[] MyButtons = new ToolbarButton[] { ToolbarButton.CopyChartImage, ToolbarButton.AddLabel };
         #endregion
 
         #region Constructors
@@ -125,7 +125,7 @@ namespace MIREVEX.SoundProModule
             panelInfo.WorkingPanel = panel;
 
             // RefreshPanel ignores the mode and always rebuilds the whole chart.
-            RefreshPanel(panelInfo, RefreshPanelMode.DoNewLoad);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceReload);
         }
 
         public override void CleanupPanel(PanelInformation panelInfo)
@@ -391,13 +391,13 @@ namespace MIREVEX.SoundProModule
 
             switch (eventArgs.Button)
             {
-                case ToolbarButton.Report:
+                case ToolbarButton.CopyChartImage:
                     // The Report button copies a JPEG screenshot of the chart to the clipboard
                     // rather than building a report section.
                     System.Windows.Media.Imaging.BitmapSource screenshot = barChartPanel.CreateJpegScreenshot();
                     System.Windows.Clipboard.SetImage(screenshot);
                     break;
-                case ToolbarButton.CreateLabel:
+                case ToolbarButton.AddLabel:
                     // Adds a new on-chart label with the shared default text, which the user can
                     // then edit.
                     barChartPanel.AddLabel(BasePanelCreator.DefaultLabelText);

@@ -57,7 +57,7 @@ namespace MIREVEX.SoundProModule
         /// Each button listed here needs a case in panel_OnToolbarButtonPressed. Its switch has no
         /// default, so any other button rebuilds the table and then does nothing.
         /// </summary>
-        public ToolbarButton[] MyButtons = new ToolbarButton[] { ToolbarButton.Export, ToolbarButton.Copy };
+        public ToolbarButton[] MyButtons = new ToolbarButton[] { ToolbarButton.ExportData, ToolbarButton.CopyChartImage };
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ReverbTimePanelCreator"/> class.
@@ -140,7 +140,7 @@ namespace MIREVEX.SoundProModule
 
             // This is the first fill. RefreshPanel ignores the mode and always rebinds the whole
             // row list.
-            RefreshPanel(panelInfo, RefreshPanelMode.Overwrite);
+            RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
         }
 
         public override void CleanupPanel(PanelInformation panelInfo)
@@ -334,12 +334,12 @@ namespace MIREVEX.SoundProModule
 
             switch (eventArgs.Button)
             {
-                case ToolbarButton.Export:
+                case ToolbarButton.ExportData:
                     // The export is named with the translated panel text, not with the session
                     // header.
                     ExportData(table, MIREVEXLocalizer.TranslateString(_text));
                     break;
-                case ToolbarButton.Copy:
+                case ToolbarButton.CopyChartImage:
                     // The clipboard receives whatever DataMatrix.ToString produces for the header
                     // and rows.
                     System.Windows.Clipboard.SetText(table.ToString());

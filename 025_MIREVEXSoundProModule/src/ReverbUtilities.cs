@@ -51,14 +51,14 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private static readonly FilterIDs[] SingleFilterNames = 
 		{
-			FilterIDs.SLMTestOneThird125,
-			FilterIDs.SLMTestOneThird250,
-			FilterIDs.SLMTestOneThird500,
-			FilterIDs.SLMTestOneThird1000,
-			FilterIDs.SLMTestOneThird2000,
-			FilterIDs.SLMTestOneThird4000,
-			FilterIDs.SLMTestOneThird8000,
-			FilterIDs.SLMTestOneThird16000
+			FilterIDs.Hz125,
+			FilterIDs.Hz250,
+			FilterIDs.Hz500,
+			FilterIDs.Hz1000,
+			FilterIDs.Hz2000,
+			FilterIDs.Hz4000,
+			FilterIDs.Hz8000,
+			FilterIDs.Hz16000
 		};
 
         /// <summary>
@@ -66,30 +66,30 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private static readonly FilterIDs[] FullFilterNames =
 		{
-			FilterIDs.SLMTestOneThird100,
-			FilterIDs.SLMTestOneThird125,
-			FilterIDs.SLMTestOneThird160,
-			FilterIDs.SLMTestOneThird200,
-			FilterIDs.SLMTestOneThird250,
-			FilterIDs.SLMTestOneThird315,
-			FilterIDs.SLMTestOneThird400,
-			FilterIDs.SLMTestOneThird500,
-			FilterIDs.SLMTestOneThird630,
-			FilterIDs.SLMTestOneThird800,
-			FilterIDs.SLMTestOneThird1000,
-			FilterIDs.SLMTestOneThird1250,
-			FilterIDs.SLMTestOneThird1600,
-			FilterIDs.SLMTestOneThird2000,
-			FilterIDs.SLMTestOneThird2500,
-			FilterIDs.SLMTestOneThird3150,
-			FilterIDs.SLMTestOneThird4000,
-			FilterIDs.SLMTestOneThird5000,
-			FilterIDs.SLMTestOneThird6300,
-			FilterIDs.SLMTestOneThird8000,
-			FilterIDs.SLMTestOneThird10000,
-			FilterIDs.SLMTestOneThird12500,
-			FilterIDs.SLMTestOneThird16000,
-			FilterIDs.SLMTestOneThird20000
+			FilterIDs.Hz100,
+			FilterIDs.Hz125,
+			FilterIDs.Hz160,
+			FilterIDs.Hz200,
+			FilterIDs.Hz250,
+			FilterIDs.Hz315,
+			FilterIDs.Hz400,
+			FilterIDs.Hz500,
+			FilterIDs.Hz630,
+			FilterIDs.Hz800,
+			FilterIDs.Hz1000,
+			FilterIDs.Hz1250,
+			FilterIDs.Hz1600,
+			FilterIDs.Hz2000,
+			FilterIDs.Hz2500,
+			FilterIDs.Hz3150,
+			FilterIDs.Hz4000,
+			FilterIDs.Hz5000,
+			FilterIDs.Hz6300,
+			FilterIDs.Hz8000,
+			FilterIDs.Hz10000,
+			FilterIDs.Hz12500,
+			FilterIDs.Hz16000,
+			FilterIDs.Hz20000
 		};
 
         /// <summary>
@@ -146,11 +146,11 @@ namespace MIREVEX.SoundProModule
                     // list and RValue rows feed the R list. Any other row is taken as the
                     // measurement level, and AddMeasureLevel keeps only the first such level per
                     // band.
-                    if ((MeasurementIDs)summaryEntry.MeasurementID == MeasurementIDs.ReverbTime60)
+                    if ((MeasurementIDs)summaryEntry.MeasurementID == MeasurementIDs.ReverbT60)
                     {
                         reverbInfo.AddToT60List(intValue);
                     }
-                    else if ((MeasurementIDs)summaryEntry.MeasurementID == MeasurementIDs.RValue)
+                    else if ((MeasurementIDs)summaryEntry.MeasurementID == MeasurementIDs.ReverbRValue)
                     {
                         reverbInfo.AddToRValueList(intValue);
                     }
@@ -256,7 +256,7 @@ namespace MIREVEX.SoundProModule
         /// <returns>True if ensemble is on, false otherwise</returns>
         public static bool IsEnsembleAveraging(SLM_DAL dal, Guid sessionID)
         {
-            object ensembleValue = dal.GetSessionParameter(sessionID, ParameterIDs.ReverbTimeEnsembleAveraging, 0, string.Empty);
+            object ensembleValue = dal.GetSessionParameter(sessionID, ParameterIDs.ReverbAveragingID, 0, string.Empty);
             // A null parameter counts as off, and with it off CreateAdditionalCurves adds neither
             // the RT60 curve nor the ensemble curve.
             bool retVal = (ensembleValue != null) && (Convert.ToInt32(ensembleValue) == 2); // 2 = ON
@@ -280,17 +280,17 @@ namespace MIREVEX.SoundProModule
             if (isSession)
             {
                 // For a session, the level comes straight from the session's blanking parameter.
-                blanking = dal.GetSessionParameter(sessionID, ParameterIDs.ReverbTimeLevelBlanking, 0, string.Empty);
+                blanking = dal.GetSessionParameter(sessionID, ParameterIDs.ReverbThreshold, 0, string.Empty);
             }
             else
             {
                 // For a study, the session parameter is read first. A value below 128 gives way to
                 // the study's own stored ReverbTimeLevel for this band; a value of 128 or more is
                 // kept, so the check below rejects it.
-                blanking = dal.GetSessionParameter(sessionID, ParameterIDs.ReverbTimeLevelBlanking, 0, string.Empty);
+                blanking = dal.GetSessionParameter(sessionID, ParameterIDs.ReverbThreshold, 0, string.Empty);
                 if ((blanking != null) && (Convert.ToByte(blanking) < 128))
                 {
-                    blanking = dal.GetSummaryValue(false, ID, MeasurementIDs.ReverbTimeLevel, filterID);
+                    blanking = dal.GetSummaryValue(false, ID, MeasurementIDs.ReverbThreshold, filterID);
                 }
             }
 
@@ -943,7 +943,7 @@ namespace MIREVEX.SoundProModule
         /// <summary>
         /// _filterID
         /// </summary>
-        private FilterIDs _filterID = FilterIDs.SLMBroadBand;
+        private FilterIDs _filterID = FilterIDs.OFF;
 
         /// <summary>
         /// _frequencyName

@@ -5,10 +5,8 @@
  */
 using MIREVEX.BaseDAL;
 using System.Collections.Generic;
-using DMSDataTables;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.Interfaces;
-using MIREVEX.BaseDataManagerPackage;
 
 namespace MIREVEX.SoundProModule
 {

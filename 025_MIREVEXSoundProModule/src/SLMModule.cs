@@ -14,21 +14,16 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using DMS.DataTables;
-using BralaNex.Diagnostics.ExTrace;
 using MIREVEX.AcousticFamilyModule;
-using MIREVEX.AcousticFamilyModule.StandardTemplates;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
-using MIREVEX.BaseModule.Audio;
 using MIREVEX.BaseModule.Interfaces;
 using MIREVEX.BaseModule.RosterEntries;
 using MIREVEX.CommonClasses;
 using MIREVEX.CommonClasses.Enumerations;
 using MIREVEX.Config.Properties;
 using MIREVEX.Controls;
-using MIREVEX.Controls.SpectralStrip;
-using Report_Definition;
 
 namespace MIREVEX.SoundProModule
 {
@@ -121,7 +116,7 @@ namespace MIREVEX.SoundProModule
                         new RosterEntryInfo
                             {
                                 Name = "Location",
-                                FieldType = ALLELIN_DataType.String,
+                                FieldType = ALLELIN_DataType.STRING,
                                 PrettyName = "Location",
                                 IsSession = true,
                                 InResults = false
@@ -129,7 +124,7 @@ namespace MIREVEX.SoundProModule
                         new RosterEntryInfo
                             {
                                 Name = "UserName",
-                                FieldType = ALLELIN_DataType.String,
+                                FieldType = ALLELIN_DataType.STRING,
                                 PrettyName = "User Name",
                                 IsSession = true,
                                 InResults = false
@@ -137,83 +132,83 @@ namespace MIREVEX.SoundProModule
                         new RosterEntryMeas
                             {
                                 Name = "Lavg",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "LAVG",
-                                MeasID = MeasurementIDs.LAVG,
+                                MeasID = MeasurementIDs.Lavg,
                                 IsSession = true,
                                 MeterID = 0,
-                                FilterID = FilterIDs.A
+                                FilterID = FilterIDs.A_Weighting
                             },
                         new RosterEntryMeas
                             {
                                 Name = "LEQ",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "LEQ",
-                                MeasID = MeasurementIDs.LEQ,
+                                MeasID = MeasurementIDs.Leq,
                                 IsSession = true,
                                 MeterID = 0,
-                                FilterID = FilterIDs.A
+                                FilterID = FilterIDs.A_Weighting
                             },
                         new RosterEntryParam
                             {
                                 Name = "ExchangeRate",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "Exchange Rate",
-                                ParamID = ParameterIDs.ExchangeRate,
+                                ParamID = ParameterIDs.Exchange_Rate,
                                 IsSession = true,
                                 MeterID = 0
                             },
                         new RosterEntryParam
                             {
                                 Name = "Response",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "Response",
-                                ParamID = ParameterIDs.Response,
+                                ParamID = ParameterIDs.ResponseID,
                                 IsSession = true,
                                 MeterID = 0
                             },
                         new RosterEntryMeas
                             {
                                 Name = "Lavg",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "LAVG",
-                                MeasID = MeasurementIDs.LAVG,
+                                MeasID = MeasurementIDs.Lavg,
                                 IsSession = true,
                                 MeterID = 1,
-                                FilterID = FilterIDs.A
+                                FilterID = FilterIDs.A_Weighting
                             },
                         new RosterEntryMeas
                             {
                                 Name = "LEQ",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "LEQ",
-                                MeasID = MeasurementIDs.LEQ,
+                                MeasID = MeasurementIDs.Leq,
                                 IsSession = true,
                                 MeterID = 1,
-                                FilterID = FilterIDs.A
+                                FilterID = FilterIDs.A_Weighting
                             },
                         new RosterEntryParam
                             {
                                 Name = "ExchangeRate",
-                                FieldType = ALLELIN_DataType.Integer,
+                                FieldType = ALLELIN_DataType.INT32,
                                 PrettyName = "Exchange Rate",
-                                ParamID = ParameterIDs.ExchangeRate,
+                                ParamID = ParameterIDs.Exchange_Rate,
                                 IsSession = true,
                                 MeterID = 1
                             },
                         new RosterEntryParam
                             {
                                 Name = "Response",
-                                FieldType = ALLELIN_DataType.Integer,
+                                FieldType = ALLELIN_DataType.INT32,
                                 PrettyName = "Response",
-                                ParamID = ParameterIDs.Response,
+                                ParamID = ParameterIDs.ResponseID,
                                 IsSession = true,
                                 MeterID = 1
                             },
                         new RosterEntryInfo
                             {
                                 Name = "Location",
-                                FieldType = ALLELIN_DataType.String,
+                                FieldType = ALLELIN_DataType.STRING,
                                 PrettyName = "Location",
                                 IsSession = false,
                                 InResults = false
@@ -221,7 +216,7 @@ namespace MIREVEX.SoundProModule
                         new RosterEntryInfo
                             {
                                 Name = "UserName",
-                                FieldType = ALLELIN_DataType.String,
+                                FieldType = ALLELIN_DataType.STRING,
                                 PrettyName = "User Name",
                                 IsSession = false,
                                 InResults = false
@@ -229,76 +224,76 @@ namespace MIREVEX.SoundProModule
                         new RosterEntryMeas
                             {
                                 Name = "Lavg",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "LAVG",
-                                MeasID = MeasurementIDs.LAVG,
+                                MeasID = MeasurementIDs.Lavg,
                                 IsSession = false,
                                 MeterID = 0,
-                                FilterID = FilterIDs.A
+                                FilterID = FilterIDs.A_Weighting
                             },
                         new RosterEntryMeas
                             {
                                 Name = "LEQ",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "LEQ",
-                                MeasID = MeasurementIDs.LEQ,
+                                MeasID = MeasurementIDs.Leq,
                                 IsSession = false,
                                 MeterID = 0,
-                                FilterID = FilterIDs.A
+                                FilterID = FilterIDs.A_Weighting
                             },
                         new RosterEntryParam
                             {
                                 Name = "ExchangeRate",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "Exchange Rate",
-                                ParamID = ParameterIDs.ExchangeRate,
+                                ParamID = ParameterIDs.Exchange_Rate,
                                 IsSession = false,
                                 MeterID = 0
                             },
                         new RosterEntryParam
                             {
                                 Name = "Response",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "Response",
-                                ParamID = ParameterIDs.Response,
+                                ParamID = ParameterIDs.ResponseID,
                                 IsSession = false,
                                 MeterID = 0
                             },
                         new RosterEntryMeas
                             {
                                 Name = "Lavg",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "LAVG",
-                                MeasID = MeasurementIDs.LAVG,
+                                MeasID = MeasurementIDs.Lavg,
                                 IsSession = false,
                                 MeterID = 1,
-                                FilterID = FilterIDs.A
+                                FilterID = FilterIDs.A_Weighting
                             },
                         new RosterEntryMeas
                             {
                                 Name = "LEQ",
-                                FieldType = ALLELIN_DataType.Decimal,
+                                FieldType = ALLELIN_DataType.DOUBLE,
                                 PrettyName = "LEQ",
-                                MeasID = MeasurementIDs.LEQ,
+                                MeasID = MeasurementIDs.Leq,
                                 IsSession = false,
                                 MeterID = 1,
-                                FilterID = FilterIDs.A
+                                FilterID = FilterIDs.A_Weighting
                             },
                         new RosterEntryParam
                             {
                                 Name = "ExchangeRate",
-                                FieldType = ALLELIN_DataType.Integer,
+                                FieldType = ALLELIN_DataType.INT32,
                                 PrettyName = "Exchange Rate",
-                                ParamID = ParameterIDs.ExchangeRate,
+                                ParamID = ParameterIDs.Exchange_Rate,
                                 IsSession = false,
                                 MeterID = 1
                             },
                         new RosterEntryParam
                             {
                                 Name = "Response",
-                                FieldType = ALLELIN_DataType.Integer,
+                                FieldType = ALLELIN_DataType.INT32,
                                 PrettyName = "Response",
-                                ParamID = ParameterIDs.Response,
+                                ParamID = ParameterIDs.ResponseID,
                                 IsSession = false,
                                 MeterID = 1
                             }
@@ -319,7 +314,7 @@ namespace MIREVEX.SoundProModule
             : base(_deviceName,
             new SLMConvertRecording(),
             new SLMPanelCreator(),
-            FamilyTypes.SLM,
+            FamilyTypes.Sound,
             _moduleName,
             _iconName,
             new SLM_DAL())
@@ -385,7 +380,7 @@ namespace MIREVEX.SoundProModule
 						{
 							new DeviceImageAndInfo(LoadImage("Images/SoundPro.png"), 
                             _deviceName,
-							DeviceModelTypes.SoundPro),
+							DeviceModelTypes.SoundPro_DL),
 						};
                 }
                 return _modelList;
@@ -399,9 +394,9 @@ namespace MIREVEX.SoundProModule
             // or to the template switches.
             DeviceModelTypes[] devModels = new DeviceModelTypes[]
             {
-                DeviceModelTypes.SoundProSE,
-                DeviceModelTypes.SoundPro,
-                DeviceModelTypes.SoundProDLX
+                DeviceModelTypes.SoundPro_SE,
+                DeviceModelTypes.SoundPro_DL,
+                DeviceModelTypes.SoundPro_DLX
             };
 
             // IndexOf returns -1 when the value is absent, so for example SoundProDLX gives index
@@ -422,11 +417,11 @@ namespace MIREVEX.SoundProModule
             double hpdThreshold = Settings.Default.ProtectionThresholdValue * 10;
 
             // Two readings Lavg
-            helper.measValue0 = ValidateHPDAverage(slmDal.GetSummaryValueByMeter(IsSession, ID, MeasurementIDs.LAVG, 0));
+            helper.measValue0 = ValidateHPDAverage(slmDal.GetSummaryValueByMeter(IsSession, ID, MeasurementIDs.Lavg, 0));
             // The label travels with the value so the report can show which measurement was
             // compared.
             helper.measText0 = "Lavg";
-            helper.measValue1 = ValidateHPDAverage(slmDal.GetSummaryValueByMeter(IsSession, ID, MeasurementIDs.LAVG, 1));
+            helper.measValue1 = ValidateHPDAverage(slmDal.GetSummaryValueByMeter(IsSession, ID, MeasurementIDs.Lavg, 1));
             helper.measText1 = "Lavg";
 
             // Only when the validated Lavg for meter 0 comes back null is Leq read instead, and
@@ -434,7 +429,7 @@ namespace MIREVEX.SoundProModule
             if (helper.measValue0 == null)
             {
                 helper.measValue0 =
-                    ValidateHPDAverage(slmDal.GetSummaryValueByMeter(IsSession, ID, MeasurementIDs.LEQ,
+                    ValidateHPDAverage(slmDal.GetSummaryValueByMeter(IsSession, ID, MeasurementIDs.Leq,
                                                                      0));
                 helper.measText0 = "Leq";
             }
@@ -442,7 +437,7 @@ namespace MIREVEX.SoundProModule
             if (helper.measValue1 == null)
             {
                 helper.measValue1 =
-                    ValidateHPDAverage(slmDal.GetSummaryValueByMeter(IsSession, ID, MeasurementIDs.LEQ,
+                    ValidateHPDAverage(slmDal.GetSummaryValueByMeter(IsSession, ID, MeasurementIDs.Leq,
                                                                      1));
                 helper.measText1 = "Leq";
             }
@@ -484,18 +479,18 @@ namespace MIREVEX.SoundProModule
             string rtnVal;
             switch (deviceTypeID)
             {
-                case DeviceModelTypes.SoundProDLX:
+                case DeviceModelTypes.SoundPro_DLX:
                     rtnVal = SelectTemplateName(Settings.Default.SoundProDLXDefaultTemplate, SoundPro_DLXSystemTemplateName);
                     break;
 
-                case DeviceModelTypes.SoundProSE:
+                case DeviceModelTypes.SoundPro_SE:
                     rtnVal = SelectTemplateName(Settings.Default.SoundProSEDefaultTemplate, SoundPro_SESystemTemplateName);
                     break;
 
                 // SoundPro and every model not listed above use the DL settings and DL template,
                 // so a new model added to SupportsDeviceType lands here unless it gets its own
                 // case.
-                case DeviceModelTypes.SoundPro:
+                case DeviceModelTypes.SoundPro_DL:
                 default:
                 rtnVal = SelectTemplateName(Settings.Default.SoundProDLDefaultTemplate, SoundPro_DLSystemTemplateName);
                     break;
@@ -512,13 +507,13 @@ namespace MIREVEX.SoundProModule
             string rtnVal;
             switch (deviceTypeID)
             {
-                case DeviceModelTypes.SoundProDLX:
+                case DeviceModelTypes.SoundPro_DLX:
                     rtnVal = SoundPro_DLXSystemTemplateName;
                     break;
-                case DeviceModelTypes.SoundProSE:
+                case DeviceModelTypes.SoundPro_SE:
                     rtnVal = SoundPro_SESystemTemplateName;
                     break;
-                case DeviceModelTypes.SoundPro:
+                case DeviceModelTypes.SoundPro_DL:
                 default:
                 rtnVal = SoundPro_DLSystemTemplateName;
                     break;
@@ -535,13 +530,13 @@ namespace MIREVEX.SoundProModule
             string rtnVal;
             switch (deviceTypeID)
             {
-                case DeviceModelTypes.SoundProDLX:
+                case DeviceModelTypes.SoundPro_DLX:
                     rtnVal = _spDLXSystemTemplate;
                     break;
-                case DeviceModelTypes.SoundProSE:
+                case DeviceModelTypes.SoundPro_SE:
                     rtnVal = _spSESystemTemplate;
                     break;
-                case DeviceModelTypes.SoundPro:
+                case DeviceModelTypes.SoundPro_DL:
                 default:
                 rtnVal = _spDLSystemTemplate;
                     break;
@@ -559,15 +554,15 @@ namespace MIREVEX.SoundProModule
 
             switch (deviceTypeID)
             {
-                case DeviceModelTypes.SoundProDLX:
+                case DeviceModelTypes.SoundPro_DLX:
                     Settings.Default.SoundProDLXDefaultTemplate = templateName;
                     break;
 
-                case DeviceModelTypes.SoundProSE:
+                case DeviceModelTypes.SoundPro_SE:
                     Settings.Default.SoundProSEDefaultTemplate = templateName;
                     break;
 
-                case DeviceModelTypes.SoundPro:
+                case DeviceModelTypes.SoundPro_DL:
                 default:
                 Settings.Default.SoundProDLDefaultTemplate = templateName;
                     break;
@@ -586,15 +581,15 @@ namespace MIREVEX.SoundProModule
             string rtnVal;
             switch (deviceTypeID)
             {
-                case DeviceModelTypes.SoundProDLX:
+                case DeviceModelTypes.SoundPro_DLX:
                     rtnVal = LoadALLELINTemplate(Settings.Default.SoundProDLXDefaultTemplate, _spDLXSystemTemplate);
                     break;
 
-                case DeviceModelTypes.SoundProSE:
+                case DeviceModelTypes.SoundPro_SE:
                     rtnVal = LoadALLELINTemplate(Settings.Default.SoundProSEDefaultTemplate, _spSESystemTemplate);
                     break;
 
-                case DeviceModelTypes.SoundPro:
+                case DeviceModelTypes.SoundPro_DL:
                 default:
                 rtnVal = LoadALLELINTemplate(Settings.Default.SoundProDLDefaultTemplate, _spDLSystemTemplate);
                     break;

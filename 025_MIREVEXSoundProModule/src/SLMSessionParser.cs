@@ -240,13 +240,13 @@ namespace MIREVEX.SoundProModule
 
             // The DL flag of the meter features record chooses which device model the serial
             // number is registered under.
-            String tempSN = GetDeviceSerialNumber(sno.SerialNumber, rev.FirmwareRevision, mtrFtr.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro);
+            String tempSN = GetDeviceSerialNumber(sno.SerialNumber, rev.FirmwareRevision, mtrFtr.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro_DL);
             String fName = Path.GetFileNameWithoutExtension(fileName);
             // The session row is named after the file without its extension. It spans from the
             // first study's start to the last study's end, as computed in BuildSLMDerivedObjects.
             var sessionID = AddSessionToDatabase(tempSN, 0, fName, String.Empty, Session.StartTime, Session.StopTime);
   
-            AddSessionParameter(sessionID, ParameterIDs.FirmwareRevision, -1, rev.FirmwareRevision);
+            AddSessionParameter(sessionID, ParameterIDs.SessionDeviceFirmwareRev, -1, rev.FirmwareRevision);
 
             AddSLMSetupToDB(sessionID);
 
@@ -330,11 +330,11 @@ namespace MIREVEX.SoundProModule
             }
 
             // The device model is chosen from the DL flag, as on the meter path.
-            String tempSN = GetDeviceSerialNumber(sno.SerialNumber, rev.FirmwareRevision, mtrFtr.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro);
+            String tempSN = GetDeviceSerialNumber(sno.SerialNumber, rev.FirmwareRevision, mtrFtr.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro_DL);
             String fName = Path.GetFileNameWithoutExtension(fileName);
             var ID = AddSessionToDatabase(tempSN, 0, fName, String.Empty, start, stop);
 
-            AddSessionParameter(ID, ParameterIDs.FirmwareRevision, -1, rev.FirmwareRevision);
+            AddSessionParameter(ID, ParameterIDs.SessionDeviceFirmwareRev, -1, rev.FirmwareRevision);
 
             // Calibrations
             SaveCalibration(ID, objList);
@@ -434,23 +434,23 @@ namespace MIREVEX.SoundProModule
             SLMConfigurationObject config = SESParser.FindSingleObject<SLMConfigurationObject>(objList);
             if (config != null)
             {
-                AddSessionParameter(sessionID, ParameterIDs.BandWidth, 0, 2);
-                AddSessionParameter(sessionID, ParameterIDs.Weighting, 0, ConvertWeighting(config.Weighting1));
-                AddSessionParameter(sessionID, ParameterIDs.Weighting, 1, ConvertWeighting(config.Weighting2));
-                AddSessionParameter(sessionID, ParameterIDs.Responses, 0, ConvertResponse(config.Response1));
-                AddSessionParameter(sessionID, ParameterIDs.Responses, 1, ConvertResponse(config.Response2));
+                AddSessionParameter(sessionID, ParameterIDs.BandwidthID, 0, 2);
+                AddSessionParameter(sessionID, ParameterIDs.WeightingID, 0, ConvertWeighting(config.Weighting1));
+                AddSessionParameter(sessionID, ParameterIDs.WeightingID, 1, ConvertWeighting(config.Weighting2));
+                AddSessionParameter(sessionID, ParameterIDs.ResponseID, 0, ConvertResponse(config.Response1));
+                AddSessionParameter(sessionID, ParameterIDs.ResponseID, 1, ConvertResponse(config.Response2));
                 AddSessionParameter(sessionID, ParameterIDs.Threshold, 0, config.Threshold1 * 10);
                 AddSessionParameter(sessionID, ParameterIDs.Threshold, 1, config.Threshold2 * 10);
-                AddSessionParameter(sessionID, ParameterIDs.Thresholds_Enabled, 0, config.ThresholdEnabled1);
-                AddSessionParameter(sessionID, ParameterIDs.Thresholds_Enabled, 1, config.ThresholdEnabled2);
-                AddSessionParameter(sessionID, ParameterIDs.ExchangeRate, 0, config.ExchangeRateMeter1);
-                AddSessionParameter(sessionID, ParameterIDs.ExchangeRate, 1, config.ExchangeRateMeter2);
+                AddSessionParameter(sessionID, ParameterIDs.IntegratingThresholdEnable, 0, config.ThresholdEnabled1);
+                AddSessionParameter(sessionID, ParameterIDs.IntegratingThresholdEnable, 1, config.ThresholdEnabled2);
+                AddSessionParameter(sessionID, ParameterIDs.Exchange_Rate, 0, config.ExchangeRateMeter1);
+                AddSessionParameter(sessionID, ParameterIDs.Exchange_Rate, 1, config.ExchangeRateMeter2);
                 AddSessionParameter(sessionID, ParameterIDs.CriterionLevel, 0, config.CriterionLevelMeter1 * 10);
                 AddSessionParameter(sessionID, ParameterIDs.CriterionLevel, 1, config.CriterionLevelMeter2 * 10);
-                AddSessionParameter(sessionID, ParameterIDs.Max, 0, config.UpperLimitMeter1 * 10);
-                AddSessionParameter(sessionID, ParameterIDs.Max, 1, config.UpperLimitMeter2 * 10);
-                AddSessionParameter(sessionID, ParameterIDs.Projection, 0, config.ProjectionTimeMeter1 * 60);
-                AddSessionParameter(sessionID, ParameterIDs.Projection, 1, config.ProjectionTimeMeter2 * 60);
+                AddSessionParameter(sessionID, ParameterIDs.ULL, 0, config.UpperLimitMeter1 * 10);
+                AddSessionParameter(sessionID, ParameterIDs.ULL, 1, config.UpperLimitMeter2 * 10);
+                AddSessionParameter(sessionID, ParameterIDs.ProjectionTime, 0, config.ProjectionTimeMeter1 * 60);
+                AddSessionParameter(sessionID, ParameterIDs.ProjectionTime, 1, config.ProjectionTimeMeter2 * 60);
             }
         }
 
@@ -465,9 +465,9 @@ namespace MIREVEX.SoundProModule
             {
                 AddSessionParameter(SessionID, ParameterIDs.SpeechIntelligibilityBackgroundNoiseCurve, -1, (si.BackgroundNoiseCurve + 1));
                 AddSessionParameter(SessionID, ParameterIDs.SpeechIntelligibilityPostProcessingEnabled, -1, si.PostProcessingEnabled);
-                AddSessionParameter(SessionID, ParameterIDs.SpeechIntelligibilityActualSpeakerGender, -1, (SpeechIntelligibilityGenderIDs)(si.GenderMale ? 1 : 2));
-                AddSessionParameter(SessionID, ParameterIDs.SpeechIntelligibilityScale, -1, (SpeechIntelligibilityScaleIDs)(si.ScaleCIS ? 1 : 2));
-                AddSessionParameter(SessionID, ParameterIDs.SpeechIntelligibilityMethods, -1, ConvertSIMethod(si.SIMethod));
+                AddSessionParameter(SessionID, ParameterIDs.SpeechIntelligibilityGenderID, -1, (SpeechIntelligibilityGenderIDs)(si.GenderMale ? 1 : 2));
+                AddSessionParameter(SessionID, ParameterIDs.SpeechIntelligibilityScaleID, -1, (SpeechIntelligibilityScaleIDs)(si.ScaleCIS ? 1 : 2));
+                AddSessionParameter(SessionID, ParameterIDs.SpeechIntelligibilityMethodID, -1, ConvertSIMethod(si.SIMethod));
             }
         }
 
@@ -493,66 +493,66 @@ namespace MIREVEX.SoundProModule
             int tempLeq = CalculateLeq(1, study.AccumulatorBroadbandAWeightingMeter2, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 1, FilterIDs.SinglePointWeighting, tempLeq, GetAverageID(1, objList));
+                InsertAcousticStudySummaryValue(studyID, 1, FilterIDs.NotSpecified, tempLeq, GetAverageID(1, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LeqA, -1, FilterIDs.SinglePointWeighting, study.AccumulatorBroadbandAWeightingMeter2.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.Leq, -1, FilterIDs.NotSpecified, study.AccumulatorBroadbandAWeightingMeter2.Value);
 
             tempLeq = CalculateLeq(1, study.AccumulatorBroadbandZWeightingMeter1, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.BroadBand, tempLeq, GetAverageID(0, objList));
+                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.OFF, tempLeq, GetAverageID(0, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.SinglePointWeighting, study.AccumulatorBroadbandZWeightingMeter1.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.NotSpecified, study.AccumulatorBroadbandZWeightingMeter1.Value);
 
             // The octave bands use meter 0's setup, in CalculateLeq and in GetAverageID.
             tempLeq = CalculateLeq(0, study.Accumulator_125Hz_Leq, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.SingleOctave125Hz, tempLeq, GetAverageID(0, objList));
+                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.Hz125, tempLeq, GetAverageID(0, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.SingleOctave125Hz, study.Accumulator_125Hz_Leq.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.Hz125, study.Accumulator_125Hz_Leq.Value);
 
             tempLeq = CalculateLeq(0, study.Accumulator_250Hz_Leq, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.SingleOctave250Hz, tempLeq, GetAverageID(0, objList));
+                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.Hz250, tempLeq, GetAverageID(0, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.SingleOctave250Hz, study.Accumulator_250Hz_Leq.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.Hz250, study.Accumulator_250Hz_Leq.Value);
 
             tempLeq = CalculateLeq(0, study.Accumulator_500Hz_Leq, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.SingleOctave500Hz, tempLeq, GetAverageID(0, objList));
+                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.Hz500, tempLeq, GetAverageID(0, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.SingleOctave500Hz, study.Accumulator_500Hz_Leq.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.Hz500, study.Accumulator_500Hz_Leq.Value);
 
             tempLeq = CalculateLeq(0, study.Accumulator_1000Hz_Leq, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.SingleOctave1000Hz, tempLeq, GetAverageID(0, objList));
+                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.Hz1000, tempLeq, GetAverageID(0, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.SingleOctave1000Hz, study.Accumulator_1000Hz_Leq.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.Hz1000, study.Accumulator_1000Hz_Leq.Value);
 
             tempLeq = CalculateLeq(0, study.Accumulator_2000Hz_Leq, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.SingleOctave2000Hz, tempLeq, GetAverageID(0, objList));
+                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.Hz2000, tempLeq, GetAverageID(0, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.SingleOctave2000Hz, study.Accumulator_2000Hz_Leq.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.Hz2000, study.Accumulator_2000Hz_Leq.Value);
 
             tempLeq = CalculateLeq(0, study.Accumulator_4000Hz_Leq, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.SingleOctave4000Hz, tempLeq, GetAverageID(0, objList));
+                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.Hz4000, tempLeq, GetAverageID(0, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.SingleOctave4000Hz, study.Accumulator_4000Hz_Leq.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.Hz4000, study.Accumulator_4000Hz_Leq.Value);
 
             tempLeq = CalculateLeq(0, study.Accumulator_8000Hz_Leq, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
-                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.SingleOctave8000Hz, tempLeq, GetAverageID(0, objList));
+                InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.Hz8000, tempLeq, GetAverageID(0, objList));
             }
-            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.SingleOctave8000Hz, study.Accumulator_8000Hz_Leq.Value);
+            AddStudyAccumulator(studyID, MeasurementIDs.LinearLeq, -1, FilterIDs.Hz8000, study.Accumulator_8000Hz_Leq.Value);
 
             /* Now for the STIPA specific data */
             byte[] mtfData = new byte[14];
@@ -577,8 +577,8 @@ namespace MIREVEX.SoundProModule
 
             // Both intelligibility scores are passed through unchanged, under meter 0 and the
             // broadband filter.
-            InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.BroadBand, study.IntelligibilityScoreSTIPA, MeasurementIDs.STIPAResult);
-            InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.BroadBand, study.IntelligibilityScoreSTICIS, MeasurementIDs.STICISResult);
+            InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.OFF, study.IntelligibilityScoreSTIPA, MeasurementIDs.SpeechIntelligibilitySTIPAScore);
+            InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.OFF, study.IntelligibilityScoreSTICIS, MeasurementIDs.SpeechIntelligibilitySTICISScore);
 
             return studyID;
         }
@@ -605,16 +605,16 @@ namespace MIREVEX.SoundProModule
             }
             if (bg != null && si != null)
             {
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 1, FilterIDs.SinglePointWeighting, bg.BroadbandLevelAWeighted, ConvertWeighting(si.Weighting2));
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.SinglePointWeighting, bg.BroadbandLevelZWeighted, ConvertWeighting(si.Weighting1));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 1, FilterIDs.NotSpecified, bg.BroadbandLevelAWeighted, ConvertWeighting(si.Weighting2));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.NotSpecified, bg.BroadbandLevelZWeighted, ConvertWeighting(si.Weighting1));
 
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.SingleOctave125Hz, bg.FrequencyLevel_125Hz, ConvertWeighting(si.Weighting1));
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.SingleOctave250Hz, bg.FrequencyLevel_250Hz, ConvertWeighting(si.Weighting1));
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.SingleOctave500Hz, bg.FrequencyLevel_500Hz, ConvertWeighting(si.Weighting1));
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.SingleOctave1000Hz, bg.FrequencyLevel_1000Hz, ConvertWeighting(si.Weighting1));
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.SingleOctave2000Hz, bg.FrequencyLevel_2000Hz, ConvertWeighting(si.Weighting1));
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.SingleOctave4000Hz, bg.FrequencyLevel_4000Hz, ConvertWeighting(si.Weighting1));
-                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.SingleOctave8000Hz, bg.FrequencyLevel_8000Hz, ConvertWeighting(si.Weighting1));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.Hz125, bg.FrequencyLevel_125Hz, ConvertWeighting(si.Weighting1));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.Hz250, bg.FrequencyLevel_250Hz, ConvertWeighting(si.Weighting1));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.Hz500, bg.FrequencyLevel_500Hz, ConvertWeighting(si.Weighting1));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.Hz1000, bg.FrequencyLevel_1000Hz, ConvertWeighting(si.Weighting1));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.Hz2000, bg.FrequencyLevel_2000Hz, ConvertWeighting(si.Weighting1));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.Hz4000, bg.FrequencyLevel_4000Hz, ConvertWeighting(si.Weighting1));
+                AddStudySpeechIntelligibilityBackgroundNoiseElement(StudyID, 0, FilterIDs.Hz8000, bg.FrequencyLevel_8000Hz, ConvertWeighting(si.Weighting1));
             }
         }
 
@@ -640,10 +640,10 @@ namespace MIREVEX.SoundProModule
             }
             if (olur != null)
             {
-                SummaryPercentHelper(StudyID, 0, MeasurementIDs.Overload, FilterIDs.BroadBand, ticks, (int)olur.Meter1Overload, AddStudySummaryValue);
-                SummaryPercentHelper(StudyID, 1, MeasurementIDs.Overload, FilterIDs.BroadBand, ticks, (int)olur.Meter2Overload, AddStudySummaryValue);
-                SummaryPercentHelper(StudyID, 0, MeasurementIDs.UnderRange, FilterIDs.BroadBand, ticks, (int)olur.Meter1UnderRange, AddStudySummaryValue);
-                SummaryPercentHelper(StudyID, 1, MeasurementIDs.UnderRange, FilterIDs.BroadBand, ticks, (int)olur.Meter2UnderRange, AddStudySummaryValue);
+                SummaryPercentHelper(StudyID, 0, MeasurementIDs.OLPercent, FilterIDs.OFF, ticks, (int)olur.Meter1Overload, AddStudySummaryValue);
+                SummaryPercentHelper(StudyID, 1, MeasurementIDs.OLPercent, FilterIDs.OFF, ticks, (int)olur.Meter2Overload, AddStudySummaryValue);
+                SummaryPercentHelper(StudyID, 0, MeasurementIDs.URPercent, FilterIDs.OFF, ticks, (int)olur.Meter1UnderRange, AddStudySummaryValue);
+                SummaryPercentHelper(StudyID, 1, MeasurementIDs.URPercent, FilterIDs.OFF, ticks, (int)olur.Meter2UnderRange, AddStudySummaryValue);
             }
         }
 
@@ -1024,11 +1024,11 @@ namespace MIREVEX.SoundProModule
 
             if ((exchRateToUse == 3) && (!thresholdEnabled))
             {
-                rv = MeasurementIDs.MarkerLeq;
+                rv = MeasurementIDs.Leq;
             }
             else
             {
-                rv = MeasurementIDs.MarkerLavg;
+                rv = MeasurementIDs.Lavg;
             }
             return rv;
         }
@@ -1047,7 +1047,7 @@ namespace MIREVEX.SoundProModule
 
             // Broadband channels and every meter 2 channel are stored with filter id 0. Only meter
             // 1 band channels keep their band id.
-            if ((lm.FilterID == FilterIDs.BroadBand) || (meter == 1))
+            if ((lm.FilterID == FilterIDs.OFF) || (meter == 1))
             {
                 lm.FilterID = 0;
             }
@@ -1074,11 +1074,11 @@ namespace MIREVEX.SoundProModule
             }
             if (logConfig.ContainsMeasurement(meter, LoggingMeasurement.Peak))
             {
-                AddLoggedMeasurement(studyIndex, MeasurementIDs.Peak, 0, filterID);
+                AddLoggedMeasurement(studyIndex, MeasurementIDs.Lpk, 0, filterID);
             }
             if (logConfig.ContainsMeasurement(meter, LoggingMeasurement.Linear))
             {
-                AddLoggedMeasurement(studyIndex, MeasurementIDs.MarkerLeqLin, 0, filterID);
+                AddLoggedMeasurement(studyIndex, MeasurementIDs.LinearLeq, 0, filterID);
             }
         }
 
@@ -1088,17 +1088,17 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private void AddSingleOctaveFiltersToLoggedMeasurements(int studyIndex)
         {
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave16Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave31_5Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave63Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave125Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave250Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave500Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave1000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave2000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave4000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave8000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave16000Hz);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz16);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz31_5);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz63);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz125);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz250);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz500);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz1000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz2000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz4000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz8000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz16000);
         }
 
         /// <summary>
@@ -1107,41 +1107,41 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private void AddThirdOctaveFiltersToLoggedMeasurements(int studyIndex)
         {
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave12_5Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave16Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave20Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave25Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave31_5Hz);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz12_5);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz16);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz20);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz25);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz31_5);
             // 40
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave40Hz);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz40);
             // 50
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave50Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave63Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave80Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave100Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave125Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave160Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave200Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave250Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave315Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave400Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave500Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave630Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave800Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave1000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave1250Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave1600Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave2000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave2500Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave3150Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave4000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave5000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave6300Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave8000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave10000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave12500Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.SingleOctave16000Hz);
-            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.ThirdOctave20000Hz);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz50);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz63);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz80);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz100);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz125);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz160);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz200);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz250);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz315);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz400);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz500);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz630);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz800);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz1000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz1250);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz1600);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz2000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz2500);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz3150);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz4000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz5000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz6300);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz8000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz10000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz12500);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz16000);
+            AddLoggedOctaveMeasurement(studyIndex, FilterIDs.Hz20000);
         }
 
         /// <summary>
@@ -1163,46 +1163,46 @@ namespace MIREVEX.SoundProModule
                 // channels. This is the word order inside every record.
                 if (logConfig.ContainsMeasurement(0, LoggingMeasurement.ExpLeqLavg))
                 {
-                    AddLoggedMeasurement(i, GetLeqLavgForMeter(0), 0, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, GetLeqLavgForMeter(0), 0, FilterIDs.OFF);
                 }
                 if (logConfig.ContainsMeasurement(0, LoggingMeasurement.Exposure))
                 {
-                    AddLoggedMeasurement(i, MeasurementIDs.Leq, 0, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, MeasurementIDs.Leq, 0, FilterIDs.OFF);
                 }
                 if (logConfig.ContainsMeasurement(0, LoggingMeasurement.Peak))
                 {
-                    AddLoggedMeasurement(i, MeasurementIDs.Peak, 0, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, MeasurementIDs.Lpk, 0, FilterIDs.OFF);
                 }
                 if (logConfig.ContainsMeasurement(0, LoggingMeasurement.Linear))
                 {
-                    AddLoggedMeasurement(i, MeasurementIDs.MarkerLeqLin, 0, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, MeasurementIDs.LinearLeq, 0, FilterIDs.OFF);
                 }
                 // Kurtosis and crest factor channels are both added when the meter 1 kurtosis
                 // option is set.
                 if (logConfig.ContainsMeasurement(0, 0, LoggingMeasurement.Kurtosis))
                 {
-                    AddLoggedMeasurement(i, MeasurementIDs.KurtosisValue, 0, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, MeasurementIDs.KurtosisValue, 0, FilterIDs.OFF);
                 }
                 if (logConfig.ContainsMeasurement(0, 0, LoggingMeasurement.Kurtosis))
                 {
-                    AddLoggedMeasurement(i, MeasurementIDs.CrestFactor, 0, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, MeasurementIDs.CF, 0, FilterIDs.OFF);
                 }
 
                 if (logConfig.ContainsMeasurement(1, LoggingMeasurement.ExpLeqLavg))
                 {
-                    AddLoggedMeasurement(i, GetLeqLavgForMeter(1), 1, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, GetLeqLavgForMeter(1), 1, FilterIDs.OFF);
                 }
                 if (logConfig.ContainsMeasurement(1, LoggingMeasurement.Exposure))
                 {
-                    AddLoggedMeasurement(i, MeasurementIDs.Leq, 1, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, MeasurementIDs.Leq, 1, FilterIDs.OFF);
                 }
                 if (logConfig.ContainsMeasurement(1, LoggingMeasurement.Peak))
                 {
-                    AddLoggedMeasurement(i, MeasurementIDs.Peak, 1, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, MeasurementIDs.Lpk, 1, FilterIDs.OFF);
                 }
                 if (logConfig.ContainsMeasurement(1, LoggingMeasurement.Linear))
                 {
-                    AddLoggedMeasurement(i, MeasurementIDs.MarkerLeqLin, 1, FilterIDs.BroadBand);
+                    AddLoggedMeasurement(i, MeasurementIDs.LinearLeq, 1, FilterIDs.OFF);
                 }
 
                 // Band channels are added only when linear logging is enabled for meter 1's
@@ -1721,90 +1721,90 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private void AddSLMSetupToDB(Guid sessionID)
         {
-            AddSessionParameter(sessionID, ParameterIDs.ExchangeRate, 0, Convert.ToInt32(config.ExchangeRateMeter1));
-            AddSessionParameter(sessionID, ParameterIDs.ExchangeRate, 1, Convert.ToInt32(config.ExchangeRateMeter2));
+            AddSessionParameter(sessionID, ParameterIDs.Exchange_Rate, 0, Convert.ToInt32(config.ExchangeRateMeter1));
+            AddSessionParameter(sessionID, ParameterIDs.Exchange_Rate, 1, Convert.ToInt32(config.ExchangeRateMeter2));
             AddSessionParameter(sessionID, ParameterIDs.CriterionLevel, 0, Convert.ToInt32(config.CriterionLevelMeter1) * 10);
             AddSessionParameter(sessionID, ParameterIDs.CriterionLevel, 1, Convert.ToInt32(config.CriterionLevelMeter2) * 10);
             AddSessionParameter(sessionID, ParameterIDs.CriterionTime, 0, 8);
             AddSessionParameter(sessionID, ParameterIDs.CriterionTime, 1, 8);
-            AddSessionParameter(sessionID, ParameterIDs.SampleRate, 0, Convert.ToInt32(config.SampleCountPerSecond));
-            AddSessionParameter(sessionID, ParameterIDs.SampleRate, 1, Convert.ToInt32(config.SampleCountPerSecond));
+            AddSessionParameter(sessionID, ParameterIDs.CountRate, 0, Convert.ToInt32(config.SampleCountPerSecond));
+            AddSessionParameter(sessionID, ParameterIDs.CountRate, 1, Convert.ToInt32(config.SampleCountPerSecond));
             // The integration helpers treat this same field as hours and multiply it by 3600 to
             // get seconds. The multiplication by 60 here therefore stores minutes.
-            AddSessionParameter(sessionID, ParameterIDs.Projection, 0, Convert.ToInt32(config.ProjectionTimeMeter1) * 60);
-            AddSessionParameter(sessionID, ParameterIDs.Projection, 1, Convert.ToInt32(config.ProjectionTimeMeter2) * 60);
+            AddSessionParameter(sessionID, ParameterIDs.ProjectionTime, 0, Convert.ToInt32(config.ProjectionTimeMeter1) * 60);
+            AddSessionParameter(sessionID, ParameterIDs.ProjectionTime, 1, Convert.ToInt32(config.ProjectionTimeMeter2) * 60);
             AddSessionParameter(sessionID, ParameterIDs.Threshold, 0, Convert.ToInt32(config.Threshold1) * 10);
             AddSessionParameter(sessionID, ParameterIDs.Threshold, 1, Convert.ToInt32(config.Threshold2) * 10);
-            AddSessionParameter(sessionID, ParameterIDs.Thresholds_Enabled, 0, config.ThresholdEnabled1);
-            AddSessionParameter(sessionID, ParameterIDs.Thresholds_Enabled, 1, config.ThresholdEnabled2);
-            AddSessionParameter(sessionID, ParameterIDs.Max, 0, Convert.ToInt32(config.UpperLimitMeter1) * 10);
-            AddSessionParameter(sessionID, ParameterIDs.Max, 1, Convert.ToInt32(config.UpperLimitMeter2) * 10);
+            AddSessionParameter(sessionID, ParameterIDs.IntegratingThresholdEnable, 0, config.ThresholdEnabled1);
+            AddSessionParameter(sessionID, ParameterIDs.IntegratingThresholdEnable, 1, config.ThresholdEnabled2);
+            AddSessionParameter(sessionID, ParameterIDs.ULL, 0, Convert.ToInt32(config.UpperLimitMeter1) * 10);
+            AddSessionParameter(sessionID, ParameterIDs.ULL, 1, Convert.ToInt32(config.UpperLimitMeter2) * 10);
             if (configAinfo != null)
             {
                 // The four exceedance level settings are stored only when the additional-info
                 // setup exists, and always under meter 0.
-                AddSessionParameter(sessionID, ParameterIDs.LSetting_1, 0, Convert.ToInt32(configAinfo.ExceedanceLevelL1));
-                AddSessionParameter(sessionID, ParameterIDs.LSetting_2, 0, Convert.ToInt32(configAinfo.ExceedanceLevelL2));
-                AddSessionParameter(sessionID, ParameterIDs.LSetting_3, 0, Convert.ToInt32(configAinfo.ExceedanceLevelL3));
-                AddSessionParameter(sessionID, ParameterIDs.LSetting_4, 0, Convert.ToInt32(configAinfo.ExceedanceLevelL4));
+                AddSessionParameter(sessionID, ParameterIDs.Ln1, 0, Convert.ToInt32(configAinfo.ExceedanceLevelL1));
+                AddSessionParameter(sessionID, ParameterIDs.Ln2, 0, Convert.ToInt32(configAinfo.ExceedanceLevelL2));
+                AddSessionParameter(sessionID, ParameterIDs.Ln3, 0, Convert.ToInt32(configAinfo.ExceedanceLevelL3));
+                AddSessionParameter(sessionID, ParameterIDs.Ln4, 0, Convert.ToInt32(configAinfo.ExceedanceLevelL4));
             }
-            AddSessionParameter(sessionID, ParameterIDs.MicrophoneFloor, 0, Convert.ToInt32(mike.Floor));
+            AddSessionParameter(sessionID, ParameterIDs.MeterFloor, 0, Convert.ToInt32(mike.Floor));
             if (logConfig != null)
             {
-                AddSessionParameter(sessionID, ParameterIDs.LogInterval, 0, logConfig.DataLoggingInterval);
+                AddSessionParameter(sessionID, ParameterIDs.LogRate, 0, logConfig.DataLoggingInterval);
             }
 
             int slmWeighting;
             int weighting1 = ConvertWeighting(config.Weighting1);
             int weighting2 = ConvertWeighting(config.Weighting2);
-            AddSessionParameter(sessionID, ParameterIDs.Weighting, 0, weighting1);
-            AddSessionParameter(sessionID, ParameterIDs.Weighting, 1, weighting2);
+            AddSessionParameter(sessionID, ParameterIDs.WeightingID, 0, weighting1);
+            AddSessionParameter(sessionID, ParameterIDs.WeightingID, 1, weighting2);
             // The weighting codes are stored a second time as upgraded weightings, with the same
             // values.
-            AddSessionParameter(sessionID, ParameterIDs.UpgradedWeightings, 0, weighting1);
-            AddSessionParameter(sessionID, ParameterIDs.UpgradedWeightings, 1, weighting2);
+            AddSessionParameter(sessionID, ParameterIDs.FilterWeightingID, 0, weighting1);
+            AddSessionParameter(sessionID, ParameterIDs.FilterWeightingID, 1, weighting2);
 
             // Fast, Impulse and Slow map to their ResponseIDs. Any other value keeps the SLOW
             // default.
             SLMConfigurationObject.Response[] responses = new SLMConfigurationObject.Response[] { config.Response1, config.Response2 };
             for (int i = 0; i < responses.Length; i++)
             {
-                slmWeighting = Convert.ToInt32(ResponseIDs.SLOW);
+                slmWeighting = Convert.ToInt32(ResponseIDs.Slow);
                 switch (responses[i])
                 {
                     case SLMConfigurationObject.Response.Fast:
-                        slmWeighting = Convert.ToInt32(ResponseIDs.FAST);
+                        slmWeighting = Convert.ToInt32(ResponseIDs.Fast);
                         break;
                     case SLMConfigurationObject.Response.Impulse:
-                        slmWeighting = Convert.ToInt32(ResponseIDs.IMPULSE);
+                        slmWeighting = Convert.ToInt32(ResponseIDs.Impulse);
                         break;
                     case SLMConfigurationObject.Response.Slow:
-                        slmWeighting = Convert.ToInt32(ResponseIDs.SLOW);
+                        slmWeighting = Convert.ToInt32(ResponseIDs.Slow);
                         break;
                 }
 
-                AddSessionParameter(sessionID, ParameterIDs.Responses, i, slmWeighting);
+                AddSessionParameter(sessionID, ParameterIDs.ResponseID, i, slmWeighting);
             }
 
             // Band width defaults to BB for any mode not listed. The mode decides which band
             // summaries are written elsewhere.
-            slmWeighting = Convert.ToInt32(BandwidthIDs.BB);
+            slmWeighting = Convert.ToInt32(BandwidthIDs.LevelMeter);
             switch ((SLMConfigurationObject.Mode)config.MeterMode)
             {
                 case SLMConfigurationObject.Mode.SingleOctave:
-                    slmWeighting = Convert.ToInt32(BandwidthIDs.OB);
+                    slmWeighting = Convert.ToInt32(BandwidthIDs.Octave1_1);
                     break;
                 case SLMConfigurationObject.Mode.ThirdOctave:
-                    slmWeighting = Convert.ToInt32(BandwidthIDs.TO);
+                    slmWeighting = Convert.ToInt32(BandwidthIDs.Octave1_3);
                     break;
                 case SLMConfigurationObject.Mode.Broadband:
-                    slmWeighting = Convert.ToInt32(BandwidthIDs.BB);
+                    slmWeighting = Convert.ToInt32(BandwidthIDs.LevelMeter);
                     break;
                 case SLMConfigurationObject.Mode.Statistics:
-                    slmWeighting = Convert.ToInt32(BandwidthIDs.STBB);
+                    slmWeighting = Convert.ToInt32(BandwidthIDs.LevelMeter);
                     break;
             }
-            AddSessionParameter(sessionID, ParameterIDs.BandWidth, 0, slmWeighting);
+            AddSessionParameter(sessionID, ParameterIDs.BandwidthID, 0, slmWeighting);
 
             if (configSC != null)
             {
@@ -1820,8 +1820,8 @@ namespace MIREVEX.SoundProModule
                     int[] SCTypeTable = { 1, 2, 3, 4, 5, 6, 7, 8 };
                     int[] SCEval = { 1, 2 };
 
-                    AddSessionParameter(sessionID, ParameterIDs.SoundCurveMode, 0, SCModeTable[configSC.Mode]);
-                    AddSessionParameter(sessionID, ParameterIDs.SoundCurveType, 0, SCTypeTable[configSC.Type]);
+                    AddSessionParameter(sessionID, ParameterIDs.SoundCurveModeID, 0, SCModeTable[configSC.Mode]);
+                    AddSessionParameter(sessionID, ParameterIDs.SoundCurveTypeID, 0, SCTypeTable[configSC.Type]);
 
                     byte eval;
                     byte crit;
@@ -1865,11 +1865,11 @@ namespace MIREVEX.SoundProModule
                             break;
                     }
 
-                    AddSessionParameter(sessionID, ParameterIDs.LsndFormat, 0, SCEval[eval]);
+                    AddSessionParameter(sessionID, ParameterIDs.SoundCurveMethodID, 0, SCEval[eval]);
                     // Only mode 2 adds the criterion set point.
                     if (configSC.Mode == 2)
                     {
-                        AddSessionParameter(sessionID, ParameterIDs.ScrdSetpoint, 0, crit);
+                        AddSessionParameter(sessionID, ParameterIDs.SoundCurveCriterionIndex, 0, crit);
                     }
                 }
             }
@@ -1879,16 +1879,16 @@ namespace MIREVEX.SoundProModule
                 // Reverberation settings are stored only for reverberation sessions. Mode, method
                 // and averaging go through the lookups below, and the other three are stored as
                 // read.
-                AddSessionParameter(sessionID, ParameterIDs.ReverbAcousticMetric, 0, ReverbModeLookup(reverbConfig.Mode));
-                AddSessionParameter(sessionID, ParameterIDs.ReverbDecayRegressionMethod, 0, ReverbMethodLookup(reverbConfig.Method));
-                AddSessionParameter(sessionID, ParameterIDs.ReverbAveraging, 0, ReverbAveragingLookup(reverbConfig.Averaging));
-                AddSessionParameter(sessionID, ParameterIDs.ReverbMeasurementPoint, 0, reverbConfig.Measurement);
-                AddSessionParameter(sessionID, ParameterIDs.ReverbMeasurementThreshold, 0, reverbConfig.Threshold);
-                AddSessionParameter(sessionID, ParameterIDs.ReverbMeasurementTimeout, 0, reverbConfig.MaxTime);
+                AddSessionParameter(sessionID, ParameterIDs.ReverbModeID, 0, ReverbModeLookup(reverbConfig.Mode));
+                AddSessionParameter(sessionID, ParameterIDs.ReverbMethodID, 0, ReverbMethodLookup(reverbConfig.Method));
+                AddSessionParameter(sessionID, ParameterIDs.ReverbAveragingID, 0, ReverbAveragingLookup(reverbConfig.Averaging));
+                AddSessionParameter(sessionID, ParameterIDs.ReverbMeasurement, 0, reverbConfig.Measurement);
+                AddSessionParameter(sessionID, ParameterIDs.ReverbThreshold, 0, reverbConfig.Threshold);
+                AddSessionParameter(sessionID, ParameterIDs.ReverbMaxTime, 0, reverbConfig.MaxTime);
             }
 
             // Only show C-A when current session parameters equal C-A spec.
-            AddSessionParameter(sessionID, ParameterIDs.CAEnabled, -1, IsCMinusAEnabledInSession);
+            AddSessionParameter(sessionID, ParameterIDs.CMinusAEnabled, -1, IsCMinusAEnabledInSession);
         }
 
         /// <summary>
@@ -1972,25 +1972,25 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private void AddSLMSessionSummaryToDB(Guid sessionID, SLMSessionObject s, AddDBSummary DBCall, bool isCMinusAEnabledInSession)
         {
-            SummaryPercentHelper(sessionID, 0, MeasurementIDs.Overload, FilterIDs.BroadBand, s.RunTimeTicks, s.Meter1OLCount, DBCall);
-            SummaryPercentHelper(sessionID, 1, MeasurementIDs.Overload, FilterIDs.BroadBand, s.RunTimeTicks, s.Meter2OLCount, DBCall);
-            SummaryPercentHelper(sessionID, 0, MeasurementIDs.UnderRange, FilterIDs.BroadBand, s.RunTimeTicks, s.Meter1URCount, DBCall);
-            SummaryPercentHelper(sessionID, 1, MeasurementIDs.UnderRange, FilterIDs.BroadBand, s.RunTimeTicks, s.Meter2URCount, DBCall);
+            SummaryPercentHelper(sessionID, 0, MeasurementIDs.OLPercent, FilterIDs.OFF, s.RunTimeTicks, s.Meter1OLCount, DBCall);
+            SummaryPercentHelper(sessionID, 1, MeasurementIDs.OLPercent, FilterIDs.OFF, s.RunTimeTicks, s.Meter2OLCount, DBCall);
+            SummaryPercentHelper(sessionID, 0, MeasurementIDs.URPercent, FilterIDs.OFF, s.RunTimeTicks, s.Meter1URCount, DBCall);
+            SummaryPercentHelper(sessionID, 1, MeasurementIDs.URPercent, FilterIDs.OFF, s.RunTimeTicks, s.Meter2URCount, DBCall);
             // Upper-limit counts are in ticks. Dividing by the sample rate gives seconds, which
             // SummaryTimeHelper then stores in tenths.
-            SummaryTimeHelper(sessionID, 0, MeasurementIDs.ULT_percent, FilterIDs.BroadBand, (int)(s.aInfo.Meter1UpperLimitLevel / config.SampleCountPerSecond), DBCall);
-            SummaryTimeHelper(sessionID, 1, MeasurementIDs.ULT_percent, FilterIDs.BroadBand, (int)(s.aInfo.Meter2UpperLimitLevel / config.SampleCountPerSecond), DBCall);
-            SummaryTimeHelper(sessionID, 0, MeasurementIDs.MarkerTime, FilterIDs.BroadBand, s.RunTimeTicks / config.SampleCountPerSecond, DBCall);
-            SummaryTimeHelper(sessionID, 1, MeasurementIDs.MarkerTime, FilterIDs.BroadBand, s.RunTimeTicks / config.SampleCountPerSecond, DBCall);
+            SummaryTimeHelper(sessionID, 0, MeasurementIDs.ULtime, FilterIDs.OFF, (int)(s.aInfo.Meter1UpperLimitLevel / config.SampleCountPerSecond), DBCall);
+            SummaryTimeHelper(sessionID, 1, MeasurementIDs.ULtime, FilterIDs.OFF, (int)(s.aInfo.Meter2UpperLimitLevel / config.SampleCountPerSecond), DBCall);
+            SummaryTimeHelper(sessionID, 0, MeasurementIDs.Rtime, FilterIDs.OFF, s.RunTimeTicks / config.SampleCountPerSecond, DBCall);
+            SummaryTimeHelper(sessionID, 1, MeasurementIDs.Rtime, FilterIDs.OFF, s.RunTimeTicks / config.SampleCountPerSecond, DBCall);
 
             DataFileMeasurementBroadbandStudy m = s.Summary.MeasurementBroadband;
-            SummaryMeasurementHelper(sessionID, 0, m.Meter1MinLevel, m.Meter1MinTime.Value, m.Meter1MaxLevel, m.Meter1MaxTime.Value, m.Meter1PeakLevel, m.Meter1PeakTime.Value, FilterIDs.BroadBand, DBCall, true);
+            SummaryMeasurementHelper(sessionID, 0, m.Meter1MinLevel, m.Meter1MinTime.Value, m.Meter1MaxLevel, m.Meter1MaxTime.Value, m.Meter1PeakLevel, m.Meter1PeakTime.Value, FilterIDs.OFF, DBCall, true);
             int Lavg;
             // Meter 1's average is kept in Lavg for the C minus A difference below, together with
             // whether its accumulator held anything.
-            bool summaryIntegrationResult = SummaryIntegrationMeasurementHelper(sessionID, 0, m.Meter1Accumulator.Value, FilterIDs.BroadBand, config, DBCall, s.RunTimeTicks, out Lavg); 
-            SummaryIntegrationMeasurementHelper2(sessionID, 0, s.aInfo.LDN_Accumulator.Value, FilterIDs.BroadBand, config, DBCall, s.RunTimeTicks, MeasurementIDs.MarkerLdn);
-            SummaryIntegrationMeasurementHelper2(sessionID, 0, s.aInfo.CNEL_Accumulator.Value, FilterIDs.BroadBand, config, DBCall, s.RunTimeTicks, MeasurementIDs.MarkerCnel);
+            bool summaryIntegrationResult = SummaryIntegrationMeasurementHelper(sessionID, 0, m.Meter1Accumulator.Value, FilterIDs.OFF, config, DBCall, s.RunTimeTicks, out Lavg); 
+            SummaryIntegrationMeasurementHelper2(sessionID, 0, s.aInfo.LDN_Accumulator.Value, FilterIDs.OFF, config, DBCall, s.RunTimeTicks, MeasurementIDs.LDN);
+            SummaryIntegrationMeasurementHelper2(sessionID, 0, s.aInfo.CNEL_Accumulator.Value, FilterIDs.OFF, config, DBCall, s.RunTimeTicks, MeasurementIDs.CNEL);
             int taktRatio = 0;
             if (configAinfo != null)
             {
@@ -1998,13 +1998,13 @@ namespace MIREVEX.SoundProModule
                 // is run seconds divided by the ratio: 3600 ticks at 1 per second with ratio 5
                 // gives 720.
                 taktRatio = (configAinfo.TAKMAX3_Enabled) ? 3 : 5;
-                SummaryIntegrationMeasurementHelper2(sessionID, 0, s.aInfo.TaktMaximal_Accumulator.Value, FilterIDs.BroadBand, config,
-                    DBCall, s.RunTimeTicks / config.SampleCountPerSecond / taktRatio, MeasurementIDs.MarkerTAKTmax);
+                SummaryIntegrationMeasurementHelper2(sessionID, 0, s.aInfo.TaktMaximal_Accumulator.Value, FilterIDs.OFF, config,
+                    DBCall, s.RunTimeTicks / config.SampleCountPerSecond / taktRatio, MeasurementIDs.Takt);
             }
             
-            SummaryMeasurementHelper(sessionID, 1, m.Meter2MinLevel, m.Meter2MinTime.Value, m.Meter2MaxLevel, m.Meter2MaxTime.Value, m.Meter2PeakLevel, m.Meter2PeakTime.Value, FilterIDs.BroadBand, DBCall, true);
+            SummaryMeasurementHelper(sessionID, 1, m.Meter2MinLevel, m.Meter2MinTime.Value, m.Meter2MaxLevel, m.Meter2MaxTime.Value, m.Meter2PeakLevel, m.Meter2PeakTime.Value, FilterIDs.OFF, DBCall, true);
             int Lavg2;
-            bool summaryIntegrationResult2 = SummaryIntegrationMeasurementHelper(sessionID, 1, m.Meter2Accumulator.Value, FilterIDs.BroadBand, config, DBCall, s.RunTimeTicks, out Lavg2);
+            bool summaryIntegrationResult2 = SummaryIntegrationMeasurementHelper(sessionID, 1, m.Meter2Accumulator.Value, FilterIDs.OFF, config, DBCall, s.RunTimeTicks, out Lavg2);
             
             // C minus A is written only when it is enabled for the session and both meters had
             // non-zero accumulators, so both averages come from real data.
@@ -2014,7 +2014,7 @@ namespace MIREVEX.SoundProModule
                 {
                     if(summaryIntegrationResult2)
                     {
-                        SessionSummaryCMinusAMeasurementHelper(sessionID, -1, FilterIDs.BroadBand, AddSessionSummaryValue, Lavg, Lavg2);
+                        SessionSummaryCMinusAMeasurementHelper(sessionID, -1, FilterIDs.OFF, AddSessionSummaryValue, Lavg, Lavg2);
                     }
                 }
             }
@@ -2027,10 +2027,10 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private void SessionSummaryCMinusAMeasurementHelper(Guid SessionID, int Meter, FilterIDs FilterID, AddDBSummary DBCall, int LAvgA, int LAvgC)
         {
-            FilterIDs tempFilter = FilterIDs.SinglePointWeighting; 
+            FilterIDs tempFilter = FilterIDs.NotSpecified; 
             int tempValue = LAvgC - LAvgA;
 
-            DBCall(SessionID, MeasurementIDs.CMinusALeqAvg, Meter, tempFilter, tempValue);
+            DBCall(SessionID, MeasurementIDs.LCMinusA, Meter, tempFilter, tempValue);
         }
 
         private void AddSLMSessionExeedancesToDB(Guid sessionID, AddInfoConfigObject cInfo, AdditionalInfoObject aInfo, AddDBSummary DBCall)
@@ -2039,19 +2039,19 @@ namespace MIREVEX.SoundProModule
             // Disabled levels are left out entirely.
             if (cInfo.L1_Enabled)
             {
-                DBCall(sessionID, MeasurementIDs.ExceedanceL1, 0, FilterIDs.BroadBand, (int)aInfo.L1Level);
+                DBCall(sessionID, MeasurementIDs.LnC1, 0, FilterIDs.OFF, (int)aInfo.L1Level);
             }
             if (cInfo.L2_Enabled)
             {
-                DBCall(sessionID, MeasurementIDs.ExceedanceL2, 0, FilterIDs.BroadBand, (int)aInfo.L2Level);
+                DBCall(sessionID, MeasurementIDs.LnC2, 0, FilterIDs.OFF, (int)aInfo.L2Level);
             }
             if (cInfo.L3_Enabled)
             {
-                DBCall(sessionID, MeasurementIDs.ExceedanceL3, 0, FilterIDs.BroadBand, (int)aInfo.L3Level);
+                DBCall(sessionID, MeasurementIDs.LnC3, 0, FilterIDs.OFF, (int)aInfo.L3Level);
             }
             if (cInfo.L4_Enabled)
             {
-                DBCall(sessionID, MeasurementIDs.ExceedanceL4, 0, FilterIDs.BroadBand, (int)aInfo.L4Level);
+                DBCall(sessionID, MeasurementIDs.LnC4, 0, FilterIDs.OFF, (int)aInfo.L4Level);
             }
         }
 
@@ -2067,55 +2067,55 @@ namespace MIREVEX.SoundProModule
             if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.ThirdOctave)
             {
                 pairs = new SP_FilterIDPair[] {
-                    new SP_FilterIDPair(s.Measurement12_5Hz, FilterIDs.ThirdOctave12_5Hz),
-                    new SP_FilterIDPair(s.Measurement16Hz, FilterIDs.SingleOctave16Hz),
-                    new SP_FilterIDPair(s.Measurement20Hz, FilterIDs.ThirdOctave20Hz),
-                    new SP_FilterIDPair(s.Measurement25Hz, FilterIDs.ThirdOctave25Hz),
-                    new SP_FilterIDPair(s.Measurement31_5Hz, FilterIDs.SingleOctave31_5Hz),
-                    new SP_FilterIDPair(s.Measurement40Hz, FilterIDs.ThirdOctave40Hz),
-                    new SP_FilterIDPair(s.Measurement50Hz, FilterIDs.ThirdOctave50Hz),
-                    new SP_FilterIDPair(s.Measurement63Hz, FilterIDs.SingleOctave63Hz),
-                    new SP_FilterIDPair(s.Measurement80Hz, FilterIDs.ThirdOctave80Hz),
-                    new SP_FilterIDPair(s.Measurement100Hz, FilterIDs.ThirdOctave100Hz),
-                    new SP_FilterIDPair(s.Measurement125Hz, FilterIDs.SingleOctave125Hz),
-                    new SP_FilterIDPair(s.Measurement160Hz, FilterIDs.ThirdOctave160Hz),
-                    new SP_FilterIDPair(s.Measurement200Hz, FilterIDs.ThirdOctave200Hz),
-                    new SP_FilterIDPair(s.Measurement250Hz, FilterIDs.SingleOctave250Hz),
-                    new SP_FilterIDPair(s.Measurement315Hz, FilterIDs.ThirdOctave315Hz),
-                    new SP_FilterIDPair(s.Measurement400Hz, FilterIDs.ThirdOctave400Hz),
-                    new SP_FilterIDPair(s.Measurement500Hz, FilterIDs.SingleOctave500Hz),
-                    new SP_FilterIDPair(s.Measurement630Hz, FilterIDs.ThirdOctave630Hz),
-                    new SP_FilterIDPair(s.Measurement800Hz, FilterIDs.ThirdOctave800Hz),
-                    new SP_FilterIDPair(s.Measurement1000Hz, FilterIDs.SingleOctave1000Hz),
-                    new SP_FilterIDPair(s.Measurement1250Hz, FilterIDs.ThirdOctave1250Hz),
-                    new SP_FilterIDPair(s.Measurement1600Hz, FilterIDs.ThirdOctave1600Hz),
-                    new SP_FilterIDPair(s.Measurement2000Hz, FilterIDs.SingleOctave2000Hz),
-                    new SP_FilterIDPair(s.Measurement2500Hz, FilterIDs.ThirdOctave2500Hz),
-                    new SP_FilterIDPair(s.Measurement3150Hz, FilterIDs.ThirdOctave3150Hz),
-                    new SP_FilterIDPair(s.Measurement4000Hz, FilterIDs.SingleOctave4000Hz),
-                    new SP_FilterIDPair(s.Measurement5000Hz, FilterIDs.ThirdOctave5000Hz),
-                    new SP_FilterIDPair(s.Measurement6300Hz, FilterIDs.ThirdOctave6300Hz),
-                    new SP_FilterIDPair(s.Measurement8000Hz, FilterIDs.SingleOctave8000Hz),
-                    new SP_FilterIDPair(s.Measurement10000Hz, FilterIDs.ThirdOctave10000Hz),
-                    new SP_FilterIDPair(s.Measurement12500Hz, FilterIDs.ThirdOctave12500Hz),
-                    new SP_FilterIDPair(s.Measurement16000Hz, FilterIDs.SingleOctave16000Hz),
-                    new SP_FilterIDPair(s.Measurement20000Hz, FilterIDs.ThirdOctave20000Hz)
+                    new SP_FilterIDPair(s.Measurement12_5Hz, FilterIDs.Hz12_5),
+                    new SP_FilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new SP_FilterIDPair(s.Measurement20Hz, FilterIDs.Hz20),
+                    new SP_FilterIDPair(s.Measurement25Hz, FilterIDs.Hz25),
+                    new SP_FilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new SP_FilterIDPair(s.Measurement40Hz, FilterIDs.Hz40),
+                    new SP_FilterIDPair(s.Measurement50Hz, FilterIDs.Hz50),
+                    new SP_FilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new SP_FilterIDPair(s.Measurement80Hz, FilterIDs.Hz80),
+                    new SP_FilterIDPair(s.Measurement100Hz, FilterIDs.Hz100),
+                    new SP_FilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new SP_FilterIDPair(s.Measurement160Hz, FilterIDs.Hz160),
+                    new SP_FilterIDPair(s.Measurement200Hz, FilterIDs.Hz200),
+                    new SP_FilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new SP_FilterIDPair(s.Measurement315Hz, FilterIDs.Hz315),
+                    new SP_FilterIDPair(s.Measurement400Hz, FilterIDs.Hz400),
+                    new SP_FilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new SP_FilterIDPair(s.Measurement630Hz, FilterIDs.Hz630),
+                    new SP_FilterIDPair(s.Measurement800Hz, FilterIDs.Hz800),
+                    new SP_FilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new SP_FilterIDPair(s.Measurement1250Hz, FilterIDs.Hz1250),
+                    new SP_FilterIDPair(s.Measurement1600Hz, FilterIDs.Hz1600),
+                    new SP_FilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new SP_FilterIDPair(s.Measurement2500Hz, FilterIDs.Hz2500),
+                    new SP_FilterIDPair(s.Measurement3150Hz, FilterIDs.Hz3150),
+                    new SP_FilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new SP_FilterIDPair(s.Measurement5000Hz, FilterIDs.Hz5000),
+                    new SP_FilterIDPair(s.Measurement6300Hz, FilterIDs.Hz6300),
+                    new SP_FilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new SP_FilterIDPair(s.Measurement10000Hz, FilterIDs.Hz10000),
+                    new SP_FilterIDPair(s.Measurement12500Hz, FilterIDs.Hz12500),
+                    new SP_FilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000),
+                    new SP_FilterIDPair(s.Measurement20000Hz, FilterIDs.Hz20000)
                 };
             }
             else if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.SingleOctave)
             {
                 pairs = new SP_FilterIDPair[] {
-                    new SP_FilterIDPair(s.Measurement16Hz, FilterIDs.SingleOctave16Hz),
-                    new SP_FilterIDPair(s.Measurement31_5Hz, FilterIDs.SingleOctave31_5Hz),
-                    new SP_FilterIDPair(s.Measurement63Hz, FilterIDs.SingleOctave63Hz),
-                    new SP_FilterIDPair(s.Measurement125Hz, FilterIDs.SingleOctave125Hz),
-                    new SP_FilterIDPair(s.Measurement250Hz, FilterIDs.SingleOctave250Hz),
-                    new SP_FilterIDPair(s.Measurement500Hz, FilterIDs.SingleOctave500Hz),
-                    new SP_FilterIDPair(s.Measurement1000Hz, FilterIDs.SingleOctave1000Hz),
-                    new SP_FilterIDPair(s.Measurement2000Hz, FilterIDs.SingleOctave2000Hz),
-                    new SP_FilterIDPair(s.Measurement4000Hz, FilterIDs.SingleOctave4000Hz),
-                    new SP_FilterIDPair(s.Measurement8000Hz, FilterIDs.SingleOctave8000Hz),
-                    new SP_FilterIDPair(s.Measurement16000Hz, FilterIDs.SingleOctave16000Hz)
+                    new SP_FilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new SP_FilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new SP_FilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new SP_FilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new SP_FilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new SP_FilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new SP_FilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new SP_FilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new SP_FilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new SP_FilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new SP_FilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000)
                 };
             }
             else
@@ -2224,12 +2224,12 @@ namespace MIREVEX.SoundProModule
                         // A linear Leq channel on an A-weighted meter, logged once a second, also
                         // feeds an exposure average. After the channel is read, that average
                         // becomes the meter's Leq summary for the study.
-                        if ((inp.MeasurementID == MeasurementIDs.MarkerLeqLin) && (inp.Meter == 0) && (config.Weighting1 == SLMConfigurationObject.Weighting.A) && (logConfig.DataLoggingInterval == 1))
+                        if ((inp.MeasurementID == MeasurementIDs.LinearLeq) && (inp.Meter == 0) && (config.Weighting1 == SLMConfigurationObject.Weighting.A) && (logConfig.DataLoggingInterval == 1))
                         {
                             slmLogLinLeqMeas.Enabled = true;
                             isLinear1 = true;
                         }
-                        if ((inp.MeasurementID == MeasurementIDs.MarkerLeqLin) && (inp.Meter == 1) && (config.Weighting2 == SLMConfigurationObject.Weighting.A) && (logConfig.DataLoggingInterval == 1))
+                        if ((inp.MeasurementID == MeasurementIDs.LinearLeq) && (inp.Meter == 1) && (config.Weighting2 == SLMConfigurationObject.Weighting.A) && (logConfig.DataLoggingInterval == 1))
                         {
                             aslmLogLinLeqMeas.Enabled = true;
                             isLinear2 = true;
@@ -2303,14 +2303,14 @@ namespace MIREVEX.SoundProModule
                     {
                         // Written only when the exposure average reports itself valid. The value
                         // is stored in tenths, under meter 0 broadband.
-                        AddStudySummaryValue(studyID, MeasurementIDs.MarkerLeq, 0, FilterIDs.BroadBand, (int)slmLogLinLeqMeas.SEAx10);
+                        AddStudySummaryValue(studyID, MeasurementIDs.Leq, 0, FilterIDs.OFF, (int)slmLogLinLeqMeas.SEAx10);
                     }
 
                     if (aslmLogLinLeqMeas.IsValid())
                     {
                         // The meter 2 average is filed under SinglePointWeighting rather than
                         // BroadBand.
-                        AddStudySummaryValue(studyID, MeasurementIDs.MarkerLeq, 1, FilterIDs.SinglePointWeighting, (int)aslmLogLinLeqMeas.SEAx10);
+                        AddStudySummaryValue(studyID, MeasurementIDs.Leq, 1, FilterIDs.NotSpecified, (int)aslmLogLinLeqMeas.SEAx10);
                     }
                 }
 
@@ -2354,7 +2354,7 @@ namespace MIREVEX.SoundProModule
             // Now that all data read from logs is saved into the session files, 
             // set up the SQL log file writer.
 
-            _logManager.LogDataType = LoggingDataType.DATA;
+            _logManager.LogDataType = LoggingDataType.INT16;
             // The log manager receives the dictionaries themselves once all studies are done.
             // Entries added after this point would still be visible to it.
             _logManager.StartTicks = _startTicks;
@@ -2415,26 +2415,26 @@ namespace MIREVEX.SoundProModule
             // first shifted by _TimeOffset and then converted to UTC.
             if (minLevel != QBitConverter.UInt16NAN)
             {
-                DBCall(ID, MeasurementIDs.MinLevel, Meter, tempFilterID, minLevel);
+                DBCall(ID, MeasurementIDs.Lmin, Meter, tempFilterID, minLevel);
                 if (InsertTime && minTime != InvalidDateTime_1970 && minTime != InvalidDateTime_2006)
                 {
-                    DBCall(ID, MeasurementIDs.MinTime, Meter, tempFilterID, Conversion.ConvertToUTC(minTime + _TimeOffset));
+                    DBCall(ID, MeasurementIDs.Mntime, Meter, tempFilterID, Conversion.ConvertToUTC(minTime + _TimeOffset));
                 }
             }
             if (maxLevel != QBitConverter.UInt16NAN)
             {
-                DBCall(ID, MeasurementIDs.MaxLevel, Meter, tempFilterID, maxLevel);
+                DBCall(ID, MeasurementIDs.Lmax, Meter, tempFilterID, maxLevel);
                 if (InsertTime && maxTime != InvalidDateTime_1970 && maxTime != InvalidDateTime_2006)
                 {
-                    DBCall(ID, MeasurementIDs.MaxTime, Meter, tempFilterID, Conversion.ConvertToUTC(maxTime + _TimeOffset));
+                    DBCall(ID, MeasurementIDs.Mxtime, Meter, tempFilterID, Conversion.ConvertToUTC(maxTime + _TimeOffset));
                 }
             }
             if (peakLevel != QBitConverter.UInt16NAN)
             {
-                DBCall(ID, MeasurementIDs.PkLevel, Meter, tempFilterID, peakLevel);
+                DBCall(ID, MeasurementIDs.Lpk, Meter, tempFilterID, peakLevel);
                 if (InsertTime && peakTime != InvalidDateTime_1970 && peakTime != InvalidDateTime_2006)
                 {
-                    DBCall(ID, MeasurementIDs.PkTime, Meter, tempFilterID, Conversion.ConvertToUTC(peakTime + _TimeOffset));
+                    DBCall(ID, MeasurementIDs.PKtime, Meter, tempFilterID, Conversion.ConvertToUTC(peakTime + _TimeOffset));
                 }
             }
         }
@@ -2487,15 +2487,15 @@ namespace MIREVEX.SoundProModule
                     Lavg = (int)(acc.Average * 10);
                     if ((exchRate == 3) && (!thresholdEnabled))
                     {
-                        DBCall(ID, MeasurementIDs.MarkerLeq, meter, tempFilterID, Lavg);
+                        DBCall(ID, MeasurementIDs.Leq, meter, tempFilterID, Lavg);
                     }
                     else
                     {
-                        DBCall(ID, MeasurementIDs.MarkerLavg, meter, tempFilterID, Lavg);
+                        DBCall(ID, MeasurementIDs.Lavg, meter, tempFilterID, Lavg);
                     }
-                    DBCall(ID, MeasurementIDs.SoundExposureLevel, meter, tempFilterID, (int)(acc.SEL * 10));
+                    DBCall(ID, MeasurementIDs.SEL, meter, tempFilterID, (int)(acc.SEL * 10));
 
-                    DBCall(ID, MeasurementIDs.TimeWeightedAverage, meter, tempFilterID, (int)(acc.TWA * 10));
+                    DBCall(ID, MeasurementIDs.TWA, meter, tempFilterID, (int)(acc.TWA * 10));
                     DBCall(ID, MeasurementIDs.ProjectedTWA, meter, tempFilterID, (int)(acc.ProjectedTWA * 10));
                 }
                 
@@ -2503,15 +2503,15 @@ namespace MIREVEX.SoundProModule
                 // conversion, so a very large dose cannot overflow Int32.
                 DBCall(ID, MeasurementIDs.Dose, meter, tempFilterID, ClampValueToInt32(acc.Dose*10, ClampedValue));
 
-                DBCall(ID, MeasurementIDs.ProjectedDose, meter, tempFilterID, ClampValueToInt32(acc.ProjectedDose*10, ClampedValue));
+                DBCall(ID, MeasurementIDs.Pdose, meter, tempFilterID, ClampValueToInt32(acc.ProjectedDose*10, ClampedValue));
                 
 
                 DBCall(ID,MeasurementIDs.Dose8, meter, tempFilterID, ClampValueToInt32(acc.Dose8*10, ClampedValue) );
 
                 if (exchRate == 3)
                 {
-                    DBCall(ID, MeasurementIDs.ExposureTimeSeconds, meter, tempFilterID, ClampValueToInt32(acc.ExpSec * 10, ClampedValue));
-                    DBCall(ID, MeasurementIDs.ExposureTimeHours, meter, tempFilterID, ClampValueToInt32(acc.ExpHrs * 10, ClampedValue));
+                    DBCall(ID, MeasurementIDs.ExpSec, meter, tempFilterID, ClampValueToInt32(acc.ExpSec * 10, ClampedValue));
+                    DBCall(ID, MeasurementIDs.ExpHrs, meter, tempFilterID, ClampValueToInt32(acc.ExpHrs * 10, ClampedValue));
                 }
 
                 #endregion
@@ -2722,7 +2722,7 @@ namespace MIREVEX.SoundProModule
             // Without a setup record the average is reported as Lavg.
             if (setup == null)
             {
-                return MeasurementIDs.MarkerLavg;
+                return MeasurementIDs.Lavg;
             }
 
             int exchangeRate = 3;
@@ -2740,11 +2740,11 @@ namespace MIREVEX.SoundProModule
 
             if (exchangeRate == 3 && !thresholdEnabled)
             {
-                return MeasurementIDs.MarkerLeq;
+                return MeasurementIDs.Leq;
             }
             else
             {
-                return MeasurementIDs.MarkerLavg;
+                return MeasurementIDs.Lavg;
             }
         }
 
@@ -2836,10 +2836,10 @@ namespace MIREVEX.SoundProModule
             {
                 OLURObject o1 = olurs[studyIndex];
                 int RunTicks = (int)s.RunTime;
-                SummaryPercentHelper(StudyID, 0, MeasurementIDs.Overload, FilterIDs.BroadBand, RunTicks, (int)o1.Meter1Overload, DBCall);
-                SummaryPercentHelper(StudyID, 1, MeasurementIDs.Overload, FilterIDs.BroadBand, RunTicks, (int)o1.Meter2Overload, DBCall);
-                SummaryPercentHelper(StudyID, 0, MeasurementIDs.UnderRange, FilterIDs.BroadBand, RunTicks, (int)o1.Meter1UnderRange, DBCall);
-                SummaryPercentHelper(StudyID, 1, MeasurementIDs.UnderRange, FilterIDs.BroadBand, RunTicks, (int)o1.Meter2UnderRange, DBCall);
+                SummaryPercentHelper(StudyID, 0, MeasurementIDs.OLPercent, FilterIDs.OFF, RunTicks, (int)o1.Meter1Overload, DBCall);
+                SummaryPercentHelper(StudyID, 1, MeasurementIDs.OLPercent, FilterIDs.OFF, RunTicks, (int)o1.Meter2Overload, DBCall);
+                SummaryPercentHelper(StudyID, 0, MeasurementIDs.URPercent, FilterIDs.OFF, RunTicks, (int)o1.Meter1UnderRange, DBCall);
+                SummaryPercentHelper(StudyID, 1, MeasurementIDs.URPercent, FilterIDs.OFF, RunTicks, (int)o1.Meter2UnderRange, DBCall);
             }
 
             if (ainfos != null && ainfos.Length > 0)
@@ -2847,23 +2847,23 @@ namespace MIREVEX.SoundProModule
                 AdditionalInfoObject a = ainfos[studyIndex];
                 // The upper-limit count is cast to int before the division, so whole seconds are
                 // stored in tenths.
-                SummaryTimeHelper(StudyID, 0, MeasurementIDs.ULT_percent, FilterIDs.BroadBand, (int)a.Meter1UpperLimitLevel / config.SampleCountPerSecond, DBCall);
-                SummaryTimeHelper(StudyID, 1, MeasurementIDs.ULT_percent, FilterIDs.BroadBand, (int)a.Meter2UpperLimitLevel / config.SampleCountPerSecond, DBCall);
-                SummaryIntegrationMeasurementHelper2(StudyID, 0, a.LDN_Accumulator.Value, FilterIDs.BroadBand, config, DBCall, 
-                    (int)s.RunTime, MeasurementIDs.MarkerLdn);
-                SummaryIntegrationMeasurementHelper2(StudyID, 0, a.CNEL_Accumulator.Value, FilterIDs.BroadBand, config, DBCall, 
-                    (int)s.RunTime, MeasurementIDs.MarkerCnel);
+                SummaryTimeHelper(StudyID, 0, MeasurementIDs.ULtime, FilterIDs.OFF, (int)a.Meter1UpperLimitLevel / config.SampleCountPerSecond, DBCall);
+                SummaryTimeHelper(StudyID, 1, MeasurementIDs.ULtime, FilterIDs.OFF, (int)a.Meter2UpperLimitLevel / config.SampleCountPerSecond, DBCall);
+                SummaryIntegrationMeasurementHelper2(StudyID, 0, a.LDN_Accumulator.Value, FilterIDs.OFF, config, DBCall, 
+                    (int)s.RunTime, MeasurementIDs.LDN);
+                SummaryIntegrationMeasurementHelper2(StudyID, 0, a.CNEL_Accumulator.Value, FilterIDs.OFF, config, DBCall, 
+                    (int)s.RunTime, MeasurementIDs.CNEL);
                 int takRatio = ((configAinfo != null) && (configAinfo.TAKMAX3_Enabled)) ? 3 : 5;
                 // The TAKT run count here is the run time in whole seconds, divided by a ratio of
                 // 3 or 5.
-                SummaryIntegrationMeasurementHelper2(StudyID, 0, a.TaktMaximal_Accumulator.Value, FilterIDs.BroadBand, config, 
-                    DBCall, (int)(s.RunTime / config.SampleCountPerSecond) / takRatio, MeasurementIDs.MarkerTAKTmax);
+                SummaryIntegrationMeasurementHelper2(StudyID, 0, a.TaktMaximal_Accumulator.Value, FilterIDs.OFF, config, 
+                    DBCall, (int)(s.RunTime / config.SampleCountPerSecond) / takRatio, MeasurementIDs.Takt);
                 
                 // For a study, C minus A uses the additional-info record's LCA level instead of a
                 // difference of averages. It is skipped when that level holds the SP_NAN marker.
                 if (IsCMinusAEnabledInSession && a.LcaLevel != Word16.SP_NAN)
                 {
-                    DBCall(StudyID, MeasurementIDs.CMinusALeqAvg, -1, FilterIDs.SinglePointWeighting, (int)(a.LcaLevel));
+                    DBCall(StudyID, MeasurementIDs.LCMinusA, -1, FilterIDs.NotSpecified, (int)(a.LcaLevel));
                 }
 
 
@@ -2872,14 +2872,14 @@ namespace MIREVEX.SoundProModule
 
             // The study run time in whole seconds is written directly through DBCall for both
             // meters.
-            DBCall(StudyID, MeasurementIDs.MarkerTime, 0, FilterIDs.BroadBand, (int)(s.RunTime / config.SampleCountPerSecond));
-            DBCall(StudyID, MeasurementIDs.MarkerTime, 1, FilterIDs.BroadBand, (int)(s.RunTime / config.SampleCountPerSecond));
-            SummaryMeasurementHelper(StudyID, 0, s.Meter1MinLevel, s.Meter1MinTime.Value, s.Meter1MaxLevel, s.Meter1MaxTime.Value, s.Meter1PeakLevel, s.Meter1PeakTime.Value, FilterIDs.BroadBand, DBCall, true);
+            DBCall(StudyID, MeasurementIDs.Rtime, 0, FilterIDs.OFF, (int)(s.RunTime / config.SampleCountPerSecond));
+            DBCall(StudyID, MeasurementIDs.Rtime, 1, FilterIDs.OFF, (int)(s.RunTime / config.SampleCountPerSecond));
+            SummaryMeasurementHelper(StudyID, 0, s.Meter1MinLevel, s.Meter1MinTime.Value, s.Meter1MaxLevel, s.Meter1MaxTime.Value, s.Meter1PeakLevel, s.Meter1PeakTime.Value, FilterIDs.OFF, DBCall, true);
             int Lavg;
             int Lavg2;
-            bool reportresult1 = SummaryIntegrationMeasurementHelper(StudyID, 0, s.Meter1Accumulator.Value, FilterIDs.BroadBand, config, DBCall, (int)s.RunTime, out Lavg);
-            SummaryMeasurementHelper(StudyID, 1, s.Meter2MinLevel, s.Meter2MinTime.Value, s.Meter2MaxLevel, s.Meter2MaxTime.Value, s.Meter2PeakLevel, s.Meter2PeakTime.Value, FilterIDs.BroadBand, DBCall, true);
-            bool reportresult2 = SummaryIntegrationMeasurementHelper(StudyID, 1, s.Meter2Accumulator.Value, FilterIDs.BroadBand, config, DBCall, (int)s.RunTime, out Lavg2);
+            bool reportresult1 = SummaryIntegrationMeasurementHelper(StudyID, 0, s.Meter1Accumulator.Value, FilterIDs.OFF, config, DBCall, (int)s.RunTime, out Lavg);
+            SummaryMeasurementHelper(StudyID, 1, s.Meter2MinLevel, s.Meter2MinTime.Value, s.Meter2MaxLevel, s.Meter2MaxTime.Value, s.Meter2PeakLevel, s.Meter2PeakTime.Value, FilterIDs.OFF, DBCall, true);
+            bool reportresult2 = SummaryIntegrationMeasurementHelper(StudyID, 1, s.Meter2Accumulator.Value, FilterIDs.OFF, config, DBCall, (int)s.RunTime, out Lavg2);
         }
 
         /// <summary>
@@ -2900,55 +2900,55 @@ namespace MIREVEX.SoundProModule
             if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.ThirdOctave)
             {
                 pairs = new StudyFilterIDPair[] {
-                    new StudyFilterIDPair(s.Measurement12_5Hz, FilterIDs.ThirdOctave12_5Hz),
-                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.SingleOctave16Hz),
-                    new StudyFilterIDPair(s.Measurement20Hz, FilterIDs.ThirdOctave20Hz),
-                    new StudyFilterIDPair(s.Measurement25Hz, FilterIDs.ThirdOctave25Hz),
-                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.SingleOctave31_5Hz),
-                    new StudyFilterIDPair(s.Measurement40Hz, FilterIDs.ThirdOctave40Hz),
-                    new StudyFilterIDPair(s.Measurement50Hz, FilterIDs.ThirdOctave50Hz),
-                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.SingleOctave63Hz),
-                    new StudyFilterIDPair(s.Measurement80Hz, FilterIDs.ThirdOctave80Hz),
-                    new StudyFilterIDPair(s.Measurement100Hz, FilterIDs.ThirdOctave100Hz),
-                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.SingleOctave125Hz),
-                    new StudyFilterIDPair(s.Measurement160Hz, FilterIDs.ThirdOctave160Hz),
-                    new StudyFilterIDPair(s.Measurement200Hz, FilterIDs.ThirdOctave200Hz),
-                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.SingleOctave250Hz),
-                    new StudyFilterIDPair(s.Measurement315Hz, FilterIDs.ThirdOctave315Hz),
-                    new StudyFilterIDPair(s.Measurement400Hz, FilterIDs.ThirdOctave400Hz),
-                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.SingleOctave500Hz),
-                    new StudyFilterIDPair(s.Measurement630Hz, FilterIDs.ThirdOctave630Hz),
-                    new StudyFilterIDPair(s.Measurement800Hz, FilterIDs.ThirdOctave800Hz),
-                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.SingleOctave1000Hz),
-                    new StudyFilterIDPair(s.Measurement1250Hz, FilterIDs.ThirdOctave1250Hz),
-                    new StudyFilterIDPair(s.Measurement1600Hz, FilterIDs.ThirdOctave1600Hz),
-                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.SingleOctave2000Hz),
-                    new StudyFilterIDPair(s.Measurement2500Hz, FilterIDs.ThirdOctave2500Hz),
-                    new StudyFilterIDPair(s.Measurement3150Hz, FilterIDs.ThirdOctave3150Hz),
-                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.SingleOctave4000Hz),
-                    new StudyFilterIDPair(s.Measurement5000Hz, FilterIDs.ThirdOctave5000Hz),
-                    new StudyFilterIDPair(s.Measurement6300Hz, FilterIDs.ThirdOctave6300Hz),
-                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.SingleOctave8000Hz),
-                    new StudyFilterIDPair(s.Measurement10000Hz, FilterIDs.ThirdOctave10000Hz),
-                    new StudyFilterIDPair(s.Measurement12500Hz, FilterIDs.ThirdOctave12500Hz),
-                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.SingleOctave16000Hz),
-                    new StudyFilterIDPair(s.Measurement20000Hz, FilterIDs.ThirdOctave20000Hz)
+                    new StudyFilterIDPair(s.Measurement12_5Hz, FilterIDs.Hz12_5),
+                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new StudyFilterIDPair(s.Measurement20Hz, FilterIDs.Hz20),
+                    new StudyFilterIDPair(s.Measurement25Hz, FilterIDs.Hz25),
+                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new StudyFilterIDPair(s.Measurement40Hz, FilterIDs.Hz40),
+                    new StudyFilterIDPair(s.Measurement50Hz, FilterIDs.Hz50),
+                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new StudyFilterIDPair(s.Measurement80Hz, FilterIDs.Hz80),
+                    new StudyFilterIDPair(s.Measurement100Hz, FilterIDs.Hz100),
+                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new StudyFilterIDPair(s.Measurement160Hz, FilterIDs.Hz160),
+                    new StudyFilterIDPair(s.Measurement200Hz, FilterIDs.Hz200),
+                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new StudyFilterIDPair(s.Measurement315Hz, FilterIDs.Hz315),
+                    new StudyFilterIDPair(s.Measurement400Hz, FilterIDs.Hz400),
+                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new StudyFilterIDPair(s.Measurement630Hz, FilterIDs.Hz630),
+                    new StudyFilterIDPair(s.Measurement800Hz, FilterIDs.Hz800),
+                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new StudyFilterIDPair(s.Measurement1250Hz, FilterIDs.Hz1250),
+                    new StudyFilterIDPair(s.Measurement1600Hz, FilterIDs.Hz1600),
+                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new StudyFilterIDPair(s.Measurement2500Hz, FilterIDs.Hz2500),
+                    new StudyFilterIDPair(s.Measurement3150Hz, FilterIDs.Hz3150),
+                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new StudyFilterIDPair(s.Measurement5000Hz, FilterIDs.Hz5000),
+                    new StudyFilterIDPair(s.Measurement6300Hz, FilterIDs.Hz6300),
+                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new StudyFilterIDPair(s.Measurement10000Hz, FilterIDs.Hz10000),
+                    new StudyFilterIDPair(s.Measurement12500Hz, FilterIDs.Hz12500),
+                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000),
+                    new StudyFilterIDPair(s.Measurement20000Hz, FilterIDs.Hz20000)
                 };
             }
             else if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.SingleOctave)
             {
                 pairs = new StudyFilterIDPair[] {
-                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.SingleOctave16Hz),
-                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.SingleOctave31_5Hz),
-                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.SingleOctave63Hz),
-                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.SingleOctave125Hz),
-                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.SingleOctave250Hz),
-                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.SingleOctave500Hz),
-                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.SingleOctave1000Hz),
-                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.SingleOctave2000Hz),
-                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.SingleOctave4000Hz),
-                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.SingleOctave8000Hz),
-                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.SingleOctave16000Hz)
+                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000)
                 };
             }
             else
@@ -2977,10 +2977,10 @@ namespace MIREVEX.SoundProModule
             // Band wideband is always FilterIDs.BroadBand for SPL
             // so set wideband meter1 FilterIDs = FilterIDs.BroadBand
             // set wideband meter2 FilterIDs = FilterIDs.SinglePointWeighting
-            DBCall(ID, MeasurementIDs.NoAverageID, 0, FilterIDs.BroadBand, Studies[StudyIndex].Meter1Accumulator.Value);
+            DBCall(ID, MeasurementIDs.NotApplicable, 0, FilterIDs.OFF, Studies[StudyIndex].Meter1Accumulator.Value);
             // The meter 1 broadband accumulator is filed under BroadBand and the meter 2 one under
             // SinglePointWeighting.
-            DBCall(ID, MeasurementIDs.NoAverageID, 1, FilterIDs.SinglePointWeighting, Studies[StudyIndex].Meter2Accumulator.Value);
+            DBCall(ID, MeasurementIDs.NotApplicable, 1, FilterIDs.NotSpecified, Studies[StudyIndex].Meter2Accumulator.Value);
 
             MIREVEX.BaseDAL.Accumulator aone = MIREVEX.BaseDAL.Accumulator.MakeAccumulator(Studies[StudyIndex].Meter1Accumulator.Value);
             decimal leqa = aone.AccumulatorValue;
@@ -2997,21 +2997,21 @@ namespace MIREVEX.SoundProModule
                     // Band wideband is always FilterIDs.BroadBand for SPL
                     // so set wideband meter1 FilterIDs = FilterIDs.BroadBand
                     // set wideband meter2 FilterIDs = FilterIDs.SinglePointWeighting
-                    DBCall(ID, MeasurementIDs.MarkerLdn, 0, FilterIDs.SinglePointWeighting, ainfos[StudyIndex].LDN_Accumulator.Value);
+                    DBCall(ID, MeasurementIDs.LDN, 0, FilterIDs.NotSpecified, ainfos[StudyIndex].LDN_Accumulator.Value);
                 }
                 if (configAinfo.CNEL_Enabled)
                 {
                     // Band wideband is always FilterIDs.BroadBand for SPL
                     // so set wideband meter1 FilterIDs = FilterIDs.BroadBand
                     // set wideband meter2 FilterIDs = FilterIDs.SinglePointWeighting
-                    DBCall(ID, MeasurementIDs.MarkerCnel, 0, FilterIDs.SinglePointWeighting, ainfos[StudyIndex].CNEL_Accumulator.Value);
+                    DBCall(ID, MeasurementIDs.CNEL, 0, FilterIDs.NotSpecified, ainfos[StudyIndex].CNEL_Accumulator.Value);
                 }
                 if (configAinfo.TAKMAX3_Enabled || configAinfo.TAKMAX5_Enabled)
                 {
                     // Band wideband is always FilterIDs.BroadBand for SPL
                     // so set wideband meter1 FilterIDs = FilterIDs.BroadBand
                     // set wideband meter2 FilterIDs = FilterIDs.SinglePointWeighting
-                    DBCall(ID, MeasurementIDs.MarkerTAKTmax, 0, FilterIDs.SinglePointWeighting, ainfos[StudyIndex].TaktMaximal_Accumulator.Value);
+                    DBCall(ID, MeasurementIDs.Takt, 0, FilterIDs.NotSpecified, ainfos[StudyIndex].TaktMaximal_Accumulator.Value);
                 }
             }
 
@@ -3025,55 +3025,55 @@ namespace MIREVEX.SoundProModule
             if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.ThirdOctave)
             {
                 pairs = new StudyFilterIDPair[] {
-                    new StudyFilterIDPair(s.Measurement12_5Hz, FilterIDs.ThirdOctave12_5Hz),
-                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.SingleOctave16Hz),
-                    new StudyFilterIDPair(s.Measurement20Hz, FilterIDs.ThirdOctave20Hz),
-                    new StudyFilterIDPair(s.Measurement25Hz, FilterIDs.ThirdOctave25Hz),
-                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.SingleOctave31_5Hz),
-                    new StudyFilterIDPair(s.Measurement40Hz, FilterIDs.ThirdOctave40Hz),
-                    new StudyFilterIDPair(s.Measurement50Hz, FilterIDs.ThirdOctave50Hz),
-                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.SingleOctave63Hz),
-                    new StudyFilterIDPair(s.Measurement80Hz, FilterIDs.ThirdOctave80Hz),
-                    new StudyFilterIDPair(s.Measurement100Hz, FilterIDs.ThirdOctave100Hz),
-                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.SingleOctave125Hz),
-                    new StudyFilterIDPair(s.Measurement160Hz, FilterIDs.ThirdOctave160Hz),
-                    new StudyFilterIDPair(s.Measurement200Hz, FilterIDs.ThirdOctave200Hz),
-                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.SingleOctave250Hz),
-                    new StudyFilterIDPair(s.Measurement315Hz, FilterIDs.ThirdOctave315Hz),
-                    new StudyFilterIDPair(s.Measurement400Hz, FilterIDs.ThirdOctave400Hz),
-                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.SingleOctave500Hz),
-                    new StudyFilterIDPair(s.Measurement630Hz, FilterIDs.ThirdOctave630Hz),
-                    new StudyFilterIDPair(s.Measurement800Hz, FilterIDs.ThirdOctave800Hz),
-                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.SingleOctave1000Hz),
-                    new StudyFilterIDPair(s.Measurement1250Hz, FilterIDs.ThirdOctave1250Hz),
-                    new StudyFilterIDPair(s.Measurement1600Hz, FilterIDs.ThirdOctave1600Hz),
-                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.SingleOctave2000Hz),
-                    new StudyFilterIDPair(s.Measurement2500Hz, FilterIDs.ThirdOctave2500Hz),
-                    new StudyFilterIDPair(s.Measurement3150Hz, FilterIDs.ThirdOctave3150Hz),
-                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.SingleOctave4000Hz),
-                    new StudyFilterIDPair(s.Measurement5000Hz, FilterIDs.ThirdOctave5000Hz),
-                    new StudyFilterIDPair(s.Measurement6300Hz, FilterIDs.ThirdOctave6300Hz),
-                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.SingleOctave8000Hz),
-                    new StudyFilterIDPair(s.Measurement10000Hz, FilterIDs.ThirdOctave10000Hz),
-                    new StudyFilterIDPair(s.Measurement12500Hz, FilterIDs.ThirdOctave12500Hz),
-                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.SingleOctave16000Hz),
-                    new StudyFilterIDPair(s.Measurement20000Hz, FilterIDs.ThirdOctave20000Hz)
+                    new StudyFilterIDPair(s.Measurement12_5Hz, FilterIDs.Hz12_5),
+                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new StudyFilterIDPair(s.Measurement20Hz, FilterIDs.Hz20),
+                    new StudyFilterIDPair(s.Measurement25Hz, FilterIDs.Hz25),
+                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new StudyFilterIDPair(s.Measurement40Hz, FilterIDs.Hz40),
+                    new StudyFilterIDPair(s.Measurement50Hz, FilterIDs.Hz50),
+                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new StudyFilterIDPair(s.Measurement80Hz, FilterIDs.Hz80),
+                    new StudyFilterIDPair(s.Measurement100Hz, FilterIDs.Hz100),
+                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new StudyFilterIDPair(s.Measurement160Hz, FilterIDs.Hz160),
+                    new StudyFilterIDPair(s.Measurement200Hz, FilterIDs.Hz200),
+                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new StudyFilterIDPair(s.Measurement315Hz, FilterIDs.Hz315),
+                    new StudyFilterIDPair(s.Measurement400Hz, FilterIDs.Hz400),
+                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new StudyFilterIDPair(s.Measurement630Hz, FilterIDs.Hz630),
+                    new StudyFilterIDPair(s.Measurement800Hz, FilterIDs.Hz800),
+                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new StudyFilterIDPair(s.Measurement1250Hz, FilterIDs.Hz1250),
+                    new StudyFilterIDPair(s.Measurement1600Hz, FilterIDs.Hz1600),
+                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new StudyFilterIDPair(s.Measurement2500Hz, FilterIDs.Hz2500),
+                    new StudyFilterIDPair(s.Measurement3150Hz, FilterIDs.Hz3150),
+                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new StudyFilterIDPair(s.Measurement5000Hz, FilterIDs.Hz5000),
+                    new StudyFilterIDPair(s.Measurement6300Hz, FilterIDs.Hz6300),
+                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new StudyFilterIDPair(s.Measurement10000Hz, FilterIDs.Hz10000),
+                    new StudyFilterIDPair(s.Measurement12500Hz, FilterIDs.Hz12500),
+                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000),
+                    new StudyFilterIDPair(s.Measurement20000Hz, FilterIDs.Hz20000)
                 };
             }
             else if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.SingleOctave)
             {
                 pairs = new StudyFilterIDPair[] {
-                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.SingleOctave16Hz),
-                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.SingleOctave31_5Hz),
-                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.SingleOctave63Hz),
-                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.SingleOctave125Hz),
-                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.SingleOctave250Hz),
-                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.SingleOctave500Hz),
-                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.SingleOctave1000Hz),
-                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.SingleOctave2000Hz),
-                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.SingleOctave4000Hz),
-                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.SingleOctave8000Hz),
-                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.SingleOctave16000Hz)
+                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000)
                 };
             }
             else
@@ -3088,7 +3088,7 @@ namespace MIREVEX.SoundProModule
                 // Band wideband is always FilterIDs.BroadBand for SPL
                 // so set wideband meter1 FilterIDs = FilterIDs.BroadBand
                 // set wideband meter2 FilterIDs = FilterIDs.SinglePointWeighting
-                DBCall(ID, MeasurementIDs.NoAverageID, 0, pair.FilterID, pair.Filter.Accumulator.Value );
+                DBCall(ID, MeasurementIDs.NotApplicable, 0, pair.FilterID, pair.Filter.Accumulator.Value );
             }
         }
 
@@ -3098,10 +3098,10 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private void AddReverbStudySummaryToDB(Guid StudyID, AddDBSummary DBCall, ReverbDecayCurveObject rdc)
         {
-            DBCall(StudyID, MeasurementIDs.Reverb_Results, 0, (FilterIDs) rdc.FrequencyIndex, rdc.Measure);
-            DBCall(StudyID, MeasurementIDs.Reverb_REsult_Correlation, 0, (FilterIDs) rdc.FrequencyIndex , rdc.RValue);
-            DBCall(StudyID, MeasurementIDs.Reverb_Results_T60, 0, (FilterIDs)rdc.FrequencyIndex, rdc.T60);
-            DBCall(StudyID, MeasurementIDs.Reverb_Threshold, 0, (FilterIDs)rdc.FrequencyIndex, rdc.Threshold);
+            DBCall(StudyID, MeasurementIDs.ReverbMeasure, 0, (FilterIDs) rdc.FrequencyIndex, rdc.Measure);
+            DBCall(StudyID, MeasurementIDs.ReverbRValue, 0, (FilterIDs) rdc.FrequencyIndex , rdc.RValue);
+            DBCall(StudyID, MeasurementIDs.ReverbT60, 0, (FilterIDs)rdc.FrequencyIndex, rdc.T60);
+            DBCall(StudyID, MeasurementIDs.ReverbThreshold, 0, (FilterIDs)rdc.FrequencyIndex, rdc.Threshold);
         }
 
 

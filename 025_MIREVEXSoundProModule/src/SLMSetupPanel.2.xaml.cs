@@ -289,7 +289,7 @@ namespace MIREVEX.SoundProModule
                 // Speech curve or MAX on either side cannot be stored in the older format. In
                 // level mode, auto on is switched off and the warning is queued; outside level
                 // mode nothing is written here.
-                if (startID == FilterIDs.SPEECH_CURVE || startID == FilterIDs.MAX || stopID == FilterIDs.SPEECH_CURVE || stopID == FilterIDs.MAX)
+                if (startID == FilterIDs.Curve || startID == FilterIDs.NotSpecified || stopID == FilterIDs.Curve || stopID == FilterIDs.NotSpecified)
                 {
                     if (RADIOBUTTON_Level.IsChecked == true)
                     {
@@ -301,10 +301,10 @@ namespace MIREVEX.SoundProModule
                 else
                 {
                     // Time runs if stop is time also
-                    if ((startID == FilterIDs.TIMED || stopID == FilterIDs.TIMED) && RADIOBUTTON_Level.IsChecked == true)
+                    if ((startID == FilterIDs.Timed || stopID == FilterIDs.Timed) && RADIOBUTTON_Level.IsChecked == true)
                     {
                         // If stop is also timed and auto off is enabled set to TimedRun File
-                        if (stopID == FilterIDs.TIMED && CHECKBOX_StopLevelEnable.IsChecked == true)
+                        if (stopID == FilterIDs.Timed && CHECKBOX_StopLevelEnable.IsChecked == true)
                         {
                             int period = _tlpStop.Seconds;
                             // Sets auto off to the timer value and forces the data source to timed.
@@ -318,7 +318,7 @@ namespace MIREVEX.SoundProModule
                             displayWarning = true;
                         }
                     }
-                    else if (startID == FilterIDs.EXT_IO && RADIOBUTTON_Level.IsChecked == true)
+                    else if (startID == FilterIDs.ExternalIO && RADIOBUTTON_Level.IsChecked == true)
                     {
                         // With an external input as run source, the auto-on box decides whether
                         // the digital input is used, and index 1 of the start picker means run on
@@ -357,7 +357,7 @@ namespace MIREVEX.SoundProModule
                         }
 
                         // Handle all or none
-                        if (startID == FilterIDs.ALL)
+                        if (startID == FilterIDs.OFF)
                         {
                             _file.LvlTrigOctave11Applied = false;
                             _file.LvlTrigOctave13Applied = false;
@@ -409,15 +409,15 @@ namespace MIREVEX.SoundProModule
                 // speech curve, delay seconds for timed, logic level for external input, otherwise
                 // the on level in tenths of a dB. Fields for the other sources keep their earlier
                 // contents.
-                if (startID == FilterIDs.SPEECH_CURVE)
+                if (startID == FilterIDs.Curve)
                 {
                     _file.Meter1_ON_SelectedCurve = _tlpStart.SelectedIndex;
                 }
-                else if (startID == FilterIDs.TIMED)
+                else if (startID == FilterIDs.Timed)
                 {
                     _file.DelayTimeSeconds = _tlpStart.Seconds;
                 }
-                else if (startID == FilterIDs.EXT_IO)
+                else if (startID == FilterIDs.ExternalIO)
                 {
                     _file.DigIORunOnLogicHighInput = (_tlpStart.SelectedIndex == 1);
                     bThruFlow = true;
@@ -428,15 +428,15 @@ namespace MIREVEX.SoundProModule
                 }
 
                 _file.LvlTrigOctave13 = ((SoundProSetupValue)COMBOBOX_StopTriggerSource.SelectedItem).FileFlag;
-                if (stopID == FilterIDs.SPEECH_CURVE)
+                if (stopID == FilterIDs.Curve)
                 {
                     _file.Meter1_OFF_SelectedCurve = _tlpStop.SelectedIndex;
                 }
-                else if (stopID == FilterIDs.TIMED)
+                else if (stopID == FilterIDs.Timed)
                 {
                     _file.TimedRunRunTimeSeconds = _tlpStop.Seconds;
                 }
-                else if (stopID == FilterIDs.EXT_IO)
+                else if (stopID == FilterIDs.ExternalIO)
                 {
                     // The stop side reads logic high from index 0, while the start side uses index
                     // 1. It is applied only when the start source is not also the external input.
@@ -510,17 +510,17 @@ namespace MIREVEX.SoundProModule
             bool result = false;
             switch (filter)
             {
-                case FilterIDs.SF_LEFT:
-                case FilterIDs.F_LEFT:
-                case FilterIDs.OCT4_LEFT:
-                case FilterIDs.OCT5_LEFT:
-                case FilterIDs.OCT6_LEFT:
-                case FilterIDs.OCT7_LEFT:
-                case FilterIDs.OCT8_LEFT:
-                case FilterIDs.OCT9_LEFT:
-                case FilterIDs.OCT10_LEFT:
-                case FilterIDs.OCT11_LEFT:
-                case FilterIDs.OCT12_LEFT:
+                case FilterIDs.Hz16:
+                case FilterIDs.Hz31_5:
+                case FilterIDs.Hz63:
+                case FilterIDs.Hz125:
+                case FilterIDs.Hz250:
+                case FilterIDs.Hz500:
+                case FilterIDs.Hz1000:
+                case FilterIDs.Hz2000:
+                case FilterIDs.Hz4000:
+                case FilterIDs.Hz8000:
+                case FilterIDs.Hz16000:
                     result = true;
                     break;
                 default:

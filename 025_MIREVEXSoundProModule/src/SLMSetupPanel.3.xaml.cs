@@ -16,7 +16,6 @@ using BralaNex.Diagnostics;
 using static MIREVEX.SESObjectLibrary.SetupFileData;
 using MIREVEX.SoundProModule.DataFiles;
 using MIREVEX.SoundProModule.Setup;
-using MIREVEX.SoundProModule.Util;
 using MIREVEX.BaseDAL.Enumerations;
 
 namespace MIREVEX.SoundProModule {
@@ -46,13 +45,13 @@ namespace MIREVEX.SoundProModule {
             _file.SIBackgroundNoiseCurve = COMBOBOX_SpeechIntelBackgroundNoiseCurve.SelectedIndex;
 
             // Reverb Stuff
-            _file.ReverbMode = (COMBOBOX_ReverbFilters.SelectedIndex == 0) ? SPSetupFile.SPReverbMode.OneThird : SPSetupFile.SPReverbMode.Octave;
+            _file.ReverbMode = (COMBOBOX_ReverbFilters.SelectedIndex == 0) ? SPSetupFile.SPReverbMode.ThirdOctave : SPSetupFile.SPReverbMode.SingleOctave;
             // Index 0 maps to StopBased and every other index, including -1, maps to TimeBased;
             // the mode line above works the same way, with only index 0 giving OneThird.
-            _file.ReverbMethod = (COMBOBOX_ReverbTimeMethod.SelectedIndex == 0) ? SPSetupFile.SPReverbMethod.StopBased : SPSetupFile.SPReverbMethod.TimeBased;
+            _file.ReverbMethod = (COMBOBOX_ReverbTimeMethod.SelectedIndex == 0) ? SPSetupFile.SPReverbMethod.InterruptedNoise : SPSetupFile.SPReverbMethod.Impulse;
             // This test is on index 1, so the default falls the other way: only index 1 gives
             // Exponential, while index 0, any later index or -1 gives Linear.
-            _file.ReverbAveraging = (COMBOBOX_ReverbAveragingMethod.SelectedIndex == 1) ? SPSetupFile.SPReverbAveraging.Exponential : SPSetupFile.SPReverbAveraging.Linear;
+            _file.ReverbAveraging = (COMBOBOX_ReverbAveragingMethod.SelectedIndex == 1) ? SPSetupFile.SPReverbAveraging.Ensemble : SPSetupFile.SPReverbAveraging.Measurement;
             _file.ReverbMeasurementIsAuto = System.Convert.ToBoolean(CHECKBOX_ReverbMeasureAutoEnable.IsChecked);
             // Convert.ToByte rounds a fractional value to the nearest integer, with halves going
             // to the even neighbour (2.5 gives 2, 3.5 gives 4), and throws OverflowException below

@@ -18,9 +18,7 @@ using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.Interfaces;
 using MIREVEX.CommonClasses;
-using MIREVEX.SoundProModule.Calibration;
 using MIREVEX.SoundProModule.Setup;
-using MIREVEX.SoundProModule.Upload;
 
 namespace MIREVEX.SoundProModule
 {
@@ -59,35 +57,35 @@ namespace MIREVEX.SoundProModule
         {
             // Meter1 Weighting (Filter) And Response (Frequency)
             // --------------------------------------------------
-            SelectComboBoxItemFromID(ref COMBOBOX_Weighting1, Convert.ToInt32(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.Filter)));
+            SelectComboBoxItemFromID(ref COMBOBOX_Weighting1, Convert.ToInt32(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.WeightingID)));
             // The stored weighting is converted to an int ID, and SelectComboBoxItemFromID picks
             // the combo item carrying that ID instead of using it as an index.
             SelectComboBoxItemFromID(ref COMBOBOX_Weighting2, Convert.ToInt32(_setup.GetProfileMeterParameter
-              (fileName, SoundProMeter.Meter2, ParameterIDs.Filter)));
+              (fileName, SoundProMeter.Meter2, ParameterIDs.WeightingID)));
             // Response uses the same ID lookup as weighting, once for each meter channel.
-            SelectComboBoxItemFromID(ref COMBOBOX_Response1, Convert.ToInt32(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.Response)));
-            SelectComboBoxItemFromID(ref COMBOBOX_Response2, Convert.ToInt32(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.Response)));
+            SelectComboBoxItemFromID(ref COMBOBOX_Response1, Convert.ToInt32(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.ResponseID)));
+            SelectComboBoxItemFromID(ref COMBOBOX_Response2, Convert.ToInt32(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.ResponseID)));
 
             // Exchange Rate, Criterion Level, Upper Limit, Projection Time and Threshold
-            NUMUPDOWN_ExchangeRate1.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.ExchangeRate));
+            NUMUPDOWN_ExchangeRate1.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.Exchange_Rate));
             // Numeric spinners take decimals, so every stored value passes through
             // Convert.ToDecimal before it is assigned.
-            NUMUPDOWN_ExchangeRate2.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.ExchangeRate));
+            NUMUPDOWN_ExchangeRate2.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.Exchange_Rate));
             NUMUPDOWN_CriterionLevel1.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.CriterionLevel));
             NUMUPDOWN_CriterionLevel2.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.CriterionLevel));
-            NUMUPDOWN_UpperLimit1.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.UpperLimit));
-            NUMUPDOWN_UpperLimit2.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.UpperLimit));
+            NUMUPDOWN_UpperLimit1.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.ULL));
+            NUMUPDOWN_UpperLimit2.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.ULL));
             NUMUPDOWN_ProjectionTime1.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.ProjectionTime));
             NUMUPDOWN_ProjectionTime2.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.ProjectionTime));
             NUMUPDOWN_Threshold1.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.Threshold));
             NUMUPDOWN_Threshold2.Value = Convert.ToDecimal(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.Threshold));
 
             // Meter Thresholding Enable
-            CHECKBOX_Meter1ThresholdEnable.IsChecked = Convert.ToBoolean(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.CurvesMeterThresholdEnable));
-            CHECKBOX_Meter2ThresholdEnable.IsChecked = Convert.ToBoolean(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.CurvesMeterThresholdEnable));
+            CHECKBOX_Meter1ThresholdEnable.IsChecked = Convert.ToBoolean(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.IntegratingThresholdEnable));
+            CHECKBOX_Meter2ThresholdEnable.IsChecked = Convert.ToBoolean(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter2, ParameterIDs.IntegratingThresholdEnable));
 
             // Meter mode select
-            SelectComboBoxItemFromID(ref COMBOBOX_MeterMode, Convert.ToInt32(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.MeterMode)));
+            SelectComboBoxItemFromID(ref COMBOBOX_MeterMode, Convert.ToInt32(_setup.GetProfileMeterParameter(fileName, SoundProMeter.Meter1, ParameterIDs.ModeID)));
         }
 
         /// <summary>
@@ -115,21 +113,21 @@ namespace MIREVEX.SoundProModule
 
             // Each enable is a profile-wide value, not a per-meter one, read with
             // GetProfileParameter and converted with Convert.ToBoolean.
-            CHECKBOX_CustomExceedanceLevel1Enable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CustomExceedanceLevel1Enable));
-            CHECKBOX_CustomExceedanceLevel2Enable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CustomExceedanceLevel2Enable));
-            CHECKBOX_CustomExceedanceLevel3Enable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CustomExceedanceLevel3Enable));
-            CHECKBOX_CustomExceedanceLevel4Enable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CustomExceedanceLevel4Enable));
+            CHECKBOX_CustomExceedanceLevel1Enable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CEL1Enable));
+            CHECKBOX_CustomExceedanceLevel2Enable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CEL2Enable));
+            CHECKBOX_CustomExceedanceLevel3Enable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CEL3Enable));
+            CHECKBOX_CustomExceedanceLevel4Enable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CEL4Enable));
             CHECKBOX_LDNEnable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.LDNEnable));
             CHECKBOX_CNELEnable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.CNELEnable));
             // C minus A is checked only when the profile-wide Filter ID equals WeightingIDs.C. No
             // separate enable flag is read for it.
-            CHECKBOX_CMinusAEnable.IsChecked = (int)WeightingIDs.C == Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.Filter));
+            CHECKBOX_CMinusAEnable.IsChecked = (int)WeightingIDs.C == Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.WeightingID));
 
             // Enable the CNEL and LDN objects based on filter
             ManageLCAEnabled();
 
             //set the TAKT time value
-            int taktTime = Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.TaktTime));
+            int taktTime = Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.TaktmInterval));
 
             // Only 3 and 5 have their own entries. A stored 3 selects index 1 and 5 selects index
             // 2. Any other value, for example 10, falls to index 0.
@@ -142,10 +140,10 @@ namespace MIREVEX.SoundProModule
 
             // Each exceedance percentage is converted to decimal for its spinner, in the same
             // order as the four enables above.
-            NUMUPDOWN_CustomExceedanceLevel1Percentage.Value = Convert.ToDecimal(_setup.GetProfileParameter(fileName, ParameterIDs.CustomExceedanceLevel1Percentage));
-            NUMUPDOWN_CustomExceedanceLevel2Percentage.Value = Convert.ToDecimal(_setup.GetProfileParameter(fileName, ParameterIDs.CustomExceedanceLevel2Percentage));
-            NUMUPDOWN_CustomExceedanceLevel3Percentage.Value = Convert.ToDecimal(_setup.GetProfileParameter(fileName, ParameterIDs.CustomExceedanceLevel3Percentage));
-            NUMUPDOWN_CustomExceedanceLevel4Percentage.Value = Convert.ToDecimal(_setup.GetProfileParameter(fileName, ParameterIDs.CustomExceedanceLevel4Percentage));
+            NUMUPDOWN_CustomExceedanceLevel1Percentage.Value = Convert.ToDecimal(_setup.GetProfileParameter(fileName, ParameterIDs.Ln1));
+            NUMUPDOWN_CustomExceedanceLevel2Percentage.Value = Convert.ToDecimal(_setup.GetProfileParameter(fileName, ParameterIDs.Ln2));
+            NUMUPDOWN_CustomExceedanceLevel3Percentage.Value = Convert.ToDecimal(_setup.GetProfileParameter(fileName, ParameterIDs.Ln3));
+            NUMUPDOWN_CustomExceedanceLevel4Percentage.Value = Convert.ToDecimal(_setup.GetProfileParameter(fileName, ParameterIDs.Ln4));
         }
 
 
@@ -158,7 +156,7 @@ namespace MIREVEX.SoundProModule
         private void PopulateLoggingTabFromDatabase(string fileName)
         {
             // Get Logging Rate
-            int databaseLogRate = Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.NumberOfSamples));
+            int databaseLogRate = Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.LogRate));
             // The first item whose value equals the stored rate is selected and the search stops.
             // If no item matches, the previous selection stays.
             foreach (SoundProSetupValue s in (COMBOBOX_LoggingRate.Items))
@@ -181,35 +179,35 @@ namespace MIREVEX.SoundProModule
                 // nonzero value checks it.
                 switch (sm.DatabaseID)
                 {
-                    case (int)ParameterIDs.Leq:
+                    case (int)MeasurementIDs.Leq:
                         CHECKBOX_LAverageMeter1Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
-                    case (int)ParameterIDs.Peak:
+                    case (int)MeasurementIDs.Lpk:
                         CHECKBOX_LPeakMeter1Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
-                    case (int)ParameterIDs.Maximum:
+                    case (int)MeasurementIDs.Lmax:
                         CHECKBOX_LMaxMeter1Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
-                    case (int)ParameterIDs.Minimum:
+                    case (int)MeasurementIDs.Lmin:
                         CHECKBOX_LMinMeter1Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
                     // The two exceedance levels have logging boxes only for Meter1. Meter2's
                     // switch below has no cases for them.
-                    case (int)ParameterIDs.ExceedanceLevel1:
+                    case (int)MeasurementIDs.Ln10:
                         CHECKBOX_L1Meter1Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
-                    case (int)ParameterIDs.ExceedanceLevel2:
+                    case (int)MeasurementIDs.Ln90:
                         CHECKBOX_L2Meter1Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
                     // Spare4 and every unlisted ID land here. Any unrecognised record therefore
                     // sets the filters box, and if several do, the last one decides its state.
-                    case (int)ParameterIDs.Spare4:
+                    case (int)MeasurementIDs.NotApplicable:
                     default:
                         CHECKBOX_FiltersMeter1Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
@@ -232,19 +230,19 @@ namespace MIREVEX.SoundProModule
                 // ID are skipped without touching any control.
                 switch (sm.DatabaseID)
                 {
-                    case (int)ParameterIDs.Leq:
+                    case (int)MeasurementIDs.Leq:
                         CHECKBOX_LAverageMeter2Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
-                    case (int)ParameterIDs.Peak:
+                    case (int)MeasurementIDs.Lpk:
                         CHECKBOX_LPeakMeter2Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
-                    case (int)ParameterIDs.Maximum:
+                    case (int)MeasurementIDs.Lmax:
                         CHECKBOX_LMaxMeter2Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
-                    case (int)ParameterIDs.Minimum:
+                    case (int)MeasurementIDs.Lmin:
                         CHECKBOX_LMinMeter2Enable.IsChecked =
                                 Convert.ToBoolean(Convert.ToInt16(sm.Value));
                         break;
@@ -287,7 +285,7 @@ namespace MIREVEX.SoundProModule
             // Every other type, Level included, uses the level fields.
             switch ((ProfileTriggerTypeIDs)pt.TriggerTypeID)
             {
-                case ProfileTriggerTypeIDs.Digital:
+                case ProfileTriggerTypeIDs.ExternalInput:
                     CHECKBOX_RunLevelEnable.IsChecked = pt.Enabled;
                     SelectComboBoxItemFromFileFlag(ref COMBOBOX_RunTriggerSource, FileFlags.TriggerDigital);
                     // Logic high selects index 1 and logic low index 0.
@@ -302,7 +300,7 @@ namespace MIREVEX.SoundProModule
                     _tlpStart.SelectedIndex = pt.CurveOn;
                     break;
 
-                case ProfileTriggerTypeIDs.Timed:
+                case ProfileTriggerTypeIDs.Delay:
                     CHECKBOX_RunLevelEnable.IsChecked = pt.Enabled;
                     SelectComboBoxItemFromFileFlag(ref COMBOBOX_RunTriggerSource, FileFlags.TriggerTimedRun);
                     // The start editor takes DelayOnSeconds, while the stop editor below takes
@@ -324,7 +322,7 @@ namespace MIREVEX.SoundProModule
             //Load the stop trigger
             switch ((ProfileTriggerTypeIDs)pt_stop.TriggerTypeID)
             {
-                case ProfileTriggerTypeIDs.Digital:
+                case ProfileTriggerTypeIDs.ExternalInput:
                     CHECKBOX_StopLevelEnable.IsChecked = pt_stop.Enabled;
                     SelectComboBoxItemFromFileFlag(ref COMBOBOX_StopTriggerSource, FileFlags.TriggerDigital);
                     _tlpStop.SelectedIndex = pt.IsLogicHigh ? 0 : 1;
@@ -338,7 +336,7 @@ namespace MIREVEX.SoundProModule
                     _tlpStop.SelectedIndex = pt_stop.CurveOff;
                     break;
 
-                case ProfileTriggerTypeIDs.Timed:
+                case ProfileTriggerTypeIDs.Delay:
                     CHECKBOX_StopLevelEnable.IsChecked = pt_stop.Enabled;
                     SelectComboBoxItemFromFileFlag(ref COMBOBOX_StopTriggerSource, FileFlags.TriggerTimedRun);
                     _tlpStop.Seconds = pt_stop.TimedRunSeconds;
@@ -354,7 +352,7 @@ namespace MIREVEX.SoundProModule
             }
 
             //Run/Pause trigger, digital one pulse start or digitial one pulse pause
-            pt = _setup.GetTrigger(fileName, ProfileTriggerTypeIDs.DigitalTogglePause);
+            pt = _setup.GetTrigger(fileName, ProfileTriggerTypeIDs.ExternalOutputRunPause);
 
             CHECKBOX_RunPauseTriggerEnable.IsChecked = pt.Enabled;
             // As for the start trigger, logic high maps to index 1.
@@ -379,7 +377,7 @@ namespace MIREVEX.SoundProModule
             }
 
             //Digital input trigger #1
-            pt = _setup.GetTrigger(fileName, ProfileTriggerTypeIDs.DigitalInput1);
+            pt = _setup.GetTrigger(fileName, ProfileTriggerTypeIDs.ExternalOutputLevel1);
 
             CHECKBOX_LevelTrigger1Enable.IsChecked = pt.Enabled;
             // LevelOn is divided as a double, then converted to decimal for the spinner. For
@@ -395,7 +393,7 @@ namespace MIREVEX.SoundProModule
             }
 
             //Digital input trigger #2
-            pt = _setup.GetTrigger(fileName, ProfileTriggerTypeIDs.DigitalInput2);
+            pt = _setup.GetTrigger(fileName, ProfileTriggerTypeIDs.ExternalOutputLevel2);
 
             // Trigger 2 follows the same mapping as trigger 1, with its own stored record.
             CHECKBOX_LevelTrigger2Enable.IsChecked = pt.Enabled;
@@ -427,9 +425,9 @@ namespace MIREVEX.SoundProModule
             // exists, the result is null.
             ProfileTriggerTypeIDs[] pref =
             {
-                ProfileTriggerTypeIDs.Digital,
+                ProfileTriggerTypeIDs.ExternalInput,
                 ProfileTriggerTypeIDs.Curve,
-                ProfileTriggerTypeIDs.Timed,
+                ProfileTriggerTypeIDs.Delay,
                 ProfileTriggerTypeIDs.Level
             };
             for (int i = 0; i < pref.Length; i++)
@@ -452,15 +450,15 @@ namespace MIREVEX.SoundProModule
             {
                 //level triggering, but does not use source. 
                 //source trigger is set level OFF.
-                if (pt.FilterID == (int)FilterIDs.Off
-                    || pt.FilterID == (int)FilterIDs.None)
+                if (pt.FilterID == (int)FilterIDs.OFF
+                    || pt.FilterID == (int)FilterIDs.NotSpecified)
                 {
                     pt.FilterID = -1;
                 }
                 // FilterID2 is the stop-side source, used by the stop default branch, and gets the
                 // same mapping.
-                if (pt.FilterID2 == (int)FilterIDs.Off
-                    || pt.FilterID2 == (int)FilterIDs.None)
+                if (pt.FilterID2 == (int)FilterIDs.OFF
+                    || pt.FilterID2 == (int)FilterIDs.NotSpecified)
                 {
                     pt.FilterID2 = -1;
                 }
@@ -477,17 +475,17 @@ namespace MIREVEX.SoundProModule
         {
             //Auto On
             CHECKBOX_AutoOnEnabled.IsChecked = Convert.ToBoolean
-                 (_setup.GetProfileParameter(fileName, ParameterIDs.AutoOnEnable));
+                 (_setup.GetProfileParameter(fileName, ParameterIDs.AutoOnEnabled));
             // The stored type is cast to ProfileAutoOnTypeIDs, and each radio button is checked
             // only when it matches. An unknown type leaves all four unchecked.
             ProfileAutoOnTypeIDs type = (ProfileAutoOnTypeIDs)Convert.ToInt16
-                    (_setup.GetProfileParameter(fileName, ParameterIDs.AutoOnType));
+                    (_setup.GetProfileParameter(fileName, ParameterIDs.AutoOnModeID));
             RADIOBUTTON_Date.IsChecked = (type == ProfileAutoOnTypeIDs.Date);
             RADIOBUTTON_DayOfWeek.IsChecked = (type == ProfileAutoOnTypeIDs.DayOfWeek);
             // RADIOBUTTON_Level is also written by the triggering loader. Because this loader runs
             // later, this value is the one left on the control.
-            RADIOBUTTON_Level.IsChecked = (type == ProfileAutoOnTypeIDs.Level);
-            RADIOBUTTON_TimedRun.IsChecked = (type == ProfileAutoOnTypeIDs.Timed);
+            RADIOBUTTON_Level.IsChecked = (type == ProfileAutoOnTypeIDs.LevelTriggered);
+            RADIOBUTTON_TimedRun.IsChecked = (type == ProfileAutoOnTypeIDs.TimedRun);
 
             //Date Auto On
             ProfileAutoOn pao = new ProfileAutoOn();
@@ -551,7 +549,7 @@ namespace MIREVEX.SoundProModule
                 Convert.ToInt32(pao.Duration));
 
             //Timed Run Auto On
-            pao = _setup.GetAutoOn(fileName, ProfileAutoOnTypeIDs.Timed, 0);
+            pao = _setup.GetAutoOn(fileName, ProfileAutoOnTypeIDs.TimedRun, 0);
             DURATION_TimedRun.SelectedTime = new ALLELINTimeSpan(0, 0,
                 Convert.ToInt32(pao.Duration));
         }
@@ -563,14 +561,14 @@ namespace MIREVEX.SoundProModule
         private void PopulateSecurityTabFromDatabase(string fileName)
         {
             CHECKBOX_SecureSetup.IsChecked = Convert.ToBoolean
-                (_setup.GetProfileParameter(fileName, ParameterIDs.SecurityProfile));
+                (_setup.GetProfileParameter(fileName, ParameterIDs.SecureSetupEnabled));
             CHECKBOX_SecureRun.IsChecked = Convert.ToBoolean
-                (_setup.GetProfileParameter(fileName, ParameterIDs.SecurityStart));
+                (_setup.GetProfileParameter(fileName, ParameterIDs.SecureRunEnabled));
 
             NUMBOX_PasswordSecureSetup.Text = Convert.ToString
-                (_setup.GetProfileParameter(fileName, ParameterIDs.SecureProfilePassword));
+                (_setup.GetProfileParameter(fileName, ParameterIDs.SecureSetupCode));
             NUMBOX_PasswordSecureRun.Text = Convert.ToString
-                (_setup.GetProfileParameter(fileName, ParameterIDs.SecureStartPassword));
+                (_setup.GetProfileParameter(fileName, ParameterIDs.SecureRunCode));
         }
 
         /// <summary>
@@ -580,10 +578,10 @@ namespace MIREVEX.SoundProModule
         {
             //Curve mode: continuous / for run
             SelectComboBoxItemFromID(ref COMBOBOX_CurvesMode, Convert.ToInt32
-                (_setup.GetProfileParameter(fileName, ParameterIDs.CurvesMode)));
+                (_setup.GetProfileParameter(fileName, ParameterIDs.SoundCurveModeID)));
             // Meter type
             int curveType = Convert.ToInt32(_setup.GetProfileParameter
-                (fileName, ParameterIDs.CurvesMeterType));
+                (fileName, ParameterIDs.SoundCurveTypeID));
             // Curve types are matched by DatabaseID with a linear search. If no item matches, the
             // current selection is kept.
             for (int i = 0; i < COMBOBOX_CurvesType.Items.Count; i++)
@@ -598,11 +596,11 @@ namespace MIREVEX.SoundProModule
             }
             // Criterion
             COMBOBOX_CurvesCriterion.SelectedIndex = Convert.ToInt32
-                (_setup.GetProfileParameter(fileName, ParameterIDs.CurvesCriterion));
+                (_setup.GetProfileParameter(fileName, ParameterIDs.SoundCurveCriterionIndex));
 
             // Methods
             SelectComboBoxItemFromID(ref COMBOBOX_CurvesMethod, Convert.ToInt32
-                (_setup.GetProfileParameter(fileName, ParameterIDs.CurvesMeterMethod)));
+                (_setup.GetProfileParameter(fileName, ParameterIDs.SoundCurveMethodID)));
         }
     }
 }

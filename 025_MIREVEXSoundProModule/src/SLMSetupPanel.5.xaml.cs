@@ -15,15 +15,11 @@ using System.Windows.Controls;
 using System.Xml;
 using System.Xml.Serialization;
 
-using CommonClasses;
-using DMSDataTables;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule.Interfaces;
 using MIREVEX.SoundProModule.Setup;
 using MIREVEX.SoundProModule.Enumerations;
-using MIREVEX.SoundProModule.FilterGenerator;
-using SES.NumericalObjects;
 
 namespace MIREVEX.SoundProModule
 {
@@ -40,7 +36,7 @@ namespace MIREVEX.SoundProModule
 		private void PopulateOptionsTabFromDatabase(string fileName)
 		{			
 			// SpeechIntelScale
-			if (Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelScale)) == (int)SpeechIntelligibilityIndexIDs.CIS)
+			if (Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelligibilityScaleID)) == (int)SpeechIntelligibilityIndexIDs.CIS)
 			{
 				// Only a stored CIS value selects index 1. Every other stored value selects index
 				// 0.
@@ -52,7 +48,7 @@ namespace MIREVEX.SoundProModule
 			}
 
 			// SpeechIntelGender
-			if (Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelGender)) == (int)GenderIDs.Female)
+			if (Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelligibilityGenderID)) == (int)GenderIDs.Female)
 			{
 				// Only a stored Female value selects index 1. Every other stored value selects
 				// index 0.
@@ -64,13 +60,13 @@ namespace MIREVEX.SoundProModule
 			}
 
 			// SpeechIntelPostProcessEnable
-			CHECKBOX_SpeechIntelPostProcessEnable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelPostProcessEnable));
+			CHECKBOX_SpeechIntelPostProcessEnable.IsChecked = Convert.ToBoolean(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelligibilityPostProcessingEnabled));
 
 			// SpeechIntelBackgroundNoiseCurve
-			COMBOBOX_SpeechIntelBackgroundNoiseCurve.SelectedIndex = Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelBackgroundNoiseCurve));
+			COMBOBOX_SpeechIntelBackgroundNoiseCurve.SelectedIndex = Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelligibilityBackgroundNoiseCurve));
 
 			// ReverbMode
-			object o = _setup.GetProfileParameter(fileName, ParameterIDs.ReverbMode);
+			object o = _setup.GetProfileParameter(fileName, ParameterIDs.ReverbModeID);
 			// ThirdOctave is the default when the profile has no ReverbMode. Only SingleOctave
 			// maps to index 0, so ThirdOctave and any other value show as index 1.
 			ReverbModeIDs reverbMode = ReverbModeIDs.ThirdOctave;
@@ -83,7 +79,7 @@ namespace MIREVEX.SoundProModule
 				COMBOBOX_ReverbFilters.SelectedIndex = 1;
 
 			// ReverbMethod
-			o = _setup.GetProfileParameter(fileName, ParameterIDs.ReverbMethod);
+			o = _setup.GetProfileParameter(fileName, ParameterIDs.ReverbMethodID);
 			// Impulse is the default when ReverbMethod is absent. Only InterruptedNoise selects
 			// index 0, and everything else shows as index 1.
 			ReverbMethodIDs reverbMethod = ReverbMethodIDs.Impulse;
@@ -96,7 +92,7 @@ namespace MIREVEX.SoundProModule
 				COMBOBOX_ReverbTimeMethod.SelectedIndex = 1;
 
 			// ReverbAveraging
-			o = _setup.GetProfileParameter(fileName, ParameterIDs.ReverbAveraging);
+			o = _setup.GetProfileParameter(fileName, ParameterIDs.ReverbAveragingID);
 
 			// Measurement is the default when ReverbAveraging is absent. Only Ensemble selects
 			// index 1.
@@ -114,7 +110,7 @@ namespace MIREVEX.SoundProModule
 			bool enable = false;
 			
 			// ReverbMeasure (bit 7 of parameter is automatic enable)
-			o = _setup.GetProfileParameter(fileName, ParameterIDs.ReverbMeasure);
+			o = _setup.GetProfileParameter(fileName, ParameterIDs.ReverbMeasurement);
 			// The default of 128 has bit 7 set, so a profile without this parameter shows
 			// automatic mode checked.
 			byte reverbMeasure = 128;
@@ -182,29 +178,29 @@ namespace MIREVEX.SoundProModule
 		{
 			// Weighting and response are saved as the ID of the selected combo box item, not as
 			// its index.
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.Weighting, SelectIDFromComboBoxItem(ref COMBOBOX_Weighting1));
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.Weighting, SelectIDFromComboBoxItem(ref COMBOBOX_Weighting2));
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.Response, SelectIDFromComboBoxItem(ref COMBOBOX_Response1));
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.Response, SelectIDFromComboBoxItem(ref COMBOBOX_Response2));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.WeightingID, SelectIDFromComboBoxItem(ref COMBOBOX_Weighting1));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.WeightingID, SelectIDFromComboBoxItem(ref COMBOBOX_Weighting2));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.ResponseID, SelectIDFromComboBoxItem(ref COMBOBOX_Response1));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.ResponseID, SelectIDFromComboBoxItem(ref COMBOBOX_Response2));
 			// If the up-down values are fractional, Convert.ToInt32 rounds them to the nearest
 			// integer with midpoints going to even: 2.5 becomes 2 and 3.5 becomes 4. It does not
 			// truncate.
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.ExchangeRate, Convert.ToInt32(NUMUPDOWN_ExchangeRate1.Value));
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.ExchangeRate, Convert.ToInt32(NUMUPDOWN_ExchangeRate2.Value));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.Exchange_Rate, Convert.ToInt32(NUMUPDOWN_ExchangeRate1.Value));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.Exchange_Rate, Convert.ToInt32(NUMUPDOWN_ExchangeRate2.Value));
 			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.CriterionLevel, Convert.ToInt32(NUMUPDOWN_CriterionLevel1.Value));
 			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.CriterionLevel, Convert.ToInt32(NUMUPDOWN_CriterionLevel2.Value));
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.UpperLimit, Convert.ToInt32(NUMUPDOWN_UpperLimit1.Value));
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.UpperLimit, Convert.ToInt32(NUMUPDOWN_UpperLimit2.Value));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.ULL, Convert.ToInt32(NUMUPDOWN_UpperLimit1.Value));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.ULL, Convert.ToInt32(NUMUPDOWN_UpperLimit2.Value));
 			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.ProjectionTime, Convert.ToInt32(NUMUPDOWN_ProjectionTime1.Value));
 			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.ProjectionTime, Convert.ToInt32(NUMUPDOWN_ProjectionTime2.Value));
 			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.Threshold, Convert.ToInt32(NUMUPDOWN_Threshold1.Value));
 			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.Threshold, Convert.ToInt32(NUMUPDOWN_Threshold2.Value));
 			// The threshold-enable flags are passed as the raw IsChecked value, without the
 			// Convert.ToBoolean step used on other tabs.
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.ThresholdEnable, CHECKBOX_Meter1ThresholdEnable.IsChecked);
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.ThresholdEnable, CHECKBOX_Meter2ThresholdEnable.IsChecked);
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.IntegratingThresholdEnable, CHECKBOX_Meter1ThresholdEnable.IsChecked);
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter2, ParameterIDs.IntegratingThresholdEnable, CHECKBOX_Meter2ThresholdEnable.IsChecked);
 			// Meter mode is written only under Meter1, and it is taken from a single combo box.
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.MeterMode, SelectIDFromComboBoxItem(ref COMBOBOX_MeterMode));
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.ModeID, SelectIDFromComboBoxItem(ref COMBOBOX_MeterMode));
 		}
 
 		/// <summary>
@@ -232,12 +228,12 @@ namespace MIREVEX.SoundProModule
 		{
 			// Convert.ToBoolean turns a null (indeterminate) IsChecked into false, so an
 			// indeterminate box saves as disabled.
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CustomExceedanceLevel1Enable, Convert.ToBoolean(CHECKBOX_CustomExceedanceLevel1Enable.IsChecked));
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CustomExceedanceLevel2Enable, Convert.ToBoolean(CHECKBOX_CustomExceedanceLevel2Enable.IsChecked));
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CustomExceedanceLevel3Enable, Convert.ToBoolean(CHECKBOX_CustomExceedanceLevel3Enable.IsChecked));
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CustomExceedanceLevel4Enable, Convert.ToBoolean(CHECKBOX_CustomExceedanceLevel4Enable.IsChecked));
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CalculateLdnEnable, Convert.ToBoolean(CHECKBOX_LDNEnable.IsChecked));
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CalculateCnelEnable, Convert.ToBoolean(CHECKBOX_CNELEnable.IsChecked));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CEL1Enable, Convert.ToBoolean(CHECKBOX_CustomExceedanceLevel1Enable.IsChecked));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CEL2Enable, Convert.ToBoolean(CHECKBOX_CustomExceedanceLevel2Enable.IsChecked));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CEL3Enable, Convert.ToBoolean(CHECKBOX_CustomExceedanceLevel3Enable.IsChecked));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CEL4Enable, Convert.ToBoolean(CHECKBOX_CustomExceedanceLevel4Enable.IsChecked));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.LDNEnable, Convert.ToBoolean(CHECKBOX_LDNEnable.IsChecked));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CNELEnable, Convert.ToBoolean(CHECKBOX_CNELEnable.IsChecked));
 			
 			// Clear all enabled measurements
 			SoundProSetupValue[] enabledMeasurements = new SoundProSetupValue[0];
@@ -247,20 +243,20 @@ namespace MIREVEX.SoundProModule
 			_setup.SetEnabledMeasurements(xmlWriter, enabledMeasurements);
 
 			// Do this after SetEnabledMeasurements(), because SetEnabledMeasurements() may overwrite the value specified here.
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.Weighting, Convert.ToBoolean(CHECKBOX_CMinusAEnable.IsChecked) ? Convert.ToInt32(WeightingIDs.C) : 0);
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.WeightingID, Convert.ToBoolean(CHECKBOX_CMinusAEnable.IsChecked) ? Convert.ToInt32(WeightingIDs.C) : 0);
 
 			// Only the two Disable entries store their second count: DisableThreeSeconds stores 3
 			// and DisableFiveSeconds stores 5. Every other Takt selection stores 0.
 			if (COMBOBOX_TaktTime.SelectedIndex != (int)TaktTimeIDs.DisableThreeSeconds && COMBOBOX_TaktTime.SelectedIndex != (int)TaktTimeIDs.DisableFiveSeconds)
-				_setup.SaveProfileParameter(xmlWriter, ParameterIDs.AverageCalcTime, 0);	// 0 = 3 seconds. Done for backwards compatibility with any firmware that does not understand other numbers.
+				_setup.SaveProfileParameter(xmlWriter, ParameterIDs.TaktmInterval, 0);	// 0 = 3 seconds. Done for backwards compatibility with any firmware that does not understand other numbers.
 			else
-				_setup.SaveProfileParameter(xmlWriter, ParameterIDs.AverageCalcTime, COMBOBOX_TaktTime.SelectedIndex == (int)TaktTimeIDs.DisableThreeSeconds ? 3 : 5);
+				_setup.SaveProfileParameter(xmlWriter, ParameterIDs.TaktmInterval, COMBOBOX_TaktTime.SelectedIndex == (int)TaktTimeIDs.DisableThreeSeconds ? 3 : 5);
 
 			// The percentages go through the same Convert.ToInt32 rounding as the meter values.
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CustomExceedanceLevel1, Convert.ToInt32(NUMUPDOWN_CustomExceedanceLevel1Percentage.Value));
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CustomExceedanceLevel2, Convert.ToInt32(NUMUPDOWN_CustomExceedanceLevel2Percentage.Value));
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CustomExceedanceLevel3, Convert.ToInt32(NUMUPDOWN_CustomExceedanceLevel3Percentage.Value));
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.CustomExceedanceLevel4, Convert.ToInt32(NUMUPDOWN_CustomExceedanceLevel4Percentage.Value));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.Ln1, Convert.ToInt32(NUMUPDOWN_CustomExceedanceLevel1Percentage.Value));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.Ln2, Convert.ToInt32(NUMUPDOWN_CustomExceedanceLevel2Percentage.Value));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.Ln3, Convert.ToInt32(NUMUPDOWN_CustomExceedanceLevel3Percentage.Value));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.Ln4, Convert.ToInt32(NUMUPDOWN_CustomExceedanceLevel4Percentage.Value));
 		}
 
 		/// <summary>
@@ -289,7 +285,7 @@ namespace MIREVEX.SoundProModule
 		{
 			// The saved value is the Value of the selected SoundProSetupValue, not the combo box
 			// index. With nothing selected, the cast yields null and the dereference throws.
-			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.LoggingRate, Convert.ToInt32(((SoundProSetupValue)COMBOBOX_LoggingRate.SelectedItem).Value));
+			_setup.SaveProfileParameter(xmlWriter, ParameterIDs.LogRate, Convert.ToInt32(((SoundProSetupValue)COMBOBOX_LoggingRate.SelectedItem).Value));
 		
 			// Get the array of available measurements for the Meter1
 			List<SoundProSetupValue> lstLoggedMeter1Measurements = new List<SoundProSetupValue>();
@@ -313,9 +309,9 @@ namespace MIREVEX.SoundProModule
 			_setup.SetMeterLoggedMeasurements(xmlWriter, SoundProMeter.Meter1, arrMeter1Values);
 
 			// Write L1 and L2 thresholds to database
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.L1Threshold, NUMUPDOWN_L1MeterLevel.Value);
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.L1MeterLevel, NUMUPDOWN_L1MeterLevel.Value);
 			// Only Meter1 gets L1 and L2 thresholds. The up-down values are passed unconverted.
-			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.L2Threshold, NUMUPDOWN_L2MeterLevel.Value);
+			_setup.SaveProfileMeterParameter(xmlWriter, SoundProMeter.Meter1, ParameterIDs.L2MeterLevel, NUMUPDOWN_L2MeterLevel.Value);
 
 			// Get the array of available measurements for the Meter2
 			lstLoggedMeter1Measurements.Clear();
@@ -355,7 +351,7 @@ namespace MIREVEX.SoundProModule
 			if (filterID == FilterIDs.Curve)
 			{
 				// In a curve trigger, the start panel's selected index selects the curve.
-				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.CurveCompletion;
+				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.Curve;
 
 				// 0 - NR Challenge, 1 - SIL, 2 - Custom
 				trigger.CurveOn = _tlpStart.SelectedIndex;
@@ -363,18 +359,18 @@ namespace MIREVEX.SoundProModule
 				// Pressing the Run button takes on the 'Curve' selection.
 				trigger.Enabled = Convert.ToBoolean(CHECKBOX_RunLevelEnable.IsChecked);
 			}
-			else if (filterID == FilterIDs.ExternalStart)
+			else if (filterID == FilterIDs.ExternalIO)
 			{
 				// Selected index 1 of the start panel means logic high, and any other index means
 				// low.
-				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.ExternalLogic;
+				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.ExternalInput;
 				trigger.IsLogicHigh = _tlpStart.SelectedIndex == 1;
 				// Pressing the Run button takes on the 'External Start' selection.
 				trigger.Enabled = Convert.ToBoolean(CHECKBOX_RunLevelEnable.IsChecked);
 			}
-			else if (filterID == FilterIDs.ApplyDelay)
+			else if (filterID == FilterIDs.Timed)
 			{
-				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.ApplyDelay;
+				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.Delay;
 				// For a start trigger, the delay is stored as DelayOnSeconds.
 				trigger.DelayOnSeconds = _tlpStart.Seconds;
 				// Pressing the Run button takes on the 'Delay Run' selection.
@@ -407,21 +403,21 @@ namespace MIREVEX.SoundProModule
 	
 			if (filterID == FilterIDs.Curve)
 			{
-				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.CurveCompletion;
+				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.Curve;
 				// A stop curve uses CurveOff, not CurveOn.
 				trigger.CurveOff = _tlpStop.SelectedIndex;
 				trigger.Enabled = Convert.ToBoolean(CHECKBOX_StopLevelEnable.IsChecked);	// Pressing the Stop button takes on the 'Curve' selection.
 			}
-			else if (filterID == FilterIDs.ExternalStart)
+			else if (filterID == FilterIDs.ExternalIO)
 			{
-				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.ExternalLogic;
+				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.ExternalInput;
 				// Selected index 1 of the stop panel means logic high.
 				trigger.IsLogicHigh = _tlpStop.SelectedIndex == 1;
 				trigger.Enabled = Convert.ToBoolean(CHECKBOX_StopLevelEnable.IsChecked);	// Pressing the Stop button takes on the 'External Start' selection.
 			}
-			else if (filterID == FilterIDs.ApplyDelay)
+			else if (filterID == FilterIDs.Timed)
 			{
-				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.ApplyDelay;
+				trigger.TriggerTypeID = (int)ProfileTriggerTypeIDs.Delay;
 				// On the stop side, ApplyDelay fills TimedRunSeconds instead of DelayOnSeconds.
 				trigger.TimedRunSeconds = _tlpStop.Seconds;
 				trigger.Enabled = Convert.ToBoolean(CHECKBOX_StopLevelEnable.IsChecked);	// Pressing the Stop button takes on the 'Delay Run' selection.
@@ -448,7 +444,7 @@ namespace MIREVEX.SoundProModule
 			trigger.TypeStart = true;
 			// This uses Convert.ToInt32 on the enum, which gives the same number as the casts used
 			// above.
-			trigger.TriggerTypeID = Convert.ToInt32(ProfileTriggerTypeIDs.RunPauseExternal);
+			trigger.TriggerTypeID = Convert.ToInt32(ProfileTriggerTypeIDs.ExternalOutputRunPause);
 			trigger.Enabled = Convert.ToBoolean(CHECKBOX_RunPauseTriggerEnable.IsChecked);
 			// Index 1 means logic high.
 			trigger.IsLogicHigh = COMBOBOX_LogicLevelRunPause.SelectedIndex == 1 ? true : false;
@@ -459,7 +455,7 @@ namespace MIREVEX.SoundProModule
 
 			// The object is reused. TypeStart and CurveOn are not reassigned, so they keep the
 			// run/pause values in both level triggers.
-			trigger.TriggerTypeID = Convert.ToInt32(ProfileTriggerTypeIDs.AdaptiveSensitivity1);
+			trigger.TriggerTypeID = Convert.ToInt32(ProfileTriggerTypeIDs.ExternalOutputLevel1);
 			trigger.Enabled = Convert.ToBoolean(CHECKBOX_LevelTrigger1Enable.IsChecked);
 			// Thresholds are saved in tenths of a dB and rounded, not truncated: 72.35 gives
 			// 723.5, which rounds to the even 724.
@@ -470,7 +466,7 @@ namespace MIREVEX.SoundProModule
 			// logic level.
 			_setup.SetTrigger( xmlWriter, trigger );
 
-			trigger.TriggerTypeID = Convert.ToInt32(ProfileTriggerTypeIDs.AdaptiveSensitivity2);
+			trigger.TriggerTypeID = Convert.ToInt32(ProfileTriggerTypeIDs.ExternalOutputLevel2);
 			// The second level trigger overwrites only these four fields on the shared object.
 			trigger.Enabled = Convert.ToBoolean(CHECKBOX_LevelTrigger2Enable.IsChecked);
 			trigger.LevelOn = Convert.ToInt32( NUMUPDOWN_ThresholdTrigger2.Value * 10 );

@@ -14,7 +14,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using MIREVEX.SoundProModule.Communication;
-using DataState = MIREVEX.SoundProModule.Setup.DataState;
 using Setup = MIREVEX.SoundProModule.Setup;
 using MIREVEX.Controls;
 

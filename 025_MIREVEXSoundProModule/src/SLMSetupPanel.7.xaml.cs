@@ -5,9 +5,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using MIREVEX.BaseModule.Classes;
 using MIREVEX.BaseModule.Interfaces;
-using MIREVEX.BaseModule.Utils;
 using MIREVEX.Config;
 using MIREVEX.Localizer;
 using BralaNex.Diagnostics;

@@ -48,10 +48,6 @@ namespace MIREVEX.SoundProModule
         public const string ProfileFileExtension = ".xml";
         private const string DefaultSoundProProfileName = "SoundPro.xml";
 
-        ///<summary>
-        ///  current tracing switch for this module
-        ///</summary>
-        public static readonly ExTraceSwitch trace = new ExTraceSwitch("SLM", "Detailed tracing of this class.");
 
         /// <summary>
         /// The ContextMenu object displayed when a setting locaton is right-clicked

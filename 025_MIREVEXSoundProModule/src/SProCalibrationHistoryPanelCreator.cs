@@ -57,8 +57,8 @@ namespace MIREVEX.SoundProModule
                 // editing the result.
                 return new MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn[]
                     {
-                        MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn.LastCalibrationDate,
-                        MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn.IsVerification,
+                        MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn.Date,
+                        MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn.CalibrationType,
                         MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn.CalibratorLevel,
                         MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn.CalibratorSerialNumber,
                         MIREVEX.BaseModule.CalibrationHistoryCreator.CalibrationHistoryColumn.CertificationDate
@@ -93,10 +93,10 @@ namespace MIREVEX.SoundProModule
                 values = new string[]
                 {
                     entry.CalibrationHistoryID.ToString(),
-                    FormatColumn(CalibrationHistoryCreator.CalibrationHistoryColumn.LastCalibrationDate, entry.Date),
-                    FormatColumn(CalibrationHistoryCreator.CalibrationHistoryColumn.IsVerification, entry.IsVerification),
+                    FormatColumn(CalibrationHistoryCreator.CalibrationHistoryColumn.Date, entry.Date),
+                    FormatColumn(CalibrationHistoryCreator.CalibrationHistoryColumn.CalibrationType, entry.IsVerification),
                     FormatColumn(CalibrationHistoryCreator.CalibrationHistoryColumn.CalibratorLevel, entry.CalibratorLevel),
-                    FormatColumn(CalibrationHistoryCreator.CalibrationHistoryColumn.CalibratorDeviceSerialNumber, entry.CalibratorSerialNumber),
+                    FormatColumn(CalibrationHistoryCreator.CalibrationHistoryColumn.CalibratorSerialNumber, entry.CalibratorSerialNumber),
                     FormatColumn(CalibrationHistoryCreator.CalibrationHistoryColumn.CertificationDate, entry.CertificationDate)
                 };
                 

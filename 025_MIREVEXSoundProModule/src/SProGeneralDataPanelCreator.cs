@@ -36,7 +36,7 @@ namespace MIREVEX.SoundProModule
                             strMeasValue = dataValue.ToString();
                         }
                         break;
-                    case MeasurementIDs.Duration:
+                    case MeasurementIDs.Rtime:
                         dataValue = !isStudy ? Convert.ToInt32(rawValue) / 10 : rawValue;
                         dataValue = new TimeSpan(0, 0, Convert.ToInt32(dataValue));
                         strMeasValue = dataValue.ToString();

@@ -9,19 +9,11 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Threading;
 using MIREVEX.BaseDAL;
-using MIREVEX.BaseDAL.Definitions;
 using MIREVEX.BaseDAL.Enumerations;
-using MIREVEX.BaseModule.Controls.Setup;
-using MIREVEX.BaseModule.Devices;
 using MIREVEX.BaseModule.Interfaces;
-using MIREVEX.DMSDataTables.Basics;
-using MIREVEX.DMSDataTables.Device;
-using MIREVEX.DMSDataTables.Profiles.Storage;
-using MIREVEX.DMSDataTables.Profiles.Text;
 using MIREVEX.SoundProModule.Communication;
 using MIREVEX.SoundProModule.Enumerations;
 using MIREVEX.SoundProModule.Setup;
-using MIREVEX.SoundProModule.Workers;
 using System.Xml;
 using System.Net;
 using System.Threading;
@@ -29,20 +21,12 @@ using System.IO;
 using System.Windows.Interop;
 using Microsoft.Win32;
 using MIREVEX.Localizer;
-using MIREVEX.BaseModule.Definitions;
 using BralaNex.Diagnostics;
 using System.Xml.Schema;
-using MIREVEX.BaseModule.Base;
-using MIREVEX.BaseModule.Profiles;
 using MIREVEX.BaseModule.Common;
 using MIREVEX.BaseModule;
-using MIREVEX.DMSDataTables.Profiles;
-using MIREVEX.DMSDataTables.UserInfo;
 using MIREVEX.Controls;
-using MIREVEX.SoundProModule.Communication.Outdated;
-using MIREVEX.SoundProModule.Communication.DataPacket;
 using MIREVEX.Config;
-using MIREVEX.BaseModule.UserConfig;				  
 
 
 namespace MIREVEX.SoundProModule
@@ -56,7 +40,7 @@ namespace MIREVEX.SoundProModule
         private void PopulateDatabaseFromAlarmsTab(XmlWriter xmlWriter)
         {
             //Auto On
-            _setup.SaveProfileParameter(xmlWriter, (int)ParameterIDs.ProfileAutoOnEnabled, CHECKBOX_AutoOnEnabled.IsChecked);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.AutoOnEnabled, CHECKBOX_AutoOnEnabled.IsChecked);
 
             ProfileAutoOnTypeIDs autoOnType = ProfileAutoOnTypeIDs.Date;
 
@@ -74,10 +58,10 @@ namespace MIREVEX.SoundProModule
             }
             else if(RADIOBUTTON_Level.IsChecked == true)
             {
-                autoOnType = ProfileAutoOnTypeIDs.Level;
+                autoOnType = ProfileAutoOnTypeIDs.LevelTriggered;
             }
 
-            _setup.SaveProfileParameter(xmlWriter, (int)ParameterIDs.ProfileAutoOnSelection, Convert.ToInt32(autoOnType));
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.AutoOnModeID, Convert.ToInt32(autoOnType));
 
             Setup.ProfileAutoOn setup = new Setup.ProfileAutoOn();
             //OnDate
@@ -146,31 +130,31 @@ namespace MIREVEX.SoundProModule
         private void PopulateDatabaseFromSecurityTab(XmlWriter xmlWriter)
         {
             //save security enable
-            _setup.SaveProfileParameter(xmlWriter, (int)ParameterIDs.ProfileSecureSetup, CHECKBOX_SecureSetup.IsChecked);
-            _setup.SaveProfileParameter(xmlWriter, (int)ParameterIDs.ProfileSecureRun, CHECKBOX_SecureRun.IsChecked);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SecureSetupEnabled, CHECKBOX_SecureSetup.IsChecked);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SecureRunEnabled, CHECKBOX_SecureRun.IsChecked);
 
             //save security password
-            _setup.SaveProfileParameter(xmlWriter, (int)ParameterIDs.ProfileSecureSetupPassword, NUMBOX_PasswordSecureSetup.Text);
-            _setup.SaveProfileParameter(xmlWriter, (int)ParameterIDs.ProfileSecureRunPassword, NUMBOX_PasswordSecureRun.Text);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SecureSetupCode, NUMBOX_PasswordSecureSetup.Text);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SecureRunCode, NUMBOX_PasswordSecureRun.Text);
         }
 
         private void PopulateDatabaseFromCurvesTab(XmlWriter xmlWriter)
         {
             //save curve mode
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileCurveSelectMode), SelectIDFromComboBoxItem(ref COMBOBOX_CurvesMode));
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SoundCurveModeID, SelectIDFromComboBoxItem(ref COMBOBOX_CurvesMode));
 
             //save curve type
             SoundProSoundCurve curve = (SoundProSoundCurve)COMBOBOX_CurvesType.SelectedItem;
             if (curve != null)
             {
-                _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileCurveType), curve.DatabaseID);
+                _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SoundCurveTypeID, curve.DatabaseID);
             }
 
             //save curve criteria
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileCurveCriteria), COMBOBOX_CurvesCriterion.SelectedIndex);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SoundCurveCriterionIndex, COMBOBOX_CurvesCriterion.SelectedIndex);
 
             //save curve method
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileCurveMethod), SelectIDFromComboBoxItem(ref COMBOBOX_CurvesMethod));
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SoundCurveMethodID, SelectIDFromComboBoxItem(ref COMBOBOX_CurvesMethod));
         }
 
         /// <summary>
@@ -179,39 +163,39 @@ namespace MIREVEX.SoundProModule
         private void PopulateDatabaseFromOptionsTab(XmlWriter xmlWriter)
         {
             //save speech intel scale
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileSpeechIntelligibility), COMBOBOX_SpeechIntelScale.SelectedIndex == 1 ? 1 : 2);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SpeechIntelligibilityScaleID, COMBOBOX_SpeechIntelScale.SelectedIndex == 1 ? 1 : 2);
 
             //save speech intel gender
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileSpeechIntelligibilityGender), COMBOBOX_SpeechIntelGender.SelectedIndex==0 ? 1 : 2);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SpeechIntelligibilityGenderID, COMBOBOX_SpeechIntelGender.SelectedIndex==0 ? 1 : 2);
 
             //save speech intel post processing 
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileSpeechIntelligibilityPostProcess), CHECKBOX_SpeechIntelPostProcessEnable.IsChecked);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SpeechIntelligibilityPostProcessingEnabled, CHECKBOX_SpeechIntelPostProcessEnable.IsChecked);
 
             // save speech intel background noise permissible curve
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileSpeechIntelligibilityBackgroundNoiseCurve), COMBOBOX_SpeechIntelBackgroundNoiseCurve.SelectedIndex);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.SpeechIntelligibilityBackgroundNoiseCurve, COMBOBOX_SpeechIntelBackgroundNoiseCurve.SelectedIndex);
 
             //save reverb filter selection
-            ReverbModeIDs reverbMode = (COMBOBOX_ReverbFilters.SelectedIndex == 0) ? ReverbModeIDs.OctaveBand : ReverbModeIDs.Broadband;
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileReverbabilityMode), (int)reverbMode);
+            ReverbModeIDs reverbMode = (COMBOBOX_ReverbFilters.SelectedIndex == 0) ? ReverbModeIDs.SingleOctave : ReverbModeIDs.ThirdOctave;
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.ReverbModeID, (int)reverbMode);
 
             //save reverb time method
-            ReverbMethodIDs reverbMethodId = (COMBOBOX_ReverbTimeMethod.SelectedIndex == 0) ? ReverbMethodIDs.EDT : ReverbMethodIDs.T30;
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileReverbabilityMethod), (int)reverbMethodId);
+            ReverbMethodIDs reverbMethodId = (COMBOBOX_ReverbTimeMethod.SelectedIndex == 0) ? ReverbMethodIDs.InterruptedNoise : ReverbMethodIDs.Impulse;
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.ReverbMethodID, (int)reverbMethodId);
 
             //save reverb averaging method
-            ReverbAveragingIDs reverbAveragingId = (COMBOBOX_ReverbAveragingMethod.SelectedIndex == 1) ? ReverbAveragingIDs.ArithmeticMean : ReverbAveragingIDs.GeometricMean;
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileReverbabilityAveraging), (int)reverbAveragingId);
+            ReverbAveragingIDs reverbAveragingId = (COMBOBOX_ReverbAveragingMethod.SelectedIndex == 1) ? ReverbAveragingIDs.Ensemble : ReverbAveragingIDs.Measurement;
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.ReverbAveragingID, (int)reverbAveragingId);
 
             //save reverb measure
             Byte measure = Convert.ToBoolean(CHECKBOX_ReverbMeasureAutoEnable.IsChecked) ? (Byte)128 : Convert.ToByte(NUMUPDOWN_ReverbMeasure.Value);	
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileReverberabilityMeasure), measure);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.ReverbMeasurement, measure);
 
             //save reverb threshold
             measure = Convert.ToBoolean(CHECKBOX_ReverbThresholdAutoEnable.IsChecked) ? (Byte)128 : Convert.ToByte(NUMUPDOWN_ReverbThreshold.Value);	
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileReverberabilityThreshold), measure);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.ReverbThreshold, measure);
 
             //save maximum measurement time
-            _setup.SaveProfileParameter(xmlWriter, (int)(ParameterIDs.ProfileReverberabilityMaxIntegrationTime), _reverbMaxTime);
+            _setup.SaveProfileParameter(xmlWriter, ParameterIDs.ReverbMaxTime, _reverbMaxTime);
         }
 
         private void LISTVIEW_SoundProSavedProfiles_SelectedIndexChanged(object sender, EventArgs e)

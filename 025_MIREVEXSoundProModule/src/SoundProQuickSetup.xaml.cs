@@ -7,7 +7,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using MIREVEX.AcousticFamilyModule.Core;
 
 namespace MIREVEX.SoundProModule
 {

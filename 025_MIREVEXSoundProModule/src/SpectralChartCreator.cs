@@ -65,20 +65,20 @@ namespace MIREVEX.SoundProModule
 			MyButtons = new ToolbarButton[]
 			{
 				ToolbarButton.ExportData,
-				ToolbarButton.Clipboard,
-				ToolbarButton.Reset,
+				ToolbarButton.CopyChartImage,
+				ToolbarButton.ClearAll,
 				ToolbarButton.Separator,
 				ToolbarButton.AddLabel,
-				ToolbarButton.Options,
+				ToolbarButton.ChartProperties,
 				ToolbarButton.Separator,
-				ToolbarButton.ResetZoom,
-				ToolbarButton.XAddRemoveGridlines,
-				ToolbarButton.EditXTitle,
-				ToolbarButton.XEdit,
+				ToolbarButton.ResetView,
+				ToolbarButton.XAxisTitle,
+				ToolbarButton.XAxisTitleFont,
+				ToolbarButton.XAxisFont,
 				ToolbarButton.Separator,
-				ToolbarButton.YAddRemoveGridlines,
-				ToolbarButton.EditYTitle,
-				ToolbarButton.YEdit,
+				ToolbarButton.YAxisTitle,
+				ToolbarButton.YAxisTitleFont,
+				ToolbarButton.YAxisFont,
 			};
 		}
 
@@ -137,7 +137,7 @@ namespace MIREVEX.SoundProModule
 				// Detection-filter entries are included only for one-third-octave data; AddPanel,
 				// RefreshPanel, PopulateReportSection and the tooltip repeat this same test so
 				// that all of them see the same entry and filter lists.
-				bool includeDetectionFilter = (dalAcoustic.GetBandwidthID(sel.IsSession, sel.ID) == (int)BandwidthIDs.OneThird);
+				bool includeDetectionFilter = (dalAcoustic.GetBandwidthID(sel.IsSession, sel.ID) == (int)BandwidthIDs.Octave1_3);
 				List<BasePanelEntry> entries = dalAcoustic.GetLoggedAcousticFullSpectralMeasurementIDs(
 					sel.IsSession, sel.ID, includeDetectionFilter);
 				canRun = (entries.Count > 0);
@@ -168,7 +168,7 @@ namespace MIREVEX.SoundProModule
 			// Check for 1/3 octave data and decide whether or not to include detection filter
 			//
 			bool includeDetectionFilter = (dalSLM.GetBandwidthID(sel.IsSession, sel.ID)
-				== (int)BandwidthIDs.OneThird);
+				== (int)BandwidthIDs.Octave1_3);
 			List<BasePanelEntry> entries = dalSLM.GetLoggedAcousticFullSpectralMeasurementIDs(
 				sel.IsSession, sel.ID, includeDetectionFilter);
 
@@ -191,8 +191,8 @@ namespace MIREVEX.SoundProModule
 				for (int i = 0; i < checkedEntries.Count; i++)
 				{
 					SpectralChartEntry entry = (SpectralChartEntry)checkedEntries[i];
-					if (entry.MeasurementID == MeasurementIDs.TotalSpectralOverall
-							|| entry.MeasurementID == MeasurementIDs.TotalSoundPressureLevel)
+					if (entry.MeasurementID == MeasurementIDs.Leq
+							|| entry.MeasurementID == MeasurementIDs.SPL)
 					{
 						defaultToMark = i;
 						break;
@@ -241,7 +241,7 @@ namespace MIREVEX.SoundProModule
 			// Check for 1/3 octave data and decide whether or not to include detection filter
 			//
 			bool includeDetectionFilter = (dalSLM.GetBandwidthID(sel.IsSession, sel.ID)
-				== (int)BandwidthIDs.OneThird);
+				== (int)BandwidthIDs.Octave1_3);
 			SpectralResultSet spectralResultSet = LoadSpectralResults(dalSLM, sel, panel, selectedChart, true);
 
 			// Adding this section in July 2015 to use the min and max db in the selected spectral results
@@ -497,7 +497,7 @@ namespace MIREVEX.SoundProModule
 			}
 
 			// Redraws the panel so the restored selection, colour scheme and range take effect.
-			RefreshPanel(panelInfo, RefreshPanelMode.Normal);
+			RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 			return true;
 		}
 
@@ -544,7 +544,7 @@ namespace MIREVEX.SoundProModule
 			// Check for 1/3 octave data and decide whether or not to include detection filter
 			//
 			SLM_DAL dalSLM = (SLM_DAL)dal;
-			bool includeDetectionFilter = (dalSLM.GetBandwidthID(sel.IsSession, sel.ID) == (int)BandwidthIDs.OneThird);
+			bool includeDetectionFilter = (dalSLM.GetBandwidthID(sel.IsSession, sel.ID) == (int)BandwidthIDs.Octave1_3);
 			List<BasePanelEntry> entries = dalSLM.GetLoggedAcousticFullSpectralMeasurementIDs(
 				sel.IsSession, sel.ID, includeDetectionFilter);
 			PanelStorageCollection storage = new PanelStorageCollection(panelInfo);
@@ -559,7 +559,7 @@ namespace MIREVEX.SoundProModule
 				((CheckedPanelEntry)checkedEntries[0]).IsEnabled = true;
 			}
 
-			RefreshPanel(panelInfo, RefreshPanelMode.Normal);
+			RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 			// Forces the chart to load before it is rendered, since this panel is never shown on
 			// screen.
 			panel.ForceChartLoad();
@@ -660,7 +660,7 @@ namespace MIREVEX.SoundProModule
 			if (dlg.ShowDialog() == true)
 			{
 				selectedChart.ColorScheme = dlg.SelectedScheme;
-				RefreshPanel(panelInfo, RefreshPanelMode.Normal);
+				RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 			}
 		}
 
@@ -699,54 +699,54 @@ namespace MIREVEX.SoundProModule
 					ExportData(exportTable, MIREVEXLocalizer.TranslateString(_text));
 
 					break;
-				case ToolbarButton.Clipboard:
+				case ToolbarButton.CopyChartImage:
 					BitmapSource screenshot = ofFilter.CreateJpegScreenshot();
 					Clipboard.SetImage(screenshot);
 
 					break;
 				// Sets both ranges back to -100 so that RefreshPanel rescales the colours to the
 				// data's min and max dB.
-				case ToolbarButton.Reset:
+				case ToolbarButton.ClearAll:
 					ofFilter.LowRange = -100.0;
 					ofFilter.HighRange = -100.0;
-					RefreshPanel(panelInfo, RefreshPanelMode.Normal);
+					RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 
 					break;
 				case ToolbarButton.AddLabel:
 					ofFilter.AddLabel(BasePanelCreator.DefaultLabelText);
 					break;
-				case ToolbarButton.ResetZoom:
+				case ToolbarButton.ResetView:
 					ofFilter.SetRanges();
-					RefreshPanel(panelInfo, RefreshPanelMode.Normal);
+					RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 					break;
-				case ToolbarButton.Options:
+				case ToolbarButton.ChartProperties:
 					SetChartProperties(panelInfo);
 					break;
-				case ToolbarButton.XAddRemoveGridlines:
+				case ToolbarButton.XAxisTitle:
 					// Turns off vertical edit mode before changing horizontal mode, so at most one
 					// axis is in gridline edit mode; the Y case does the reverse.
 					ofFilter.SetVerticalEditMode(false);
 					ofFilter.SetHorizontalEditMode(!eventArgs.CurrentStateIsNormal);
 					break;
-				case ToolbarButton.EditXTitle:
+				case ToolbarButton.XAxisTitleFont:
 					// EditXTitle changes the font of the title content, while XEdit applies the
 					// same title settings to the axis itself; the Y buttons work the same way.
 					axis = new AxisPropertyStorage((DependencyObject)((ContentControl)ofFilter.HorizontalAxisTitle).Content);
 					ShowChooseFontDialog((DependencyObject)((ContentControl)ofFilter.HorizontalAxisTitle).Content, axis.Title);
 					break;
-				case ToolbarButton.XEdit:
+				case ToolbarButton.XAxisFont:
 					axis = new AxisPropertyStorage((DependencyObject)((ContentControl)ofFilter.HorizontalAxisTitle).Content);
 					ShowChooseFontDialog((DependencyObject)ofFilter.MainHorizontalAxis, axis.Title);
 					break;
-				case ToolbarButton.YAddRemoveGridlines:
+				case ToolbarButton.YAxisTitle:
 					ofFilter.SetHorizontalEditMode(false);
 					ofFilter.SetVerticalEditMode(!eventArgs.CurrentStateIsNormal);
 					break;
-				case ToolbarButton.EditYTitle:
+				case ToolbarButton.YAxisTitleFont:
 					axis = new AxisPropertyStorage((DependencyObject)((ContentControl)ofFilter.VerticalAxisTitle).Content);
 					ShowChooseFontDialog((DependencyObject)((ContentControl)ofFilter.VerticalAxisTitle).Content, axis.Title);
 					break;
-				case ToolbarButton.YEdit:
+				case ToolbarButton.YAxisFont:
 					axis = new AxisPropertyStorage((DependencyObject)((ContentControl)ofFilter.VerticalAxisTitle).Content);
 					ShowChooseFontDialog((DependencyObject)ofFilter.MainVerticalAxis, axis.Title);
 					break;
@@ -774,7 +774,7 @@ namespace MIREVEX.SoundProModule
 				List<BasePanelEntry> entries = BasePanelEntry.LoadAllFromType(storage.PanelEntries, typeof(SpectralChartEntry));
 				int selectedChartIndex = storage.FindSelectedIndex();
 				SpectralChartEntry selectedChart = (SpectralChartEntry)entries[selectedChartIndex];
-				bool includeDetectionFilter = (dalAcoustic.GetBandwidthID(sel.IsSession, sel.ID) == (int)BandwidthIDs.OneThird);
+				bool includeDetectionFilter = (dalAcoustic.GetBandwidthID(sel.IsSession, sel.ID) == (int)BandwidthIDs.Octave1_3);
 				int filterCount = dalAcoustic.GetFilterCount(includeDetectionFilter);
 
 				SpectralResultSet spectralResultSet = LoadSpectralResults(dalAcoustic, sel, dataPlotter, selectedChart, true);

@@ -188,7 +188,7 @@ namespace MIREVEX.SoundProModule
         for (int ii = 0; ii < checkedEntries.Count; ii++)
         {
           SpectralChartEntry panelEntry = (SpectralChartEntry)checkedEntries[ii];
-          if (panelEntry.MeasurementID == MeasurementIDs.LnEnergy || panelEntry.MeasurementID == MeasurementIDs.LnPeak)
+          if (panelEntry.MeasurementID == MeasurementIDs.Leq || panelEntry.MeasurementID == MeasurementIDs.Lpk)
           {
             selectedIndex = ii;
             break;
@@ -400,7 +400,7 @@ namespace MIREVEX.SoundProModule
 			}
 			// The refresh runs whether or not a measurement name was found, so the chart shows
 			// whichever entry is now selected.
-			RefreshPanel(panelInfo, RefreshPanelMode.Immediate);
+			RefreshPanel(panelInfo, RefreshPanelMode.ForceRefresh);
 
 			return true;
 		}

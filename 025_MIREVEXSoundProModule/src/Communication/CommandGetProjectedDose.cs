@@ -3,7 +3,6 @@
  * text contains "DB", and returns it as a string.
  */
 using System;
-using BralaNex.Diagnostics.ExTrace;
 
 namespace MIREVEX.SoundProModule.Communication
 {

@@ -3,7 +3,6 @@
  * a string once its text contains "DB".
  */
 using System;
-using BralaNex.Diagnostics.ExTrace;
 
 namespace MIREVEX.SoundProModule.Communication
 {

@@ -3,7 +3,6 @@
  * contains "DB".
  */
 using System;
-using BralaNex.Diagnostics.ExTrace;
 
 namespace MIREVEX.SoundProModule.Communication
 {

@@ -3,8 +3,6 @@
  * constructors. Shorter overloads default Show to true and Tag to null. The array reference is
  * kept as passed, so later changes by the caller show through.
  */
-using MIREVEX.BaseModule.Utilities;
-using BralaNex.Diagnostics.ExTrace;
 
 namespace MIREVEX.SoundProModule.CurveObjects
 {

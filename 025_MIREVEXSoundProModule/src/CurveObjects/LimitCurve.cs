@@ -2,8 +2,6 @@
  * Curve with an integer Offset fixed at construction; the base constructor leaves Show true and
  * Tag null.
  */
-using MIREVEX.BaseModule.Utilities;
-using BralaNex.Diagnostics.ExTrace;
 
 namespace MIREVEX.SoundProModule.CurveObjects
 {

@@ -1099,11 +1099,11 @@ namespace MIREVEX.SoundProModule.DataFiles
                     // numeric values and a number outside the enum simply falls to default.
                     switch((SetupFileData.TriggerSource)value)
                     {
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_f:
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_Oct_02:
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_SpeechBands:
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_1_of_1:
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_1_of_3:
+                        case SetupFileData.TriggerSource.Meter1:
+                        case SetupFileData.TriggerSource.Meter2:
+                        case SetupFileData.TriggerSource.Curve:
+                        case SetupFileData.TriggerSource.External:
+                        case SetupFileData.TriggerSource.Timed:
                             shouldSet = false;
                             break;
                         default:
@@ -1145,11 +1145,11 @@ namespace MIREVEX.SoundProModule.DataFiles
                     // decide which assignments are dropped.
                     switch ((SetupFileData.TriggerSource)value)
                     {
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_f:
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_Oct_02:
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_SpeechBands:
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_1_of_1:
-                        case SetupFileData.TriggerSource.Filter_1_1_TriggerSource_1_of_3:
+                        case SetupFileData.TriggerSource.Meter1:
+                        case SetupFileData.TriggerSource.Meter2:
+                        case SetupFileData.TriggerSource.Curve:
+                        case SetupFileData.TriggerSource.External:
+                        case SetupFileData.TriggerSource.Timed:
                             shouldSet = false;
                             break;
                         default:

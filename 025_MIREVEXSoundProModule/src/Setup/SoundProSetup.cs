@@ -175,19 +175,19 @@ namespace MIREVEX.SoundProModule.Setup
             availableLoggedMeasurements[1].Name = SPSetupFile.SPLogMeasurement.Peak.ToString();
             availableLoggedMeasurements[1].AllowEdit = false;
             availableLoggedMeasurements[1].FileFlag = Convert.ToInt32(SPSetupFile.SPLogMeasurement.Peak);
-            availableLoggedMeasurements[1].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.Peak);
+            availableLoggedMeasurements[1].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.Lpk);
 
 
 
             availableLoggedMeasurements[2].Name = SPSetupFile.SPLogMeasurement.Max.ToString();
             availableLoggedMeasurements[2].AllowEdit = false;
             availableLoggedMeasurements[2].FileFlag = Convert.ToInt32(SPSetupFile.SPLogMeasurement.Max);
-            availableLoggedMeasurements[2].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.Max);
+            availableLoggedMeasurements[2].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.Lmax);
 
             availableLoggedMeasurements[3].Name = SPSetupFile.SPLogMeasurement.Min.ToString();
             availableLoggedMeasurements[3].AllowEdit = false;
             availableLoggedMeasurements[3].FileFlag = Convert.ToInt32(SPSetupFile.SPLogMeasurement.Min);
-            availableLoggedMeasurements[3].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.Min);
+            availableLoggedMeasurements[3].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.Lmin);
 
             // The two editable percentile entries and the Filters entry exist only for meter 1,
             // and writing indexes 4 to 6 outside this branch would overrun the four-element array.
@@ -202,7 +202,7 @@ namespace MIREVEX.SoundProModule.Setup
                 availableLoggedMeasurements[4].Unit = "%";
                 availableLoggedMeasurements[4].Value = 10; 
                 availableLoggedMeasurements[4].FileFlag = Convert.ToInt32(SPSetupFile.SPLogMeasurement.L1);
-                availableLoggedMeasurements[4].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.L1);
+                availableLoggedMeasurements[4].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.Ln10);
 
                 availableLoggedMeasurements[5].Name = "L2";
                 availableLoggedMeasurements[5].AllowEdit = true;
@@ -211,7 +211,7 @@ namespace MIREVEX.SoundProModule.Setup
                 availableLoggedMeasurements[5].Unit = "%";
                 availableLoggedMeasurements[5].Value = 90; 
                 availableLoggedMeasurements[5].FileFlag = Convert.ToInt32(SPSetupFile.SPLogMeasurement.L2);
-                availableLoggedMeasurements[5].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.L2);
+                availableLoggedMeasurements[5].DatabaseID = (Int32?)Convert.ToInt32(MeasurementIDs.Ln90);
 
                 // Filters has no measurement ID, so its DatabaseID is -1; code that casts
                 // DatabaseID back to MeasurementIDs gets an unnamed value for this entry.
@@ -233,15 +233,15 @@ namespace MIREVEX.SoundProModule.Setup
             SoundProSetupValue[] meterModes = new SoundProSetupValue[5] { new SoundProSetupValue(), new SoundProSetupValue(), new SoundProSetupValue(), new SoundProSetupValue(), new SoundProSetupValue() };
             meterModes[0].LocaleName = SPSetupFile.SPMeterMode.SLM.ToString();
             meterModes[0].FileFlag = Convert.ToInt32(SPSetupFile.SPMeterMode.SLM);
-            meterModes[0].DatabaseID = Convert.ToInt32(BandwidthIDs.SLM);
+            meterModes[0].DatabaseID = Convert.ToInt32(BandwidthIDs.LevelMeter);
 
             meterModes[1].LocaleName = "1/1";
             meterModes[1].FileFlag = Convert.ToInt32(SPSetupFile.SPMeterMode.Filter11);
-            meterModes[1].DatabaseID = Convert.ToInt32(BandwidthIDs.Filters11);
+            meterModes[1].DatabaseID = Convert.ToInt32(BandwidthIDs.Octave1_1);
             
             meterModes[2].LocaleName = "1/3";
             meterModes[2].FileFlag = Convert.ToInt32(SPSetupFile.SPMeterMode.Filter13);
-            meterModes[2].DatabaseID = Convert.ToInt32(BandwidthIDs.Filters13);
+            meterModes[2].DatabaseID = Convert.ToInt32(BandwidthIDs.Octave1_3);
 
             meterModes[3].LocaleName = "STIPA";
             meterModes[3].FileFlag = Convert.ToInt32(SPSetupFile.SPMeterMode.Speech);
@@ -273,17 +273,17 @@ namespace MIREVEX.SoundProModule.Setup
         {
             return new SoundProSetupValues()
             {
-                new SoundProSetupValue("Hz16", (int)TriggerFilterID.Band1_1_1,    (int)FilterIDs.Band1_1_3),
-                new SoundProSetupValue("Hz31.5", (int)TriggerFilterID.Band1_1_4,    (int)FilterIDs.Band1_1_6),
-                new SoundProSetupValue("Hz63", (int)TriggerFilterID.Band1_1_7,    (int)FilterIDs.Band1_1_9),
-                new SoundProSetupValue("Hz125", (int)TriggerFilterID.Band1_1_10,    (int)FilterIDs.Band1_1_12),
-                new SoundProSetupValue("Hz250", (int)TriggerFilterID.Band1_1_13,    (int)FilterIDs.Band1_1_15),
-                new SoundProSetupValue("Hz500", (int)TriggerFilterID.Band1_1_16,    (int)FilterIDs.Band1_1_18),
-                new SoundProSetupValue("Hz1000", (int)TriggerFilterID.Band1_1_19,    (int)FilterIDs.Band1_1_21),
-                new SoundProSetupValue("Hz2000", (int)TriggerFilterID.Band1_1_22,    (int)FilterIDs.Band1_1_24),
-                new SoundProSetupValue("Hz4000", (int)TriggerFilterID.Band1_1_25,    (int)FilterIDs.Band1_1_27),
-                new SoundProSetupValue("Hz8000", (int)TriggerFilterID.Band1_1_28,    (int)FilterIDs.Band1_1_30),
-                new SoundProSetupValue("Hz16000", (int)TriggerFilterID.Band1_1_31,    (int)FilterIDs.Band1_1_33)
+                new SoundProSetupValue("Hz16", (int)TriggerFilterID.Band1_1_1,    (int)FilterIDs.Hz16),
+                new SoundProSetupValue("Hz31.5", (int)TriggerFilterID.Band1_1_4,    (int)FilterIDs.Hz31_5),
+                new SoundProSetupValue("Hz63", (int)TriggerFilterID.Band1_1_7,    (int)FilterIDs.Hz63),
+                new SoundProSetupValue("Hz125", (int)TriggerFilterID.Band1_1_10,    (int)FilterIDs.Hz125),
+                new SoundProSetupValue("Hz250", (int)TriggerFilterID.Band1_1_13,    (int)FilterIDs.Hz250),
+                new SoundProSetupValue("Hz500", (int)TriggerFilterID.Band1_1_16,    (int)FilterIDs.Hz500),
+                new SoundProSetupValue("Hz1000", (int)TriggerFilterID.Band1_1_19,    (int)FilterIDs.Hz1000),
+                new SoundProSetupValue("Hz2000", (int)TriggerFilterID.Band1_1_22,    (int)FilterIDs.Hz2000),
+                new SoundProSetupValue("Hz4000", (int)TriggerFilterID.Band1_1_25,    (int)FilterIDs.Hz4000),
+                new SoundProSetupValue("Hz8000", (int)TriggerFilterID.Band1_1_28,    (int)FilterIDs.Hz8000),
+                new SoundProSetupValue("Hz16000", (int)TriggerFilterID.Band1_1_31,    (int)FilterIDs.Hz16000)
 
             };
         }
@@ -297,39 +297,39 @@ namespace MIREVEX.SoundProModule.Setup
         {
             return new SoundProSetupValues()
             {
-                new SoundProSetupValue("Hz12_5", (int)TriggerFilterID.Band1_3_0,    (int)FilterIDs.Band1_3_2),
-                new SoundProSetupValue("Hz16", (int)TriggerFilterID.Band1_3_1,    (int)FilterIDs.Band1_3_3),
-                new SoundProSetupValue("Hz20", (int)TriggerFilterID.Band1_3_2,    (int)FilterIDs.Band1_3_4),
-                new SoundProSetupValue("Hz25", (int)TriggerFilterID.Band1_3_3,    (int)FilterIDs.Band1_3_5),
-                new SoundProSetupValue("Hz31_5", (int)TriggerFilterID.Band1_3_4,    (int)FilterIDs.Band1_3_6),
-                new SoundProSetupValue("Hz40", (int)TriggerFilterID.Band1_3_5,    (int)FilterIDs.Band1_3_7),
-                new SoundProSetupValue("Hz50", (int)TriggerFilterID.Band1_3_6,    (int)FilterIDs.Band1_3_8),
-                new SoundProSetupValue("Hz63", (int)TriggerFilterID.Band1_3_7,    (int)FilterIDs.Band1_3_9),
-                new SoundProSetupValue("Hz80", (int)TriggerFilterID.Band1_3_8,    (int)FilterIDs.Band1_3_10),
-                new SoundProSetupValue("Hz100", (int)TriggerFilterID.Band1_3_9,    (int)FilterIDs.Band1_3_11),
-                new SoundProSetupValue("Hz125", (int)TriggerFilterID.Band1_3_10,    (int)FilterIDs.Band1_3_12),
-                new SoundProSetupValue("Hz160", (int)TriggerFilterID.Band1_3_11,    (int)FilterIDs.Band1_3_13),
-                new SoundProSetupValue("Hz200", (int)TriggerFilterID.Band1_3_12,    (int)FilterIDs.Band1_3_14),
-                new SoundProSetupValue("Hz250", (int)TriggerFilterID.Band1_3_13,    (int)FilterIDs.Band1_3_15),
-                new SoundProSetupValue("Hz315", (int)TriggerFilterID.Band1_3_14,    (int)FilterIDs.Band1_3_16),
-                new SoundProSetupValue("Hz400", (int)TriggerFilterID.Band1_3_15,    (int)FilterIDs.Band1_3_17),
-                new SoundProSetupValue("Hz500", (int)TriggerFilterID.Band1_3_16,    (int)FilterIDs.Band1_3_18),
-                new SoundProSetupValue("Hz630", (int)TriggerFilterID.Band1_3_17,    (int)FilterIDs.Band1_3_19),
-                new SoundProSetupValue("Hz800", (int)TriggerFilterID.Band1_3_18,    (int)FilterIDs.Band1_3_20),
-                new SoundProSetupValue("Hz1000", (int)TriggerFilterID.Band1_3_19,    (int)FilterIDs.Band1_3_21),
-                new SoundProSetupValue("Hz1250", (int)TriggerFilterID.Band1_3_20,    (int)FilterIDs.Band1_3_22),
-                new SoundProSetupValue("Hz1600", (int)TriggerFilterID.Band1_3_21,    (int)FilterIDs.Band1_3_23),
-                new SoundProSetupValue("Hz2000", (int)TriggerFilterID.Band1_3_22,    (int)FilterIDs.Band1_3_24),
-                new SoundProSetupValue("Hz2500", (int)TriggerFilterID.Band1_3_23,    (int)FilterIDs.Band1_3_25),
-                new SoundProSetupValue("Hz3150", (int)TriggerFilterID.Band1_3_24,    (int)FilterIDs.Band1_3_26),
-                new SoundProSetupValue("Hz4000", (int)TriggerFilterID.Band1_3_25,    (int)FilterIDs.Band1_3_27),
-                new SoundProSetupValue("Hz5000", (int)TriggerFilterID.Band1_3_26,    (int)FilterIDs.Band1_3_28),
-                new SoundProSetupValue("Hz6300", (int)TriggerFilterID.Band1_3_27,    (int)FilterIDs.Band1_3_29),
-                new SoundProSetupValue("Hz8000", (int)TriggerFilterID.Band1_3_28,    (int)FilterIDs.Band1_3_30),
-                new SoundProSetupValue("Hz10000", (int)TriggerFilterID.Band1_3_29,    (int)FilterIDs.Band1_3_31),
-                new SoundProSetupValue("Hz12500", (int)TriggerFilterID.Band1_3_30,    (int)FilterIDs.Band1_3_32),
-                new SoundProSetupValue("Hz16000", (int)TriggerFilterID.Band1_3_31,    (int)FilterIDs.Band1_3_33),
-                new SoundProSetupValue("Hz20000", (int)TriggerFilterID.Band1_3_32,    (int)FilterIDs.Band1_3_34),
+                new SoundProSetupValue("Hz12_5", (int)TriggerFilterID.Band1_3_0,    (int)FilterIDs.Hz12_5),
+                new SoundProSetupValue("Hz16", (int)TriggerFilterID.Band1_3_1,    (int)FilterIDs.Hz16),
+                new SoundProSetupValue("Hz20", (int)TriggerFilterID.Band1_3_2,    (int)FilterIDs.Hz20),
+                new SoundProSetupValue("Hz25", (int)TriggerFilterID.Band1_3_3,    (int)FilterIDs.Hz25),
+                new SoundProSetupValue("Hz31_5", (int)TriggerFilterID.Band1_3_4,    (int)FilterIDs.Hz31_5),
+                new SoundProSetupValue("Hz40", (int)TriggerFilterID.Band1_3_5,    (int)FilterIDs.Hz40),
+                new SoundProSetupValue("Hz50", (int)TriggerFilterID.Band1_3_6,    (int)FilterIDs.Hz50),
+                new SoundProSetupValue("Hz63", (int)TriggerFilterID.Band1_3_7,    (int)FilterIDs.Hz63),
+                new SoundProSetupValue("Hz80", (int)TriggerFilterID.Band1_3_8,    (int)FilterIDs.Hz80),
+                new SoundProSetupValue("Hz100", (int)TriggerFilterID.Band1_3_9,    (int)FilterIDs.Hz100),
+                new SoundProSetupValue("Hz125", (int)TriggerFilterID.Band1_3_10,    (int)FilterIDs.Hz125),
+                new SoundProSetupValue("Hz160", (int)TriggerFilterID.Band1_3_11,    (int)FilterIDs.Hz160),
+                new SoundProSetupValue("Hz200", (int)TriggerFilterID.Band1_3_12,    (int)FilterIDs.Hz200),
+                new SoundProSetupValue("Hz250", (int)TriggerFilterID.Band1_3_13,    (int)FilterIDs.Hz250),
+                new SoundProSetupValue("Hz315", (int)TriggerFilterID.Band1_3_14,    (int)FilterIDs.Hz315),
+                new SoundProSetupValue("Hz400", (int)TriggerFilterID.Band1_3_15,    (int)FilterIDs.Hz400),
+                new SoundProSetupValue("Hz500", (int)TriggerFilterID.Band1_3_16,    (int)FilterIDs.Hz500),
+                new SoundProSetupValue("Hz630", (int)TriggerFilterID.Band1_3_17,    (int)FilterIDs.Hz630),
+                new SoundProSetupValue("Hz800", (int)TriggerFilterID.Band1_3_18,    (int)FilterIDs.Hz800),
+                new SoundProSetupValue("Hz1000", (int)TriggerFilterID.Band1_3_19,    (int)FilterIDs.Hz1000),
+                new SoundProSetupValue("Hz1250", (int)TriggerFilterID.Band1_3_20,    (int)FilterIDs.Hz1250),
+                new SoundProSetupValue("Hz1600", (int)TriggerFilterID.Band1_3_21,    (int)FilterIDs.Hz1600),
+                new SoundProSetupValue("Hz2000", (int)TriggerFilterID.Band1_3_22,    (int)FilterIDs.Hz2000),
+                new SoundProSetupValue("Hz2500", (int)TriggerFilterID.Band1_3_23,    (int)FilterIDs.Hz2500),
+                new SoundProSetupValue("Hz3150", (int)TriggerFilterID.Band1_3_24,    (int)FilterIDs.Hz3150),
+                new SoundProSetupValue("Hz4000", (int)TriggerFilterID.Band1_3_25,    (int)FilterIDs.Hz4000),
+                new SoundProSetupValue("Hz5000", (int)TriggerFilterID.Band1_3_26,    (int)FilterIDs.Hz5000),
+                new SoundProSetupValue("Hz6300", (int)TriggerFilterID.Band1_3_27,    (int)FilterIDs.Hz6300),
+                new SoundProSetupValue("Hz8000", (int)TriggerFilterID.Band1_3_28,    (int)FilterIDs.Hz8000),
+                new SoundProSetupValue("Hz10000", (int)TriggerFilterID.Band1_3_29,    (int)FilterIDs.Hz10000),
+                new SoundProSetupValue("Hz12500", (int)TriggerFilterID.Band1_3_30,    (int)FilterIDs.Hz12500),
+                new SoundProSetupValue("Hz16000", (int)TriggerFilterID.Band1_3_31,    (int)FilterIDs.Hz16000),
+                new SoundProSetupValue("Hz20000", (int)TriggerFilterID.Band1_3_32,    (int)FilterIDs.Hz20000),
             };
         }
 
@@ -343,65 +343,65 @@ namespace MIREVEX.SoundProModule.Setup
             // The fixed sources use database IDs -1 to -5, which cannot collide with the filter
             // IDs the band entries carry, so a caller can tell a band from a fixed source by the
             // sign of the ID.
-            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString("Meter 1"), (int)TriggerSource.METER1, -1));
-            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString("Meter 2"), (int)TriggerSource.METER2, -2));
-            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString("Curve"), (int)TriggerSource.CURVE, -3));
-            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString("ExternalIO"), (int)TriggerSource.EXTERN, -4));
+            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString("Meter 1"), (int)TriggerSource.Meter1, -1));
+            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString("Meter 2"), (int)TriggerSource.Meter2, -2));
+            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString("Curve"), (int)TriggerSource.Curve, -3));
+            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString("ExternalIO"), (int)TriggerSource.External, -4));
             // The TIME source is labelled "Timed" when building a stop-source list and "Delay" for
             // a start-source list; only its label changes, not its values.
-            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString(bStopSource ? "Timed" : "Delay"), (int)TriggerSource.TIME, -5));
+            list.Add(new SoundProSetupValue(MIREVEXLocalizer.TranslateString(bStopSource ? "Timed" : "Delay"), (int)TriggerSource.Timed, -5));
             // Any mode other than the 1/1 or 1/3 acoustic modes returns just the five fixed
             // sources. The band pairs follow the same two-step suffix offset as the octave lists
             // above.
             if (mode == (int)AcousticMode.AcousticMode11)
             {
-                list.Add(new SoundProSetupValue("Hz16", (int)TriggerSource.BAND1_1_1, (int)FilterIDs.Band1_1_3));
-                list.Add(new SoundProSetupValue("Hz31_5", (int)TriggerSource.BAND1_1_4, (int)FilterIDs.Band1_1_6));
-                list.Add(new SoundProSetupValue("Hz63", (int)TriggerSource.BAND1_1_7, (int)FilterIDs.Band1_1_9));
-                list.Add(new SoundProSetupValue("Hz125", (int)TriggerSource.BAND1_1_10, (int)FilterIDs.Band1_1_12));
-                list.Add(new SoundProSetupValue("Hz250", (int)TriggerSource.BAND1_1_13, (int)FilterIDs.Band1_1_15));
-                list.Add(new SoundProSetupValue("Hz500", (int)TriggerSource.BAND1_1_16, (int)FilterIDs.Band1_1_18));
-                list.Add(new SoundProSetupValue("Hz1000", (int)TriggerSource.BAND1_1_19, (int)FilterIDs.Band1_1_21));
-                list.Add(new SoundProSetupValue("Hz2000", (int)TriggerSource.BAND1_1_22, (int)FilterIDs.Band1_1_24));
-                list.Add(new SoundProSetupValue("Hz4000", (int)TriggerSource.BAND1_1_25, (int)FilterIDs.Band1_1_27));
-                list.Add(new SoundProSetupValue("Hz8000", (int)TriggerSource.BAND1_1_28, (int)FilterIDs.Band1_1_30));
-                list.Add(new SoundProSetupValue("Hz16000", (int)TriggerSource.BAND1_1_31, (int)FilterIDs.Band1_1_33));
+                list.Add(new SoundProSetupValue("Hz16", (int)TriggerSource.BAND1_1_1, (int)FilterIDs.Hz16));
+                list.Add(new SoundProSetupValue("Hz31_5", (int)TriggerSource.BAND1_1_4, (int)FilterIDs.Hz31_5));
+                list.Add(new SoundProSetupValue("Hz63", (int)TriggerSource.BAND1_1_7, (int)FilterIDs.Hz63));
+                list.Add(new SoundProSetupValue("Hz125", (int)TriggerSource.BAND1_1_10, (int)FilterIDs.Hz125));
+                list.Add(new SoundProSetupValue("Hz250", (int)TriggerSource.BAND1_1_13, (int)FilterIDs.Hz250));
+                list.Add(new SoundProSetupValue("Hz500", (int)TriggerSource.BAND1_1_16, (int)FilterIDs.Hz500));
+                list.Add(new SoundProSetupValue("Hz1000", (int)TriggerSource.BAND1_1_19, (int)FilterIDs.Hz1000));
+                list.Add(new SoundProSetupValue("Hz2000", (int)TriggerSource.BAND1_1_22, (int)FilterIDs.Hz2000));
+                list.Add(new SoundProSetupValue("Hz4000", (int)TriggerSource.BAND1_1_25, (int)FilterIDs.Hz4000));
+                list.Add(new SoundProSetupValue("Hz8000", (int)TriggerSource.BAND1_1_28, (int)FilterIDs.Hz8000));
+                list.Add(new SoundProSetupValue("Hz16000", (int)TriggerSource.BAND1_1_31, (int)FilterIDs.Hz16000));
             }
             else if (mode == (int)AcousticMode.AcousticMode13)
             {
-                list.Add(new SoundProSetupValue("Hz12_5", (int)TriggerSource.BAND1_3_0, (int)FilterIDs.Band1_3_2));
-                list.Add(new SoundProSetupValue("Hz16", (int)TriggerSource.BAND1_3_1, (int)FilterIDs.Band1_3_3));
-                list.Add(new SoundProSetupValue("Hz20", (int)TriggerSource.BAND1_3_2, (int)FilterIDs.Band1_3_4));
-                list.Add(new SoundProSetupValue("Hz25", (int)TriggerSource.BAND1_3_3, (int)FilterIDs.Band1_3_5));
-                list.Add(new SoundProSetupValue("Hz31_5", (int)TriggerSource.BAND1_3_4, (int)FilterIDs.Band1_3_6));
-                list.Add(new SoundProSetupValue("Hz40", (int)TriggerSource.BAND1_3_5, (int)FilterIDs.Band1_3_7));
-                list.Add(new SoundProSetupValue("Hz50", (int)TriggerSource.BAND1_3_6, (int)FilterIDs.Band1_3_8));
-                list.Add(new SoundProSetupValue("Hz63", (int)TriggerSource.BAND1_3_7, (int)FilterIDs.Band1_3_9));
-                list.Add(new SoundProSetupValue("Hz80", (int)TriggerSource.BAND1_3_8, (int)FilterIDs.Band1_3_10));
-                list.Add(new SoundProSetupValue("Hz100", (int)TriggerSource.BAND1_3_9, (int)FilterIDs.Band1_3_11));
-                list.Add(new SoundProSetupValue("Hz125", (int)TriggerSource.BAND1_3_10, (int)FilterIDs.Band1_3_12));
-                list.Add(new SoundProSetupValue("Hz160", (int)TriggerSource.BAND1_3_11, (int)FilterIDs.Band1_3_13));
-                list.Add(new SoundProSetupValue("Hz200", (int)TriggerSource.BAND1_3_12, (int)FilterIDs.Band1_3_14));
-                list.Add(new SoundProSetupValue("Hz250", (int)TriggerSource.BAND1_3_13, (int)FilterIDs.Band1_3_15));
-                list.Add(new SoundProSetupValue("Hz315", (int)TriggerSource.BAND1_3_14, (int)FilterIDs.Band1_3_16));
-                list.Add(new SoundProSetupValue("Hz400", (int)TriggerSource.BAND1_3_15, (int)FilterIDs.Band1_3_17));
-                list.Add(new SoundProSetupValue("Hz500", (int)TriggerSource.BAND1_3_16, (int)FilterIDs.Band1_3_18));
-                list.Add(new SoundProSetupValue("Hz630", (int)TriggerSource.BAND1_3_17, (int)FilterIDs.Band1_3_19));
-                list.Add(new SoundProSetupValue("Hz800", (int)TriggerSource.BAND1_3_18, (int)FilterIDs.Band1_3_20));
-                list.Add(new SoundProSetupValue("Hz1000", (int)TriggerSource.BAND1_3_19, (int)FilterIDs.Band1_3_21));
-                list.Add(new SoundProSetupValue("Hz1250", (int)TriggerSource.BAND1_3_20, (int)FilterIDs.Band1_3_22));
-                list.Add(new SoundProSetupValue("Hz1600", (int)TriggerSource.BAND1_3_21, (int)FilterIDs.Band1_3_23));
-                list.Add(new SoundProSetupValue("Hz2000", (int)TriggerSource.BAND1_3_22, (int)FilterIDs.Band1_3_24));
-                list.Add(new SoundProSetupValue("Hz2500", (int)TriggerSource.BAND1_3_23, (int)FilterIDs.Band1_3_25));
-                list.Add(new SoundProSetupValue("Hz3150", (int)TriggerSource.BAND1_3_24, (int)FilterIDs.Band1_3_26));
-                list.Add(new SoundProSetupValue("Hz4000", (int)TriggerSource.BAND1_3_25, (int)FilterIDs.Band1_3_27));
-                list.Add(new SoundProSetupValue("Hz5000", (int)TriggerSource.BAND1_3_26, (int)FilterIDs.Band1_3_28));
-                list.Add(new SoundProSetupValue("Hz6300", (int)TriggerSource.BAND1_3_27, (int)FilterIDs.Band1_3_29));
-                list.Add(new SoundProSetupValue("Hz8000", (int)TriggerSource.BAND1_3_28, (int)FilterIDs.Band1_3_30));
-                list.Add(new SoundProSetupValue("Hz10000", (int)TriggerSource.BAND1_3_29, (int)FilterIDs.Band1_3_31));
-                list.Add(new SoundProSetupValue("Hz12500", (int)TriggerSource.BAND1_3_30, (int)FilterIDs.Band1_3_32));
-                list.Add(new SoundProSetupValue("Hz16000", (int)TriggerSource.BAND1_3_31, (int)FilterIDs.Band1_3_33));
-                list.Add(new SoundProSetupValue("Hz20000", (int)TriggerSource.BAND1_3_32, (int)FilterIDs.Band1_3_34));
+                list.Add(new SoundProSetupValue("Hz12_5", (int)TriggerSource.BAND1_3_0, (int)FilterIDs.Hz12_5));
+                list.Add(new SoundProSetupValue("Hz16", (int)TriggerSource.BAND1_3_1, (int)FilterIDs.Hz16));
+                list.Add(new SoundProSetupValue("Hz20", (int)TriggerSource.BAND1_3_2, (int)FilterIDs.Hz20));
+                list.Add(new SoundProSetupValue("Hz25", (int)TriggerSource.BAND1_3_3, (int)FilterIDs.Hz25));
+                list.Add(new SoundProSetupValue("Hz31_5", (int)TriggerSource.BAND1_3_4, (int)FilterIDs.Hz31_5));
+                list.Add(new SoundProSetupValue("Hz40", (int)TriggerSource.BAND1_3_5, (int)FilterIDs.Hz40));
+                list.Add(new SoundProSetupValue("Hz50", (int)TriggerSource.BAND1_3_6, (int)FilterIDs.Hz50));
+                list.Add(new SoundProSetupValue("Hz63", (int)TriggerSource.BAND1_3_7, (int)FilterIDs.Hz63));
+                list.Add(new SoundProSetupValue("Hz80", (int)TriggerSource.BAND1_3_8, (int)FilterIDs.Hz80));
+                list.Add(new SoundProSetupValue("Hz100", (int)TriggerSource.BAND1_3_9, (int)FilterIDs.Hz100));
+                list.Add(new SoundProSetupValue("Hz125", (int)TriggerSource.BAND1_3_10, (int)FilterIDs.Hz125));
+                list.Add(new SoundProSetupValue("Hz160", (int)TriggerSource.BAND1_3_11, (int)FilterIDs.Hz160));
+                list.Add(new SoundProSetupValue("Hz200", (int)TriggerSource.BAND1_3_12, (int)FilterIDs.Hz200));
+                list.Add(new SoundProSetupValue("Hz250", (int)TriggerSource.BAND1_3_13, (int)FilterIDs.Hz250));
+                list.Add(new SoundProSetupValue("Hz315", (int)TriggerSource.BAND1_3_14, (int)FilterIDs.Hz315));
+                list.Add(new SoundProSetupValue("Hz400", (int)TriggerSource.BAND1_3_15, (int)FilterIDs.Hz400));
+                list.Add(new SoundProSetupValue("Hz500", (int)TriggerSource.BAND1_3_16, (int)FilterIDs.Hz500));
+                list.Add(new SoundProSetupValue("Hz630", (int)TriggerSource.BAND1_3_17, (int)FilterIDs.Hz630));
+                list.Add(new SoundProSetupValue("Hz800", (int)TriggerSource.BAND1_3_18, (int)FilterIDs.Hz800));
+                list.Add(new SoundProSetupValue("Hz1000", (int)TriggerSource.BAND1_3_19, (int)FilterIDs.Hz1000));
+                list.Add(new SoundProSetupValue("Hz1250", (int)TriggerSource.BAND1_3_20, (int)FilterIDs.Hz1250));
+                list.Add(new SoundProSetupValue("Hz1600", (int)TriggerSource.BAND1_3_21, (int)FilterIDs.Hz1600));
+                list.Add(new SoundProSetupValue("Hz2000", (int)TriggerSource.BAND1_3_22, (int)FilterIDs.Hz2000));
+                list.Add(new SoundProSetupValue("Hz2500", (int)TriggerSource.BAND1_3_23, (int)FilterIDs.Hz2500));
+                list.Add(new SoundProSetupValue("Hz3150", (int)TriggerSource.BAND1_3_24, (int)FilterIDs.Hz3150));
+                list.Add(new SoundProSetupValue("Hz4000", (int)TriggerSource.BAND1_3_25, (int)FilterIDs.Hz4000));
+                list.Add(new SoundProSetupValue("Hz5000", (int)TriggerSource.BAND1_3_26, (int)FilterIDs.Hz5000));
+                list.Add(new SoundProSetupValue("Hz6300", (int)TriggerSource.BAND1_3_27, (int)FilterIDs.Hz6300));
+                list.Add(new SoundProSetupValue("Hz8000", (int)TriggerSource.BAND1_3_28, (int)FilterIDs.Hz8000));
+                list.Add(new SoundProSetupValue("Hz10000", (int)TriggerSource.BAND1_3_29, (int)FilterIDs.Hz10000));
+                list.Add(new SoundProSetupValue("Hz12500", (int)TriggerSource.BAND1_3_30, (int)FilterIDs.Hz12500));
+                list.Add(new SoundProSetupValue("Hz16000", (int)TriggerSource.BAND1_3_31, (int)FilterIDs.Hz16000));
+                list.Add(new SoundProSetupValue("Hz20000", (int)TriggerSource.BAND1_3_32, (int)FilterIDs.Hz20000));
             }
             return list;
         }
@@ -468,8 +468,8 @@ namespace MIREVEX.SoundProModule.Setup
             object[] col3 = new object[] { (int)SoundCurveTypeIDs.NR, SoundCurveTypeIDs.NR.ToString(), "NR", 1, 131, 0 };
             object[] col4 = new object[] { (int)SoundCurveTypeIDs.RC, SoundCurveTypeIDs.RC.ToString(), "RC", 1, 66, 0 };
             object[] col5 = new object[] { (int)SoundCurveTypeIDs.Capture, SoundCurveTypeIDs.Capture.ToString(),"Capture", 4, 1, 1 };
-            object[] col6 = new object[] { (int)SoundCurveTypeIDs.ANSI_AM, "ANSI AM", "ANSI AM", -1, -1, -1 };
-            object[] col7 = new object[] { (int)SoundCurveTypeIDs.OSHA_AM, "OSHA AM", "OSHA AM", -1, -1, -1 };
+            object[] col6 = new object[] { (int)SoundCurveTypeIDs.AudiometricANSI, "ANSI AM", "ANSI AM", -1, -1, -1 };
+            object[] col7 = new object[] { (int)SoundCurveTypeIDs.AudiometricOSHA, "OSHA AM", "OSHA AM", -1, -1, -1 };
             soundCurveTypes.Columns.Add(new DataColumn("SoundCurveTypeID", typeof(Int32)));
             soundCurveTypes.Columns.Add(new DataColumn("SoundCurveTypeName", typeof(String)));
             soundCurveTypes.Columns.Add(new DataColumn("SoundCurveTypeNameLocale", typeof(String)));
@@ -504,7 +504,7 @@ namespace MIREVEX.SoundProModule.Setup
                 switch ((SoundCurveMethodIDs)(dr["SoundCurveMethodID"]))
                 {
                     case SoundCurveMethodIDs.Tangency:
-                        localID = (int)SPSetupFile.SPSoundCurveMethod.Universal;
+                        localID = (int)SPSetupFile.SPSoundCurveMethod.Tangency;
                         break;
                     case SoundCurveMethodIDs.ANSI_S12_2:
                         localID = (int)SPSetupFile.SPSoundCurveMethod.ANSI_S12_2;
@@ -968,9 +968,9 @@ namespace MIREVEX.SoundProModule.Setup
             // Timed, Curve and Extern triggers get one element named after the type alone; every
             // other type gets a Start or Stop suffix from TypeStartStop, so a Standard start
             // trigger is written as "_Standard_Start".
-            if(TriggerTypeID==(int)ProfileTriggerTypeIDs.Timed||
+            if(TriggerTypeID==(int)ProfileTriggerTypeIDs.Delay||
                TriggerTypeID==(int)ProfileTriggerTypeIDs.Curve||
-               TriggerTypeID==(int)ProfileTriggerTypeIDs.Extern)
+               TriggerTypeID==(int)ProfileTriggerTypeIDs.ExternalInput)
                 writer.WriteStartElement(startElement + ((ProfileTriggerTypeIDs)TriggerTypeID).ToString());
             else
                 writer.WriteStartElement(startElement + ((ProfileTriggerTypeIDs)TriggerTypeID).ToString() + "_" + (TypeStartStop ? "Start" : "Stop"));
@@ -1013,7 +1013,7 @@ namespace MIREVEX.SoundProModule.Setup
             fPath += "\\" + filename + fileSuffix;
             xmlDoc.Load(fPath);
             XmlNodeList xmlList;
-            if(type==ProfileTriggerTypeIDs.Standard)
+            if(type==ProfileTriggerTypeIDs.Level)
                 xmlList = xmlDoc.GetElementsByTagName("_" + type.ToString() + "_" + (startStop ? "Start" : "Stop"));
             else if (meterNumber == -1)
                 xmlList = xmlDoc.GetElementsByTagName("_" + type.ToString());
@@ -1050,18 +1050,18 @@ namespace MIREVEX.SoundProModule.Setup
             // Daily and Weekly parse the start time with invariant culture, and the writer formats
             // it with en-US; both put the month before the day, so a date does not flip between
             // the two.
-            if (profileAutoOnTypeIDs == ProfileAutoOnTypeIDs.Daily)
+            if (profileAutoOnTypeIDs == ProfileAutoOnTypeIDs.Date)
             {
                 autoOn.StartDate = Convert.ToDateTime(contents[1], System.Globalization.DateTimeFormatInfo.InvariantInfo);
                 autoOn.Duration = Convert.ToInt32(contents[2]);
             }
-            else if (profileAutoOnTypeIDs == ProfileAutoOnTypeIDs.Weekly)
+            else if (profileAutoOnTypeIDs == ProfileAutoOnTypeIDs.DayOfWeek)
             {
                 autoOn.StartDate = Convert.ToDateTime(contents[1], System.Globalization.DateTimeFormatInfo.InvariantInfo);
                 autoOn.Duration = Convert.ToInt32(contents[2]);
                 autoOn.WeekDays = Convert.ToInt32(contents[3]);
             }
-            else if (profileAutoOnTypeIDs == ProfileAutoOnTypeIDs.Custom)
+            else if (profileAutoOnTypeIDs == ProfileAutoOnTypeIDs.TimedRun)
             {
                 // Custom entries read only the duration from the third field and leave StartDate
                 // and WeekDays at whatever ProfileAutoOn sets by default.
