@@ -93,7 +93,7 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         public override bool CanAddPanel(BaseModuleDAL dal, MIREVEX.BaseDAL.Selection sel)
         {
-            int selectionID = sel.ID;
+            Guid selectionID = sel.ID;
             if (sel.IsStudy)
             {
                 dal.LoadSessionIDFromStudyID(sel.ID);
@@ -174,7 +174,7 @@ namespace MIREVEX.SoundProModule
             BarChartPanel panel         = (BarChartPanel)panelInfo.WorkingPanel;
             PanelStorageCollection psc   = panelInfo.Storage;
 
-            int sessionId           = sel.ID;
+            Guid sessionId           = sel.ID;
 
             int selectedIndex       = 0;
             string measurementSetting = string.Empty;

@@ -161,7 +161,7 @@ namespace MIREVEX.SoundProModule
             TablePanel    tablePanel   = (TablePanel)panelInfo.WorkingPanel;
             PanelStorageCollection panelInformation = panelInfo.Storage;
 
-            SelectionID selectionId = selection.ID;
+            Guid selectionId = selection.ID;
 
             // Rows are recalculated from the DAL on every call, whatever refreshMode is passed.
             List<T60TableStorage> outputList = CalculateReverbSessionInfo((SLM_DAL)moduleDAL, selection);
@@ -207,7 +207,7 @@ namespace MIREVEX.SoundProModule
 
             // Write the data out to the xaml file
             String fullname = MakeHeaderText(panelInfo.SessionName, MIREVEXLocalizer.TranslateString(GetText(moduleDAL, selection)), String.Empty);
-            SelectionID selectionId = selection.ID;
+            Guid selectionId = selection.ID;
 
             DataMatrix workingTable = ExtractData(panelInfo);
 

@@ -176,7 +176,7 @@ namespace MIREVEX.SoundProModule
         {
             // Make sure that we are starting at the first item in list.
             _ldoIndex = 0;
-            ShowEvent(LogNotificationType.Subscribe, "Extracting session");
+            ShowEvent(LogNotificationType.ExtractMessage, "Extracting session");
 
             // All three lookups run up front. The path chosen depends only on whether the serial
             // number exists and which study lists are non-empty.
@@ -1353,8 +1353,8 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private bool IsNewSessionMaxLevel(int sessionMax, int studyMaxLevel)
         {
-            return studyMaxLevel != QBitConverter.UInt16NAN
-                && (sessionMax == QBitConverter.UInt16NAN
+            return studyMaxLevel != QBitConverter.Int16NAN
+                && (sessionMax == QBitConverter.Int16NAN
                     || sessionMax < studyMaxLevel);
         }
 
@@ -1364,8 +1364,8 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private bool IsNewSessionMinLevel(int sessionMin, int studyMinLevel)
         {
-            return studyMinLevel != QBitConverter.UInt16NAN
-                && (sessionMin == QBitConverter.UInt16NAN
+            return studyMinLevel != QBitConverter.Int16NAN
+                && (sessionMin == QBitConverter.Int16NAN
                     || sessionMin > studyMinLevel);
         }
 
@@ -2160,7 +2160,7 @@ namespace MIREVEX.SoundProModule
         {
             for (int i = 0; i < Session.StudyCount; i++)
             {
-                ShowEvent(LogNotificationType.Subscribe, String.Format("Extracting study {0} of {1}", i + 1, Session.StudyCount));
+                ShowEvent(LogNotificationType.ExtractMessage, String.Format("Extracting study {0} of {1}", i + 1, Session.StudyCount));
                 SLMStudyObject study = Studies[i];
 
                 string gpsLocation = "";
@@ -2291,7 +2291,7 @@ namespace MIREVEX.SoundProModule
                             }
                         }
                         studyIndex++;
-                        ShowEvent(LogNotificationType.Subscribe, String.Format("Log data read {0} of {1}.", studyIndex, studyDataLogs[i].Count));
+                        ShowEvent(LogNotificationType.ExtractMessage, String.Format("Log data read {0} of {1}.", studyIndex, studyDataLogs[i].Count));
                         // Dictionary.Add throws if AddLogAcousticMeasurement ever returns an id
                         // that is already a key.
                         _startTicks.Add(studyLogID, tticks);  // make lookup dictionary studyLogID (1,2,3) / tticks
@@ -2413,7 +2413,7 @@ namespace MIREVEX.SoundProModule
             // Each level is written only when it is not the NaN marker. Its time is written only
             // when InsertTime is true and the time is neither sentinel date. A written time is
             // first shifted by _TimeOffset and then converted to UTC.
-            if (minLevel != QBitConverter.UInt16NAN)
+            if (minLevel != QBitConverter.Int16NAN)
             {
                 DBCall(ID, MeasurementIDs.Lmin, Meter, tempFilterID, minLevel);
                 if (InsertTime && minTime != InvalidDateTime_1970 && minTime != InvalidDateTime_2006)
@@ -2421,7 +2421,7 @@ namespace MIREVEX.SoundProModule
                     DBCall(ID, MeasurementIDs.Mntime, Meter, tempFilterID, Conversion.ConvertToUTC(minTime + _TimeOffset));
                 }
             }
-            if (maxLevel != QBitConverter.UInt16NAN)
+            if (maxLevel != QBitConverter.Int16NAN)
             {
                 DBCall(ID, MeasurementIDs.Lmax, Meter, tempFilterID, maxLevel);
                 if (InsertTime && maxTime != InvalidDateTime_1970 && maxTime != InvalidDateTime_2006)
@@ -2429,7 +2429,7 @@ namespace MIREVEX.SoundProModule
                     DBCall(ID, MeasurementIDs.Mxtime, Meter, tempFilterID, Conversion.ConvertToUTC(maxTime + _TimeOffset));
                 }
             }
-            if (peakLevel != QBitConverter.UInt16NAN)
+            if (peakLevel != QBitConverter.Int16NAN)
             {
                 DBCall(ID, MeasurementIDs.Lpk, Meter, tempFilterID, peakLevel);
                 if (InsertTime && peakTime != InvalidDateTime_1970 && peakTime != InvalidDateTime_2006)
@@ -2896,59 +2896,59 @@ namespace MIREVEX.SoundProModule
 
             SLMFilterDataObject s = filters[StudyIndex];
 
-            StudyFilterIDPair[] pairs;
+            SP_FilterIDPair[] pairs;
             if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.ThirdOctave)
             {
-                pairs = new StudyFilterIDPair[] {
-                    new StudyFilterIDPair(s.Measurement12_5Hz, FilterIDs.Hz12_5),
-                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
-                    new StudyFilterIDPair(s.Measurement20Hz, FilterIDs.Hz20),
-                    new StudyFilterIDPair(s.Measurement25Hz, FilterIDs.Hz25),
-                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
-                    new StudyFilterIDPair(s.Measurement40Hz, FilterIDs.Hz40),
-                    new StudyFilterIDPair(s.Measurement50Hz, FilterIDs.Hz50),
-                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
-                    new StudyFilterIDPair(s.Measurement80Hz, FilterIDs.Hz80),
-                    new StudyFilterIDPair(s.Measurement100Hz, FilterIDs.Hz100),
-                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
-                    new StudyFilterIDPair(s.Measurement160Hz, FilterIDs.Hz160),
-                    new StudyFilterIDPair(s.Measurement200Hz, FilterIDs.Hz200),
-                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
-                    new StudyFilterIDPair(s.Measurement315Hz, FilterIDs.Hz315),
-                    new StudyFilterIDPair(s.Measurement400Hz, FilterIDs.Hz400),
-                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
-                    new StudyFilterIDPair(s.Measurement630Hz, FilterIDs.Hz630),
-                    new StudyFilterIDPair(s.Measurement800Hz, FilterIDs.Hz800),
-                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
-                    new StudyFilterIDPair(s.Measurement1250Hz, FilterIDs.Hz1250),
-                    new StudyFilterIDPair(s.Measurement1600Hz, FilterIDs.Hz1600),
-                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
-                    new StudyFilterIDPair(s.Measurement2500Hz, FilterIDs.Hz2500),
-                    new StudyFilterIDPair(s.Measurement3150Hz, FilterIDs.Hz3150),
-                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
-                    new StudyFilterIDPair(s.Measurement5000Hz, FilterIDs.Hz5000),
-                    new StudyFilterIDPair(s.Measurement6300Hz, FilterIDs.Hz6300),
-                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
-                    new StudyFilterIDPair(s.Measurement10000Hz, FilterIDs.Hz10000),
-                    new StudyFilterIDPair(s.Measurement12500Hz, FilterIDs.Hz12500),
-                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000),
-                    new StudyFilterIDPair(s.Measurement20000Hz, FilterIDs.Hz20000)
+                pairs = new SP_FilterIDPair[] {
+                    new SP_FilterIDPair(s.Measurement12_5Hz, FilterIDs.Hz12_5),
+                    new SP_FilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new SP_FilterIDPair(s.Measurement20Hz, FilterIDs.Hz20),
+                    new SP_FilterIDPair(s.Measurement25Hz, FilterIDs.Hz25),
+                    new SP_FilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new SP_FilterIDPair(s.Measurement40Hz, FilterIDs.Hz40),
+                    new SP_FilterIDPair(s.Measurement50Hz, FilterIDs.Hz50),
+                    new SP_FilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new SP_FilterIDPair(s.Measurement80Hz, FilterIDs.Hz80),
+                    new SP_FilterIDPair(s.Measurement100Hz, FilterIDs.Hz100),
+                    new SP_FilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new SP_FilterIDPair(s.Measurement160Hz, FilterIDs.Hz160),
+                    new SP_FilterIDPair(s.Measurement200Hz, FilterIDs.Hz200),
+                    new SP_FilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new SP_FilterIDPair(s.Measurement315Hz, FilterIDs.Hz315),
+                    new SP_FilterIDPair(s.Measurement400Hz, FilterIDs.Hz400),
+                    new SP_FilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new SP_FilterIDPair(s.Measurement630Hz, FilterIDs.Hz630),
+                    new SP_FilterIDPair(s.Measurement800Hz, FilterIDs.Hz800),
+                    new SP_FilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new SP_FilterIDPair(s.Measurement1250Hz, FilterIDs.Hz1250),
+                    new SP_FilterIDPair(s.Measurement1600Hz, FilterIDs.Hz1600),
+                    new SP_FilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new SP_FilterIDPair(s.Measurement2500Hz, FilterIDs.Hz2500),
+                    new SP_FilterIDPair(s.Measurement3150Hz, FilterIDs.Hz3150),
+                    new SP_FilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new SP_FilterIDPair(s.Measurement5000Hz, FilterIDs.Hz5000),
+                    new SP_FilterIDPair(s.Measurement6300Hz, FilterIDs.Hz6300),
+                    new SP_FilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new SP_FilterIDPair(s.Measurement10000Hz, FilterIDs.Hz10000),
+                    new SP_FilterIDPair(s.Measurement12500Hz, FilterIDs.Hz12500),
+                    new SP_FilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000),
+                    new SP_FilterIDPair(s.Measurement20000Hz, FilterIDs.Hz20000)
                 };
             }
             else if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.SingleOctave)
             {
-                pairs = new StudyFilterIDPair[] {
-                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
-                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
-                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
-                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
-                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
-                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
-                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
-                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
-                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
-                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
-                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000)
+                pairs = new SP_FilterIDPair[] {
+                    new SP_FilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new SP_FilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new SP_FilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new SP_FilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new SP_FilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new SP_FilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new SP_FilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new SP_FilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new SP_FilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new SP_FilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new SP_FilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000)
                 };
             }
             else
@@ -2956,7 +2956,7 @@ namespace MIREVEX.SoundProModule
                 return;
             }
 
-            foreach (StudyFilterIDPair pair in pairs)
+            foreach (SP_FilterIDPair pair in pairs)
             {
                 SummaryMeasurementHelper(ID, 0, pair.Filter.MinLevel, DateTime.Now, pair.Filter.MaxLevel, DateTime.Now, pair.Filter.PeakLevel, DateTime.Now, pair.FilterID, AddStudySummaryValue, false);
                 int lAvg;
@@ -3021,59 +3021,59 @@ namespace MIREVEX.SoundProModule
             }
             SLMFilterDataObject s = filters[StudyIndex];
 
-            StudyFilterIDPair[] pairs;
+            SP_FilterIDPair[] pairs;
             if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.ThirdOctave)
             {
-                pairs = new StudyFilterIDPair[] {
-                    new StudyFilterIDPair(s.Measurement12_5Hz, FilterIDs.Hz12_5),
-                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
-                    new StudyFilterIDPair(s.Measurement20Hz, FilterIDs.Hz20),
-                    new StudyFilterIDPair(s.Measurement25Hz, FilterIDs.Hz25),
-                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
-                    new StudyFilterIDPair(s.Measurement40Hz, FilterIDs.Hz40),
-                    new StudyFilterIDPair(s.Measurement50Hz, FilterIDs.Hz50),
-                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
-                    new StudyFilterIDPair(s.Measurement80Hz, FilterIDs.Hz80),
-                    new StudyFilterIDPair(s.Measurement100Hz, FilterIDs.Hz100),
-                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
-                    new StudyFilterIDPair(s.Measurement160Hz, FilterIDs.Hz160),
-                    new StudyFilterIDPair(s.Measurement200Hz, FilterIDs.Hz200),
-                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
-                    new StudyFilterIDPair(s.Measurement315Hz, FilterIDs.Hz315),
-                    new StudyFilterIDPair(s.Measurement400Hz, FilterIDs.Hz400),
-                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
-                    new StudyFilterIDPair(s.Measurement630Hz, FilterIDs.Hz630),
-                    new StudyFilterIDPair(s.Measurement800Hz, FilterIDs.Hz800),
-                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
-                    new StudyFilterIDPair(s.Measurement1250Hz, FilterIDs.Hz1250),
-                    new StudyFilterIDPair(s.Measurement1600Hz, FilterIDs.Hz1600),
-                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
-                    new StudyFilterIDPair(s.Measurement2500Hz, FilterIDs.Hz2500),
-                    new StudyFilterIDPair(s.Measurement3150Hz, FilterIDs.Hz3150),
-                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
-                    new StudyFilterIDPair(s.Measurement5000Hz, FilterIDs.Hz5000),
-                    new StudyFilterIDPair(s.Measurement6300Hz, FilterIDs.Hz6300),
-                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
-                    new StudyFilterIDPair(s.Measurement10000Hz, FilterIDs.Hz10000),
-                    new StudyFilterIDPair(s.Measurement12500Hz, FilterIDs.Hz12500),
-                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000),
-                    new StudyFilterIDPair(s.Measurement20000Hz, FilterIDs.Hz20000)
+                pairs = new SP_FilterIDPair[] {
+                    new SP_FilterIDPair(s.Measurement12_5Hz, FilterIDs.Hz12_5),
+                    new SP_FilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new SP_FilterIDPair(s.Measurement20Hz, FilterIDs.Hz20),
+                    new SP_FilterIDPair(s.Measurement25Hz, FilterIDs.Hz25),
+                    new SP_FilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new SP_FilterIDPair(s.Measurement40Hz, FilterIDs.Hz40),
+                    new SP_FilterIDPair(s.Measurement50Hz, FilterIDs.Hz50),
+                    new SP_FilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new SP_FilterIDPair(s.Measurement80Hz, FilterIDs.Hz80),
+                    new SP_FilterIDPair(s.Measurement100Hz, FilterIDs.Hz100),
+                    new SP_FilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new SP_FilterIDPair(s.Measurement160Hz, FilterIDs.Hz160),
+                    new SP_FilterIDPair(s.Measurement200Hz, FilterIDs.Hz200),
+                    new SP_FilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new SP_FilterIDPair(s.Measurement315Hz, FilterIDs.Hz315),
+                    new SP_FilterIDPair(s.Measurement400Hz, FilterIDs.Hz400),
+                    new SP_FilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new SP_FilterIDPair(s.Measurement630Hz, FilterIDs.Hz630),
+                    new SP_FilterIDPair(s.Measurement800Hz, FilterIDs.Hz800),
+                    new SP_FilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new SP_FilterIDPair(s.Measurement1250Hz, FilterIDs.Hz1250),
+                    new SP_FilterIDPair(s.Measurement1600Hz, FilterIDs.Hz1600),
+                    new SP_FilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new SP_FilterIDPair(s.Measurement2500Hz, FilterIDs.Hz2500),
+                    new SP_FilterIDPair(s.Measurement3150Hz, FilterIDs.Hz3150),
+                    new SP_FilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new SP_FilterIDPair(s.Measurement5000Hz, FilterIDs.Hz5000),
+                    new SP_FilterIDPair(s.Measurement6300Hz, FilterIDs.Hz6300),
+                    new SP_FilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new SP_FilterIDPair(s.Measurement10000Hz, FilterIDs.Hz10000),
+                    new SP_FilterIDPair(s.Measurement12500Hz, FilterIDs.Hz12500),
+                    new SP_FilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000),
+                    new SP_FilterIDPair(s.Measurement20000Hz, FilterIDs.Hz20000)
                 };
             }
             else if (this.config.MeterMode == (byte)SLMConfigurationObject.Mode.SingleOctave)
             {
-                pairs = new StudyFilterIDPair[] {
-                    new StudyFilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
-                    new StudyFilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
-                    new StudyFilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
-                    new StudyFilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
-                    new StudyFilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
-                    new StudyFilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
-                    new StudyFilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
-                    new StudyFilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
-                    new StudyFilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
-                    new StudyFilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
-                    new StudyFilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000)
+                pairs = new SP_FilterIDPair[] {
+                    new SP_FilterIDPair(s.Measurement16Hz, FilterIDs.Hz16),
+                    new SP_FilterIDPair(s.Measurement31_5Hz, FilterIDs.Hz31_5),
+                    new SP_FilterIDPair(s.Measurement63Hz, FilterIDs.Hz63),
+                    new SP_FilterIDPair(s.Measurement125Hz, FilterIDs.Hz125),
+                    new SP_FilterIDPair(s.Measurement250Hz, FilterIDs.Hz250),
+                    new SP_FilterIDPair(s.Measurement500Hz, FilterIDs.Hz500),
+                    new SP_FilterIDPair(s.Measurement1000Hz, FilterIDs.Hz1000),
+                    new SP_FilterIDPair(s.Measurement2000Hz, FilterIDs.Hz2000),
+                    new SP_FilterIDPair(s.Measurement4000Hz, FilterIDs.Hz4000),
+                    new SP_FilterIDPair(s.Measurement8000Hz, FilterIDs.Hz8000),
+                    new SP_FilterIDPair(s.Measurement16000Hz, FilterIDs.Hz16000)
                 };
             }
             else
@@ -3083,7 +3083,7 @@ namespace MIREVEX.SoundProModule
 
             // One raw accumulator is stored per band, under meter 0, in the same band order as the
             // summaries.
-            foreach (StudyFilterIDPair pair in pairs)
+            foreach (SP_FilterIDPair pair in pairs)
             {
                 // Band wideband is always FilterIDs.BroadBand for SPL
                 // so set wideband meter1 FilterIDs = FilterIDs.BroadBand

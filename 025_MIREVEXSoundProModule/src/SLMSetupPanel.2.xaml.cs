@@ -65,7 +65,7 @@ namespace MIREVEX.SoundProModule
                 COMBOBOX_ReverbFilters.SelectedIndex = 1;
 
             // Reverb Time Method
-            if (_file.ReverbMethod == SPSetupFile.SPReverbTimeMethod.Integrated)
+            if (_file.ReverbMethod == SPSetupFile.SPReverbMethod.InterruptedNoise)
                 COMBOBOX_ReverbTimeMethod.SelectedIndex = 0;
             else
                 COMBOBOX_ReverbTimeMethod.SelectedIndex = 1;

@@ -15,6 +15,7 @@ using System.Windows.Media;
 using Microsoft.Win32;
 using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseDAL.Enumerations;
+using MIREVEX.SoundProModule.Enumerations;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.Interfaces;
 using MIREVEX.CommonClasses;

@@ -36,7 +36,7 @@ namespace MIREVEX.SoundProModule
 		private void PopulateOptionsTabFromDatabase(string fileName)
 		{			
 			// SpeechIntelScale
-			if (Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelligibilityScaleID)) == (int)SpeechIntelligibilityIndexIDs.CIS)
+			if (Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelligibilityScaleID)) == (int)SpeechIntelligibilityScaleIDs.CIS)
 			{
 				// Only a stored CIS value selects index 1. Every other stored value selects index
 				// 0.
@@ -48,7 +48,7 @@ namespace MIREVEX.SoundProModule
 			}
 
 			// SpeechIntelGender
-			if (Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelligibilityGenderID)) == (int)GenderIDs.Female)
+			if (Convert.ToInt32(_setup.GetProfileParameter(fileName, ParameterIDs.SpeechIntelligibilityGenderID)) == (int)SpeechIntelligibilityGenderIDs.Female)
 			{
 				// Only a stored Female value selects index 1. Every other stored value selects
 				// index 0.

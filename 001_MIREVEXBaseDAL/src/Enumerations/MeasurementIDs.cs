@@ -888,5 +888,31 @@ namespace MIREVEX.BaseDAL.Enumerations
         MoldTempMinTime,
 
         OralTempMinTime,
+
+        LinearLeq = 432,
+
+        KurtosisValue = 433,
+
+        CmLeqA = 434,
+
+        CmLeqC = 435,
+
+        AcousticCalibrationStart = 436,
+
+        AcousticCalibrationEnd = 437,
+
+        PreMeasurementCalibrationStart = 438,
+
+        PreMeasurementCalibrationEnd = 439,
+
+        AutoCalStart = 440,
+
+        AutoCalEnd = 441,
+
+        PostMeasurementCalibrationStart = 442,
+
+        PostMeasurementCalibrationEnd = 443,
+
+        InstrumentUTCOffset = 444,
     }
 }

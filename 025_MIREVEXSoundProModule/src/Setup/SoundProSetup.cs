@@ -265,7 +265,7 @@ namespace MIREVEX.SoundProModule.Setup
         }
 
         /// <summary>
-        /// Lists the eleven octave bands as trigger choices; each pairs a TriggerFilterID member
+        /// Lists the eleven octave bands as trigger choices; each pairs a TriggerSource member
         /// with the FilterIDs member whose numeric suffix is two higher, for example Band1_1_19
         /// with Band1_1_21 for the 1000 Hz label. Labels are untranslated keys.
         /// </summary>
@@ -273,63 +273,62 @@ namespace MIREVEX.SoundProModule.Setup
         {
             return new SoundProSetupValues()
             {
-                new SoundProSetupValue("Hz16", (int)TriggerFilterID.Band1_1_1,    (int)FilterIDs.Hz16),
-                new SoundProSetupValue("Hz31.5", (int)TriggerFilterID.Band1_1_4,    (int)FilterIDs.Hz31_5),
-                new SoundProSetupValue("Hz63", (int)TriggerFilterID.Band1_1_7,    (int)FilterIDs.Hz63),
-                new SoundProSetupValue("Hz125", (int)TriggerFilterID.Band1_1_10,    (int)FilterIDs.Hz125),
-                new SoundProSetupValue("Hz250", (int)TriggerFilterID.Band1_1_13,    (int)FilterIDs.Hz250),
-                new SoundProSetupValue("Hz500", (int)TriggerFilterID.Band1_1_16,    (int)FilterIDs.Hz500),
-                new SoundProSetupValue("Hz1000", (int)TriggerFilterID.Band1_1_19,    (int)FilterIDs.Hz1000),
-                new SoundProSetupValue("Hz2000", (int)TriggerFilterID.Band1_1_22,    (int)FilterIDs.Hz2000),
-                new SoundProSetupValue("Hz4000", (int)TriggerFilterID.Band1_1_25,    (int)FilterIDs.Hz4000),
-                new SoundProSetupValue("Hz8000", (int)TriggerFilterID.Band1_1_28,    (int)FilterIDs.Hz8000),
-                new SoundProSetupValue("Hz16000", (int)TriggerFilterID.Band1_1_31,    (int)FilterIDs.Hz16000)
+                new SoundProSetupValue("Hz16", (int)TriggerSource.BAND1_1_1,    (int)FilterIDs.Hz16),
+                new SoundProSetupValue("Hz31.5", (int)TriggerSource.BAND1_1_4,    (int)FilterIDs.Hz31_5),
+                new SoundProSetupValue("Hz63", (int)TriggerSource.BAND1_1_7,    (int)FilterIDs.Hz63),
+                new SoundProSetupValue("Hz125", (int)TriggerSource.BAND1_1_10,    (int)FilterIDs.Hz125),
+                new SoundProSetupValue("Hz250", (int)TriggerSource.BAND1_1_13,    (int)FilterIDs.Hz250),
+                new SoundProSetupValue("Hz500", (int)TriggerSource.BAND1_1_16,    (int)FilterIDs.Hz500),
+                new SoundProSetupValue("Hz1000", (int)TriggerSource.BAND1_1_19,    (int)FilterIDs.Hz1000),
+                new SoundProSetupValue("Hz2000", (int)TriggerSource.BAND1_1_22,    (int)FilterIDs.Hz2000),
+                new SoundProSetupValue("Hz4000", (int)TriggerSource.BAND1_1_25,    (int)FilterIDs.Hz4000),
+                new SoundProSetupValue("Hz8000", (int)TriggerSource.BAND1_1_28,    (int)FilterIDs.Hz8000),
+                new SoundProSetupValue("Hz16000", (int)TriggerSource.BAND1_1_31,    (int)FilterIDs.Hz16000)
 
             };
         }
 
         /// <summary>
-        /// Lists the thirty-three third-octave bands the same way, with the FilterIDs suffix again
-        /// two above the TriggerFilterID suffix, for example Band1_3_0 with Band1_3_2 for the 12.5
-        /// Hz label.
+        /// Lists the thirty-three third-octave bands the same way, each FilterIDs value two above
+        /// its TriggerSource suffix, for example BAND1_3_0 with Hz12_5 (2) for the 12.5 Hz label.
         /// </summary>
         public SoundProSetupValues GetAvailableTriggerOctaves_1_3()
         {
             return new SoundProSetupValues()
             {
-                new SoundProSetupValue("Hz12_5", (int)TriggerFilterID.Band1_3_0,    (int)FilterIDs.Hz12_5),
-                new SoundProSetupValue("Hz16", (int)TriggerFilterID.Band1_3_1,    (int)FilterIDs.Hz16),
-                new SoundProSetupValue("Hz20", (int)TriggerFilterID.Band1_3_2,    (int)FilterIDs.Hz20),
-                new SoundProSetupValue("Hz25", (int)TriggerFilterID.Band1_3_3,    (int)FilterIDs.Hz25),
-                new SoundProSetupValue("Hz31_5", (int)TriggerFilterID.Band1_3_4,    (int)FilterIDs.Hz31_5),
-                new SoundProSetupValue("Hz40", (int)TriggerFilterID.Band1_3_5,    (int)FilterIDs.Hz40),
-                new SoundProSetupValue("Hz50", (int)TriggerFilterID.Band1_3_6,    (int)FilterIDs.Hz50),
-                new SoundProSetupValue("Hz63", (int)TriggerFilterID.Band1_3_7,    (int)FilterIDs.Hz63),
-                new SoundProSetupValue("Hz80", (int)TriggerFilterID.Band1_3_8,    (int)FilterIDs.Hz80),
-                new SoundProSetupValue("Hz100", (int)TriggerFilterID.Band1_3_9,    (int)FilterIDs.Hz100),
-                new SoundProSetupValue("Hz125", (int)TriggerFilterID.Band1_3_10,    (int)FilterIDs.Hz125),
-                new SoundProSetupValue("Hz160", (int)TriggerFilterID.Band1_3_11,    (int)FilterIDs.Hz160),
-                new SoundProSetupValue("Hz200", (int)TriggerFilterID.Band1_3_12,    (int)FilterIDs.Hz200),
-                new SoundProSetupValue("Hz250", (int)TriggerFilterID.Band1_3_13,    (int)FilterIDs.Hz250),
-                new SoundProSetupValue("Hz315", (int)TriggerFilterID.Band1_3_14,    (int)FilterIDs.Hz315),
-                new SoundProSetupValue("Hz400", (int)TriggerFilterID.Band1_3_15,    (int)FilterIDs.Hz400),
-                new SoundProSetupValue("Hz500", (int)TriggerFilterID.Band1_3_16,    (int)FilterIDs.Hz500),
-                new SoundProSetupValue("Hz630", (int)TriggerFilterID.Band1_3_17,    (int)FilterIDs.Hz630),
-                new SoundProSetupValue("Hz800", (int)TriggerFilterID.Band1_3_18,    (int)FilterIDs.Hz800),
-                new SoundProSetupValue("Hz1000", (int)TriggerFilterID.Band1_3_19,    (int)FilterIDs.Hz1000),
-                new SoundProSetupValue("Hz1250", (int)TriggerFilterID.Band1_3_20,    (int)FilterIDs.Hz1250),
-                new SoundProSetupValue("Hz1600", (int)TriggerFilterID.Band1_3_21,    (int)FilterIDs.Hz1600),
-                new SoundProSetupValue("Hz2000", (int)TriggerFilterID.Band1_3_22,    (int)FilterIDs.Hz2000),
-                new SoundProSetupValue("Hz2500", (int)TriggerFilterID.Band1_3_23,    (int)FilterIDs.Hz2500),
-                new SoundProSetupValue("Hz3150", (int)TriggerFilterID.Band1_3_24,    (int)FilterIDs.Hz3150),
-                new SoundProSetupValue("Hz4000", (int)TriggerFilterID.Band1_3_25,    (int)FilterIDs.Hz4000),
-                new SoundProSetupValue("Hz5000", (int)TriggerFilterID.Band1_3_26,    (int)FilterIDs.Hz5000),
-                new SoundProSetupValue("Hz6300", (int)TriggerFilterID.Band1_3_27,    (int)FilterIDs.Hz6300),
-                new SoundProSetupValue("Hz8000", (int)TriggerFilterID.Band1_3_28,    (int)FilterIDs.Hz8000),
-                new SoundProSetupValue("Hz10000", (int)TriggerFilterID.Band1_3_29,    (int)FilterIDs.Hz10000),
-                new SoundProSetupValue("Hz12500", (int)TriggerFilterID.Band1_3_30,    (int)FilterIDs.Hz12500),
-                new SoundProSetupValue("Hz16000", (int)TriggerFilterID.Band1_3_31,    (int)FilterIDs.Hz16000),
-                new SoundProSetupValue("Hz20000", (int)TriggerFilterID.Band1_3_32,    (int)FilterIDs.Hz20000),
+                new SoundProSetupValue("Hz12_5", (int)TriggerSource.BAND1_3_0,    (int)FilterIDs.Hz12_5),
+                new SoundProSetupValue("Hz16", (int)TriggerSource.BAND1_3_1,    (int)FilterIDs.Hz16),
+                new SoundProSetupValue("Hz20", (int)TriggerSource.BAND1_3_2,    (int)FilterIDs.Hz20),
+                new SoundProSetupValue("Hz25", (int)TriggerSource.BAND1_3_3,    (int)FilterIDs.Hz25),
+                new SoundProSetupValue("Hz31_5", (int)TriggerSource.BAND1_3_4,    (int)FilterIDs.Hz31_5),
+                new SoundProSetupValue("Hz40", (int)TriggerSource.BAND1_3_5,    (int)FilterIDs.Hz40),
+                new SoundProSetupValue("Hz50", (int)TriggerSource.BAND1_3_6,    (int)FilterIDs.Hz50),
+                new SoundProSetupValue("Hz63", (int)TriggerSource.BAND1_3_7,    (int)FilterIDs.Hz63),
+                new SoundProSetupValue("Hz80", (int)TriggerSource.BAND1_3_8,    (int)FilterIDs.Hz80),
+                new SoundProSetupValue("Hz100", (int)TriggerSource.BAND1_3_9,    (int)FilterIDs.Hz100),
+                new SoundProSetupValue("Hz125", (int)TriggerSource.BAND1_3_10,    (int)FilterIDs.Hz125),
+                new SoundProSetupValue("Hz160", (int)TriggerSource.BAND1_3_11,    (int)FilterIDs.Hz160),
+                new SoundProSetupValue("Hz200", (int)TriggerSource.BAND1_3_12,    (int)FilterIDs.Hz200),
+                new SoundProSetupValue("Hz250", (int)TriggerSource.BAND1_3_13,    (int)FilterIDs.Hz250),
+                new SoundProSetupValue("Hz315", (int)TriggerSource.BAND1_3_14,    (int)FilterIDs.Hz315),
+                new SoundProSetupValue("Hz400", (int)TriggerSource.BAND1_3_15,    (int)FilterIDs.Hz400),
+                new SoundProSetupValue("Hz500", (int)TriggerSource.BAND1_3_16,    (int)FilterIDs.Hz500),
+                new SoundProSetupValue("Hz630", (int)TriggerSource.BAND1_3_17,    (int)FilterIDs.Hz630),
+                new SoundProSetupValue("Hz800", (int)TriggerSource.BAND1_3_18,    (int)FilterIDs.Hz800),
+                new SoundProSetupValue("Hz1000", (int)TriggerSource.BAND1_3_19,    (int)FilterIDs.Hz1000),
+                new SoundProSetupValue("Hz1250", (int)TriggerSource.BAND1_3_20,    (int)FilterIDs.Hz1250),
+                new SoundProSetupValue("Hz1600", (int)TriggerSource.BAND1_3_21,    (int)FilterIDs.Hz1600),
+                new SoundProSetupValue("Hz2000", (int)TriggerSource.BAND1_3_22,    (int)FilterIDs.Hz2000),
+                new SoundProSetupValue("Hz2500", (int)TriggerSource.BAND1_3_23,    (int)FilterIDs.Hz2500),
+                new SoundProSetupValue("Hz3150", (int)TriggerSource.BAND1_3_24,    (int)FilterIDs.Hz3150),
+                new SoundProSetupValue("Hz4000", (int)TriggerSource.BAND1_3_25,    (int)FilterIDs.Hz4000),
+                new SoundProSetupValue("Hz5000", (int)TriggerSource.BAND1_3_26,    (int)FilterIDs.Hz5000),
+                new SoundProSetupValue("Hz6300", (int)TriggerSource.BAND1_3_27,    (int)FilterIDs.Hz6300),
+                new SoundProSetupValue("Hz8000", (int)TriggerSource.BAND1_3_28,    (int)FilterIDs.Hz8000),
+                new SoundProSetupValue("Hz10000", (int)TriggerSource.BAND1_3_29,    (int)FilterIDs.Hz10000),
+                new SoundProSetupValue("Hz12500", (int)TriggerSource.BAND1_3_30,    (int)FilterIDs.Hz12500),
+                new SoundProSetupValue("Hz16000", (int)TriggerSource.BAND1_3_31,    (int)FilterIDs.Hz16000),
+                new SoundProSetupValue("Hz20000", (int)TriggerSource.BAND1_3_32,    (int)FilterIDs.Hz20000),
             };
         }
 
@@ -353,7 +352,7 @@ namespace MIREVEX.SoundProModule.Setup
             // Any mode other than the 1/1 or 1/3 acoustic modes returns just the five fixed
             // sources. The band pairs follow the same two-step suffix offset as the octave lists
             // above.
-            if (mode == (int)AcousticMode.AcousticMode11)
+            if (mode == (int)SPSetupFile.SPMeterMode.Filter11)
             {
                 list.Add(new SoundProSetupValue("Hz16", (int)TriggerSource.BAND1_1_1, (int)FilterIDs.Hz16));
                 list.Add(new SoundProSetupValue("Hz31_5", (int)TriggerSource.BAND1_1_4, (int)FilterIDs.Hz31_5));
@@ -367,7 +366,7 @@ namespace MIREVEX.SoundProModule.Setup
                 list.Add(new SoundProSetupValue("Hz8000", (int)TriggerSource.BAND1_1_28, (int)FilterIDs.Hz8000));
                 list.Add(new SoundProSetupValue("Hz16000", (int)TriggerSource.BAND1_1_31, (int)FilterIDs.Hz16000));
             }
-            else if (mode == (int)AcousticMode.AcousticMode13)
+            else if (mode == (int)SPSetupFile.SPMeterMode.Filter13)
             {
                 list.Add(new SoundProSetupValue("Hz12_5", (int)TriggerSource.BAND1_3_0, (int)FilterIDs.Hz12_5));
                 list.Add(new SoundProSetupValue("Hz16", (int)TriggerSource.BAND1_3_1, (int)FilterIDs.Hz16));

@@ -10,6 +10,7 @@ using System.Collections;
 using MIREVEX.BaseDAL;
 using MIREVEX.Localizer;
 using MIREVEX.BaseModule;
+using MIREVEX.SoundProModule.Enumerations;
 
 namespace MIREVEX.SoundProModule.Setup
 {
@@ -225,7 +226,7 @@ namespace MIREVEX.SoundProModule.Setup
 
     /// <summary>
     /// Stores one trigger's settings. A new trigger starts with TriggerTypeID set to
-    /// ProfileTriggerType.IS_SLM and TypeStart true; every other numeric and boolean setting starts
+    /// ProfileTriggerTypeIDs.Level and TypeStart true; every other numeric and boolean setting starts
     /// at 0 or false.
     /// </summary>
     public class ProfileTrigger
@@ -266,7 +267,7 @@ namespace MIREVEX.SoundProModule.Setup
 			m_bLevelOffEnabled=false;
 			m_iFilterID=0;
 			m_iFilterID2=0;
-			m_iTriggerTypeID=(int)ProfileTriggerType.IS_SLM;
+			m_iTriggerTypeID=(int)ProfileTriggerTypeIDs.Level;
 			m_iMeterNumber=0;
 			m_iCurveOn=0;
 			m_iCurveOff=0;
@@ -453,9 +454,9 @@ namespace MIREVEX.SoundProModule.Setup
             m_iWeekDays         =0;
             m_iProfileID        =0;
             m_iIndex            =0;
-            // The type is stored as the int value of ProfileAutoOnType, with IS_STARTUP as the
+            // The type is stored as the int value of ProfileAutoOnTypeIDs, with Date as the
             // default.
-            m_iAutoOnTypeID     =(int)ProfileAutoOnType.IS_STARTUP;
+            m_iAutoOnTypeID     =(int)ProfileAutoOnTypeIDs.Date;
         }
 
 
