@@ -889,30 +889,38 @@ namespace MIREVEX.BaseDAL.Enumerations
 
         OralTempMinTime,
 
-        LinearLeq = 432,
+        UserDefinedField10,
 
-        KurtosisValue = 433,
+        UserDefinedField11,
 
-        CmLeqA = 434,
+        UserDefinedField12,
 
-        CmLeqC = 435,
+        UserDefinedField13,
 
-        AcousticCalibrationStart = 436,
+        LinearLeq = 436,
 
-        AcousticCalibrationEnd = 437,
+        KurtosisValue = 437,
 
-        PreMeasurementCalibrationStart = 438,
+        CmLeqA = 438,
 
-        PreMeasurementCalibrationEnd = 439,
+        CmLeqC = 439,
 
-        AutoCalStart = 440,
+        AcousticCalibrationStart = 440,
 
-        AutoCalEnd = 441,
+        AcousticCalibrationEnd = 441,
 
-        PostMeasurementCalibrationStart = 442,
+        PreMeasurementCalibrationStart = 442,
 
-        PostMeasurementCalibrationEnd = 443,
+        PreMeasurementCalibrationEnd = 443,
 
-        InstrumentUTCOffset = 444,
+        AutoCalStart = 444,
+
+        AutoCalEnd = 445,
+
+        PostMeasurementCalibrationStart = 446,
+
+        PostMeasurementCalibrationEnd = 447,
+
+        InstrumentUTCOffset = 448,
     }
 }
