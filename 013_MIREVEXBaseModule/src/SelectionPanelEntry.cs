@@ -38,6 +38,14 @@ namespace MIREVEX.BaseModule
         /// <summary>
         /// Data of the owner of the entry.
         /// </summary>
+        /// <summary>
+        /// The entry at SelectedIndex.
+        /// </summary>
+        public object SelectedItem
+        {
+            get { return Entries[SelectedIndex]; }
+        }
+
         public object Tag { get; set; }
     }
 }

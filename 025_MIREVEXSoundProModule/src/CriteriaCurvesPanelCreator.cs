@@ -845,6 +845,7 @@ namespace MIREVEX.SoundProModule
             CriteriaEntryLookup selectedTypeEntry = panel.GetSelectedCurveType();
 
             CurveTypeAttribute ctAttribute = criteraStorage.CurveAttributes[ selectedTypeEntry.Index ];
+            criteraStorage.SessionType = ctAttribute.DBType;
 
             bool curveFound = false;
             // Curve objects are cached in CriteriaCurveList, one per runtime type. Switching back

@@ -40,6 +40,8 @@ namespace MIREVEX.SoundProModule
     public class ReverbStudyEntry : MIREVEX.BaseModule.CheckedPanelEntry
     {
         public Guid StudyID { get; set; }
+
+        public object Tag { get; set; }
     }
     #endregion
 

@@ -124,7 +124,7 @@ namespace MIREVEX.SoundProModule
 			{
 				bool showAllStudies = MIREVEX.Config.Properties.Settings.Default.AlwaysShowStudies;
 
-				List<int> studyIDs = dal.LoadStudyIDList(sel.ID);
+				List<Guid> studyIDs = dal.LoadStudyIDList(sel.ID);
 
 				if (showAllStudies || studyIDs.Count > 1)
 				{
