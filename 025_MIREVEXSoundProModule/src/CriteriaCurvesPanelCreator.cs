@@ -440,10 +440,10 @@ namespace MIREVEX.SoundProModule
 
             // Axis titles are stored through their Content objects, using the same
             // AxisPropertyStorage type as the axes themselves.
-            AxisPropertyStorage chartHorizontalAxisTitle = new AxisPropertyStorage( panel.ChartHorizontalAxisTitle.Content, ChartHorizontalAxisTitleElementName );
+            AxisPropertyStorage chartHorizontalAxisTitle = new AxisPropertyStorage( (DependencyObject)panel.ChartHorizontalAxisTitle.Content, ChartHorizontalAxisTitleElementName );
             chartHorizontalAxisTitle.Serialize( writer );
 
-            AxisPropertyStorage chartVerticalAxisTitle= new AxisPropertyStorage( panel.ChartVerticalAxisTitle.Content, ChartVerticalAxisTitleElementName );
+            AxisPropertyStorage chartVerticalAxisTitle= new AxisPropertyStorage( (DependencyObject)panel.ChartVerticalAxisTitle.Content, ChartVerticalAxisTitleElementName );
             chartVerticalAxisTitle.Serialize( writer );
 
             // Each label is wrapped in its own CurvesLabel element, so the reader can find them
@@ -466,10 +466,10 @@ namespace MIREVEX.SoundProModule
             AxisPropertyStorage limitsVerticalAxis = new AxisPropertyStorage( panel.MainLimitsVerticalAxis, LimitsVerticalAxisElementName );
             limitsVerticalAxis.Serialize( writer );
 
-            AxisPropertyStorage limitsHorizontalAxisTitle = new AxisPropertyStorage( panel.LimitsHorizontalAxisTitle.Content, LimitsHorizontalAxisTitleElementName );
+            AxisPropertyStorage limitsHorizontalAxisTitle = new AxisPropertyStorage( (DependencyObject)panel.LimitsHorizontalAxisTitle.Content, LimitsHorizontalAxisTitleElementName );
             limitsHorizontalAxisTitle.Serialize( writer );
 
-            AxisPropertyStorage limitsVerticalAxisTitle= new AxisPropertyStorage( panel.LimitsVerticalAxisTitle.Content, LimitsVerticalAxisTitleElementName );
+            AxisPropertyStorage limitsVerticalAxisTitle= new AxisPropertyStorage( (DependencyObject)panel.LimitsVerticalAxisTitle.Content, LimitsVerticalAxisTitleElementName );
             limitsVerticalAxisTitle.Serialize( writer );
 
             // Limits labels are written the same way, under LimitsLabel elements.
@@ -555,11 +555,11 @@ namespace MIREVEX.SoundProModule
 
                 loadedAxisDatas.TryGetValue( ChartHorizontalAxisTitleElementName, out loadedAxisData );
                 if( loadedAxisData != null )
-                    loadedAxisData.PopulateObject( panel.ChartHorizontalAxisTitle.Content );
+                    loadedAxisData.PopulateObject( (DependencyObject)panel.ChartHorizontalAxisTitle.Content );
                 
                 loadedAxisDatas.TryGetValue( ChartVerticalAxisTitleElementName, out loadedAxisData );
                 if( loadedAxisData != null )
-                    loadedAxisData.PopulateObject( panel.ChartVerticalAxisTitle.Content );
+                    loadedAxisData.PopulateObject( (DependencyObject)panel.ChartVerticalAxisTitle.Content );
 
                 // Each stored label is rebuilt from its element and added to the curves chart.
                 XmlNodeList labelNodes = curvesElement.SelectNodes( ChartLabelElementName );
@@ -591,11 +591,11 @@ namespace MIREVEX.SoundProModule
 
                 loadedAxisDatas.TryGetValue( LimitsHorizontalAxisTitleElementName, out loadedAxisData );
                 if( loadedAxisData != null )
-                    loadedAxisData.PopulateObject( panel.LimitsHorizontalAxisTitle.Content );
+                    loadedAxisData.PopulateObject( (DependencyObject)panel.LimitsHorizontalAxisTitle.Content );
                 
                 loadedAxisDatas.TryGetValue( LimitsVerticalAxisTitleElementName, out loadedAxisData );
                 if( loadedAxisData != null )
-                    loadedAxisData.PopulateObject( panel.LimitsVerticalAxisTitle.Content );
+                    loadedAxisData.PopulateObject( (DependencyObject)panel.LimitsVerticalAxisTitle.Content );
 
                 labelNodes = limitsElement.SelectNodes( LimitsLabelElementName );
                 foreach( XmlElement labelNode in labelNodes )
