@@ -46,7 +46,7 @@ namespace MIREVEX.SoundProModule
 
         public override string GetText(BaseModuleDAL dal, Selection sel)
         {
-            return MIREVEXLocalizer.TranslateString(_text);
+            return _text;
         }
 
         public override string GetPanelDescription(BaseModuleDAL dal, Selection sel)
@@ -67,7 +67,7 @@ namespace MIREVEX.SoundProModule
             TablePanel panel = new TablePanel();
             ToolbarButtonManager.AddButtonList(panel, MyButtons);
             panel.OnToolbarButtonPressed += panel_OnToolbarButtonPressed;
-            panel.HeaderText = MakeHeaderText(panelInfo.SessionName, GetText(dal, sel), String.Empty);
+            panel.HeaderText = MakeHeaderText(panelInfo.SessionName, MIREVEXLocalizer.TranslateString(_text), String.Empty);
             panel.FamilyType = dal.FamilyType;
 
             // Each row is an object[]: the band's name, then one level for each measurement.
@@ -122,7 +122,7 @@ namespace MIREVEX.SoundProModule
             Selection sel = panelInfo.Selection;
             FilterSummaryTablePanelReportSection section = new FilterSummaryTablePanelReportSection
             {
-                Display = MakeHeaderText(panelInfo.SessionName, GetText(dal, sel), String.Empty),
+                Display = MakeHeaderText(panelInfo.SessionName, MIREVEXLocalizer.TranslateString(_text), String.Empty),
                 Selection = sel
             };
             foreach (FilterSummaryEntry measurement in Measurements(dal, sel))

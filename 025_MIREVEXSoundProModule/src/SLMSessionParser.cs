@@ -240,7 +240,7 @@ namespace MIREVEX.SoundProModule
 
             // The DL flag of the meter features record chooses which device model the serial
             // number is registered under.
-            String tempSN = GetDeviceSerialNumber(sno.SerialNumber, rev.FirmwareRevision, mtrFtr.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro_DL);
+            String tempSN = GetDeviceSerialNumber(sno.SerialNumber, rev.FirmwareRevision, mtrFtr.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro_SE);
             String fName = Path.GetFileNameWithoutExtension(fileName);
             // The session row is named after the file without its extension. It spans from the
             // first study's start to the last study's end, as computed in BuildSLMDerivedObjects.
@@ -330,7 +330,7 @@ namespace MIREVEX.SoundProModule
             }
 
             // The device model is chosen from the DL flag, as on the meter path.
-            String tempSN = GetDeviceSerialNumber(sno.SerialNumber, rev.FirmwareRevision, mtrFtr.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro_DL);
+            String tempSN = GetDeviceSerialNumber(sno.SerialNumber, rev.FirmwareRevision, mtrFtr.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro_SE);
             String fName = Path.GetFileNameWithoutExtension(fileName);
             var ID = AddSessionToDatabase(tempSN, 0, fName, String.Empty, start, stop);
 
