@@ -1,7 +1,8 @@
 /*
  * Converts a parsed device recording into data readers. It copies the file name, object list,
- * working data sets, log managers and study log records into a new SLMSessionParser, then asks the
- * parser for readers built for the recording's device type and schema version.
+ * working data sets, log managers, study log records and study mapping into a new
+ * SLMSessionParser, then asks the parser for readers built for the recording's device type and
+ * schema version.
  */
 using MIREVEX.BaseDAL;
 using System.Collections.Generic;
@@ -20,7 +21,8 @@ namespace MIREVEX.SoundProModule
                 ObjectList = pd.ObjectList,
                 WorkingDataSets = pd.WorkingDataSets,
                 LogManagerList = pd.LogManagerList,
-                StudyLogRecords = pd.StudyLogRecords
+                StudyLogRecords = pd.StudyLogRecords,
+                StudyMapping = pd.StudyMapping
             };
 
                return parser.CreateReader((int)pd.DeviceType, pd.SchemaVersion);
