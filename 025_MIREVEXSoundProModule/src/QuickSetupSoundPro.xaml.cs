@@ -140,7 +140,7 @@ namespace MIREVEX.SoundProModule
             if (comm.Open())
             {
                 DateTime instrumentTime = comm.GetTime();
-                DateTime instrumentDate = (DateTime)comm.GetDate();
+                DateTime instrumentDate = comm.GetDate() as DateTime? ?? DateTime.Today;
 
                 this.RADIOBUTTON_CurrentSystemTime.IsChecked = false;
                 this.RADIOBUTTON_SpecificTime.IsChecked = true;

@@ -34,9 +34,9 @@ namespace MIREVEX.SoundProModule {
             // SpeechIntell Stuff
             _file.SIIsScaleCIS = System.Convert.ToBoolean(COMBOBOX_SpeechIntelScale.SelectedIndex);
             // Convert.ToBoolean on a SelectedIndex gives false only for index 0. Index 1 gives
-            // true, and so does -1 when nothing is selected, so both this flag and the scale flag
-            // above rely on the first combo item meaning false.
-            _file.SIIsMale = System.Convert.ToBoolean(COMBOBOX_SpeechIntelGender.SelectedIndex);
+            // true, and so does -1 when nothing is selected, so the scale flag above relies on the
+            // first combo item meaning false; the gender list shows male first, as it is read.
+            _file.SIIsMale = COMBOBOX_SpeechIntelGender.SelectedIndex == 0;
             // IsChecked is a nullable bool, and Convert.ToBoolean turns a null (indeterminate)
             // state into false, so only a ticked box stores true.
             _file.SIPostProcessing = System.Convert.ToBoolean(CHECKBOX_SpeechIntelPostProcessEnable.IsChecked);
@@ -45,12 +45,13 @@ namespace MIREVEX.SoundProModule {
             _file.SIBackgroundNoiseCurve = COMBOBOX_SpeechIntelBackgroundNoiseCurve.SelectedIndex;
 
             // Reverb Stuff
-            _file.ReverbMode = (COMBOBOX_ReverbFilters.SelectedIndex == 0) ? SPSetupFile.SPReverbMode.ThirdOctave : SPSetupFile.SPReverbMode.SingleOctave;
-            // Index 0 maps to StopBased and every other index, including -1, maps to TimeBased;
-            // the mode line above works the same way, with only index 0 giving OneThird.
+            _file.ReverbMode = (COMBOBOX_ReverbFilters.SelectedIndex == 0) ? SPSetupFile.SPReverbMode.SingleOctave : SPSetupFile.SPReverbMode.ThirdOctave;
+            // Index 0 maps to InterruptedNoise and every other index, including -1, maps to
+            // Impulse; the mode line above works the same way, with only index 0 giving
+            // SingleOctave, as the file is read.
             _file.ReverbMethod = (COMBOBOX_ReverbTimeMethod.SelectedIndex == 0) ? SPSetupFile.SPReverbMethod.InterruptedNoise : SPSetupFile.SPReverbMethod.Impulse;
             // This test is on index 1, so the default falls the other way: only index 1 gives
-            // Exponential, while index 0, any later index or -1 gives Linear.
+            // Ensemble, while index 0, any later index or -1 gives Measurement.
             _file.ReverbAveraging = (COMBOBOX_ReverbAveragingMethod.SelectedIndex == 1) ? SPSetupFile.SPReverbAveraging.Ensemble : SPSetupFile.SPReverbAveraging.Measurement;
             _file.ReverbMeasurementIsAuto = System.Convert.ToBoolean(CHECKBOX_ReverbMeasureAutoEnable.IsChecked);
             // Convert.ToByte rounds a fractional value to the nearest integer, with halves going

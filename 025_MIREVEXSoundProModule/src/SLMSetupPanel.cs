@@ -262,7 +262,6 @@ namespace MIREVEX.SoundProModule
             USERCONTROL_InstrumentMgmt.OnSoundProApply += new CustomClickEvent(BUTTON_ApplySoundProProfiles_Click);
             USERCONTROL_InstrumentMgmt.OnSoundProDelete += new CustomClickEvent(BUTTON_DeleteProfile_Click_1);
             USERCONTROL_InstrumentMgmt.OnSoundProRename += new CustomClickEvent(BUTTON_RenameSoundProProfile_Click);
-            USERCONTROL_InstrumentMgmt.OnSoundProRefresh += new CustomClickEvent(BUTTON_RefreshSoundProProfiles_Click);
             USERCONTROL_InstrumentMgmt.OnInstrumentListview += new CustomClickEvent(LISTVIEW_SoundProSavedProfiles_SelectedIndexChanged);
             
             FormSetupSP();

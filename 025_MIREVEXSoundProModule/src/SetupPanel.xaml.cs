@@ -471,6 +471,7 @@ namespace MIREVEX.SoundProModule
             try
             {
                 System.Threading.Thread FirmwareUpdateThread = new System.Threading.Thread(new System.Threading.ThreadStart(UpdateInstrumentFirmwareThread));
+                FirmwareUpdateThread.SetApartmentState(System.Threading.ApartmentState.STA);
                 FirmwareUpdateThread.Start();
             }
             catch (System.Exception ex)

@@ -1001,9 +1001,9 @@ namespace MIREVEX.SoundProModule.Setup
         }
 
         /// <summary>
-        /// Chooses the tag to look up: Standard triggers use the Start/Stop suffix, meter -1 uses
-        /// the bare type name, and any other meter gives "_" + meter + "_" + type. Returns the
-        /// first match or null.
+        /// Chooses the tag to look up as SaveProfileTrigger writes it: the bare type name for Delay,
+        /// Curve and ExternalInput triggers (with meter -1), the Start/Stop suffix for the others,
+        /// and "_" + meter + "_" + type for any other meter. Returns the first match or null.
         /// </summary>
         public XmlNode GetProfileTriggerType(string filename, int meterNumber, ProfileTriggerTypeIDs type, Boolean startStop)
         {
@@ -1012,7 +1012,7 @@ namespace MIREVEX.SoundProModule.Setup
             fPath += "\\" + filename + fileSuffix;
             xmlDoc.Load(fPath);
             XmlNodeList xmlList;
-            if(type==ProfileTriggerTypeIDs.Level)
+            if(type!=ProfileTriggerTypeIDs.Delay && type!=ProfileTriggerTypeIDs.Curve && type!=ProfileTriggerTypeIDs.ExternalInput)
                 xmlList = xmlDoc.GetElementsByTagName("_" + type.ToString() + "_" + (startStop ? "Start" : "Stop"));
             else if (meterNumber == -1)
                 xmlList = xmlDoc.GetElementsByTagName("_" + type.ToString());
