@@ -135,8 +135,8 @@ namespace MIREVEX.SoundProModule
 
             // By default, only enable the first 'A'-scale measurement
             List<BasePanelEntry> entries = BasePanelEntry.LoadAllFromType(psc.PanelEntries, typeof(CheckedPanelEntry));
-            // Exactly one entry ends up enabled: the first whose MeasurementID is OARaw or OAA,
-            // else entry 0. For example, entries with IDs [X, OAA, OARaw] enable index 1. Every
+            // Exactly one entry ends up enabled: the first whose MeasurementID is Leq or Lavg,
+            // else entry 0. For example, entries with IDs [X, Lavg, Leq] enable index 1. Every
             // checked entry must be a FilterSummaryEntry or the cast throws.
             if (entries.Count > 0)
             {

@@ -173,7 +173,7 @@ namespace MIREVEX.SoundProModule
 
       panelInfo.Storage = storage;
 
-      // try to set selection to LnEnergy or LnPeak by default
+      // try to set selection to Leq or Lpk by default
       List<BasePanelEntry> entries = storage.PanelEntries;
       List<BasePanelEntry> checkedEntries = BasePanelEntry.LoadAllFromType(entries, typeof(CheckedPanelEntry));
 
@@ -181,7 +181,7 @@ namespace MIREVEX.SoundProModule
       {
         // We need to first find the index of the default entry.
         int selectedIndex = 0;
-        // Picks the first checked entry whose measurement is LnEnergy or LnPeak; if neither is
+        // Picks the first checked entry whose measurement is Leq or Lpk; if neither is
         // present, selectedIndex stays 0 and the first checked entry is enabled. Only one entry is
         // ever switched on here, and every checked entry is cast to SpectralChartEntry, so they
         // must all be of that type.
