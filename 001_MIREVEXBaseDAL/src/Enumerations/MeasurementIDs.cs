@@ -922,5 +922,11 @@ namespace MIREVEX.BaseDAL.Enumerations
         PostMeasurementCalibrationEnd = 447,
 
         InstrumentUTCOffset = 448,
+
+        TrimmedThresholdLevel = 449,
+
+        ExchangeRate = 450,
+
+        LogTickCountTime = 451,
     }
 }

@@ -480,6 +480,18 @@ namespace MIREVEX.Config.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string NoiseProDefaultTemplate {
+            get {
+                return ((string)(this["NoiseProDefaultTemplate"]));
+            }
+            set {
+                this["NoiseProDefaultTemplate"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(@"00000000-0000-0000-0000-000000000000")]
         public string SoundProDefaultProfile {
             get {
@@ -523,6 +535,30 @@ namespace MIREVEX.Config.Properties {
             }
             set {
                 this["SoundProSEDefaultTemplate"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string TaltaTiaDefaultTemplate {
+            get {
+                return ((string)(this["TaltaTiaDefaultTemplate"]));
+            }
+            set {
+                this["TaltaTiaDefaultTemplate"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string TaltaTiaIIDefaultTemplate {
+            get {
+                return ((string)(this["TaltaTiaIIDefaultTemplate"]));
+            }
+            set {
+                this["TaltaTiaIIDefaultTemplate"] = value;
             }
         }
         
