@@ -137,7 +137,7 @@ namespace MIREVEX.SoundProModule
                                 MeasID = MeasurementIDs.Lavg,
                                 IsSession = true,
                                 MeterID = 0,
-                                FilterID = FilterIDs.A_Weighting
+                                FilterID = FilterIDs.OFF
                             },
                         new RosterEntryMeas
                             {
@@ -147,7 +147,7 @@ namespace MIREVEX.SoundProModule
                                 MeasID = MeasurementIDs.Leq,
                                 IsSession = true,
                                 MeterID = 0,
-                                FilterID = FilterIDs.A_Weighting
+                                FilterID = FilterIDs.OFF
                             },
                         new RosterEntryParam
                             {
@@ -175,7 +175,7 @@ namespace MIREVEX.SoundProModule
                                 MeasID = MeasurementIDs.Lavg,
                                 IsSession = true,
                                 MeterID = 1,
-                                FilterID = FilterIDs.A_Weighting
+                                FilterID = FilterIDs.OFF
                             },
                         new RosterEntryMeas
                             {
@@ -185,7 +185,7 @@ namespace MIREVEX.SoundProModule
                                 MeasID = MeasurementIDs.Leq,
                                 IsSession = true,
                                 MeterID = 1,
-                                FilterID = FilterIDs.A_Weighting
+                                FilterID = FilterIDs.OFF
                             },
                         new RosterEntryParam
                             {
@@ -229,7 +229,7 @@ namespace MIREVEX.SoundProModule
                                 MeasID = MeasurementIDs.Lavg,
                                 IsSession = false,
                                 MeterID = 0,
-                                FilterID = FilterIDs.A_Weighting
+                                FilterID = FilterIDs.OFF
                             },
                         new RosterEntryMeas
                             {
@@ -239,7 +239,7 @@ namespace MIREVEX.SoundProModule
                                 MeasID = MeasurementIDs.Leq,
                                 IsSession = false,
                                 MeterID = 0,
-                                FilterID = FilterIDs.A_Weighting
+                                FilterID = FilterIDs.OFF
                             },
                         new RosterEntryParam
                             {
@@ -267,7 +267,7 @@ namespace MIREVEX.SoundProModule
                                 MeasID = MeasurementIDs.Lavg,
                                 IsSession = false,
                                 MeterID = 1,
-                                FilterID = FilterIDs.A_Weighting
+                                FilterID = FilterIDs.OFF
                             },
                         new RosterEntryMeas
                             {
@@ -277,7 +277,7 @@ namespace MIREVEX.SoundProModule
                                 MeasID = MeasurementIDs.Leq,
                                 IsSession = false,
                                 MeterID = 1,
-                                FilterID = FilterIDs.A_Weighting
+                                FilterID = FilterIDs.OFF
                             },
                         new RosterEntryParam
                             {
