@@ -11,7 +11,6 @@ using System.Linq.Expressions;
 using System.Windows.Documents;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseDAL;
-using CommonClasses;
 using System.Windows;
 using System.Windows.Controls;
 using MIREVEX.BaseDAL.DataCombiners;
@@ -41,6 +40,8 @@ namespace MIREVEX.SoundProModule
     public class ReverbStudyEntry : MIREVEX.BaseModule.CheckedPanelEntry
     {
         public Guid StudyID { get; set; }
+
+        public object Tag { get; set; }
     }
     #endregion
 
