@@ -50,8 +50,10 @@ namespace MIREVEX.SoundExaminerModule
         {
             get
             {
-                // The download pane (SoundExaminerDownloadControl) joins the build with 025, whose USB
-                // classes it talks through; until then the module offers none.
+                if (_downloadManager == null)
+                {
+                    _downloadManager = new SoundExaminerDownloadControl();
+                }
                 return _downloadManager;
             }
         }
