@@ -444,6 +444,18 @@ namespace MIREVEX.Config.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string EdgeDefaultTemplate {
+            get {
+                return ((string)(this["EdgeDefaultTemplate"]));
+            }
+            set {
+                this["EdgeDefaultTemplate"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute(@"00000000-0000-0000-0000-000000000000")]
         public string SoundExaminerDefaultProfile {
             get {
@@ -451,6 +463,18 @@ namespace MIREVEX.Config.Properties {
             }
             set {
                 this["SoundExaminerDefaultProfile"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string SoundExaminerDefaultTemplate {
+            get {
+                return ((string)(this["SoundExaminerDefaultTemplate"]));
+            }
+            set {
+                this["SoundExaminerDefaultTemplate"] = value;
             }
         }
         
