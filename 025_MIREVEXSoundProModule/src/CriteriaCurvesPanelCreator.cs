@@ -164,20 +164,20 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private static ButtonInfoStorage[] MyButtons = new ButtonInfoStorage[]
         {
-            new ButtonInfoStorage( ToolbarButton.CopyToClipboard, ButtonInfoStorage.ButtonShowState.Both ),
+            new ButtonInfoStorage( ToolbarButton.CopyChartImage, ButtonInfoStorage.ButtonShowState.Both ),
             new ButtonInfoStorage( ToolbarButton.ExportData, ButtonInfoStorage.ButtonShowState.List ),
             new ButtonInfoStorage( ToolbarButton.Separator, ButtonInfoStorage.ButtonShowState.Graph, 0 ),
-            new ButtonInfoStorage( ToolbarButton.GridLines, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.TextLabel, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.HideGridLines, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.AddLabel, ButtonInfoStorage.ButtonShowState.Graph ),
             new ButtonInfoStorage( ToolbarButton.Separator, ButtonInfoStorage.ButtonShowState.Graph, 1 ),
-            new ButtonInfoStorage( ToolbarButton.EditHorizontalRange, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.FontDialogHorizontalAxisTitle, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.FontDialog, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.XAxisTitle, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.XAxisTitleFont, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.XAxisFont, ButtonInfoStorage.ButtonShowState.Graph ),
             new ButtonInfoStorage( ToolbarButton.Separator, ButtonInfoStorage.ButtonShowState.Graph, 2 ),
-            new ButtonInfoStorage( ToolbarButton.Autoscale, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.EditVerticalRange, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.FontDialogVerticalAxisTitle, ButtonInfoStorage.ButtonShowState.Graph ),
-            new ButtonInfoStorage( ToolbarButton.ColorDialog, ButtonInfoStorage.ButtonShowState.Graph )
+            new ButtonInfoStorage( ToolbarButton.ResetView, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.YAxisTitle, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.YAxisTitleFont, ButtonInfoStorage.ButtonShowState.Graph ),
+            new ButtonInfoStorage( ToolbarButton.YAxisFont, ButtonInfoStorage.ButtonShowState.Graph )
         };
         #endregion
 
@@ -440,10 +440,10 @@ namespace MIREVEX.SoundProModule
 
             // Axis titles are stored through their Content objects, using the same
             // AxisPropertyStorage type as the axes themselves.
-            AxisPropertyStorage chartHorizontalAxisTitle = new AxisPropertyStorage( panel.ChartHorizontalAxisTitle.Content, ChartHorizontalAxisTitleElementName );
+            AxisPropertyStorage chartHorizontalAxisTitle = new AxisPropertyStorage( (DependencyObject)panel.ChartHorizontalAxisTitle.Content, ChartHorizontalAxisTitleElementName );
             chartHorizontalAxisTitle.Serialize( writer );
 
-            AxisPropertyStorage chartVerticalAxisTitle= new AxisPropertyStorage( panel.ChartVerticalAxisTitle.Content, ChartVerticalAxisTitleElementName );
+            AxisPropertyStorage chartVerticalAxisTitle= new AxisPropertyStorage( (DependencyObject)panel.ChartVerticalAxisTitle.Content, ChartVerticalAxisTitleElementName );
             chartVerticalAxisTitle.Serialize( writer );
 
             // Each label is wrapped in its own CurvesLabel element, so the reader can find them
@@ -466,10 +466,10 @@ namespace MIREVEX.SoundProModule
             AxisPropertyStorage limitsVerticalAxis = new AxisPropertyStorage( panel.MainLimitsVerticalAxis, LimitsVerticalAxisElementName );
             limitsVerticalAxis.Serialize( writer );
 
-            AxisPropertyStorage limitsHorizontalAxisTitle = new AxisPropertyStorage( panel.LimitsHorizontalAxisTitle.Content, LimitsHorizontalAxisTitleElementName );
+            AxisPropertyStorage limitsHorizontalAxisTitle = new AxisPropertyStorage( (DependencyObject)panel.LimitsHorizontalAxisTitle.Content, LimitsHorizontalAxisTitleElementName );
             limitsHorizontalAxisTitle.Serialize( writer );
 
-            AxisPropertyStorage limitsVerticalAxisTitle= new AxisPropertyStorage( panel.LimitsVerticalAxisTitle.Content, LimitsVerticalAxisTitleElementName );
+            AxisPropertyStorage limitsVerticalAxisTitle= new AxisPropertyStorage( (DependencyObject)panel.LimitsVerticalAxisTitle.Content, LimitsVerticalAxisTitleElementName );
             limitsVerticalAxisTitle.Serialize( writer );
 
             // Limits labels are written the same way, under LimitsLabel elements.
@@ -555,11 +555,11 @@ namespace MIREVEX.SoundProModule
 
                 loadedAxisDatas.TryGetValue( ChartHorizontalAxisTitleElementName, out loadedAxisData );
                 if( loadedAxisData != null )
-                    loadedAxisData.PopulateObject( panel.ChartHorizontalAxisTitle.Content );
+                    loadedAxisData.PopulateObject( (DependencyObject)panel.ChartHorizontalAxisTitle.Content );
                 
                 loadedAxisDatas.TryGetValue( ChartVerticalAxisTitleElementName, out loadedAxisData );
                 if( loadedAxisData != null )
-                    loadedAxisData.PopulateObject( panel.ChartVerticalAxisTitle.Content );
+                    loadedAxisData.PopulateObject( (DependencyObject)panel.ChartVerticalAxisTitle.Content );
 
                 // Each stored label is rebuilt from its element and added to the curves chart.
                 XmlNodeList labelNodes = curvesElement.SelectNodes( ChartLabelElementName );
@@ -591,11 +591,11 @@ namespace MIREVEX.SoundProModule
 
                 loadedAxisDatas.TryGetValue( LimitsHorizontalAxisTitleElementName, out loadedAxisData );
                 if( loadedAxisData != null )
-                    loadedAxisData.PopulateObject( panel.LimitsHorizontalAxisTitle.Content );
+                    loadedAxisData.PopulateObject( (DependencyObject)panel.LimitsHorizontalAxisTitle.Content );
                 
                 loadedAxisDatas.TryGetValue( LimitsVerticalAxisTitleElementName, out loadedAxisData );
                 if( loadedAxisData != null )
-                    loadedAxisData.PopulateObject( panel.LimitsVerticalAxisTitle.Content );
+                    loadedAxisData.PopulateObject( (DependencyObject)panel.LimitsVerticalAxisTitle.Content );
 
                 labelNodes = limitsElement.SelectNodes( LimitsLabelElementName );
                 foreach( XmlElement labelNode in labelNodes )
@@ -607,7 +607,7 @@ namespace MIREVEX.SoundProModule
 
             // The refresh loads the measurement chosen above and rebuilds every view with the
             // restored settings.
-            this.RefreshPanel( panelInfo, RefreshPanelMode.ReApply );
+            this.RefreshPanel( panelInfo, RefreshPanelMode.ApplyChanges );
 
             // The method reports true whenever node and panelInfo were non-null, whether or not a
             // Value element was found.
@@ -845,6 +845,7 @@ namespace MIREVEX.SoundProModule
             CriteriaEntryLookup selectedTypeEntry = panel.GetSelectedCurveType();
 
             CurveTypeAttribute ctAttribute = criteraStorage.CurveAttributes[ selectedTypeEntry.Index ];
+            criteraStorage.SessionType = ctAttribute.DBType;
 
             bool curveFound = false;
             // Curve objects are cached in CriteriaCurveList, one per runtime type. Switching back
@@ -916,7 +917,7 @@ namespace MIREVEX.SoundProModule
 
             SoundCurveTypeIDs soundCurveType = SoundCurveTypeIDs.NC;
 
-            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveMode, 0, String.Empty );
+            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveModeID, 0, String.Empty );
             if( value != null )
             {
                 // Survey mode is on only when the stored mode equals Survey.
@@ -924,7 +925,7 @@ namespace MIREVEX.SoundProModule
                 panel.SetSurveyMode( surveyMode );
             }
 
-            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveType, 0, String.Empty );
+            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveTypeID, 0, String.Empty );
             if( value != null )
             {
                 soundCurveType = (SoundCurveTypeIDs)value;
@@ -935,7 +936,7 @@ namespace MIREVEX.SoundProModule
                 panel.SelectCurveType( index );
             }
 
-            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveMethod, 0, String.Empty );
+            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveMethodID, 0, String.Empty );
             if( value != null )
             {
                 SoundCurveMethodIDs soundCurveMethod = (SoundCurveMethodIDs)value;
@@ -943,7 +944,7 @@ namespace MIREVEX.SoundProModule
                 panel.UseTangency = ( soundCurveMethod == SoundCurveMethodIDs.Tangency );
             }
 
-            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveLabel, 0, String.Empty );
+            value = dal.GetSessionParameter( sessionID, ParameterIDs.SoundCurveCriterionIndex, 0, String.Empty );
             if( value != null )
             {
                 int index = Convert.ToInt32( value );
@@ -1660,7 +1661,7 @@ namespace MIREVEX.SoundProModule
 
             switch( eventArgs.Button )
             {
-                case ToolbarButton.CopyToClipboard:
+                case ToolbarButton.CopyChartImage:
                 {
                     // On the Values tab the table is copied as text, and on either chart tab a
                     // screenshot is copied as an image.
@@ -1686,7 +1687,7 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.GridLines:
+                case ToolbarButton.HideGridLines:
                 {
                     // Grid line visibility follows the button's toggle state.
                     criteriaCurvePanel.SetGridLineVisibility( eventArgs.CurrentStateIsNormal );
@@ -1694,7 +1695,7 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.EditHorizontalRange:
+                case ToolbarButton.XAxisTitle:
                 {
                     // Horizontal and vertical range editing exclude each other, so each case turns
                     // the other mode off first. Horizontal editing toggles with the button state,
@@ -1705,7 +1706,7 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.EditVerticalRange:
+                case ToolbarButton.YAxisTitle:
                 {
                     criteriaCurvePanel.SetHorizontalEditMode( false );
                     criteriaCurvePanel.SetVerticalEditMode( true );
@@ -1713,14 +1714,14 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.TextLabel:
+                case ToolbarButton.AddLabel:
                 {
                     criteriaCurvePanel.AddLabel( BasePanelCreator.DefaultLabelText );
 
                     break;
                 }
 
-                case ToolbarButton.FontDialogHorizontalAxisTitle:
+                case ToolbarButton.XAxisTitleFont:
                 {
                     axisTitleContent = criteriaCurvePanel.GetAxisTitleContent( true );
                     this.ShowChooseFontDialog( criteriaCurvePanel.GetHorizontalAxisTitleContent(), axisTitleContent.Title );
@@ -1728,21 +1729,21 @@ namespace MIREVEX.SoundProModule
                 }
 
                 // Axis Label
-                case ToolbarButton.FontDialog:
+                case ToolbarButton.XAxisFont:
                 {
                     axisTitleContent = criteriaCurvePanel.GetAxisTitleContent( true );
                     this.ShowChooseFontDialog( criteriaCurvePanel.GetHorizontalAxis(), axisTitleContent.Title );
                     break;
                 }
 
-                case ToolbarButton.Autoscale:
+                case ToolbarButton.ResetView:
                 {
                     criteriaCurvePanel.SetVerticalAxisRange();
 
                     break;
                 }
 
-                case ToolbarButton.FontDialogVerticalAxisTitle:
+                case ToolbarButton.YAxisTitleFont:
                 {
                     axisTitleContent = criteriaCurvePanel.GetAxisTitleContent( false );
                     this.ShowChooseFontDialog( criteriaCurvePanel.GetVerticalAxisTitleContent(), axisTitleContent.Title );
@@ -1750,7 +1751,7 @@ namespace MIREVEX.SoundProModule
                     break;
                 }
 
-                case ToolbarButton.ColorDialog:
+                case ToolbarButton.YAxisFont:
                 {
                     // Both range edit modes are turned off before the dialog opens.
                     criteriaCurvePanel.SetHorizontalEditMode( false );
@@ -1851,7 +1852,7 @@ namespace MIREVEX.SoundProModule
 
                 // Each chart tab keeps its own grid visibility, so the toggle is reset to the
                 // state of the tab now shown.
-                ToolbarButtonManager.SetButtonState( panel, ToolbarButton.GridLines, gridLineVisibility );
+                ToolbarButtonManager.SetButtonState( panel, ToolbarButton.HideGridLines, gridLineVisibility );
             }
 
             foreach( ButtonInfoStorage buttonInfo in MyButtons )

@@ -897,6 +897,32 @@ namespace MIREVEX.BaseDAL.Enumerations
 
         UserDefinedField13,
 
+        LinearLeq = 436,
+
+        KurtosisValue = 437,
+
+        CmLeqA = 438,
+
+        CmLeqC = 439,
+
+        AcousticCalibrationStart = 440,
+
+        AcousticCalibrationEnd = 441,
+
+        PreMeasurementCalibrationStart = 442,
+
+        PreMeasurementCalibrationEnd = 443,
+
+        AutoCalStart = 444,
+
+        AutoCalEnd = 445,
+
+        PostMeasurementCalibrationStart = 446,
+
+        PostMeasurementCalibrationEnd = 447,
+
+        InstrumentUTCOffset = 448,
+
         TrimmedThresholdLevel = 449,
 
         ExchangeRate = 450,
