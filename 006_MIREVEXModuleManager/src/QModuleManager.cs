@@ -27,8 +27,7 @@ namespace MIREVEX.ModuleManager
     static QModuleManager()
     {
       Type baseType = typeof(QBaseModule);
-      string currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-      foreach (string fileName in Directory.GetFiles(currentDir, "*.dll"))
+      foreach (string fileName in ModuleFileNames())
       {
         try
         {
@@ -46,6 +45,20 @@ namespace MIREVEX.ModuleManager
         }
         catch { }
       }
+    }
+
+    /// <summary>
+    /// The files the modules are looked for in: the libraries beside the module manager and the program itself,
+    /// which holds the Edge module.
+    /// </summary>
+    private static List<string> ModuleFileNames()
+    {
+      string currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+      List<string> fileNames = new List<string>(Directory.GetFiles(currentDir, "*.dll"));
+      Assembly program = Assembly.GetEntryAssembly();
+      if (program != null)
+        fileNames.Add(program.Location);
+      return fileNames;
     }
 
     #endregion
@@ -532,8 +545,7 @@ namespace MIREVEX.ModuleManager
       {
         _rosterMap = new Dictionary<Type, RosterGroup>();
         Type baseType = typeof(QBaseModule);
-        string currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-        foreach (string fileName in Directory.GetFiles(currentDir, "*.dll"))
+        foreach (string fileName in ModuleFileNames())
         {
           if (fileName.Contains("IKVM") || fileName.Contains("fop-0.95"))
             continue;

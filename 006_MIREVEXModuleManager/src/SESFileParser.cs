@@ -1,8 +1,8 @@
 /*
- * Reads a session file of the SoundPro and SoundExaminer meters (.SES) into its objects
- * (SESParser.LoadObjects) for the module's converter, which builds the tables from them. The meter
- * is told by its features record: a SoundPro file has one (DL or SE by its DL flag), a SoundExaminer
- * file has none.
+ * Reads a session file of the SoundPro and SoundExaminer meters and the Edge dosimeters (.SES) into
+ * its objects (SESParser.LoadObjects) for the module's converter, which builds the tables from them.
+ * The meter is told by its features record: an Edge file's names an Edge personality, a SoundPro
+ * file has one (DL or SE by its DL flag), a SoundExaminer file has none.
  */
 using System;
 using System.Collections.Generic;
@@ -69,6 +69,14 @@ namespace MIREVEX.ModuleManager
             if (features == null)
             {
                 return DeviceModelTypes.SoundExaminer;
+            }
+            if (features.Personality == (byte)SLMPersonalities.Edge)
+            {
+                return DeviceModelTypes.Edge;
+            }
+            if (features.Personality == (byte)SLMPersonalities.EdgeNoise || features.Personality == (byte)SLMPersonalities.EdgeOctave)
+            {
+                return DeviceModelTypes.Edge_eg_5;
             }
             return features.IsDL ? DeviceModelTypes.SoundPro_DL : DeviceModelTypes.SoundPro_SE;
         }

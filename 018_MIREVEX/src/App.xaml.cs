@@ -14,9 +14,9 @@ using MIREVEX.Localizer;
 namespace MIREVEX
 {
     /// <summary>
-    /// The program's start: starts the trace, loads the settings, sets the language, loads the history lists
-    /// from the user's data folder, shows the main window and saves the settings on exit. Unhandled exceptions
-    /// go to the critical-error dialog.
+    /// The program's start: starts the trace, loads the settings (after an upgrade, those of the version before),
+    /// sets the language, loads the history lists from the user's data folder, shows the main window and saves the
+    /// settings on exit. Unhandled exceptions go to the critical-error dialog.
     /// </summary>
     public partial class App : Application
     {
@@ -32,6 +32,13 @@ namespace MIREVEX
             DispatcherUnhandledException += App_DispatcherUnhandledException;
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
+            // A new version keeps its settings apart: the user's settings of the version before are taken over once.
+            if (Settings.Default.UpgradeRequired)
+            {
+                Settings.Default.Upgrade();
+                ReportManager.ReportManager.UpgradeConfigSettings();
+                Settings.Default.UpgradeRequired = false;
+            }
             CultureManager.UICulture = new CultureInfo(Settings.Default.Language);
             QHistoryManager.SetRootDirectory(ApplicationAttributes.UserDataRootPath);
 

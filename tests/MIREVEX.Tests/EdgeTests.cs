@@ -13,6 +13,7 @@ using MIREVEX.Config.Properties;
 using MIREVEX.EdgeModule;
 using MIREVEX.EdgeModule.Communication;
 using MIREVEX.EdgeParserObjects;
+using MIREVEX.ModuleManager;
 using MIREVEX.SESObjectLibrary;
 using Xunit;
 
@@ -170,6 +171,29 @@ namespace MIREVEX.Tests
 
             var ex = Assert.Throws<SESException>(() => new EdgeConvertRecording().BuildTables(Parse(sesFile), null));
             Assert.Contains("personality", ex.Message);
+        }
+
+        /// <summary>
+        /// A downloaded session file as the module manager reads it: an Edge eg 5 told by the file's personality, whose
+        /// Edge converter names the session file and its study as the session download dispatcher maps them.
+        /// </summary>
+        [Fact]
+        public void ModuleManagerTellsAnEdgeSessionFileAndItIsConvertedUnderTheNamesGiven()
+        {
+            string sesFile = WriteSessionFile((byte)SLMPersonalities.EdgeNoise);
+            ParsedData pd = new SESFileParser().ParseFile(sesFile, null);
+            Assert.Equal(DeviceModelTypes.Edge_eg_5, pd.DeviceType);
+            pd.StudyMapping = new StudyMapping { new SessionConversionInfo { NewSessionName = "Line 3", StudyConversion = { new StudyConversionInfo { StudyIndex = 0, NewStudyName = "Morning" } } } };
+
+            string ndxFile = Assert.Single(new EdgeConvertRecording().BuildTables(pd, null)).FileName;
+
+            Assert.Equal(Path.Combine(_folder, "Line 3.ndx"), ndxFile, true);
+            var dal = new EdgeDAL();
+            dal.LoadNDXFile(ndxFile, sesFile, null);
+            Guid sessionID = dal.LoadSessionID();
+            Assert.Equal("Line 3", dal.GetSessionName(sessionID));
+            Assert.Equal("Morning", dal.GetStudyName(dal.LoadStudyIDList(sessionID).Single()));
+            Assert.Equal("Edge eg 5", dal.LoadSessionSummaryInfo(sessionID)[BaseModuleDAL.DeviceModelTypeSessionSummaryName]);
         }
 
         #region A dock with scripted instruments, on the FTDI driver's stand-in
