@@ -60,7 +60,7 @@ namespace Microsoft.Research.DynamicDataDisplay
             get { return _centralGrid; }
         }
 
-        /// <summary>Records the changes of chart state that navigation makes.</summary>
+        /// <summary>Takes the changes of chart state that navigation makes.</summary>
         public UndoProvider UndoProvider
         {
             get { return _undoProvider; }
