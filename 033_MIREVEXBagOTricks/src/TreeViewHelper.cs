@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -152,13 +153,7 @@ namespace MIREVEX.BagOTricks
         /// </summary>
         internal static bool Holds(SelectableDirectory folder, string path)
         {
-            string own = folder.Path.TrimEnd('\\', '/');
-            string other = path.TrimEnd('\\', '/');
-            if (IsSame(folder, other))
-                return true;
-            return other.Length > own.Length
-                && other.StartsWith(own, StringComparison.OrdinalIgnoreCase)
-                && (other[own.Length] == '\\' || other[own.Length] == '/');
+            return IsSame(folder, path) || new DirectoryInfo(folder.Path).IsAncestorOf(new DirectoryInfo(path));
         }
 
         #endregion
