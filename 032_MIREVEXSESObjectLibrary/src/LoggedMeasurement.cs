@@ -1,72 +1,36 @@
 namespace MIREVEX.SESObjectLibrary
 {
     #region Using Directives
-    using System.Collections.Generic;
-    using MIREVEX.BaseDAL.Enumerations;
+    using System;
+    using MIREVEX.BaseDAL;
     #endregion
 
     /// <summary>
     /// One logged quantity (measurement, meter, band) of a study, gathered sample by sample while a
-    /// parser splits the logged data blocks, then read back in order or by position.
+    /// parser splits the logged data blocks, then read back in order or by position. The samples are
+    /// 16-bit words in the measurement's temporary storage.
     /// </summary>
-    public class LoggedMeasurement
+    public class LoggedMeasurement : BaseLoggedMeasurement
     {
-        #region Private fields
-        private readonly List<short> _records = new List<short>();
-        private int _readPosition;
-        #endregion
-
         #region Properties
-        public MeasurementIDs MeasurementID { get; set; }
-        public int Meter { get; set; }
-        public FilterIDs FilterID { get; set; }
-        public int SignificantDigits { get; set; }
-
-        public int RecordCount
+        protected override int StorageSize
         {
-            get { return _records.Count; }
+            get { return sizeof(short); }
         }
         #endregion
 
         #region Public methods
-        public void AddLoggedData(short value)
+        public override void AddLoggedData(object val)
         {
-            _records.Add(value);
+            Storage.Write(Convert.ToInt16(val));
+            Storage.RecordCount++;
         }
+        #endregion
 
-        /// <summary>
-        /// Ends the gathering; the samples are complete from here on.
-        /// </summary>
-        public void FinishUp()
+        #region Protected methods
+        protected override object GetRecordAtCurrentPos()
         {
-            _records.TrimExcess();
-        }
-
-        /// <summary>
-        /// Starts reading at the first sample.
-        /// </summary>
-        public void SetupForRead()
-        {
-            _readPosition = 0;
-        }
-
-        public int GetNextRecord()
-        {
-            return _records[_readPosition++];
-        }
-
-        public int GetRecordAt(int index)
-        {
-            return _records[index];
-        }
-
-        /// <summary>
-        /// Drops the samples once they are written.
-        /// </summary>
-        public void CleanUp()
-        {
-            _records.Clear();
-            _readPosition = 0;
+            return Storage.ReadInt16();
         }
         #endregion
     }
