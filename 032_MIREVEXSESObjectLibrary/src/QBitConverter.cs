@@ -10,10 +10,6 @@ namespace MIREVEX.SESObjectLibrary
         /// The missing-reading marker 0x8000 as a signed word.
         /// </summary>
         public const short Int16NAN = short.MinValue;
-        /// <summary>
-        /// The missing-reading marker 0x8000 as an unsigned word.
-        /// </summary>
-        public const ushort UInt16NAN = 0x8000;
         #endregion
 
         #region Public methods

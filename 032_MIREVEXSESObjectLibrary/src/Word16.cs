@@ -15,7 +15,7 @@ namespace MIREVEX.SESObjectLibrary
         /// <summary>
         /// The word a meter stores for a level it could not measure.
         /// </summary>
-        public const ushort SP_NAN = QBitConverter.UInt16NAN;
+        public const ushort SP_NAN = 0x8000;
         private const int HighBit = 0x8000;
         #endregion
 
