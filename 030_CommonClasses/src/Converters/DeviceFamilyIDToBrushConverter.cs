@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.Windows.Data;
 using System.Windows.Media;
 using MIREVEX.CommonClasses.Enumerations;
 
@@ -9,7 +7,7 @@ namespace MIREVEX.CommonClasses.Converters
     /// <summary>
     /// The colour of an instrument family (named as in FamilyTypes), with which its panels and charts are drawn.
     /// </summary>
-    public class DeviceFamilyIDToBrushConverter : IValueConverter
+    public static class DeviceFamilyIDToBrushConverter
     {
         /// <summary>
         /// The family's colour; grey for a name that is no family.
@@ -38,16 +36,6 @@ namespace MIREVEX.CommonClasses.Converters
                 default:
                     return Colors.Gray;
             }
-        }
-
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            return ConvertFamilyNameToBrush(System.Convert.ToString(value, culture));
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            throw new NotSupportedException();
         }
     }
 }
