@@ -36,9 +36,6 @@ namespace MIREVEX.BaseModule
         }
 
         /// <summary>
-        /// Data of the owner of the entry.
-        /// </summary>
-        /// <summary>
         /// The entry at SelectedIndex.
         /// </summary>
         public object SelectedItem
@@ -46,6 +43,9 @@ namespace MIREVEX.BaseModule
             get { return Entries[SelectedIndex]; }
         }
 
+        /// <summary>
+        /// Data of the owner of the entry.
+        /// </summary>
         public object Tag { get; set; }
     }
 }
