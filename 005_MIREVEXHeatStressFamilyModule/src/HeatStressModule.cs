@@ -44,12 +44,6 @@ namespace MIREVEX.HeatStressFamilyModule
             });
         }
 
-        public HeatStressModule(string deviceName, IConvertRecording recording, IPanelCreator panelCreator,
-            string moduleName, string iconName) : base(deviceName, recording, panelCreator,
-            FamilyTypes.HeatStress, moduleName, iconName)
-        {
-        }
-
         public HeatStressModule(string name, IConvertRecording recording, IPanelCreator panelCreator,
             string moduleName, string iconName, BaseModuleDAL dal) : base(name, recording,
             panelCreator, FamilyTypes.HeatStress, moduleName, iconName, dal)
