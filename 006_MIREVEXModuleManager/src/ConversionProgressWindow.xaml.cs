@@ -143,9 +143,9 @@ namespace MIREVEX.ModuleManager
         }
 
         /// <summary>
-        /// The flag records that some entry is not Complete and is then negated, so closing is
-        /// allowed only when every remaining entry is Complete or the table is empty; for example,
-        /// one Complete entry plus one entry in any other state gives CanExecute false.
+        /// The flag records that some entry is not ExtractError and is then negated, so closing is
+        /// allowed only when every remaining entry is ExtractError or the table is empty; for example,
+        /// one ExtractError entry plus one entry in any other state gives CanExecute false.
         /// </summary>
         private void WindowCloseCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
@@ -186,7 +186,7 @@ namespace MIREVEX.ModuleManager
             {
                 foreach (var fls in _storage.Values)
                 {
-                    // Any state other than Complete or Converted counts as still running; an empty
+                    // Any state other than ExtractError or ExtractComplete counts as still running; an empty
                     // table counts as finished.
                     if (fls.EventType != LogNotificationType.ExtractError &&
                         fls.EventType != LogNotificationType.ExtractComplete)
@@ -254,7 +254,7 @@ namespace MIREVEX.ModuleManager
 
         /// <summary>
         /// Merges one notification into the table. A new path is added unless the event is
-        /// Converted. An existing path is dropped on Converted, unless it is already Complete so
+        /// ExtractComplete. An existing path is dropped on ExtractComplete, unless it is already ExtractError so
         /// its error stays listed, or when the message is empty. Otherwise the entry's state,
         /// translated message and progress are replaced.
         /// </summary>
@@ -305,7 +305,7 @@ namespace MIREVEX.ModuleManager
                         fls.EventType = eventType;
                         if (eventType == LogNotificationType.ExtractError)
                         {
-                            // A Complete event is counted as an error: with message m, the entry
+                            // An ExtractError event is counted as an error: with message m, the entry
                             // stores the translated error label followed by m translated, and
                             // ErrorCount goes up by one, which raises its change notification.
                             ErrorCount++;
@@ -351,7 +351,7 @@ namespace MIREVEX.ModuleManager
 
         private DateTime _started;
         /// <summary>
-        /// Translated once, when the type is initialised, and put in front of every Complete
+        /// Translated once, when the type is initialised, and put in front of every ExtractError
         /// message.
         /// </summary>
         private static readonly string _errorMessage = "Error".TranslateString() + ": ";
