@@ -77,18 +77,8 @@ namespace BralaNex.Diagnostics.Quest {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class ReportExceptionCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ReportExceptionCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ReportExceptionCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
@@ -97,18 +87,8 @@ namespace BralaNex.Diagnostics.Quest {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class ReportExceptionExCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ReportExceptionExCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ReportExceptionExCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
 }
