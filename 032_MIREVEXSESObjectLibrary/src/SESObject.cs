@@ -4,7 +4,8 @@
  *
  * File     file type (UInt16: 0x0002 session file, 0x0004 sound file; BinaryReader, which reads
  *          little-endian, sees 0x0200 and 0x0400), file version (UInt16), an ASCII identifier ended by a
- *          NUL byte, then the objects one after another up to the end of the file.
+ *          NUL byte, then the objects one after another up to the end of the file, or up to the padding
+ *          that an XModem download leaves after the last object (0x1A or 0x00 bytes, all one value, to the end).
  * Object   type code (UInt16, see SESObjectType), length of the body in bytes (UInt16), then the body.
  *          An object whose type code is unknown is skipped by its length.
  * Body     the record's fields in the order each record class lists them in Transfer:
@@ -58,12 +59,17 @@ namespace MIREVEX.SESObjectLibrary
         /// <summary>
         /// Reads the next object. The whole object is always consumed, so the stream moves on to the
         /// next one: a known type comes back as its record, an unknown type as null. raw receives the
-        /// object's bytes (header and body) as read. An object cut short by the end of the file, or a
-        /// body too short for its record, raises SESException.
+        /// object's bytes (header and body) as read. Padding to the end of the file is consumed and
+        /// comes back as null. An object cut short by the end of the file, or a body too short for its
+        /// record, raises SESException.
         /// </summary>
         public static SESObject LoadObject(BinaryReader reader, ref byte[] raw)
         {
             byte[] head = reader.ReadBytes(HeaderSize);
+            if (IsPadding(reader, head))
+            {
+                return null;
+            }
             if (head.Length < HeaderSize)
             {
                 throw new SESException("Session file ends inside an object header.");
@@ -123,6 +129,25 @@ namespace MIREVEX.SESObjectLibrary
         #endregion
 
         #region Private methods
+        /// <summary>
+        /// Whether the header bytes read and the rest of the stream are padding: all 0x1A or all 0x00. The
+        /// rest is consumed when they are; when not, the stream goes back to just after the header bytes.
+        /// </summary>
+        private static bool IsPadding(BinaryReader reader, byte[] head)
+        {
+            if (head.Length == 0 || (head[0] != 0x1A && head[0] != 0x00) || Array.Exists(head, b => b != head[0]))
+            {
+                return false;
+            }
+            long position = reader.BaseStream.Position;
+            if (Array.TrueForAll(reader.ReadBytes((int)(reader.BaseStream.Length - position)), b => b == head[0]))
+            {
+                return true;
+            }
+            reader.BaseStream.Position = position;
+            return false;
+        }
+
         private static SESObject Create(SESObjectType type)
         {
             switch (type)

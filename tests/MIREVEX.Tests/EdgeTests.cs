@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using ALLELIN.EdgeUpdater;
@@ -27,6 +28,18 @@ namespace MIREVEX.Tests
         private static readonly short[] LoggedLeq = { 851, 862, 843, 870, 855, 849 };
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "EdgeTests_" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>
+        /// xunit runs the tests from shadow copies of the assemblies, away from the FTDI driver's stand-in built beside
+        /// them (not on Windows): loaded here by its path (RTLD_NOW), it is what Mono then finds under its soname for
+        /// ftd2xx.dll.
+        /// </summary>
+        static EdgeTests()
+        {
+            string standIn = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libftd2xx.so");
+            if (File.Exists(standIn))
+                dlopen(standIn, 2);
+        }
+
         public EdgeTests()
         {
             Directory.CreateDirectory(_folder);
@@ -35,7 +48,8 @@ namespace MIREVEX.Tests
 
         public void Dispose()
         {
-            FTD2XXInterop.Docks.Clear();
+            if (_answer != null)
+                FTD2XX_RemoveDocks();
             try { Directory.Delete(_folder, true); } catch { }
         }
 
@@ -196,7 +210,7 @@ namespace MIREVEX.Tests
             Assert.Equal("Edge eg 5", dal.LoadSessionSummaryInfo(sessionID)[BaseModuleDAL.DeviceModelTypeSessionSummaryName]);
         }
 
-        #region A dock with scripted instruments, on the FTDI driver's stand-in
+        #region A dock with scripted instruments, on the FTDI driver's stand-in (stubs/FTD2XX)
 
         private const byte SOH = 0x01, STX = 0x02, EOT = 0x04, ACK = 0x05, NAK = 0x15;
 
@@ -272,17 +286,37 @@ namespace MIREVEX.Tests
         }
 
         /// <summary>
+        /// What the instrument in a bay answers to the bytes written to it: at most capacity bytes into answer; their count.
+        /// </summary>
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate int BayAnswer(int bay, IntPtr written, uint count, IntPtr answer, uint capacity);
+
+        [DllImport("ftd2xx.dll", CallingConvention = CallingConvention.Cdecl)]
+        private static extern void FTD2XX_AddDock(string serialNumber, string description, uint vendorID, uint productID, uint bays, BayAnswer answer);
+
+        [DllImport("ftd2xx.dll", CallingConvention = CallingConvention.Cdecl)]
+        private static extern void FTD2XX_RemoveDocks();
+
+        [DllImport("libdl.so.2")]
+        private static extern IntPtr dlopen(string fileName, int flags);
+
+        // the dock's answer function, kept alive while the stand-in holds it
+        private BayAnswer _answer;
+
+        /// <summary>
         /// A five-bay Edge dock (product 7) on the driver's stand-in with the instruments in the given bays.
         /// </summary>
-        private static void Dock(params Instrument[] bays)
+        private void Dock(params Instrument[] bays)
         {
-            var dock = new FTD2XXDock { SerialNumber = "FT5BAY01", Description = "Edge Dock 5", VendorID = 0x130C, ProductID = 7 };
-            for (int bay = 0; bay < bays.Length; bay++)
+            _answer = (bay, written, count, answer, capacity) =>
             {
-                if (bays[bay] != null)
-                    dock.Bays[bay] = bays[bay].Answer;
-            }
-            FTD2XXInterop.Docks.Add(dock);
+                byte[] bytes = new byte[count];
+                Marshal.Copy(written, bytes, 0, bytes.Length);
+                byte[] answered = (bays[bay].Answer(bytes) ?? new byte[0]).Take((int)capacity).ToArray();
+                Marshal.Copy(answered, 0, answer, answered.Length);
+                return answered.Length;
+            };
+            FTD2XX_AddDock("FT5BAY01", "Edge Dock 5", 0x130C, 7, (uint)Enumerable.Range(0, bays.Length).Where(b => bays[b] != null).Sum(b => 1 << b), _answer);
         }
 
         #endregion
@@ -321,10 +355,13 @@ namespace MIREVEX.Tests
                          new object[] { other.BayId, other.SerialNumber, other.ModelID, other.DeviceStatus });
         }
 
+        /// <summary>
+        /// The file a download writes, whole XModem blocks with the last one padded, converts as the program converts it.
+        /// </summary>
         [Fact]
-        public void InstrumentMemoryIsDownloadedByXModemAndCleared()
+        public void InstrumentMemoryIsDownloadedByXModemClearedAndConverted()
         {
-            byte[] memory = Enumerable.Range(0, 1500).Select(i => (byte)(i * 7)).ToArray();
+            byte[] memory = File.ReadAllBytes(WriteSessionFile((byte)SLMPersonalities.Edge));
             var instrument = new Instrument { Memory = memory };
             Dock(instrument);
             string file = Path.Combine(_folder, "download.ses");
@@ -337,12 +374,22 @@ namespace MIREVEX.Tests
             Assert.Equal(XModem.RetrieveFileResult.NoData, xmodem.RetrieveFile(file + "2"));
             xmodem.Close("FT5BAY01");
 
-            // whole 1K blocks, the last one padded
             byte[] downloaded = File.ReadAllBytes(file);
-            Assert.Equal(2048, downloaded.Length);
-            Assert.Equal(memory, downloaded.Take(1500));
+            Assert.Equal(1024, downloaded.Length);
+            Assert.Equal(memory, downloaded.Take(memory.Length));
             Assert.Empty(instrument.Memory);
             Assert.False(File.Exists(file + "2"));
+
+            var dal = new EdgeDAL();
+            dal.LoadNDXFile(Assert.Single(new EdgeConvertRecording().BuildTables(new SESFileParser().ParseFile(file, null), null)).FileName, file, null);
+            Guid sessionID = dal.LoadSessionID();
+            Assert.Equal(850, Convert.ToInt32(dal.GetSummaryValueByMeter(true, sessionID, MeasurementIDs.Leq, 0)));
+            Assert.Equal(830, Convert.ToInt32(dal.GetSummaryValueByMeter(true, sessionID, MeasurementIDs.Lavg, 1)));
+            using (LogDataStream stream = Assert.Single(dal.LoadLoggedData(null)).Stream)
+            {
+                stream.Open();
+                Assert.Equal(LoggedLeq.Select(v => (int)v), Enumerable.Range(0, stream.RecordCount).Select(i => stream.ReadLogRecord(i).EditedLogValue));
+            }
         }
 
         [Fact]

@@ -116,7 +116,7 @@ namespace ALLELIN.EdgeUpdater
                         {
                             GetVidPid(out vid, out pid);
                             FTD2XXInterop.FT_Close(_ftHandle);
-                            _ftHandle = 0;
+                            _ftHandle = IntPtr.Zero;
                         }
 
                         if ((vid == QUEST_VID_ID) && (pid == EDGE_SINGLE_BAY_PID))
@@ -666,7 +666,7 @@ namespace ALLELIN.EdgeUpdater
                 }
 
                 FTD2XXInterop.FT_Close(_ftHandle);
-                _ftHandle = 0;
+                _ftHandle = IntPtr.Zero;
 
                 crawlContext.CurrentState = CrawlRptState.CrawlStateDone;
             }
@@ -680,7 +680,7 @@ namespace ALLELIN.EdgeUpdater
 
         }//end CrawlThread()
 
-        private bool CaptureFirmwareRev(uint ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
+        private bool CaptureFirmwareRev(IntPtr ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
         {
             FTD2XXInterop.Status ftStatus = FTD2XXInterop.Status.FT_OK;
 
@@ -810,7 +810,7 @@ namespace ALLELIN.EdgeUpdater
         /// This function looks for the network address and sends it the monitor boot sequence.
         /// There are two monitor types - binary and strings.  The two commands are:  =mon\r and -mon\r
         /// </summary>
-        private FTD2XXInterop.Status IsMonitor(uint ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex, PlatformType modelType)
+        private FTD2XXInterop.Status IsMonitor(IntPtr ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex, PlatformType modelType)
         {
             FTD2XXInterop.Status ftStatus = FTD2XXInterop.Status.FT_OK;
             byte[] buffer = new byte[256];
@@ -915,7 +915,7 @@ namespace ALLELIN.EdgeUpdater
         }//end IsMonitor()
 
 
-        private FTD2XXInterop.Status GetMonitorType(uint ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
+        private FTD2XXInterop.Status GetMonitorType(IntPtr ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
         {
             byte[] buffer = new byte[256];
 
@@ -953,7 +953,7 @@ namespace ALLELIN.EdgeUpdater
         }//end GetMonitorType()
 
 
-        private FTD2XXInterop.Status GetMonitorType2(uint ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
+        private FTD2XXInterop.Status GetMonitorType2(IntPtr ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
         {
             byte[] buffer = new byte[256];
 
@@ -1003,7 +1003,7 @@ namespace ALLELIN.EdgeUpdater
 
         }//end GetMonitorType2() 
 
-        private FTD2XXInterop.Status GetSerialNumber(uint ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
+        private FTD2XXInterop.Status GetSerialNumber(IntPtr ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
         {
             FTD2XXInterop.Status ftStatus = FTD2XXInterop.Status.FT_OK;
             byte[] buffer = new byte[256];
@@ -1047,7 +1047,7 @@ namespace ALLELIN.EdgeUpdater
         }//end GetSerialNumber()
 
 
-        private FTD2XXInterop.Status GetEdgeType(uint ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
+        private FTD2XXInterop.Status GetEdgeType(IntPtr ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex)
         {
             FTD2XXInterop.Status ftStatus = FTD2XXInterop.Status.FT_OK;
             byte[] buffer = new byte[256];
@@ -1140,7 +1140,7 @@ namespace ALLELIN.EdgeUpdater
         /// <summary>
         /// Programs the Edge
         /// </summary>
-        private FTD2XXInterop.Status ProgramEdge(uint ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex, string[] srecords)
+        private FTD2XXInterop.Status ProgramEdge(IntPtr ftHandle, CRAWL_CONTEXT crawlContext, int bayIndex, string[] srecords)
         {
             FTD2XXInterop.Status ftStatus = FTD2XXInterop.Status.FT_OK;
             bool lastPacket;
@@ -1453,7 +1453,7 @@ namespace ALLELIN.EdgeUpdater
 
 
         // Sets up the opened FTD2XX device: baud rate, data format, flow control, DTR toggle, purge and timeouts
-        private static FTD2XXInterop.Status FTDI_Setup(uint ftHandle, uint readTimeout, uint writeTimeout)
+        private static FTD2XXInterop.Status FTDI_Setup(IntPtr ftHandle, uint readTimeout, uint writeTimeout)
         {
             FTD2XXInterop.Status ftStatus = FTD2XXInterop.Status.FT_OK;
 
@@ -1658,7 +1658,7 @@ namespace ALLELIN.EdgeUpdater
        
         IEdgeUpdaterView _view;
 
-        uint _ftHandle = 0;
+        IntPtr _ftHandle = IntPtr.Zero;
 
         EdgeDockInfo[] _edgeDockInfo = new EdgeDockInfo[0];
 

@@ -105,7 +105,7 @@ namespace MIREVEX.EdgeModule.Communication
         ///<summary>
         /// The charger handle
         ///</summary>
-        private UInt32 _hDev;
+        private IntPtr _hDev;
         
         private string _chargerSN = string.Empty;
         private string _description = string.Empty;
@@ -577,7 +577,7 @@ namespace MIREVEX.EdgeModule.Communication
         /// <returns></returns>
         private bool IsOpen()
         {
-            if (_hDev == 0)
+            if (_hDev == IntPtr.Zero)
                 return false;
             return true;
         }
@@ -594,7 +594,7 @@ namespace MIREVEX.EdgeModule.Communication
 
             FTD2XXInterop.FT_SetBitMode(_hDev, 0xF8, FT_BIT_MODE_CBUS_BITBANG);
             FTD2XXInterop.FT_Close(_hDev);
-            _hDev = 0;
+            _hDev = IntPtr.Zero;
         }
 
         /// <summary>
