@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.Interfaces;
@@ -7,6 +8,7 @@ using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseModule.RosterEntries;
+using MIREVEX.Config.Properties;
 
 namespace MIREVEX.NoiseFamilyModule
 {
@@ -123,6 +125,40 @@ namespace MIREVEX.NoiseFamilyModule
             panelCreator, FamilyTypes.Noise, moduleName, iconName, dal)
         {
 
+        }
+
+        /// <summary>
+        /// Each meter's Lavg (its Leq when it has none) against the protection threshold of the settings, in tenths
+        /// of a decibel as the summaries hold them.
+        /// </summary>
+        public override HPDHelper HPDEvaulation(BaseModuleDAL dal, bool isSession, Guid ID)
+        {
+            AcousticModuleDAL noiseDal = (AcousticModuleDAL)dal;
+            double hpdThreshold = Settings.Default.ProtectionThresholdValue * 10;
+            HPDHelper helper = new HPDHelper();
+
+            helper.measText0 = helper.measText1 = "Lavg";
+            helper.measValue0 = ValidateHPDAverage(noiseDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Lavg, 0));
+            helper.measValue1 = ValidateHPDAverage(noiseDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Lavg, 1));
+            if (helper.measValue0 == null)
+            {
+                helper.measValue0 = ValidateHPDAverage(noiseDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Leq, 0));
+                helper.measText0 = "Leq";
+            }
+            if (helper.measValue1 == null)
+            {
+                helper.measValue1 = ValidateHPDAverage(noiseDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Leq, 1));
+                helper.measText1 = "Leq";
+            }
+            if (helper.measValue0 != null)
+            {
+                helper.HPDStatus0 = Convert.ToDouble(helper.measValue0) > hpdThreshold;
+            }
+            if (helper.measValue1 != null)
+            {
+                helper.HPDStatus1 = Convert.ToDouble(helper.measValue1) > hpdThreshold;
+            }
+            return helper;
         }
 
         public static RosterGroup GetRosterTable()

@@ -3,9 +3,9 @@
  * converted into session files by NPConvertRecording and read through NP_DAL; its panels come from
  * NoiseProPanelCreator, its downloads from NPDownloadControl (through the setup panel) and its
  * setups and profiles from NPSetupPanel. The four models (NoisePro, DL, DLX, DLX-1) share one
- * system template, which opens with no panels; the user's default template is kept in the settings.
+ * system template (shipped in Templates), which opens the information panels; the user's default
+ * template is kept in the settings. Hearing protection is the noise family's evaluation.
  */
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using DMS.DataTables;
@@ -23,9 +23,10 @@ namespace MIREVEX.NoiseProModule
         private const string _deviceName = "NoisePro";
         private const string _iconName = "NoisePro.png";
         private const string _systemTemplateName = "NoisePro System Template";
-        private const string _systemTemplate = "<ALLELINPanelTemplate DeviceModel=\"NoisePro\"><Session /><Study /></ALLELINPanelTemplate>";
 
         private static readonly string _moduleName = Assembly.GetExecutingAssembly().GetName().Name;
+        private static readonly string _systemTemplate =
+            LoadResourceFromAssembly(Assembly.GetExecutingAssembly(), typeof(NoiseProModule).Namespace + ".Templates." + _systemTemplateName + ".xml");
         private static List<DeviceImageAndInfo> _modelList;
         private static RosterGroup Roster = new RosterGroup(_deviceName)
         {
@@ -96,14 +97,6 @@ namespace MIREVEX.NoiseProModule
         {
             return modelType == DeviceModelTypes.NoisePro || modelType == DeviceModelTypes.NoisePro_DL
                 || modelType == DeviceModelTypes.NoisePro_DLX || modelType == DeviceModelTypes.NoisePro_DLX_1;
-        }
-
-        /// <summary>
-        /// A dosimeter's sessions carry no hearing protector evaluation.
-        /// </summary>
-        public override HPDHelper HPDEvaulation(BaseModuleDAL dal, bool isSession, Guid ID)
-        {
-            return new HPDHelper();
         }
 
         public override DMSDataSet MakeDataSet()

@@ -2,8 +2,9 @@
  * The TaltaTia II module: its .QT2 reports are converted into session files by
  * TaltaTiaIIConvertRecording and read through TaltaTiaIIDAL; its panels come from
  * TaltaTiaIIPanelCreator and its downloads from TaltaTiaIIDownloadPanel. The instrument has no setup
- * that the program sends, so the module has no setup panel. The system template opens with no
- * panels; the user's default template is kept in the settings.
+ * that the program sends, so the module has no setup panel. The system template (shipped in
+ * Templates) opens the information and general data panels; the user's default template is kept in
+ * the settings.
  */
 using System;
 using System.Collections.Generic;
@@ -23,9 +24,10 @@ namespace MIREVEX.TaltaTiaIIModule
         private const string _deviceName = "TaltaTia II";
         private const string _iconName = "TaltaTiaII.png";
         private const string _systemTemplateName = "TaltaTia II System Template";
-        private const string _systemTemplate = "<ALLELINPanelTemplate DeviceModel=\"AlleNia_II\"><Session /><Study /></ALLELINPanelTemplate>";
 
         private static readonly string _moduleName = Assembly.GetExecutingAssembly().GetName().Name;
+        private static readonly string _systemTemplate =
+            LoadResourceFromAssembly(Assembly.GetExecutingAssembly(), typeof(TaltaTiaIIModule).Namespace + ".Templates." + _systemTemplateName + ".xml");
         private static List<DeviceImageAndInfo> _modelList;
         private static RosterGroup Roster = new RosterGroup(_deviceName)
         {

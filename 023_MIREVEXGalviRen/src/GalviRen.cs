@@ -3,8 +3,8 @@
  * converted into session files by TaltaTiaConvertRecording and read through TaltaTiaDAL; the panels
  * (with the stay time and thermal comfort calculators) come from TaltaTiaPanelCreator and the
  * downloads from TaltaTiaDownloadPanel. The monitors' setup is not sent by the program, so the module
- * has no setup panel. The system template opens with no panels; the user's default template is kept
- * in the settings.
+ * has no setup panel. The system template (shipped in Templates) opens the information and general
+ * data panels; the user's default template is kept in the settings.
  */
 using System;
 using System.Collections.Generic;
@@ -24,9 +24,10 @@ namespace MIREVEX.GalviRen
         private const string _deviceName = "TaltaTia";
         private const string _iconName = "TaltaTia.png";
         private const string _systemTemplateName = "TaltaTia System Template";
-        private const string _systemTemplate = "<ALLELINPanelTemplate><Session /><Study /></ALLELINPanelTemplate>";
 
         private static readonly string _moduleName = Assembly.GetExecutingAssembly().GetName().Name;
+        private static readonly string _systemTemplate =
+            LoadResourceFromAssembly(Assembly.GetExecutingAssembly(), typeof(GalviRen).Namespace + ".Templates." + _systemTemplateName + ".xml");
         private static List<DeviceImageAndInfo> _modelList;
         private static RosterGroup Roster = new RosterGroup(_deviceName)
         {

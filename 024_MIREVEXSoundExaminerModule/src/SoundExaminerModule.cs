@@ -3,8 +3,8 @@
  * by the module manager's SESFileParser (a file without a meter features record is a SoundExaminer's),
  * converted into session files by SoundExaminerConvertRecording and read through SoundExaminerDAL; its
  * panels come from SoundExaminerPanelCreator and its downloads from SoundExaminerDownloadControl. The
- * program sends the meter no setup, so the module has no setup panel. The system template opens with
- * no panels; the user's default template is kept in the settings.
+ * program sends the meter no setup, so the module has no setup panel. The system template (shipped in
+ * Templates) opens the information panels; the user's default template is kept in the settings.
  */
 using System;
 using System.Collections.Generic;
@@ -25,9 +25,10 @@ namespace MIREVEX.SoundExaminerModule
         private const string _deviceName = "SoundExaminer";
         private const string _iconName = "SoundExaminer.png";
         private const string _systemTemplateName = "SoundExaminer System Template";
-        private const string _systemTemplate = "<ALLELINPanelTemplate DeviceModel=\"SoundExaminer\"><Session /><Study /></ALLELINPanelTemplate>";
 
         private static readonly string _moduleName = Assembly.GetExecutingAssembly().GetName().Name;
+        private static readonly string _systemTemplate =
+            LoadResourceFromAssembly(Assembly.GetExecutingAssembly(), typeof(SoundExaminerModule).Namespace + ".Templates." + _systemTemplateName + ".xml");
         private static List<DeviceImageAndInfo> _modelList;
         private static RosterGroup Roster = new RosterGroup(_deviceName)
         {

@@ -10,6 +10,7 @@ using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseDAL.HistoryManager;
 using MIREVEX.BaseModule;
+using MIREVEX.Config.Properties;
 using MIREVEX.ModuleManager;
 using MIREVEX.NoiseProModule;
 using MIREVEX.NoiseProModule.Communication;
@@ -201,6 +202,20 @@ namespace MIREVEX.Tests
             AssertSession(reopened);
             Assert.Equal(session, reopened.ModuleDAL.LoadSessionID());
             reopened.ModuleDAL.Cleanup();
+        }
+
+        [Fact]
+        public void HearingProtectionWeighsEachMetersAverageAgainstTheThreshold()
+        {
+            ModuleStorage ms = QModuleManager.BuildAndLoadModule(WriteImage("shift.nfd"));
+            Settings.Default.ProtectionThresholdValue = 85;
+            HPDHelper hpd = ms.Module.HPDEvaulation(ms.ModuleDAL, true, ms.ModuleDAL.LoadSessionID());
+            ms.ModuleDAL.Cleanup();
+
+            // meter 1's Lavg (85.6 dB) lies above 85 dB; meter 2 logs no Lavg, so its Leq (81.6 dB) is weighed, below
+            Assert.Equal(new object[] { "Lavg", 856, true, "Leq", 816, false },
+                         new object[] { hpd.measText0, Convert.ToInt32(hpd.measValue0), hpd.HPDStatus0,
+                                        hpd.measText1, Convert.ToInt32(hpd.measValue1), hpd.HPDStatus1 });
         }
 
         [Fact]

@@ -2,13 +2,12 @@
  * The Edge module: the noise family's module for the Edge dosimeters (Edge and Edge eg 5). Their session files
  * (.SES) are converted by EdgeConvertRecording into session files that EdgeDAL reads, their panels come from
  * EdgePanelCreator, their downloads and memory clears from EdgeDownloadPanel and their setups from
- * EdgeSetupControl. Both models share one system template, which opens with no panels; the user's default
- * template is kept in the settings. Also here: the download events and confirmations of the Edge extractor.
+ * EdgeSetupControl. Both models share one system template (shipped in Templates), which opens the information
+ * panels; the user's default template is kept in the settings. Hearing protection is the noise family's
+ * evaluation. Also here: the download events and confirmations of the Edge extractor.
  */
-using System;
 using System.Collections.Generic;
 using System.Reflection;
-using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.Interfaces;
@@ -47,9 +46,10 @@ namespace MIREVEX.EdgeModule
         private const string _eg5Name = "Edge eg 5";
         private const string _iconName = "Edge.png";
         private const string _systemTemplateName = "Edge System Template";
-        private const string _systemTemplate = "<ALLELINPanelTemplate DeviceModel=\"Edge\"><Session /><Study /></ALLELINPanelTemplate>";
 
         private static readonly string _moduleName = Assembly.GetExecutingAssembly().GetName().Name;
+        private static readonly string _systemTemplate =
+            LoadResourceFromAssembly(Assembly.GetExecutingAssembly(), typeof(EdgeModule).Namespace + ".Templates." + _systemTemplateName + ".xml");
         private static List<DeviceImageAndInfo> _modelList;
         private static RosterGroup Roster = new RosterGroup(_deviceName)
         {
@@ -117,40 +117,6 @@ namespace MIREVEX.EdgeModule
         public override bool SupportsDeviceType(DeviceModelTypes modelType)
         {
             return modelType == DeviceModelTypes.Edge || modelType == DeviceModelTypes.Edge_eg_5;
-        }
-
-        /// <summary>
-        /// Each meter's Lavg (its Leq when it has none) against the protection threshold of the settings, in tenths
-        /// of a decibel as the summaries hold them.
-        /// </summary>
-        public override HPDHelper HPDEvaulation(BaseModuleDAL dal, bool isSession, Guid ID)
-        {
-            AcousticModuleDAL edgeDal = (AcousticModuleDAL)dal;
-            double hpdThreshold = Settings.Default.ProtectionThresholdValue * 10;
-            HPDHelper helper = new HPDHelper();
-
-            helper.measText0 = helper.measText1 = "Lavg";
-            helper.measValue0 = ValidateHPDAverage(edgeDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Lavg, 0));
-            helper.measValue1 = ValidateHPDAverage(edgeDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Lavg, 1));
-            if (helper.measValue0 == null)
-            {
-                helper.measValue0 = ValidateHPDAverage(edgeDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Leq, 0));
-                helper.measText0 = "Leq";
-            }
-            if (helper.measValue1 == null)
-            {
-                helper.measValue1 = ValidateHPDAverage(edgeDal.GetSummaryValueByMeter(isSession, ID, MeasurementIDs.Leq, 1));
-                helper.measText1 = "Leq";
-            }
-            if (helper.measValue0 != null)
-            {
-                helper.HPDStatus0 = Convert.ToDouble(helper.measValue0) > hpdThreshold;
-            }
-            if (helper.measValue1 != null)
-            {
-                helper.HPDStatus1 = Convert.ToDouble(helper.measValue1) > hpdThreshold;
-            }
-            return helper;
         }
 
         public override DMS.DataTables.DMSDataSet MakeDataSet()
