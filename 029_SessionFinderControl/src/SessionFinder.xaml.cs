@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using MIREVEX.BaseDAL;
@@ -41,6 +42,7 @@ namespace SessionFinderControl
             AddCommandBinding(Commands.ExportDataCommand, (s, e) => RaiseEvent(new ExportRequestedEventArgs(SelectedRows().GroupBy(c => c.FamilyName).ToDictionary(g => g.Key, g => g.ToList())) { RoutedEvent = ExportRequestedEvent }));
             AddCommandBinding(Commands.CopyToNewCombinedSessionCommand, (s, e) => RaiseEvent(new CombineDataEventArgs(SelectedSelections()) { RoutedEvent = CombineDataEvent }));
             AddCommandBinding(Commands.DeleteFileCommand, DeleteFileCommand_Executed);
+            CommandBindings.Add(new CommandBinding(Commands.RenameFileCommand, RenameFileCommand_Executed, (s, e) => e.CanExecute = CurrentGrid.SelectedItems.Count == 1 && !SelectedRows()[0].IsStudy));
             AddCommandBinding(Commands.DeselectRowCommand, (s, e) => CurrentGrid.UnselectAll());
         }
 
@@ -182,6 +184,7 @@ namespace SessionFinderControl
                         Binding = new Binding { Converter = EntryValue, ConverterParameter = column }
                     });
                 }
+                grid.InputBindings.Add(new InputBinding(Commands.RenameFileCommand, new KeyGesture(Key.F2)));
                 grid.Sorting += Grid_Sorting;
                 grid.MouseDoubleClick += (s, e) =>
                 {
@@ -277,6 +280,59 @@ namespace SessionFinderControl
                 }
             }
             MessageMediator.Instance.SendMessage(new UpdateSessionFinderFoldersCommand(folders));
+        }
+
+        /// <summary>
+        /// Asks the new name of the selected session's file in a box over its row, as the folder tree asks a folder's;
+        /// a file that is open is refused.
+        /// </summary>
+        private void RenameFileCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            string file = SelectedRows()[0].FileLocation;
+            if (OnIsFileInUseRequested(file))
+            {
+                QMessageBox.Show(String.Format(MIREVEXLocalizer.TranslateString("The file '{0}' cannot be renamed because it is in use. Please close the file first."), file), MIREVEXLocalizer.TranslateString("Rename File Error"), QMessageBoxButton.OK, QMessageBoxImage.Error);
+                return;
+            }
+            CurrentGrid.ScrollIntoView(CurrentGrid.SelectedItem);
+            CurrentGrid.UpdateLayout();
+            var textBox = new TextBox { Text = Path.GetFileNameWithoutExtension(file) };
+            var popup = new Popup
+            {
+                Child = textBox,
+                Placement = PlacementMode.Relative,
+                PlacementTarget = CurrentGrid.ItemContainerGenerator.ContainerFromItem(CurrentGrid.SelectedItem) as DataGridRow,
+                StaysOpen = false
+            };
+            popup.KeyUp += (s, k) =>
+            {
+                if (k.Key == Key.Return || k.Key == Key.Escape)
+                    popup.IsOpen = false;
+            };
+            popup.Closed += (s, c) => RenameFile(file, textBox.Text);
+            popup.IsOpen = true;
+            textBox.Focus();
+            textBox.SelectAll();
+        }
+
+        /// <summary>
+        /// Renames the session file (its session takes the new name) unless the name is unchanged, then refreshes the
+        /// lists that show its folder; a name that is taken is refused.
+        /// </summary>
+        private static void RenameFile(string file, string name)
+        {
+            if (name == Path.GetFileNameWithoutExtension(file))
+                return;
+            try
+            {
+                SessionFiles.Rename(file, name);
+            }
+            catch (Exception ex)
+            {
+                QMessageBox.Show(String.Format(MIREVEXLocalizer.TranslateString("Failed to rename the file '{0}': {1}"), file, ex.Message), MIREVEXLocalizer.TranslateString("Rename File Error"), QMessageBoxButton.OK, QMessageBoxImage.Error);
+                return;
+            }
+            MessageMediator.Instance.SendMessage(new UpdateSessionFinderFoldersCommand(new StringCollection { Path.GetDirectoryName(file) }));
         }
 
         #endregion

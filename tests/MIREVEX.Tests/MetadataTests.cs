@@ -14,6 +14,7 @@ using MIREVEX.Config.Properties;
 using MIREVEX.Metadata;
 using MIREVEX.ModuleManager;
 using MIREVEX.NoiseFamilyModule;
+using SessionFinderControl;
 using Xunit;
 
 namespace MIREVEX.Tests
@@ -216,6 +217,21 @@ namespace MIREVEX.Tests
             edited.ModuleDAL.Cleanup();
 
             Assert.Equal("Press shop", Find(_sessionFolder, false, Query("Name", QueryOperation.EQ, "Press shop")).Single(r => r.IsSession).Name);
+        }
+
+        [Fact]
+        public void SessionFileRenamedInTheFinderHoldsAndIsFoundUnderItsNewName()
+        {
+            // a name that another file has is refused, the file kept
+            File.WriteAllText(Path.Combine(_sessionFolder, "Taken.ndx"), string.Empty);
+            Assert.Throws<IOException>(() => SessionFiles.Rename(_ndx, "Taken"));
+            Assert.True(File.Exists(_ndx));
+
+            SessionFiles.Rename(_ndx, "Press shop");
+
+            Assert.False(File.Exists(_ndx));
+            QueryResultsRecord session = Find(_sessionFolder, false, Query("Name", QueryOperation.EQ, "Press shop")).Single(r => r.IsSession);
+            Assert.Equal("Press shop.ndx", session.FileLocation);
         }
 
         [Fact]
