@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseModule;
+using MIREVEX.NoiseFamilyModule;
 
 namespace MIREVEX.NoiseProModule
 {
@@ -24,6 +25,7 @@ namespace MIREVEX.NoiseProModule
                 panels = new BasePanelCreator[]
                     {new NoiseProCalibrationHistoryPanelCreator(),
                      new InformationPanelCreator(),
+                     new NoiseGeneralDataPanelCreator(),
                      new AcousticExceedancePanelCreator(),
                      new AcousticExceedanceTableCreator(),
                      new AcousticStatisticsPanelCreator(),

@@ -10,8 +10,81 @@
                 exclude-result-prefixes="allelin">
 
   <allelin:Section Name="Information Panel" Type="MIREVEX.ReportDefinition.InformationPanelReportSection" Display="Information" />
-  <allelin:Section Name="General Data Panel" Type="MIREVEX.ReportDefinition.GeneralDataPanelReportSection" Display="General Data" />
-  <allelin:Section Name="Statistics Table" Type="MIREVEX.ReportDefinition.StatisticsTablePanelReportSection" Display="Statistics Table" />
+  <allelin:Section Name="General Data Panel" Type="MIREVEX.ReportDefinition.GeneralDataPanelReportSection" Display="General Data">
+    <!-- The dosimeters, meter by meter as the noise roster shows them: setting, levels, dose, TWA and criterion level
+         (NoisePro keeps its levels unfiltered, Edge under filter OFF). -->
+    <allelin:Element Family="Acoustic" Category="P" ID="117" Name="Setting Name" Meter="0" Model="NoisePro Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="0" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="0" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="0" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="0" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="1" Name="Dose" Meter="0" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="1" Name="Dose" Meter="0" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="11" Name="TWA" Meter="0" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="11" Name="TWA" Meter="0" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="P" ID="19" Name="Criterion Level" Meter="0" Model="NoisePro Edge" />
+    <allelin:Element Family="Acoustic" Category="P" ID="117" Name="Setting Name" Meter="1" Model="NoisePro Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="1" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="1" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="1" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="1" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="1" Name="Dose" Meter="1" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="1" Name="Dose" Meter="1" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="11" Name="TWA" Meter="1" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="11" Name="TWA" Meter="1" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="P" ID="19" Name="Criterion Level" Meter="1" Model="NoisePro Edge" />
+    <allelin:Element Family="Acoustic" Category="P" ID="117" Name="Setting Name" Meter="2" Model="NoisePro Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="2" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="2" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="2" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="2" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="1" Name="Dose" Meter="2" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="1" Name="Dose" Meter="2" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="11" Name="TWA" Meter="2" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="11" Name="TWA" Meter="2" Filter="OFF" Model="Edge" />
+    <allelin:Element Family="Acoustic" Category="P" ID="19" Name="Criterion Level" Meter="2" Model="NoisePro Edge" />
+    <allelin:Element Family="Acoustic" Category="P" ID="117" Name="Setting Name" Meter="3" Model="NoisePro Edge" />
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="3" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="3" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="1" Name="Dose" Meter="3" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="11" Name="TWA" Meter="3" Model="NoisePro" />
+    <allelin:Element Family="Acoustic" Category="P" ID="19" Name="Criterion Level" Meter="3" Model="NoisePro Edge" />
+    <!-- The sound level meters, meter by meter as the sound roster shows them (the first meter under filter OFF). -->
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="0" Filter="OFF" Model="SoundPro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="0" Filter="OFF" Model="SoundPro" />
+    <allelin:Element Family="Acoustic" Category="P" ID="12" Name="Exchange Rate" Meter="0" Model="SoundPro" />
+    <allelin:Element Family="Acoustic" Category="P" ID="13" Name="Response" Meter="0" Model="SoundPro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="3" Name="Lavg" Meter="1" Model="SoundPro" />
+    <allelin:Element Family="Acoustic" Category="M" ID="8" Name="Leq" Meter="1" Model="SoundPro" />
+    <allelin:Element Family="Acoustic" Category="P" ID="12" Name="Exchange Rate" Meter="1" Model="SoundPro" />
+    <allelin:Element Family="Acoustic" Category="P" ID="13" Name="Response" Meter="1" Model="SoundPro" />
+    <!-- The heat-stress monitors: each sensor bar's averages; the body temperature monitor's highest temperatures. -->
+    <allelin:Element Family="HeatStress" Category="M" ID="98" Name="WBGT Indoor Average" Meter="0" />
+    <allelin:Element Family="HeatStress" Category="M" ID="103" Name="WBGT Outdoor Average" Meter="0" />
+    <allelin:Element Family="HeatStress" Category="M" ID="88" Name="Dry Bulb Average" Meter="0" />
+    <allelin:Element Family="HeatStress" Category="M" ID="83" Name="Wet Bulb Average" Meter="0" />
+    <allelin:Element Family="HeatStress" Category="M" ID="93" Name="Globe Average" Meter="0" />
+    <allelin:Element Family="HeatStress" Category="M" ID="113" Name="Humidity Average" Meter="0" />
+    <allelin:Element Family="HeatStress" Category="M" ID="98" Name="WBGT Indoor Average" Meter="1" />
+    <allelin:Element Family="HeatStress" Category="M" ID="103" Name="WBGT Outdoor Average" Meter="1" />
+    <allelin:Element Family="HeatStress" Category="M" ID="88" Name="Dry Bulb Average" Meter="1" />
+    <allelin:Element Family="HeatStress" Category="M" ID="83" Name="Wet Bulb Average" Meter="1" />
+    <allelin:Element Family="HeatStress" Category="M" ID="93" Name="Globe Average" Meter="1" />
+    <allelin:Element Family="HeatStress" Category="M" ID="113" Name="Humidity Average" Meter="1" />
+    <allelin:Element Family="HeatStress" Category="M" ID="98" Name="WBGT Indoor Average" Meter="2" />
+    <allelin:Element Family="HeatStress" Category="M" ID="103" Name="WBGT Outdoor Average" Meter="2" />
+    <allelin:Element Family="HeatStress" Category="M" ID="88" Name="Dry Bulb Average" Meter="2" />
+    <allelin:Element Family="HeatStress" Category="M" ID="83" Name="Wet Bulb Average" Meter="2" />
+    <allelin:Element Family="HeatStress" Category="M" ID="93" Name="Globe Average" Meter="2" />
+    <allelin:Element Family="HeatStress" Category="M" ID="113" Name="Humidity Average" Meter="2" />
+    <allelin:Element Family="HeatStress" Category="M" ID="420" Name="Ear Temperature Max" Meter="0" />
+    <allelin:Element Family="HeatStress" Category="M" ID="421" Name="Mold Temperature Max" Meter="0" />
+    <allelin:Element Family="HeatStress" Category="M" ID="422" Name="Oral Temperature Max" Meter="0" />
+  </allelin:Section>
+  <allelin:Section Name="Statistics Table" Type="MIREVEX.ReportDefinition.StatisticsTablePanelReportSection" Display="Statistics Table">
+    <!-- The one entry that the statistics table fills. -->
+    <allelin:Element ID="0" />
+  </allelin:Section>
   <allelin:Section Name="Statistics Chart" Type="MIREVEX.ReportDefinition.ChartPanelReportSection" Display="Statistics Chart" />
   <allelin:Section Name="Exceedance Chart" Type="MIREVEX.ReportDefinition.ChartPanelReportSection" Display="Exceedance Chart" />
   <allelin:Section Name="Projected Dose" Type="MIREVEX.ReportDefinition.ProjectedDataPanelReportSection" Display="Projected Dose" />
@@ -30,6 +103,28 @@
   <allelin:Section Name="Spectral Chart" Type="MIREVEX.ReportDefinition.ChartPanelReportSection" Display="Spectral Chart" />
   <allelin:Section Name="Spectral Filter Chart" Type="MIREVEX.ReportDefinition.ChartPanelReportSection" Display="Spectral Filter Chart" />
   <allelin:Section Name="Logged Data Chart" Type="MIREVEX.ReportDefinition.LoggedDataChartPanelReportSection" Display="Logged Data Chart" />
-  <allelin:Section Name="Logged Data Table" Type="MIREVEX.ReportDefinition.LoggedDataTablePanelReportSection" Display="Logged Data Table" />
+  <allelin:Section Name="Logged Data Table" Type="MIREVEX.ReportDefinition.LoggedDataTablePanelReportSection" Display="Logged Data Table">
+    <!-- The columns of the logged data table and the lines of the logged data chart; a level kept unfiltered or under
+         filter OFF is found with the filter NotSpecified. -->
+    <allelin:Element Family="Acoustic" ID="7" Name="Lpk" Meter="-1" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="3" Name="Lavg" Meter="0" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="8" Name="Leq" Meter="0" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="7" Name="Lpk" Meter="0" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="3" Name="Lavg" Meter="1" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="8" Name="Leq" Meter="1" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="7" Name="Lpk" Meter="1" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="3" Name="Lavg" Meter="2" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="8" Name="Leq" Meter="2" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="7" Name="Lpk" Meter="2" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="3" Name="Lavg" Meter="3" Filter="NotSpecified" />
+    <allelin:Element Family="Acoustic" ID="8" Name="Leq" Meter="3" Filter="NotSpecified" />
+    <allelin:Element Family="HeatStress" ID="139" Name="WBGT Indoor" Meter="0" Filter="NotSpecified" />
+    <allelin:Element Family="HeatStress" ID="140" Name="WBGT Outdoor" Meter="0" Filter="NotSpecified" />
+    <allelin:Element Family="HeatStress" ID="139" Name="WBGT Indoor" Meter="1" Filter="NotSpecified" />
+    <allelin:Element Family="HeatStress" ID="140" Name="WBGT Outdoor" Meter="1" Filter="NotSpecified" />
+    <allelin:Element Family="HeatStress" ID="139" Name="WBGT Indoor" Meter="2" Filter="NotSpecified" />
+    <allelin:Element Family="HeatStress" ID="140" Name="WBGT Outdoor" Meter="2" Filter="NotSpecified" />
+    <allelin:Element Family="HeatStress" ID="417" Name="Ear Temperature" Meter="0" Filter="NotSpecified" />
+  </allelin:Section>
   <allelin:Section Name="Calibration History" Type="MIREVEX.ReportDefinition.CalibrationHistoryPanelReportSection" Display="Calibration History" />
 </xsl:stylesheet>

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
-using MIREVEX.BaseDAL.HistoryManager;
 using MIREVEX.BaseModule;
 using MIREVEX.BaseModule.RosterEntries;
 using MIREVEX.Config.Properties;
@@ -75,16 +74,7 @@ namespace MIREVEX.Tests
             Assert.True(File.Exists(RosterFile));
             _sessionFolder = Path.Combine(_folder, "Site A");
             Directory.CreateDirectory(_sessionFolder);
-            QHistoryManager.SetRootDirectory(_folder);
-            BaseModuleDAL.LoadStaticTables();
-            if (QModuleManager.ModuleFromDeviceType(DeviceModelTypes.NoisePro_DLX) == null)
-            {
-                QModuleManager.Modules.Add(new NoiseProModule.NoiseProModule());
-            }
-
-            string nfd = Path.Combine(_sessionFolder, ModuleManagerTests.SerialNumber + "_03062024_090000.nfd");
-            File.WriteAllBytes(nfd, ModuleManagerTests.MakeImage());
-            ModuleStorage ms = QModuleManager.BuildAndLoadModule(nfd);
+            ModuleStorage ms = ModuleManagerTests.ConvertImage(_folder, Path.Combine(_sessionFolder, ModuleManagerTests.SerialNumber + "_03062024_090000.nfd"));
             _ndx = ms.ModuleDAL.FileName;
             ms.ModuleDAL.Cleanup();
         }

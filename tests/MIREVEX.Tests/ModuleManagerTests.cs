@@ -124,6 +124,21 @@ namespace MIREVEX.Tests
             return image;
         }
 
+        /// <summary>
+        /// The image written as the file nfd and converted by the module manager, keeping its history in historyFolder.
+        /// </summary>
+        internal static ModuleStorage ConvertImage(string historyFolder, string nfd)
+        {
+            QHistoryManager.SetRootDirectory(historyFolder);
+            BaseModuleDAL.LoadStaticTables();
+            if (QModuleManager.ModuleFromDeviceType(DeviceModelTypes.NoisePro_DLX) == null)
+            {
+                QModuleManager.Modules.Add(new NoiseProModule.NoiseProModule());
+            }
+            File.WriteAllBytes(nfd, MakeImage());
+            return QModuleManager.BuildAndLoadModule(nfd);
+        }
+
         #endregion
 
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "ModuleManagerTests_" + Guid.NewGuid().ToString("N"));

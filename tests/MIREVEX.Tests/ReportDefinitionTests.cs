@@ -5,13 +5,18 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Xsl;
+using MIREVEX.BaseDAL;
+using MIREVEX.BaseDAL.Enumerations;
+using MIREVEX.BaseModule;
 using MIREVEX.CommonClasses.DynamicListView;
 using MIREVEX.Config.Properties;
+using MIREVEX.NoiseFamilyModule;
 using MIREVEX.ReportDefinition;
 using Xunit;
 
 namespace MIREVEX.Tests
 {
+    [Collection(BaseDALTests.StaticTablesCollection)]
     public class ReportDefinitionTests
     {
         static readonly XNamespace Xaml = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
@@ -84,6 +89,64 @@ namespace MIREVEX.Tests
             finally
             {
                 File.Delete(tableFile);
+            }
+        }
+
+        [Fact]
+        public void TemplateReportOfANoiseProSessionHoldsItsGeneralDataAndTheStatisticsEntry()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "ReportDefinitionTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            BaseModuleDAL dal = ModuleManagerTests.ConvertImage(folder, Path.Combine(folder, "NoisePro.nfd")).ModuleDAL;
+            Guid sessionID = dal.LoadSessionID();
+            var session = new Selection(Selection.SessionIndex, sessionID, "Session", Selection.StoredNodeType.Session, dal.FileName);
+
+            try
+            {
+                // The sections of the shipped templates, built and given their elements as the report view builds them.
+                Settings.Default.RemoveReportTemplatesFolder();
+                var doc = new XmlDocument();
+                doc.Load(Path.Combine(Settings.Default.GetReportTemplatesFolder(), "ReportSections.xslt"));
+                var nsMgr = new XmlNamespaceManager(doc.NameTable);
+                nsMgr.AddNamespace("allelin", "urn:schemas-quest-com");
+                var sections = new List<BaseReportSection>();
+                foreach (XmlElement node in doc.SelectNodes("//allelin:Section[not(@QuickReport='False')]", nsMgr))
+                {
+                    var section = (BaseReportSection)Activator.CreateInstance(typeof(BaseReportSection).Assembly.GetType(node.GetAttribute("Type")));
+                    section.Name = node.GetAttribute("Name");
+                    section.Display = node.GetAttribute("Display");
+                    section.Family = dal.FamilyCategoryName;
+                    section.Selection = session;
+                    section.AvailableMeters = dal.GetSessionAvailableMeters(sessionID, string.Empty);
+                    XmlElement sectionNode = section is LoggedDataChartPanelReportSection
+                        ? (XmlElement)doc.SelectSingleNode("//allelin:Section[@Type='MIREVEX.ReportDefinition.LoggedDataTablePanelReportSection']", nsMgr)
+                        : node;
+                    section.ParseTemplateSectionElements(sectionNode, nsMgr, dal.DeviceModeTypeID.ToString(), true);
+                    sections.Add(section);
+                }
+
+                // The general data, filled by the panel of that name that a NoisePro session offers: each meter's
+                // setting, levels, dose, TWA and criterion level, a level the meter did not keep shown as "--".
+                var general = (GeneralDataPanelReportSection)sections.Single(s => s.Name == "General Data Panel");
+                var creator = new NoiseGeneralDataPanelCreator();
+                Assert.Equal(general.Name, creator.GetText(dal, session));
+                creator.PopulateReportSection(general, dal, session);
+                Func<bool, Enum, int, string> shown = (isMeasurement, id, meter) => general.Storage.Single(
+                    e => e.IsMeasurement == isMeasurement && e.ID == Convert.ToInt32(id) && Convert.ToInt32(e.Meter) == meter).DisplayedValue;
+                Assert.Equal(12, general.Storage.Count);
+                Assert.Equal("85.6", shown(true, MeasurementIDs.Lavg, 0));
+                Assert.Equal("13.6", shown(true, MeasurementIDs.Dose, 0));
+                Assert.Equal("81.6", shown(true, MeasurementIDs.Leq, 1));
+                Assert.Equal("--", shown(true, MeasurementIDs.Leq, 0));
+                Assert.Equal("ACGIH", shown(false, ParameterIDs.DosimeterSettingName, 1));
+
+                // The statistics table's creator (which needs WPF) fills the section's first entry: it has one.
+                Assert.Single(((StatisticsTablePanelReportSection)sections.Single(s => s.Name == "Statistics Table")).Storage);
+            }
+            finally
+            {
+                dal.Cleanup();
+                Directory.Delete(folder, true);
             }
         }
     }

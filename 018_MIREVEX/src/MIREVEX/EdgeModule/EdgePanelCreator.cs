@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using MIREVEX.AcousticFamilyModule;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseModule;
+using MIREVEX.NoiseFamilyModule;
 
 namespace MIREVEX.EdgeModule
 {
@@ -13,6 +14,7 @@ namespace MIREVEX.EdgeModule
     {
         private static BasePanelCreator[] panels =
                     {new InformationPanelCreator(),
+                     new NoiseGeneralDataPanelCreator(),
                      new AcousticExceedancePanelCreator(),
                      new AcousticExceedanceTableCreator(),
                      new AcousticStatisticsPanelCreator(),
