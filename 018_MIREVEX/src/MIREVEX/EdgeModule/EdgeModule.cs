@@ -3,8 +3,8 @@
  * (.SES) are converted by EdgeConvertRecording into session files that EdgeDAL reads, their panels come from
  * EdgePanelCreator, their downloads and memory clears from EdgeDownloadPanel and their setups from
  * EdgeSetupControl. Both models share one system template (shipped in Templates), which opens the information
- * panels; the user's default template is kept in the settings. Hearing protection is the noise family's
- * evaluation. Also here: the download events and confirmations of the Edge extractor.
+ * and general data panels; the user's default template is kept in the settings. Hearing protection is the noise
+ * family's evaluation. Also here: the download events and confirmations of the Edge extractor.
  */
 using System.Collections.Generic;
 using System.Reflection;
