@@ -3,8 +3,8 @@
  * converted into session files by NPConvertRecording and read through NP_DAL; its panels come from
  * NoiseProPanelCreator, its downloads from NPDownloadControl (through the setup panel) and its
  * setups and profiles from NPSetupPanel. The four models (NoisePro, DL, DLX, DLX-1) share one
- * system template (shipped in Templates), which opens the information and general data panels; the user's default
- * template is kept in the settings. Hearing protection is the noise family's evaluation.
+ * system template (shipped in Templates), which opens the information and general data panels; the
+ * user's default template is kept in the settings. Hearing protection is the noise family's evaluation.
  */
 using System.Collections.Generic;
 using System.Reflection;
