@@ -11,6 +11,7 @@ using MIREVEX.BaseModule;
 using MIREVEX.CommonClasses.DynamicListView;
 using MIREVEX.Config.Properties;
 using MIREVEX.NoiseFamilyModule;
+using MIREVEX.NoiseProModule;
 using MIREVEX.ReportDefinition;
 using Xunit;
 
@@ -93,7 +94,7 @@ namespace MIREVEX.Tests
         }
 
         [Fact]
-        public void TemplateReportOfANoiseProSessionHoldsItsGeneralDataAndTheStatisticsEntry()
+        public void TemplateReportOfANoiseProSessionHoldsItsInformationGeneralDataAndCalibrationHistory()
         {
             string folder = Path.Combine(Path.GetTempPath(), "ReportDefinitionTests_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -125,12 +126,30 @@ namespace MIREVEX.Tests
                     sections.Add(section);
                 }
 
-                // The general data, filled by the panel of that name that a NoisePro session offers: each meter's
-                // setting, levels, dose, TWA and criterion level, a level the meter did not keep shown as "--".
+                // The statistics table's creator (which needs WPF) fills the section's first entry: it has one.
+                Assert.Single(((StatisticsTablePanelReportSection)sections.Single(s => s.Name == "Statistics Table")).Storage);
+                // NoisePro offers the "What If" panel, whose creator fills nothing here (its section would end the
+                // report's XML where it stands): the template report leaves it out.
+                Assert.DoesNotContain(sections, s => s is WhatIfPanelReportSection);
+
+                // The sections filled by the panels of their names that the session offers, as the report view fills
+                // them, by those of NoisePro's panel creators that need no WPF; the unfilled sections are removed as
+                // the view removes them.
+                var creators = new BasePanelCreator[] { new NoiseProCalibrationHistoryPanelCreator(), new InformationPanelCreator(), new NoiseGeneralDataPanelCreator() };
+                foreach (BasePanelCreator creator in creators.Where(c => c.CanAddPanel(dal, session)))
+                {
+                    BaseReportSection section = sections.FirstOrDefault(s => s.Name == creator.GetText(dal, session));
+                    if (section != null)
+                    {
+                        section.Model = dal.DeviceModeTypeID.ToString();
+                        creator.PopulateReportSection(section, dal, session);
+                    }
+                }
+                sections.RemoveAll(s => s.Model == null);
+
+                // The general data: each meter's setting, levels, dose, TWA and criterion level, a level the meter
+                // did not keep shown as "--".
                 var general = (GeneralDataPanelReportSection)sections.Single(s => s.Name == "General Data Panel");
-                var creator = new NoiseGeneralDataPanelCreator();
-                Assert.Equal(general.Name, creator.GetText(dal, session));
-                creator.PopulateReportSection(general, dal, session);
                 Func<bool, Enum, int, string> shown = (isMeasurement, id, meter) => general.Storage.Single(
                     e => e.IsMeasurement == isMeasurement && e.ID == Convert.ToInt32(id) && Convert.ToInt32(e.Meter) == meter).DisplayedValue;
                 Assert.Equal(12, general.Storage.Count);
@@ -140,8 +159,15 @@ namespace MIREVEX.Tests
                 Assert.Equal("--", shown(true, MeasurementIDs.Leq, 0));
                 Assert.Equal("ACGIH", shown(false, ParameterIDs.DosimeterSettingName, 1));
 
-                // The statistics table's creator (which needs WPF) fills the section's first entry: it has one.
-                Assert.Single(((StatisticsTablePanelReportSection)sections.Single(s => s.Name == "Statistics Table")).Storage);
+                // The information: the session's name and serial number.
+                var info = (InformationPanelReportSection)sections.Single(s => s.Name == "Information Panel");
+                Assert.Equal(ModuleManagerTests.SerialNumber + "_362024_070000", info.Storage.Single(e => e.Name == "Name").DisplayedValue);
+                Assert.Equal(ModuleManagerTests.SerialNumber, info.Storage.Single(e => e.Name == "Serial Number").DisplayedValue);
+
+                // No section cuts the report short: its last one, the calibration history, is in it.
+                var report = new ALLELINReport { StyleName = "Classic", DeviceFamily = dal.FamilyCategoryName };
+                report.Sections.AddRange(sections);
+                Assert.Equal("Calibration History", (string)XDocument.Parse(report.ExtractAsXML()).Root.Elements("Section").Last().Attribute("Name"));
             }
             finally
             {
