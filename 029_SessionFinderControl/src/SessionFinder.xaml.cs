@@ -317,7 +317,7 @@ namespace SessionFinderControl
 
         /// <summary>
         /// Renames the session file (its session takes the new name) unless the name is unchanged, then refreshes the
-        /// lists that show its folder; a name that is taken is refused.
+        /// lists that show its folder; a name that is taken, or that the file-name rule refuses, is refused.
         /// </summary>
         private static void RenameFile(string file, string name)
         {

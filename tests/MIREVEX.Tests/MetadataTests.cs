@@ -216,6 +216,10 @@ namespace MIREVEX.Tests
             File.WriteAllText(Path.Combine(_sessionFolder, "Taken.ndx"), string.Empty);
             Assert.Throws<IOException>(() => SessionFiles.Rename(_ndx, "Taken"));
             Assert.True(File.Exists(_ndx));
+            // so is a name that the file-name rule refuses (the emptied name box's), the file and its session kept
+            Assert.Throws<ArgumentException>(() => SessionFiles.Rename(_ndx, ""));
+            string sessionName = ModuleManagerTests.SerialNumber + "_362024_070000";
+            Assert.Equal(Path.GetFileName(_ndx), Find(_sessionFolder, false, Query("Name", QueryOperation.EQ, sessionName)).Single(r => r.IsSession).FileLocation);
 
             SessionFiles.Rename(_ndx, "Press shop");
 
