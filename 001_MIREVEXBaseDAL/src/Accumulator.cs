@@ -251,7 +251,7 @@ namespace MIREVEX.BaseDAL
                 exponent++;
             }
 
-            int k = hundredBytes.Length - 1;
+            int k = hundredBits.Length / 8 - 1;
             byte mask = 128;
             for (int i = hundredBits.Length - 1; i >= 0; i--)
             {
