@@ -81,7 +81,9 @@ namespace MIREVEX.BaseDAL
                 while (length > 0)
                 {
                     int count = (int)Math.Min(length, CHUNK_SIZE);
-                    inputStream.Read(buffer, 0, count);
+                    count = inputStream.Read(buffer, 0, count);
+                    if (count <= 0)
+                        break; // reached end of data
                     w.Write(buffer, 0, count);
 
                     int percent  = (int)(((double)(len - (double)length)) * step);
@@ -172,7 +174,7 @@ namespace MIREVEX.BaseDAL
 
                     outputStream.Write(buffer, 0, readSize);
                     sizeRead += readSize;
-                } while (readSize >= kBufferSIze);
+                } while (readSize > 0);
             }
             gzipStream.Close();
         }
