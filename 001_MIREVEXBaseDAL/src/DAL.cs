@@ -149,9 +149,11 @@ namespace MIREVEX.BaseDAL
 				{
 					try
 					{
-						stream = assem.GetManifestResourceStream(name);
-						ds = new DMSDataSet();
-						ds.ReadXml(stream);
+						using (stream = assem.GetManifestResourceStream(name))
+						{
+							ds = new DMSDataSet();
+							ds.ReadXml(stream);
+						}
 						foreach (DMSDataTable table in ds.Tables)
 						{
 							_staticTables.Tables.Add(table.Copy());
