@@ -51,7 +51,8 @@ namespace MIREVEX.BaseDAL.DataCombiners
       SampledLogData retVal = new SampledLogData
       {
         Value     = Math.Round(_average.Value / _pointsStored, _significantDigits),
-        TimeStamp = _average.TimeStamp
+        TimeStamp = _average.TimeStamp,
+        Flag      = _average.Flag
       };
 
       return retVal;
