@@ -63,7 +63,8 @@ namespace MIREVEX.BaseDAL.DataCombiners
       SampledLogData retVal = new SampledLogData
       {
         Value     = Math.Round(_accumulator.Average, _significantDigits),
-        TimeStamp = _storage.TimeStamp
+        TimeStamp = _storage.TimeStamp,
+        Flag      = _storage.Flag
       };
 
       return retVal;
