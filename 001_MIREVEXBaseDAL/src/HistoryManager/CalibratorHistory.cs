@@ -99,7 +99,7 @@ namespace MIREVEX.BaseDAL.HistoryManager
         {
             CalibratorModelTypesInfo CMTInfo = (CalibratorModelTypesInfo)obj;
 
-            return String.Compare(_calibratorModelTypeID.ToString(), CMTInfo._calibratorModelTypeID.ToString(), true);
+            return _calibratorModelTypeID.CompareTo(CMTInfo._calibratorModelTypeID);
         }
 
         #region Public Methods
