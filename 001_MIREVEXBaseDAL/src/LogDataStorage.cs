@@ -53,6 +53,7 @@ namespace MIREVEX.BaseDAL
       Flags.Clear();
       Ticks.Clear();
 
+      Close();
       TempFileName = Path.GetTempFileName();
       _stream      = new FileStream(TempFileName, FileMode.Create);
 
