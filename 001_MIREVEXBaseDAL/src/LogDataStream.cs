@@ -111,6 +111,7 @@ namespace MIREVEX.BaseDAL
       catch(Exception ex)
       {
         Console.WriteLine("Failed to reset: " + ex.Message);
+        throw;
       }
       finally
       {
