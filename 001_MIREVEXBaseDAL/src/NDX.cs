@@ -59,7 +59,7 @@ namespace MIREVEX.BaseDAL
             {
                 NDX_Column column = new NDX_Column();
                 column.LoadColumn(reader, index);
-                Columns[index] = column;
+                AddColumn(column, index);
             }
         }
 
@@ -196,10 +196,10 @@ namespace MIREVEX.BaseDAL
         public List<byte> ToBytes()
         {
             List<byte> bytes = new List<byte>();
-            bytes.AddRange(BitConverter.GetBytes(Name.Length));
+            bytes.AddRange(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(Name)));
             bytes.AddRange(Encoding.UTF8.GetBytes(Name));
 
-            bytes.AddRange(BitConverter.GetBytes(FileType.Length));
+            bytes.AddRange(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(FileType)));
             bytes.AddRange(Encoding.UTF8.GetBytes(FileType));
 
             bytes.AddRange(BitConverter.GetBytes(Size));
