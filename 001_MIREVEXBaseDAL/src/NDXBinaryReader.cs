@@ -51,7 +51,9 @@ namespace MIREVEX.BaseDAL
       while (length > 0)
       {
         int retLength = (int) Math.Min(length, 4096L);
-        inputStream.Read(buffer, 0, retLength);
+        retLength = inputStream.Read(buffer, 0, retLength);
+        if (retLength <= 0)
+          break;
         outputStream.Write(buffer, 0, retLength);
         length -= retLength;
       }
@@ -68,7 +70,7 @@ namespace MIREVEX.BaseDAL
 
     public static void CopyStreamToFile(Stream inputStream, string fileName, int length)
     {
-      using (FileStream fileStream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write))
+      using (FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
       {
         CopyStreamToStream(inputStream, fileStream, length);
       }
