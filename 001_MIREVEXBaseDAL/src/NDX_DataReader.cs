@@ -91,6 +91,7 @@ namespace MIREVEX.BaseDAL
             get { return _template; }
             set
             {
+                string oldTemplate = _template;
                 try
                 {
                     OpenForWrite();
@@ -100,7 +101,10 @@ namespace MIREVEX.BaseDAL
                 }
                 catch (Exception ex)
                 {
+                    _template = oldTemplate;
                     ExTrace.WriteLineIf(true, "Failed to update template: " + ex.Message);
+                    Close();
+                    throw;
                 }
                 Close();
             }
@@ -198,7 +202,7 @@ namespace MIREVEX.BaseDAL
             string origExtension = System.IO.Path.GetExtension(origFileName);
             if (String.Compare(origExtension, NDXDatabaseExtension, true) != 0)
             {
-                origExtension = ".orig_" + origExtension.Substring(1);
+                origExtension = ".orig_" + origExtension.TrimStart('.');
                 string renamedOrigFileName = System.IO.Path.ChangeExtension(origFileName, origExtension);
                 try
                 {
@@ -365,7 +369,7 @@ namespace MIREVEX.BaseDAL
                     _header.LoadHeader(new ALLELINBinaryReader(inputStream));
                     inputStream.Position = _header.OriginalFileStart;
                     string origFileName = System.IO.Path.Combine(directory, System.IO.Path.GetFileName(_header.OriginalFile));
-                    using (FileStream outStream = new FileStream(origFileName, FileMode.OpenOrCreate, FileAccess.Write))
+                    using (FileStream outStream = new FileStream(origFileName, FileMode.Create, FileAccess.Write))
                     {
                         Compressor.DecompressStreamToFile(inputStream, outStream, _header.OriginalSize);
                     }
@@ -445,6 +449,7 @@ namespace MIREVEX.BaseDAL
             try
             {
                 OpenForWrite();
+                runningSize = _attachmentSize;
                 using (Stream outStream = new FileStream(tempFileName, FileMode.OpenOrCreate, FileAccess.Write))
                 {
                     _dataFileStream.Position = _header.AttachmentStartPosition;
