@@ -80,14 +80,20 @@ namespace MIREVEX.BaseDAL
                     return;
 
                 int remainingHeaderSize = HeaderSize - sizeRead;
-                reader.Read(buffer, 0, remainingHeaderSize);
+                if (reader.Read(buffer, 0, remainingHeaderSize) < remainingHeaderSize)
+                {
+                    // a truncated header is invalid
+                    this.MagicNumber = INVALID_MAGIC_NUMBER;
+                    return;
+                }
 
                 buffPos = 0; // to keep things readable
                 ReadVersion1Header(buffer, ref buffPos);
             }
             catch
             {
-                // ignore
+                // treat an unreadable header as invalid
+                this.MagicNumber = INVALID_MAGIC_NUMBER;
             }
         }
 
