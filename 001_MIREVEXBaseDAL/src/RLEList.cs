@@ -137,6 +137,8 @@ namespace MIREVEX.BaseDAL
             _rleList.Clear();
             _current = null;
             _lastValue = 0;
+            _lastState = false;
+            lastSavedValue = 0;
         }
 
         public void ResetSum()
@@ -225,6 +227,9 @@ namespace MIREVEX.BaseDAL
 
         public int FindValue(int recordPos)
         {
+            if (_rleList.Count == 0)
+                return 0;
+
             int retVal = 0;
             int index = 0;
             do
@@ -238,7 +243,7 @@ namespace MIREVEX.BaseDAL
                 recordPos -= entry.Count;
                 index++;
             }
-            while ((index < _rleList.Count) && (recordPos > 0));
+            while (index < _rleList.Count);
             return retVal;
         }
 
