@@ -56,7 +56,7 @@ namespace MIREVEX.BaseDAL
             NodeType = template.NodeType;
             FileName = template.FileName;
 
-            SetChildren(template.Children);
+            SetChildren(template.Children != null ? template.Children.ConvertAll(c => new Selection(c)) : null);
         }
         #endregion
         #region Properties
