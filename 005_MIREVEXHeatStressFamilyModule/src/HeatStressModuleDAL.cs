@@ -102,11 +102,12 @@ namespace MIREVEX.HeatStressFamilyModule
             }
             object parameterValue = null;
 
-            // Matches on session and parameter only, and meterID takes no part in the match; when
-            // several meters hold the parameter, the first row in table order is returned.
+            // Matches on session, parameter and meter (a meterID of -1 matches any meter); if
+            // several rows still match, the first row in table order is returned.
             List<object> values = heatStressTables.tblSessionHeatParameters
                                           .Where( parm => parm.QS_SessionID == sessionID &&
-                                                          parm.ParameterID == parameterID)
+                                                          parm.ParameterID == parameterID &&
+                                                          (meterID == -1 || parm.MeterNumber == meterID))
                                           .Select(parm => parm.ParameterValue)
                                           .ToList<object>();
             if (values.Count() > 0)
@@ -117,7 +118,7 @@ namespace MIREVEX.HeatStressFamilyModule
         }
 
         /// <summary>
-        /// Like GetParameterValue, but also matches the meter, and can translate the stored code
+        /// Like GetParameterValue, but can also translate the stored code
         /// through a lookup table whose first column holds the code and whose second column holds
         /// the value returned.
         /// </summary>
