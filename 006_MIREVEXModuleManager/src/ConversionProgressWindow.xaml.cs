@@ -85,6 +85,9 @@ namespace MIREVEX.ModuleManager
 
         private void Window_Closed(object sender, EventArgs e)
         {
+            _closed = true;
+            _timer.Stop();
+            _timer.Dispose();
             if (_useArrowCursor)
             {
                 OverrideCursor.Refresh();
@@ -106,6 +109,8 @@ namespace MIREVEX.ModuleManager
                 _useArrowCursor = true;
                 Mouse.OverrideCursor = Cursors.Arrow;
             }
+
+            _loadFinished = true;
         }
         
         #endregion
@@ -176,7 +181,10 @@ namespace MIREVEX.ModuleManager
             // synchronous, so the timer is re-enabled only after the UI work finishes.
             _timer.Enabled = false;
             UpdateVisualDisplay();
-            _timer.Enabled = true;
+            if (!_closed)
+            {
+                _timer.Enabled = true;
+            }
         }
 
         private void UpdateRecordsDuration()
@@ -196,7 +204,7 @@ namespace MIREVEX.ModuleManager
                 }
             }
 
-            if (!stillRunning)
+            if (!stillRunning && _loadFinished && _numFilesProcessed > 0)
             {
                 if (_errorCount == 0)
                 {
@@ -223,6 +231,11 @@ namespace MIREVEX.ModuleManager
                         UpdateVisualDisplay();
                     })
                 );
+                return;
+            }
+
+            if (_closed)
+            {
                 return;
             }
 
@@ -363,6 +376,8 @@ namespace MIREVEX.ModuleManager
         private Timer _timer = new Timer();
         private int _errorCount;
         private int _numFilesProcessed;
+        private volatile bool _closed;
+        private bool _loadFinished;
         /// <summary>
         /// Set once the run ends with errors or finds nothing; from then on the arrow cursor is
         /// forced while the pointer is over the window, and OverrideCursor.Refresh is called on
