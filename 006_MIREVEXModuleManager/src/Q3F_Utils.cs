@@ -116,7 +116,11 @@ namespace MIREVEX.ModuleManager
 
         CultureName = Encoding.ASCII.GetString(ba, dataPos, strLen);
       }
-      catch { }
+      catch
+      {
+        MagicNumber = -1;
+        return;
+      }
 
       Q3F_Row.Version = this.Version;
     }
