@@ -133,7 +133,7 @@ namespace MIREVEX.ModuleManager
 
                 if (dataChecksum != fileChecksum)
                 {
-                    packetBuffer = null; // Check error
+                    throw new Exception("Packet checksum check failed!");
                 }
             }
             // done with that packet, increment counter
@@ -1019,7 +1019,7 @@ namespace MIREVEX.ModuleManager
                 {
                     Common = _logData.Length;
                 }
-                hsv.Average = (meas != Measurement.HeatIndex ? (Sum / _logData.Length) : (Sum/Common));
+                hsv.Average = Sum / Common;
             }
         }
         
@@ -1118,6 +1118,7 @@ namespace MIREVEX.ModuleManager
             }
             if ((val.Average != InvalidMeasurement) && (val.Average != 6453600))
             {
+                tmpVal = InvalidMeasurement;
                 if ((val.Average != 645360) && (val.Average != 0))
                 {
                     tmpVal = val.Average;
