@@ -666,6 +666,7 @@ namespace MIREVEX.QPanelManager
 		private void RemoveAllPanelsFromCanvas()
 		{
 			_panelsCanvas.ClearChildren();
+			_currentSelectedPanel = null;
 			foreach (PanelInformation panelInfo in _loadedPanels)
 			{
 				panelInfo.CleanupPanel();
@@ -926,7 +927,7 @@ namespace MIREVEX.QPanelManager
 						XmlElement ele = TemplateHelper.FindTemplateElement(panelInfo.Selection.IsSession, templateContent, panelInfo.PanelName);
 						if (ele != null)
 						{
-							this.ApplySingleTemplate(panelInfo, ele, false);
+							this.ApplySingleTemplate(panelInfo, ele, isSelectedDeviceTemplate);
 							showToolbarOnMissingTemplate = false;
 						}
 					}
