@@ -100,22 +100,25 @@ namespace ProductViewUserControl
         {
             // The lists are filled only once; a repeated Loaded event skips the download and
             // reuses what is already loaded.
-            if (_localImagePath.Count == 0)
+            lock (_localImagePath)
             {
-                GetWritePromoFeed(null);
-            }
-            // The IsEnabled check keeps a repeated Loaded event from attaching dTimer_Tick a
-            // second time, which would make each tick advance the index twice.
-            if ((_localImagePath.Count > 0) && (!_timer.IsEnabled))
-            {
-                // Called directly so the first banner appears at once instead of after the first
-                // ten-second interval; dTimer_Tick marshals itself onto the UI thread.
-                dTimer_Tick(this, null);
+                if (_localImagePath.Count == 0)
+                {
+                    GetWritePromoFeed(null);
+                }
+                // The IsEnabled check keeps a repeated Loaded event from attaching dTimer_Tick a
+                // second time, which would make each tick advance the index twice.
+                if ((_localImagePath.Count > 0) && (!_timer.IsEnabled))
+                {
+                    // Called directly so the first banner appears at once instead of after the first
+                    // ten-second interval; dTimer_Tick marshals itself onto the UI thread.
+                    dTimer_Tick(this, null);
                 
-                //now setup timer to handle showing of feed data
-                _timer.Tick += new EventHandler(dTimer_Tick);
-                _timer.Interval = new TimeSpan(0, 0, 10);
-                _timer.Start();
+                    //now setup timer to handle showing of feed data
+                    _timer.Tick += new EventHandler(dTimer_Tick);
+                    _timer.Interval = new TimeSpan(0, 0, 10);
+                    _timer.Start();
+                }
             }
         }
 
@@ -368,10 +371,12 @@ namespace ProductViewUserControl
                 // Pull in data from a web provider...currently SOLRIFEN.
                 String promoFeedPath = Settings.Default.SOLRIFENPromoFeedURL;
 
-                XmlReader reader = XmlReader.Create(promoFeedPath);
-
-                // Create RSS feed formatter.
-                SyndicationFeed feed = SyndicationFeed.Load(reader);
+                SyndicationFeed feed;
+                using (XmlReader reader = XmlReader.Create(promoFeedPath))
+                {
+                    // Create RSS feed formatter.
+                    feed = SyndicationFeed.Load(reader);
+                }
                 // Whatever format the source feed used, it is written back out as RSS 2.0.
                 Rss20FeedFormatter formatter = new Rss20FeedFormatter(feed);
 
@@ -422,6 +427,7 @@ namespace ProductViewUserControl
             catch (Exception ex)
             {
                 ExTrace.ShowException(ex);
+                isWebConnected = false;
 
                 try
                 {
@@ -440,6 +446,8 @@ namespace ProductViewUserControl
             {
                 if (!isWebConnected)
                 {
+                    _localImagePath.Clear();
+                    _linkURL.Clear();
                     CreateImageURLLists(RSSPromoPath, PromoImagesSubPath, isWebConnected);
                 }
             }
@@ -507,7 +515,8 @@ namespace ProductViewUserControl
         private String GetImageFromWeb(string subPath, String url)
         {
             WebRequest webRequest = WebRequest.Create(url);
-            HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
+            using (HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse())
+            {
             // The image is decoded with System.Drawing before saving.
             System.Drawing.Image img = System.Drawing.Image.FromStream(webResponse.GetResponseStream());
             
@@ -557,6 +566,7 @@ namespace ProductViewUserControl
             }
 
             return imgPath;
+            }
         }
 
         /// <summary>
