@@ -67,16 +67,16 @@ namespace MIREVEX.ExportManager
             string[] r = RegExPattern.Split(line);
             for (int x = 0; x < r.Length; x++)
             {
-                r[x] = r[x].Trim(new char[] { '"' });
+                r[x] = r[x].Trim(new char[] { '"' }).Replace("\"\"", "\"");
             }
             return r;
         }
 
         private static string FixText(string text)
         {
-            if (text.IndexOf(SepChar) > -1)
+            if (text.IndexOf(SepChar) > -1 || text.IndexOf('"') > -1 || text.IndexOf('\n') > -1 || text.IndexOf('\r') > -1)
             {
-                text = "\"" + text + "\"";
+                text = "\"" + text.Replace("\"", "\"\"") + "\"";
             }
             return text;
         }
