@@ -177,6 +177,12 @@ namespace MIREVEX.ExportManager
                     string[] values = ExportToCSV.ExtractLine(line);
                     ProcessLine(stor, values);
                 }
+
+                // an empty table still gets its own page with title and header
+                if (stor.Page == null)
+                {
+                    FindGraphics(stor, _boldFont);
+                }
             }
         }
 
@@ -186,6 +192,12 @@ namespace MIREVEX.ExportManager
             {
                 QExportManager.UpdateProgress(++_progress);
                 ProcessLine(stor, values.ToArray());
+            }
+
+            // an empty table still gets its own page with title and header
+            if (stor.Page == null)
+            {
+                FindGraphics(stor, _boldFont);
             }
         }
 
