@@ -77,6 +77,8 @@ namespace MIREVEX.ExportManager
 
             string extension = Path.GetExtension(filename);
 
+            try
+            {
             switch (extension.ToUpper())
             {
                 case ".XLS":
@@ -118,7 +120,15 @@ namespace MIREVEX.ExportManager
                     }
             }
 
-            _exportWindow.CloseDownProgress();
+            }
+            finally
+            {
+                if (_exportWindow != null)
+                {
+                    _exportWindow.CloseDownProgress();
+                    _exportWindow = null;
+                }
+            }
 
         }
 
