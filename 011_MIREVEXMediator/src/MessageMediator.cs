@@ -111,8 +111,11 @@ namespace MIREVEX.Mediator
             {
                 return false;
             }
-            this._worker.WorkerArgument = command;
-            this._worker.RunBackgroundTask();
+            BackgroundTaskManager<CommandObject, bool> worker = new BackgroundTaskManager<CommandObject, bool>();
+            worker.TaskFunc = this._worker.TaskFunc;
+            worker.CompletionAction = this._worker.CompletionAction;
+            worker.WorkerArgument = command;
+            worker.RunBackgroundTask();
             return true;
         }
 
