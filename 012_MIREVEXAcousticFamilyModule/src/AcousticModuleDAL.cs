@@ -557,16 +557,32 @@ namespace MIREVEX.AcousticFamilyModule
                 // This pass includes rows with a percent of 0, since only the dB range and
                 // response filter it, so every step within the range contributes a value to the
                 // array.
-                var tmp = from stat in ad.tblSessionStatistics
-                          where stat.QS_SessionID == sel.ID && stat.ResponseID == responseID &&
-                          stat.dBValue >= firstValue && stat.dBValue <= lastValue
-                          orderby stat.dBValue ascending
-                          select new StatsTableInfo()
-                          {
-                              Percent = stat.PercentValue,
-                              DBValue = stat.dBValue
-                          };
-                tmpList = tmp.ToList();
+                if (sel.IsSession)
+                {
+                    var tmp = from stat in ad.tblSessionStatistics
+                              where stat.QS_SessionID == sel.ID && stat.ResponseID == responseID &&
+                              stat.dBValue >= firstValue && stat.dBValue <= lastValue
+                              orderby stat.dBValue ascending
+                              select new StatsTableInfo()
+                              {
+                                  Percent = stat.PercentValue,
+                                  DBValue = stat.dBValue
+                              };
+                    tmpList = tmp.ToList();
+                }
+                else
+                {
+                    var tmp = from stat in ad.tblStudyStatistics
+                              where stat.QS_StudyID == sel.ID &&
+                              stat.dBValue >= firstValue && stat.dBValue <= lastValue
+                              orderby stat.dBValue ascending
+                              select new StatsTableInfo()
+                              {
+                                  Percent = stat.PercentValue,
+                                  DBValue = stat.dBValue
+                              };
+                    tmpList = tmp.ToList();
+                }
                 if (tmpList.Count > 0)
                 {
                     // Integer division, so a first dB of 800 gives a baseValue of 80. Each
