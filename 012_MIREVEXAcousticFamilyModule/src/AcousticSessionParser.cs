@@ -58,7 +58,7 @@ namespace MIREVEX.AcousticFamilyModule
                 Int64 sum = 0;
                 // Each sample fills at most one slot, so with fewer than 100 samples the later
                 // slots stay 0. Example: stats [0,2,2] with Floor 40 has total 4, and the
-                // cumulative percents 25, 50, 75 and 100 fill slots 0 to 3 with 40, 40, 41 and 41.
+                // cumulative percents 25, 50, 75 and 100 fill slots 0 to 3 with 41, 41, 42 and 42.
                 for (Int32 itr = minIndex; itr <= maxIndex && index < 100; ++itr)
                 {
                     for (Int32 v = 0; v < stats[itr] && index < 100; ++v)
@@ -68,7 +68,7 @@ namespace MIREVEX.AcousticFamilyModule
                         // slot's index; slots fill from the lowest bins upward.
                         if (((sum * 100.0) / (double)total) > index)
                         {
-                            exceedance[index++] = (itr - 1) + Floor;
+                            exceedance[index++] = itr + Floor;
                         }
                     }
                 }
