@@ -176,7 +176,10 @@ namespace MIREVEX.BaseModule
             writer.WriteStartElement(AxisInfoElementName);
             writer.WriteAttributeString(AxisNameAttributeName, this.AxisName);
             writer.WriteAttributeString(TitleAttributeName, this.Title);
-            writer.WriteAttributeString(FontFamilyAttributeName, this.FontFamily.ToString());
+            if(this.FontFamily != null)
+            {
+                writer.WriteAttributeString(FontFamilyAttributeName, this.FontFamily.ToString());
+            }
             writer.WriteAttributeString(FontStyleAttributeName, this.FontStyle.ToString());
             writer.WriteAttributeString(FontWeightAttributeName, this.FontWeight.ToString());
             writer.WriteAttributeString(FontSizeAttributeName, this.FontSize.ToString());
@@ -236,7 +239,10 @@ namespace MIREVEX.BaseModule
 				if(fontSizeAttribute != null)
 				{
 					double size             = 15;
-					double.TryParse(fontSizeAttribute.Value, out size);
+					if(!double.TryParse(fontSizeAttribute.Value, out size))
+					{
+						size                = 15;
+					}
 					temp.FontSize           = size;
 				}
 				XmlAttribute backgroundAttribute   = e.Attributes[BackgroundAttributeName];
