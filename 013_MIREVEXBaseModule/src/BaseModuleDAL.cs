@@ -388,6 +388,8 @@ namespace MIREVEX.BaseModule
           List<KeyValuePair<int, int>> updateStorList = new List<KeyValuePair<int, int>>();
           ret.Add(ldIDX, updateStorList);
           logDataStream.Open();
+          try
+          {
           for (int recordIDX = 0; recordIDX < recordCount; recordIDX++)
           {
             LogDataRecord record = logDataStream.ReadLogRecord(recordIDX);
@@ -396,12 +398,17 @@ namespace MIREVEX.BaseModule
               updateStorList.Add(new KeyValuePair<int, int>(recordIDX, record.EditedLogValue));
             }
           }
-          logDataStream.Close();
+          }
+          finally
+          {
+            logDataStream.Close();
+          }
         }
       }
       catch (Exception ex)
       {
         string msg = ex.Message;
+        throw;
       }
       return ret;
     }
@@ -465,6 +472,7 @@ namespace MIREVEX.BaseModule
       catch (Exception ex)
       {
         string msg = ex.Message;
+        throw;
       }
     }
     #endregion
