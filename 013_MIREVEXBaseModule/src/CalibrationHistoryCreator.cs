@@ -195,6 +195,11 @@ namespace MIREVEX.BaseModule
                         alignment = TableColumnAlignment.Right;
                         break;
 
+                    case CalibrationHistoryColumn.SensorGain:
+                        name = MIREVEXLocalizer.TranslateString("SensorGain");
+                        alignment = TableColumnAlignment.Right;
+                        break;
+
                     case CalibrationHistoryColumn.DustImpactorSetting:
                         name = MIREVEXLocalizer.TranslateString("DustImpactorSetting");
                         alignment = TableColumnAlignment.Right;
