@@ -181,9 +181,9 @@ namespace MIREVEX.BaseModule
                     {
                         tempDelegate(this, selectedEntries, calibrator);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        tempList.Add(tempDelegate);
+                        MessageBox.Show(ex.Message);
                     }
                 }
 
@@ -249,7 +249,7 @@ namespace MIREVEX.BaseModule
 		private void lv_HeaderClick(object sender, RoutedEventArgs e)
 		{
             GridViewColumnHeader headerClick = e.OriginalSource as GridViewColumnHeader;
-            if (headerClick != null)
+            if (headerClick != null && headerClick.Column != null)
             {
 				#region variable setup/cleanup
 				GridViewColumn column = headerClick.Column;
