@@ -222,7 +222,7 @@ namespace MIREVEX.BaseModule
                 {
                     code = 1;
                 }
-                else
+                else if (code != 2)
                 {
                     code = 3;
                 }
@@ -300,7 +300,17 @@ namespace MIREVEX.BaseModule
                 string name = TEXTBOX_RenameProfile.Text;
 
                 string newLoc = Path.ChangeExtension(Path.Combine(path, name), ProfileExtension);
-                File.Move(manageUltraConfigDirectory, newLoc);
+                try
+                {
+                    File.Move(manageUltraConfigDirectory, newLoc);
+                }
+                catch (Exception ex)
+                {
+                    QMessageBox.Show(
+                        MIREVEXLocalizer.TranslateString("Can not rename profile because: ") +
+                        ex.Message, MIREVEXLocalizer.TranslateString("Notification"),
+                        QMessageBoxButton.OK, QMessageBoxImage.Error);
+                }
             }
 
             RefreshSavedConfigProfiles();
