@@ -864,6 +864,7 @@ namespace MIREVEX.BaseModule
 		/// <param name="constraint"></param>
 		public void SetLimitsConstraints(ViewportConstraint constraint)
 		{
+			_limits.Viewport.Constraints.Clear();
 			_limits.Viewport.Constraints.Add(constraint);
 		}
 
@@ -1232,6 +1233,8 @@ namespace MIREVEX.BaseModule
 			// Plotterbase doesn't know how to do this, but UserControl and OutpuTracePanel do, so do this trick
 			Grid g = new Grid();
 			g.Children.Add(plotter);
+			try
+			{
 
 			// finally set the size and call UpdateLayout
 			// this seems to have been the needed
@@ -1262,8 +1265,12 @@ namespace MIREVEX.BaseModule
 			}
 			catch { }
 
-			g.Children.Remove(plotter);
-			parent.Content = plotter;
+			}
+			finally
+			{
+				g.Children.Remove(plotter);
+				parent.Content = plotter;
+			}
 		}
 		#endregion
 
@@ -1315,7 +1322,7 @@ namespace MIREVEX.BaseModule
 				}
 				catch { } // don't care
 			}
-			if (rbSurvey.IsChecked.Value && cmbCriterion != null)
+			if (!rbSurvey.IsChecked.Value && cmbCriterion != null)
 			{
 				cmbCriterion.Focus();
 				DependencyObject scope = FocusManager.GetFocusScope(this);
