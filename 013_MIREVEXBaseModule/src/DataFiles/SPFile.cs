@@ -132,15 +132,16 @@ namespace MIREVEX.BaseModule.DataFiles
          **************************************************************************/
         protected Object CopyBytesToStructure(ref byte[] Data, int Offset, Type type)
         {
-            // At most the structure's size is copied; when Data is shorter, only Data.Length bytes
-            // are copied, so a 16-byte structure read from a 10-byte array copies 10 bytes.
+            // At most the structure's size is copied; when fewer bytes remain after Offset, only
+            // those are copied, so a 16-byte structure read from a 10-byte array copies 10 bytes.
             int iSize = Marshal.SizeOf(type);
 
             IntPtr ptr = Marshal.AllocHGlobal(iSize);
             Object test = Activator.CreateInstance(type);
             try
             {
-                Marshal.Copy(Data, Offset, ptr, iSize > Data.Length ? Data.Length : iSize);
+                Marshal.Copy(new byte[iSize], 0, ptr, iSize);
+                Marshal.Copy(Data, Offset, ptr, iSize > Data.Length - Offset ? Data.Length - Offset : iSize);
 
 			    test = Marshal.PtrToStructure( ptr, type );
             }
@@ -167,7 +168,7 @@ namespace MIREVEX.BaseModule.DataFiles
             byte[] buffer = new byte[iSize];
             buffer.Initialize();
 		    Marshal.Copy( buffer, 0, ptr, iSize );	    
-            Marshal.PtrToStructure( ptr, obj );
+            obj = Marshal.PtrToStructure( ptr, type );
 		    Marshal.FreeCoTaskMem(ptr);
             return obj;
         }
