@@ -110,6 +110,8 @@ namespace MIREVEX.BaseModule
         protected static void OnPointChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             FilledArrow source = (FilledArrow)d;
+            if (e.Property == ArrowAngleProperty)
+                source.SetMatrices();
             source.UpdateUIRepresentation();
         }
         /// <summary>
