@@ -500,7 +500,7 @@ namespace MIREVEX.BaseModule
                         maxDisplayOrder = Math.Max(maxDisplayOrder, gdp.DisplayOrder);
                     }
                 }
-                movedEntry.DisplayOrder = maxDisplayOrder;
+                movedEntry.DisplayOrder = Math.Max(maxDisplayOrder + 1, movedEntry.DisplayOrder);
             }
             else if (movedEntry.DisplayOrder != staticEntry.DisplayOrder)
             {
@@ -543,7 +543,8 @@ namespace MIREVEX.BaseModule
                     enabledData.Add(gdp);
                 }
             }
-            enabledData.Sort(new EnabledDataSorter(columnIndex, isAscending));
+            int dataColumnIndex = (string.IsNullOrEmpty(MeterColumnText) && columnIndex >= 1) ? columnIndex + 1 : columnIndex;
+            enabledData.Sort(new EnabledDataSorter(dataColumnIndex, isAscending));
 
             // Once the data is sorted, fix the display order for each entry, bringing them all up to the beginning
             // of the display order in the new, sorted state.
@@ -591,11 +592,13 @@ namespace MIREVEX.BaseModule
             IEnumerable itrItems = tp.GetItemsAsDisplayed();
             foreach (GDPStorageData gdp in itrItems)
             {
-                dm.Rows.Add(new List<object>() { 
-                    gdp.Name,
-                    gdp.MeterName,
-                    gdp.DisplayedValue
-                });
+                List<object> row = new List<object>() { gdp.Name };
+                if (!string.IsNullOrEmpty(MeterColumnText))
+                {
+                    row.Add(gdp.MeterName);
+                }
+                row.Add(gdp.DisplayedValue);
+                dm.Rows.Add(row);
             }
             return dm;
         }
@@ -781,11 +784,15 @@ namespace MIREVEX.BaseModule
             string xData = FindData(x);
             string yData = FindData(y);
             int result = 0;
-            if (String.IsNullOrEmpty(xData))
+            if (String.IsNullOrEmpty(xData) && String.IsNullOrEmpty(yData))
+            {
+                result = 0;
+            }
+            else if (String.IsNullOrEmpty(xData))
             {
                 result = -1;
             }
-            if (String.IsNullOrEmpty(yData))
+            else if (String.IsNullOrEmpty(yData))
             {
                 result = 1;
             }
