@@ -434,7 +434,7 @@ public class InformationPanelCreator : BasePanelCreator
         InformationPanelReportSection section = new InformationPanelReportSection();
         foreach (InfoPanelEntry entry in enabledList)
         {
-            section.AddRecord(entry.Name, entry.Name, entry.RawValue, entry.DisplayedValue);
+            section.AddRecord(entry.Key, entry.Name, entry.RawValue, entry.DisplayedValue);
         }
         return section;
     }
@@ -677,7 +677,7 @@ public class InformationPanelCreator : BasePanelCreator
         {
             dbValues.TryGetValue(column, out curVal);
 
-            record.SetField(column, curVal.ToString());
+            record.SetField(column, curVal == null ? String.Empty : curVal.ToString());
         }
         return record.GetField(header.FieldName);
     }
