@@ -987,7 +987,10 @@ namespace MIREVEX.BaseModule
                 if(!string.IsNullOrEmpty(gridlineAttrib.Value))
                 {
                     bool value = true;
-                    bool.TryParse(gridlineAttrib.Value, out value);
+                    if(!bool.TryParse(gridlineAttrib.Value, out value))
+                    {
+                        value = true;
+                    }
                     timePanel.GridLineVisibility = value;
                 }
             }
@@ -1085,7 +1088,10 @@ namespace MIREVEX.BaseModule
                         {
                             double thickness = 2;
                             string str = attrib.Value;
-                            double.TryParse(str, out thickness);
+                            if(!double.TryParse(str, out thickness))
+                            {
+                                thickness = 2;
+                            }
                             ldStor.LineThickness = thickness;
                         }
                     }
@@ -1455,8 +1461,8 @@ namespace MIREVEX.BaseModule
             List<BasePanelEntry> sampleResult = BasePanelEntry.LoadAllFromType(panelData.PanelEntries, typeof(SampleCountPanelEntry));
             int samplesPerPoint = sampleResult.Count > 0 ? ((SampleCountPanelEntry)sampleResult[0]).SamplesPerPoint : 1;
 
-            DateTime startFilterDateTime = dal.FindStartTime(sel.IsSession, sel.ID);
-            DateTime stopFilterDateTime = dal.FindStopTime(sel.IsSession, sel.ID);
+            DateTime startFilterDateTime = sampleResult.Count > 0 ? ((SampleCountPanelEntry)sampleResult[0]).StartTime : dal.FindStartTime(sel.IsSession, sel.ID);
+            DateTime stopFilterDateTime = sampleResult.Count > 0 ? ((SampleCountPanelEntry)sampleResult[0]).StopTime : dal.FindStopTime(sel.IsSession, sel.ID);
 
             List<int> allMeasIdList = new List<int>();
 
