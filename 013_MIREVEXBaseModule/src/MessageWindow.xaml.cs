@@ -318,7 +318,11 @@ namespace MIREVEX.BaseModule
             {
 
                 MIREVEX.Controls.ColorPickerWindow picker = new MIREVEX.Controls.ColorPickerWindow();
-                picker.Color = ((System.Windows.Media.SolidColorBrush)ArrowLineColor).Color;
+                var critArrowBrush = ArrowLineColor as System.Windows.Media.SolidColorBrush;
+                if (critArrowBrush != null)
+                {
+                    picker.Color = critArrowBrush.Color;
+                }
                 bool? retval = picker.ShowDialog();
                 if (retval != null && retval.Value == true)
                 {
@@ -363,6 +367,7 @@ namespace MIREVEX.BaseModule
                         }
                         catch 
                         {
+                            lockItem.IsChecked = !lockItem.IsChecked;
                         }
                     };
                     lockMenu.Items.Add(lockItem);
@@ -647,6 +652,11 @@ namespace MIREVEX.BaseModule
 
         private void RefreshArrowSettings()
         {
+            if (this.Plotter == null)
+            {
+                // detached message window -- nothing to position against.
+                return;
+            }
             Point centerPos = this.Plotter.Viewport.Transform.DataToScreen(this.Position);
             centerPos.Y += this.ActualHeight / 2;
             Point endPos = new Point(centerPos.X, centerPos.Y + 150);
