@@ -144,7 +144,13 @@ namespace MIREVEX.BaseModule
         public void SetStorage(List<BasePanelEntry> entryList)
         {
             // Clearing out the old list.
+            List<BasePanelEntry> keptEntries = ((entryList != null) && (entryList == _panelEntries)) ? new List<BasePanelEntry>(entryList) : null;
             ClearPanelEntries();
+            if (keptEntries != null)
+            {
+                keptEntries.Remove(_titlePanelEntry);
+                entryList.AddRange(keptEntries);
+            }
 
             // Setting panel entries
             _panelEntries = entryList;
@@ -298,6 +304,7 @@ namespace MIREVEX.BaseModule
                 // With no flags at all, entries A off and B on end as A on and B off, with
                 // selectedIndex 0 and a true result. An empty set returns false.
                 MutExclusiveStorageData firstEntry = (MutExclusiveStorageData)allMutualEntries[0];
+                selectedIndex = 0;
                 SetPropertyChangedEvent(firstEntry, false);
                 firstEntry.IsEnabled = true;
                 SetPropertyChangedEvent(firstEntry, true);
