@@ -387,6 +387,8 @@ namespace MIREVEX.BaseModule.Panels
 
             Size panelSize = new Size(width, height);
             Grid chartGrid = new Grid();
+            try
+            {
             chartGrid.Children.Add(_plotter);
             _plotter.Measure(new Size(width, height));
             _plotter.Arrange(new Rect(0, 0, width, height));
@@ -411,9 +413,12 @@ namespace MIREVEX.BaseModule.Panels
                 DMSFileSecurity.AddFileSecurityAllUsers(imagePath);
             }
             catch { }
-
+            }
+            finally
+            {
             chartGrid.Children.Remove(_plotter);
             _controlParent.Children.Add(_plotter);
+            }
         }
 
 
