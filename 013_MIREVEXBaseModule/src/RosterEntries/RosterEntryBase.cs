@@ -36,7 +36,7 @@ namespace MIREVEX.BaseModule.RosterEntries
 			FieldType = (ALLELIN_DataType) EnumHelper.TryParse(typeof(ALLELIN_DataType), str, ALLELIN_DataType.VARIANT);
 			str = nav.GetAttribute(RosterEntryIsSessionAttributeName, nsURL);
 			bool result = true;
-			bool.TryParse(str, out result);
+			if (!bool.TryParse(str, out result)) result = true;
 			IsSession = result;
 		}
 
