@@ -53,7 +53,7 @@ namespace MIREVEX.BaseModule.RosterEntries
         #region Overrides
         public override string ToString()
         {
-            return string.Format("Param ({0}): M:{1}, {2}", PrettyName, ParamID.ToString(), MeterID);
+            return string.Format("Param ({0}): M:{1}, {2}", PrettyName, MeterID, ParamID.ToString());
         }
         #endregion
     }
