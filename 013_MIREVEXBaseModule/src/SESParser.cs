@@ -475,7 +475,10 @@ namespace MIREVEX.BaseModule
             // Get the data file version
             SESHeader sh = new SESHeader();
 
-            sh.LoadHeader(reader);
+            if (!sh.LoadHeader(reader))
+            {
+                throw new System.ApplicationException("Not a valid PELDERIO/Norvale datafile");
+            }
 
             int version = sh.DataFileVersion;
             long filesize = reader.BaseStream.Length;
