@@ -304,7 +304,7 @@ namespace MIREVEX.BaseModule
 			if ((imageHeight + y0) / 2 > ev.MarginBounds.Height)
 			{
 				if (!forceDraw) { return 0; }
-				scale = imageHeight / availHeight;
+				scale = availHeight / imageHeight;
 			}
 			else
 			{
@@ -431,6 +431,11 @@ namespace MIREVEX.BaseModule
 
 				try
 				{
+					foreach (object oldItem in _printReport)
+					{
+						Image oldImage = oldItem as Image;
+						if (oldImage != null) { oldImage.Dispose(); }
+					}
 					_printReport = GenerateReport();
 					_reportLinePos = 0;
 					_pageNumber = 0;
@@ -451,6 +456,7 @@ namespace MIREVEX.BaseModule
 						{
 							dlg.Document.Print();
 						}
+						dlg.Dispose();
 					}
 					else
 					{
@@ -467,7 +473,9 @@ namespace MIREVEX.BaseModule
 						{
 							printPreviewDlg.Document.Print();
 						}
+						printPreviewDlg.Dispose();
 					}
+					pd.Dispose();
 				}
 				catch (Exception err)
 				{
@@ -648,7 +656,12 @@ namespace MIREVEX.BaseModule
 					_reportStorage = OnSelectedGraphChanged(this, currentSelectedGraphStorage);
 					lvSummary.ItemsSource = _reportStorage.SummaryEntries;
 				}
-				catch { }
+				catch (Exception err)
+				{
+					_reportStorage = null;
+					lvSummary.ItemsSource = null;
+					ExTrace.ShowException(err);
+				}
 			}
 		}
 
