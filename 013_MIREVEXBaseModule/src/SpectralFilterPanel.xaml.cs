@@ -227,13 +227,15 @@ namespace MIREVEX.BaseModule
             //slower with a file write (necessary) - my guess is the file write
             //kit necessary to force a full render
             _controlParent.Children.Remove(_plotter);
+            Grid _grid = new Grid();
+            try
+            {
             // These are the panel's Width and Height and set the bitmap's pixel size, so they must
             // be positive numbers. At 96 dpi one pixel equals one WPF unit, so 400 by 300 gives a
             // 400 by 300 image.
             double width = Width;
             double height = Height;
             Size _size = new Size(width, height);
-            Grid _grid = new Grid();
             _grid.Children.Add(_plotter);
             _plotter.Measure(new Size(width, height));
             _plotter.Arrange(new Rect(0, 0, width, height));
@@ -269,11 +271,15 @@ namespace MIREVEX.BaseModule
                 MIREVEX.CommonClasses.DMSFileSecurity.AddFileSecurityAllUsers(imagePath);
             }
             catch { }
+            }
+            finally
+            {
             // A WPF element can have only one parent, so the plotter must leave the grid before it
             // goes back into _controlParent.
             _grid.Children.Remove(_plotter);
             //put back
             _controlParent.Children.Add(_plotter);
+            }
         }
         #endregion ICaptureScreenshot
 
