@@ -375,9 +375,11 @@ namespace MIREVEX.BaseModule
 				{
 					OnManageSoundCurves();
 				}
-				catch
+				catch (Exception ex)
 				{
-					// Eat it.
+					// Report the failure and skip the recalculation.
+					MessageBox.Show(ex.Message);
+					return;
 				}
 			}
 
