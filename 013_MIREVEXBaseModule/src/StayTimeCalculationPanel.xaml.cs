@@ -165,6 +165,7 @@ namespace MIREVEX.BaseModule
             cmbClothingType.ItemsSource = storage.ClothingTypeList;
             cmbClothingType.IsEnabled = storage.ClothingTypeEnabled;
             cmbClothingType.SelectedIndex = storage.SelectedClothingType;
+            nudClothingFactor.Value = Convert.ToDecimal( storage.ClothingFactor );
 
             gbWorkerCondition.IsEnabled = storage.WorkerConditionEnabled;
             TLVSelected.IsChecked = (storage.SelectedWorkerCondition == 0);
@@ -179,8 +180,10 @@ namespace MIREVEX.BaseModule
 				{
 					OnCalculatePressed( this );
 				}
-				catch
+				catch ( Exception ex )
 				{
+					MessageBox.Show( ex.Message );
+					return;
 				}
 			}
 			btnCalculate.IsEnabled = false;
