@@ -146,7 +146,7 @@ namespace MIREVEX.BaseModule
         {
             if (OnCalculatePressed != null)
                 try { OnCalculatePressed(this); }
-                catch { }
+                catch (Exception ex) { MessageBox.Show(ex.Message); return; }
 
             btnCalculate.IsEnabled = false;
         }
@@ -156,7 +156,7 @@ namespace MIREVEX.BaseModule
         {
             if (OnResetPressed != null)
                 try { OnResetPressed(this); }
-                catch { }
+                catch (Exception ex) { MessageBox.Show(ex.Message); return; }
 
             btnCalculate.IsEnabled = false;
         }
