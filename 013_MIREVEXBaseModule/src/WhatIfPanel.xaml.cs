@@ -182,8 +182,9 @@ namespace MIREVEX.BaseModule
           UpdateToSnapshotValues();
           OnApplyPressed( this );
         }
-        catch
+        catch ( Exception ex )
         {
+          MessageBox.Show( ex.Message );
         }
       }
     }
@@ -204,15 +205,16 @@ namespace MIREVEX.BaseModule
 
     private void cmbDosimiter_SelectionChanged( object sender, SelectionChangedEventArgs e )
     {
-      if ( OnDosimiterChanged != null )
+      if ( OnDosimiterChanged != null && ((ComboBox)sender).SelectedItem != null )
       {
         ComboBox cmb = (ComboBox)sender;
         try
         {
           OnDosimiterChanged( this, Convert.ToInt32(cmb.SelectedItem) );
         }
-        catch
+        catch ( Exception ex )
         {
+          MessageBox.Show( ex.Message );
         }
       }
     }
@@ -221,7 +223,7 @@ namespace MIREVEX.BaseModule
     {
       GridViewColumnHeader header = e.OriginalSource as GridViewColumnHeader;
 
-      if ( header != null )
+      if ( header != null && header.Column != null )
       {
         GridViewColumn column = header.Column;
 
