@@ -16,7 +16,7 @@ namespace MIREVEX.BaseModule
             }
         }
 
-        private const string DoubleFormat = "{0:0.00}";
+        private const string DoubleFormat = "{0:R}";
 
         public double StartingValue
         {
@@ -100,6 +100,11 @@ namespace MIREVEX.BaseModule
 
         private void btnApply_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            double parsed;
+            if (!IsDateTime && (!double.TryParse(txtStartingValue.Text, out parsed) || !double.TryParse(txtEndingValue.Text, out parsed)))
+            {
+                return;
+            }
             DialogResult = true;
             Close();
         }
