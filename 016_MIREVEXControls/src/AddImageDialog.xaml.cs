@@ -79,6 +79,8 @@ namespace MIREVEX.Controls
 
         private void imageListBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            if (imageListBox.SelectedValue == null)
+                return;
             Uri = ((BitmapImage)imageListBox.SelectedValue).UriSource.LocalPath;
         }
 
