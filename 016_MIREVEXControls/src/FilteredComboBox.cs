@@ -243,6 +243,7 @@ namespace MIREVEX.Controls
                     {
                         // Since we don't intercept these keys, we are
                         // Guarenteed an update to the Text string.
+                        _currentFilter = Text;
                         RefreshFilter();
 
                         //Force the Drop-down to open. (Stays Open on Edit to
@@ -296,8 +297,8 @@ namespace MIREVEX.Controls
             if (ItemsSource != null)
             {
                 ICollectionView view = CollectionViewSource.GetDefaultView(ItemsSource);
-                // Refresh reruns FilterPredicate on every item, and the predicate reads the
-                // current Text rather than _currentFilter, so the items shown follow whatever Text
+                // Refresh reruns FilterPredicate on every item, and the predicate reads
+                // _currentFilter, so the items shown follow whatever _currentFilter
                 // holds at the time of the call.
                 view.Refresh();
             }
@@ -326,7 +327,7 @@ namespace MIREVEX.Controls
 
             // An empty box shows every item, which is how deleting all the text restores the full
             // list.
-            if (Text.Length == 0)
+            if (_currentFilter.Length == 0)
             {
                 return true;
             }
@@ -341,7 +342,7 @@ namespace MIREVEX.Controls
             string val = _propertyInfo == null ? value.ToString() : _propertyInfo.GetValue(value, null).ToString();
             // The match is a case-insensitive substring test under invariant culture rules; for
             // example mus is found in My Music at index 3, while xyz gives -1 and hides the item.
-            int n = val.IndexOf(Text, 0, StringComparison.InvariantCultureIgnoreCase);
+            int n = val.IndexOf(_currentFilter, 0, StringComparison.InvariantCultureIgnoreCase);
 
             return n >= 0;
         }
