@@ -2,9 +2,9 @@
  * Drives a playback position between StartTime and EndTime, and between index 0 and MaxIndex,
  * shown as a formatted time label and a slider. The buttons and a background timer move the shared
  * _currentTime and _currentIndex together in Delta steps, then UpdateTime redraws the label and
- * slider. Any slider change, whether made by hand or by UpdateTime, recomputes both values from
- * the slider position and raises OnGoIndexTime. The timer fires on a worker thread, so every UI
- * change is marshalled to the Dispatcher. Setting StartTime, EndTime or MaxIndex calls Reset,
+ * slider. A slider change made by hand recomputes both values from the slider position; any
+ * slider change raises OnGoIndexTime. The timer fires on a worker thread, so each tick is
+ * marshalled to the Dispatcher. Setting StartTime, EndTime or MaxIndex calls Reset,
  * which rewinds to the start.
  */
 using System;
@@ -37,6 +37,10 @@ namespace MIREVEX.Controls
         /// the slider mapping in both directions.
         /// </summary>
         private double _duration;
+        /// <summary>
+        /// True while UpdateTime moves the slider, so the slider handler keeps the stepped values.
+        /// </summary>
+        private bool _settingSlider;
         /// <summary>
         /// System.Timers.Timer raises Elapsed on a thread-pool thread, not the UI thread.
         /// </summary>
@@ -215,7 +219,9 @@ namespace MIREVEX.Controls
                     // current value, _slider_ValueChanged runs.
                     var ratio = (_currentTime.Ticks - _startTime.Ticks)/_duration;
                     var val = ratio*range;
+                    _settingSlider = true;
                     _slider.Value = val;
+                    _settingSlider = false;
                 }
             }
         }
@@ -392,7 +398,7 @@ namespace MIREVEX.Controls
             // Minimum is 0. Value 5 on a 0 to 10 slider with a 60 s duration gives start plus 30
             // s; with MaxIndex 120, the index is 120 × 5 / 10 = 60, truncated toward zero.
             var range = _slider.Maximum - _slider.Minimum;
-            if (range > 0 && _duration > 0)
+            if (!_settingSlider && range > 0 && _duration > 0)
             {
                 var val = _slider.Value;
                 var ratio = val / range;
@@ -408,15 +414,24 @@ namespace MIREVEX.Controls
 
         void _timer_Elapsed(Object sender, ElapsedEventArgs e)
         {
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate()
+                {
+                    _timer_Elapsed(sender, e);
+                }));
+                return;
+            }
             // Disabled first so ticks cannot overlap. It is re-enabled only after a successful
-            // step, so reaching _maxIndex leaves the timer off and restores the play image.
+            // step while playback is on, so a stop leaves the timer off, and reaching _maxIndex
+            // leaves it off and restores the play image.
             _timer.Enabled = false;
             if (_currentIndex < _maxIndex)
             {
                 _currentTime = _currentTime.AddMilliseconds(Delta);
                 _currentIndex++;
                 UpdateTime(true);
-                _timer.Enabled = true;
+                _timer.Enabled = !_playButtonIsShown;
             }
             else 
             {
