@@ -213,9 +213,10 @@ namespace MIREVEX.Controls
 
             drawingContext.DrawRectangle(System.Windows.Media.Brushes.White, pen, rect);
 
-            AdjustZoneWidths(rect.Width, 0.0);
-            DrawRatingBar(drawingContext, rect);
-            DrawRatingValue(drawingContext, rect);
+            Rect barRect = new Rect(0, 0, rect.Width, BarHeight);
+            AdjustZoneWidths(barRect.Width, 0.0);
+            DrawRatingBar(drawingContext, barRect);
+            DrawRatingValue(drawingContext, barRect);
         }
     }
 }
