@@ -104,6 +104,10 @@ namespace MIREVEX.Dialogs
 
         private void BUTTON_SaveLocale_Click(object sender, RoutedEventArgs e)
         {
+            if (this.COMBOBOX_LocaleSelection.SelectedItem == null)
+            {
+                return;
+            }
             MessageBox.Show(
                 MIREVEXLocalizer.TranslateString("Saved Locale Preference"), 
                 MIREVEXLocalizer.TranslateString("Save"),
