@@ -414,7 +414,7 @@ namespace MIREVEX.Dialogs
                 Settings.Default.LogChartDateFormat = logChartDateFormat;
                 fireEvent = true;
             }
-            logChartDateFormat = Settings.Default.LogChartDateFormat;
+            logChartDateFormat = Settings.Default.LogChartTimeFormat;
             foreach (var child in timeFormats.Children)
             {
                 var radio = child as RadioButton;
