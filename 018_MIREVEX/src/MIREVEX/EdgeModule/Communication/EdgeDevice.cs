@@ -102,7 +102,7 @@ namespace MIREVEX.EdgeModule.Communication
             //device sn is used to graphically refer to to the device ... set it here if necessary
             if ((deviceSN.Length < 1) || (deviceSN.IndexOf("Unknown") != -1))
             {
-                deviceSN = "Device Error!";
+                _deviceSN = "Device Error!";
                 _edStatus = EdgeDeviceStatus.NotReady;
             }
 
