@@ -59,12 +59,13 @@ namespace MIREVEX.EdgeModule.Communication
                 // first byte.
                 d = this.ReadFile();
                 index = 0;
+                records.Clear();
 
 
-                // Parsing goes on when the first byte is 'S' or the second is '0'; otherwise the
+                // Parsing goes on when the first byte is 'S' and the second is '0'; otherwise the
                 // method logs and returns false. An empty file throws here, and the catch reports
                 // it before false is returned.
-                if (d[0] == S || d[1] == S0)
+                if (d[0] == S && d[1] == S0)
                 {
                     ret = BuildRecordArray();
                 }
