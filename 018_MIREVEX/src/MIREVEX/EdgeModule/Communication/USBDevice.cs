@@ -270,6 +270,7 @@ namespace MIREVEX.EdgeModule.Communication
 
                 if (numBytes > 0)
                 {
+                    ii = 0;
                     do
                     {
                         Thread.Sleep(50);
@@ -906,6 +907,7 @@ namespace MIREVEX.EdgeModule.Communication
             FTD2XXInterop.FT_ClrDtr(_hDev);
             Thread.Sleep(50);
 
+            bret = true;
             return bret;
         }
 
