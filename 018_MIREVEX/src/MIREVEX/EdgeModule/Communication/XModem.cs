@@ -182,6 +182,7 @@ namespace MIREVEX.EdgeModule.Communication
                                 Trace.WriteLineIf(trace.TraceInfo , "Got 0-byte response to last s-record.  Considering this an ACK.");
                                 ackd = true;
                                 numAcks++;
+                                break;
                             }
                             else
                             {
@@ -297,7 +298,7 @@ namespace MIREVEX.EdgeModule.Communication
             try
             {
                 var buff = new byte[mbytesRead];
-                file = System.IO.File.Open(filename, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                file = System.IO.File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
                 var writer = new BinaryWriter(file);
                 Flush(true);
                 if (!RequestGetSetup())
@@ -396,7 +397,7 @@ namespace MIREVEX.EdgeModule.Communication
                     {
                         ignoreNextZeroByteRead = false;
 
-                        if (buff[0] == STX && buff[1] == ~buff[2])
+                        if (buff[0] != SOH || buff[1] != (byte)~buff[2])
                         {
                             Trace.WriteLineIf(trace.TraceError, "Block number validation error");
                             if (retries++ == MAX_RETRIES)
@@ -465,6 +466,8 @@ namespace MIREVEX.EdgeModule.Communication
             {
                 ExTrace.ShowException(e);
                 res = RetrieveFileResult.Error;
+                if (file != null)
+                    file.Close();
             }
 
             return res;
@@ -784,7 +787,7 @@ namespace MIREVEX.EdgeModule.Communication
                     {
                         ignoreNextZeroByteRead = false;
 
-                        if (buff[0] == STX && buff[1] == ~buff[2])
+                        if (buff[0] != STX || buff[1] != (byte)~buff[2])
                         {
                             Trace.WriteLineIf(trace.TraceError, "Block number validation error");
                             if (retries++ == MAX_RETRIES)
@@ -853,6 +856,8 @@ namespace MIREVEX.EdgeModule.Communication
             {
                 ExTrace.ShowException(e);
                 res = RetrieveFileResult.Error;
+                if (file != null)
+                    file.Close();
             }
 
             if (res != RetrieveFileResult.Success)
