@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections;
+using System.Threading;
 
 namespace MIREVEX.NoiseProModule.Communication
 {
@@ -39,7 +40,7 @@ namespace MIREVEX.NoiseProModule.Communication
 
         public static int NextMessageId()
         {
-            return (++_nextAvailableId);
+            return (Interlocked.Increment(ref _nextAvailableId));
         }
     }
 }
