@@ -97,7 +97,7 @@ namespace MIREVEX.NoiseProModule.Communication
 		{
 			int length = maxLength;
 
-			if (pos < _rawData.Length)
+			if (_rawData != null && pos < _rawData.Length)
 			{
 				// Clips the final slice to what remains, for example 90 of 255 bytes at position
 				// 510 of 600.
