@@ -104,6 +104,16 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
 
         public void SetDefaults()
         {
+            _display = new NoiseProDisplay();
+            _logData = new NoiseProLogData();
+            _print = new NoiseProPrint();
+            _security = new NoiseProSecurity();
+            _autoOn = new NoiseProAutoOn();
+            _vibration = new NoiseProVibration();
+            _user1Setup = new NoiseProSetupData();
+            _user2Setup = new NoiseProSetupData();
+            _user3Setup = new NoiseProSetupData();
+            _user4Setup = new NoiseProSetupData();
             InternalInitialize();
         }
 
