@@ -2,8 +2,8 @@
  * Converts a parsed instrument download into data files. BuildTables copies the parsed data sets,
  * device type, schema version, log managers and file names into a CreateDataFileInfo marked as a
  * data file, and has NDX_DataReader.CreateFile build the files and return their readers. After
- * that it asks every log manager to clean up its files. That cleanup runs only after CreateFile
- * returns, and it is skipped if CreateFile throws.
+ * that it asks every log manager to clean up its files. That cleanup runs after CreateFile
+ * returns, and also if CreateFile throws.
  */
 using System.Collections.Generic;
 
@@ -31,12 +31,18 @@ namespace MIREVEX.NoiseProModule
          createInfo.FileType = NDXFileType.Recording;
 
          // Build the files now.
-         List<NDX_DataReader> readerList =
-            NDX_DataReader.CreateFile(createInfo, callback);
-
-         // Give back the garbage produced while creating the records for the tables.
-         foreach (ManageLogData lmd in pd.LogManagerList)
-            lmd.CleanUpFiles();
+         List<NDX_DataReader> readerList;
+         try
+         {
+            readerList =
+               NDX_DataReader.CreateFile(createInfo, callback);
+         }
+         finally
+         {
+            // Give back the garbage produced while creating the records for the tables.
+            foreach (ManageLogData lmd in pd.LogManagerList)
+               lmd.CleanUpFiles();
+         }
 
          return readerList;
       }
