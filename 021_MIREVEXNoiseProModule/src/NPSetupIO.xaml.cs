@@ -76,6 +76,8 @@ namespace MIREVEX.NoiseProModule
 
             this.Closing += new System.ComponentModel.CancelEventHandler(NoiseProSetupIOForm_Closing);
 
+            _portNames.AddRange(SerialPort.GetPortNames());
+
             string portName = Settings.Default.NoiseProCommPort;
             if (string.IsNullOrEmpty(portName) && (_portNames.Count > 0)) portName = _portNames[0];
 
