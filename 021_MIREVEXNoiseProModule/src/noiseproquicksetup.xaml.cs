@@ -102,6 +102,8 @@ namespace MIREVEX.NoiseProModule
             _currentInstrument = 0;
             _working = false;
             _cmdType = CommandType.None;
+            // Dispose stops the clock when the region collapses; it runs again while expanded.
+            _dTimer.Start();
 
             _noisePro = new NoiseProComm(this);
             // The port comes from the saved setting that the COM Port dialog writes.
@@ -211,6 +213,8 @@ namespace MIREVEX.NoiseProModule
                     _noisePro = null;
                 }
             }
+
+            _dTimer.Stop();
 
             this._collectionDevice = null;
         }
@@ -331,8 +335,10 @@ namespace MIREVEX.NoiseProModule
             {
                 AddDevice(deviceSerialNum);
             }
-            // Keep-quiet is sent whether or not the device was new.
-            _noisePro.RequestKeepQuiet();
+            // Keep-quiet is sent whether or not the device was new, but not during a run, whose
+            // turns end on keep-quiet replies.
+            if (!_working)
+                _noisePro.RequestKeepQuiet();
         }
 
         private void SetupComPort_Button_Click(object sender, RoutedEventArgs e)
