@@ -251,11 +251,12 @@ namespace MIREVEX.NoiseProModule
         {
             this.onCreateModule = null;
 
-            // The comm handlers are detached and the comm object disposed only while the port is
-            // online; an offline comm object is left in place.
-            if (_noisePro != null && _noisePro.Online)
+            // The comm handlers are detached and the comm object disposed; the port is closed
+            // first only while it is online.
+            if (_noisePro != null)
             {
-                _noisePro.Close();
+                if (_noisePro.Online)
+                    _noisePro.Close();
 
                 _noisePro.NoiseProMessageReceived -=
                     new NoiseProComm.NoiseProMessageHandler(_noisePro_NoiseProMessageReceived);
@@ -278,6 +279,13 @@ namespace MIREVEX.NoiseProModule
             {
                 TIMER_PostKeepQuiet.Tick -= new EventHandler(TIMER_PostKeepQuiet_Tick);
                 TIMER_PostKeepQuiet = null;
+            }
+
+            if (_checkConnectionTimer != null)
+            {
+                _checkConnectionTimer.Stop();
+                _checkConnectionTimer.Tick -= new EventHandler(_checkConnectionTimer_Tick);
+                _checkConnectionTimer = null;
             }
 
             _collectionDevice.Clear();
@@ -676,7 +684,7 @@ namespace MIREVEX.NoiseProModule
                     {
                         successful = false;
                         // Check to see if we have a session to request
-                        if (!string.IsNullOrEmpty(strResp) && strResp.Length > 2)
+                        if (!string.IsNullOrEmpty(strResp) && strResp.Length > 3)
                         {
                             // Reads the session count as two hex digits starting at the third
                             // character; characters "0A" there give 10 sessions.
@@ -886,7 +894,7 @@ namespace MIREVEX.NoiseProModule
                 // UI thread. The synchronous Invoke fills checkBoxState before it is tested.
                 CHECKBOX_DeleteDataOnDownload.Dispatcher.Invoke(
                         DispatcherPriority.Normal, (Action)delegate { checkBoxState = Convert.ToBoolean(CHECKBOX_DeleteDataOnDownload.IsChecked); });
-                if (checkBoxState)
+                if (checkBoxState && _collectionDevice[_currentInstrument].Status != DeviceMgmtStatusType.Error)
                 {
                     // Clears the unit with the getNextInstrument=true marker, so the run advances
                     // when the ClearUnitData reply arrives in NoiseProMessageReceived.
@@ -902,7 +910,7 @@ namespace MIREVEX.NoiseProModule
         }
 
         /// <summary>
-        /// Re-enables the buttons and clears the progress caption, bar and file label after each
+        /// Re-enables the buttons when no run is active and clears the progress caption, bar and file label after each
         /// instrument's write. It sets the buttons directly and leaves _working unchanged.
         /// </summary>
         private void SetDownloadFinishedState()
@@ -915,9 +923,9 @@ namespace MIREVEX.NoiseProModule
             }
 
             // can only do this when writing is complete
-            BUTTON_Download.IsEnabled = true;
+            BUTTON_Download.IsEnabled = !_working;
             BUTTON_StopDownload.IsEnabled = false;
-            BUTTON_Delete.IsEnabled = true;
+            BUTTON_Delete.IsEnabled = !_working;
             LABEL_DownloadProgress.Text = string.Empty;
             PROGRESSBAR_DownloadProgress.Value = 0d;
             LABEL_StatusFile.Text = string.Empty;
@@ -960,8 +968,8 @@ namespace MIREVEX.NoiseProModule
 
         /// <summary>
         /// Writes the downloaded bytes to a new timestamped file, creating the download folder if
-        /// needed, then passes the path to the create-module callback. Any IO error is only traced,
-        /// so the run carries on.
+        /// needed, then passes the path to the create-module callback. Any IO error is traced and
+        /// marks the instrument as not stored, and the run carries on.
         /// </summary>
         private void SaveBinaryFile(string serialNumber, byte[] data)
         {
@@ -973,9 +981,11 @@ namespace MIREVEX.NoiseProModule
                     Directory.CreateDirectory(directory);
 
                 // FileMode.Create overwrites an existing file of the same name.
-                FileStream fs = File.Open(filename, FileMode.Create);
-                fs.Write(data, 0, data.Length);
-                fs.Close();
+                using (FileStream fs = File.Open(filename, FileMode.Create))
+                {
+                    fs.Write(data, 0, data.Length);
+                    fs.Close();
+                }
 
                 if (onCreateModule != null)
                     onCreateModule(filename, null);
@@ -984,6 +994,8 @@ namespace MIREVEX.NoiseProModule
             catch (Exception ex)
             {
                 ExTrace.ShowException(ex);
+                _collectionDevice[_currentInstrument].Status = DeviceMgmtStatusType.Error;
+                _collectionDevice[_currentInstrument].StatusExtraDetails = MIREVEXLocalizer.TranslateString("SessionsNotStored");
             }
         }
 
@@ -1345,8 +1357,8 @@ namespace MIREVEX.NoiseProModule
         }
 
         /// <summary>
-        /// Marks the current device Pending and reopens the port to drop any transfer in progress;
-        /// this handler leaves _working unchanged.
+        /// Marks the current device Pending and reopens the port to drop any transfer in progress,
+        /// then moves on to the next instrument or ends the run.
         /// </summary>
         private void Stop_Download_Click(object sender, RoutedEventArgs e)
         {
@@ -1365,6 +1377,12 @@ namespace MIREVEX.NoiseProModule
                 _noisePro.PortName = Config.Properties.Settings.Default.NoiseProCommPort;
                 _noisePro.Open();
                 DisplayMessage(MIREVEXLocalizer.TranslateString("Download cancelled."));
+
+                TIMER_DataError.Stop();
+                if (_clearMemoryClicked)
+                    HandleNextDevice();
+                else if (!GetNextInstrumentData())
+                    HandleFinish();
             }
             catch (System.Exception ex)
             {
