@@ -135,7 +135,8 @@ namespace MIREVEX.GalviRen.Communication
             string checkSumString = receiveString.Substring(checksumBeginIndex + 1, checksumEndIndex - (checksumBeginIndex + 1));
             int checksum = int.Parse(checkSumString, System.Globalization.NumberStyles.HexNumber);
             int dataChecksum = 0;
-            for (int i = 0; i < checksumBeginIndex;i++ )
+            int rawChecksumBeginIndex = System.Text.Encoding.ASCII.GetString(_ReceiveData).LastIndexOf('[');
+            for (int i = 0; i < rawChecksumBeginIndex;i++ )
             {
                 dataChecksum += _ReceiveData[i];
             }
