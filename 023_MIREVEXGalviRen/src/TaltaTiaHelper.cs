@@ -22,9 +22,15 @@ namespace MIREVEX.GalviRen
             int size = Marshal.SizeOf(type);
             Object obj = Activator.CreateInstance(type);
             IntPtr ptr = Marshal.AllocCoTaskMem(size);
-            Marshal.Copy(data, offset, ptr, size);
-            Marshal.PtrToStructure(ptr, obj);
-            Marshal.FreeCoTaskMem(ptr);
+            try
+            {
+                Marshal.Copy(data, offset, ptr, size);
+                Marshal.PtrToStructure(ptr, obj);
+            }
+            finally
+            {
+                Marshal.FreeCoTaskMem(ptr);
+            }
 
             return obj;
         }
