@@ -211,11 +211,12 @@ namespace MIREVEX.SoundExaminerModule
                 return;
             }
 
+            SEComm comm = null;
             try
             {
                 // A separate connection is opened for the delete. If Open returns false, nothing
                 // is deleted and no message is written here.
-                SEComm comm = new SEComm();
+                comm = new SEComm();
 
                 if(comm.Open())
                 {
@@ -239,8 +240,6 @@ namespace MIREVEX.SoundExaminerModule
                             this.UpdateStatus(Localizer.MIREVEXLocalizer.TranslateString("Success - File Deleted"));
                         }
                     }
-
-                    comm.Close();
                 }
             }
             catch (Exception ex)
@@ -248,6 +247,13 @@ namespace MIREVEX.SoundExaminerModule
                 // error communicating with the device
                 this.UpdateStatus(Localizer.MIREVEXLocalizer.TranslateString("SoundExaminer Communication Error"));
                 ExTrace.ShowException( ex );
+            }
+            finally
+            {
+                if (comm != null)
+                {
+                    comm.Close();
+                }
             }
 
             // The list is reloaded whatever happened, including after an exception, so the view
@@ -296,9 +302,10 @@ namespace MIREVEX.SoundExaminerModule
         {
             // _commForDownload is non-null only while a file is being transferred; between files
             // and after the batch, Stop does nothing.
-            if (_commForDownload != null)
+            SEComm comm = _commForDownload;
+            if (comm != null)
             {
-                _commForDownload.Abort();
+                comm.Abort();
             }
         }
 
@@ -675,6 +682,8 @@ namespace MIREVEX.SoundExaminerModule
             List<DeviceInfo> ret = new List<DeviceInfo>();
             SEComm comm = new SEComm();
             _fileEntries.Clear();
+            try
+            {
             if (comm.Open())
             {
                 DeviceInfo info = new DeviceInfo();
@@ -705,6 +714,12 @@ namespace MIREVEX.SoundExaminerModule
             else
             {
                 this.UpdateStatus(Localizer.MIREVEXLocalizer.TranslateString("Failure - File List Not Refreshed, No Sound Examiner Connected"));
+            }
+            }
+            catch (Exception ex)
+            {
+                this.UpdateStatus(Localizer.MIREVEXLocalizer.TranslateString("SoundExaminer Communication Error"));
+                ExTrace.ShowException(ex);
             }
 
             // Re-evaluated after the list changes, because clearing the list raises no entry
