@@ -86,9 +86,9 @@ namespace MIREVEX.SoundProModule.Communication
 
 		/// <summary>
 		/// Writes the command, then reads until a reply verifies, a reply is rejected or a read
-		/// comes back empty. An empty read or a short write starts another attempt. File reads take
-		/// the packet branch and exchange data and "more" requests until the command reports it is
-		/// complete.
+		/// comes back empty. An empty read or a short write starts another attempt, unless file data
+		/// has already been stored. File reads take the packet branch and exchange data and "more"
+		/// requests until the command reports it is complete.
 		/// </summary>
 		private CommandStatus SendCommand(SPCommand cmd)
 		{
@@ -96,6 +96,7 @@ namespace MIREVEX.SoundProModule.Communication
 			CommandStatus status = CommandStatus.Unknown;
 			ArrayList rArray = new ArrayList();
 			bool bIsFileCommand = (cmd.GetType() == typeof(CommandReadFile));
+			bool bFileDataWritten = false;
 
 			// send command, retry if necessary
 			for (iRetries = 0; iRetries < _MAX_RETRIES && status != CommandStatus.Success; iRetries++)
@@ -127,12 +128,17 @@ namespace MIREVEX.SoundProModule.Communication
 									status = CommandStatus.InvalidReceive;
 
 									// A rejected packet closes the output and ends this attempt
-									// with InvalidReceive.
+									// with InvalidReceive; once file data is written it ends the
+									// read, since a resend would duplicate that data.
 									readFileCmd.Close();
+
+									if (bFileDataWritten)
+										return status;
 								}
 								else if (readStatus == CommandReadFile.ReadPacketStatus.Data)
 								{
 									readFileCmd.Write(buf);
+									bFileDataWritten = true;
 
 									if (OnReadFileProgress != null)
 										OnReadFileProgress(readFileCmd.PercentWritten);
@@ -199,6 +205,11 @@ namespace MIREVEX.SoundProModule.Communication
 							// attempts remain.
 							_Device.ReadIOControl(_RESET_DEVICE_IOCONTROL);
 							Thread.Sleep(100);
+
+							// Part of the file is already in the output, so a resend would
+							// duplicate it; no further attempt is made.
+							if (bIsFileCommand && bFileDataWritten)
+								iRetries = _MAX_RETRIES;
 							break;
 						}
 						
