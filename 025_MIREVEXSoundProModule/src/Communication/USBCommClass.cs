@@ -74,7 +74,7 @@ namespace MIREVEX.SoundProModule.Communication
             // DIGCF_PRESENT limits the list to connected devices. A return of -1 means no list was
             // made, and the empty collection is returned.
             IntPtr info = SetupAPIInterop.SetupDiGetClassDevs(ref guid, IntPtr.Zero, IntPtr.Zero, (int)(SetupAPIInterop.DIGCF_DEVICEINTERFACE | SetupAPIInterop.DIGCF_PRESENT));
-            if (info.ToInt32() != -1)
+            if (info.ToInt64() != -1)
             {
                 bool bSuccess = true;
                 int i = 0;
@@ -156,6 +156,9 @@ namespace MIREVEX.SoundProModule.Communication
 
           if (m_ReadHandle.ToInt32() == Win32Interop.INVALID_HANDLE_VALUE)
           {
+              Win32Interop.CloseHandle(m_WriteHandle);
+              m_WriteHandle = IntPtr.Zero;
+              m_ReadHandle = IntPtr.Zero;
               Close();
               return false;
           }
