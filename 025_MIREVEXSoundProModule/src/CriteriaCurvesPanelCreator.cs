@@ -950,16 +950,17 @@ namespace MIREVEX.SoundProModule
                 int index = Convert.ToInt32( value );
                 // soundCurveType keeps its NC default when no type parameter is stored, so the RC
                 // adjustment applies only when RC was actually stored. For RC, 20 is subtracted
-                // and the result is clamped to 0 through CriteriaCurveList.Count − 1, so a stored
+                // and the result is clamped to 0 through the RC criterion count − 1, so a stored
                 // 12 becomes −8 and then 0.
                 if( soundCurveType == SoundCurveTypeIDs.RC )
                 {
+                    int rcCriterionCount = new RC().Curves.Length;
                     index -= 20;
                     if( index < 0 )
                         index = 0;
 
-                    if( index >= criteraStorage.CriteriaCurveList.Count )
-                        index = criteraStorage.CriteriaCurveList.Count - 1;
+                    if( index >= rcCriterionCount )
+                        index = rcCriterionCount - 1;
                 }
 
                 panel.SelectedCriterion = index;
@@ -1698,8 +1699,7 @@ namespace MIREVEX.SoundProModule
                 case ToolbarButton.XAxisTitle:
                 {
                     // Horizontal and vertical range editing exclude each other, so each case turns
-                    // the other mode off first. Horizontal editing toggles with the button state,
-                    // while vertical editing is always switched on.
+                    // the other mode off first. Both modes toggle with the button state.
                     criteriaCurvePanel.SetVerticalEditMode( false );
                     criteriaCurvePanel.SetHorizontalEditMode( !eventArgs.CurrentStateIsNormal );
 
@@ -1709,7 +1709,7 @@ namespace MIREVEX.SoundProModule
                 case ToolbarButton.YAxisTitle:
                 {
                     criteriaCurvePanel.SetHorizontalEditMode( false );
-                    criteriaCurvePanel.SetVerticalEditMode( true );
+                    criteriaCurvePanel.SetVerticalEditMode( !eventArgs.CurrentStateIsNormal );
 
                     break;
                 }
