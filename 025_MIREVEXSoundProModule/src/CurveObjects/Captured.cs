@@ -55,6 +55,9 @@ namespace MIREVEX.SoundProModule.CurveObjects
 
         public override Curve FindCurve()
         {
+            if (_curves.Count == 0)
+                return null;
+
             Curve curve = _curves[0];
 
             if (_userData.Length != ONE_THIRD_DATA_LENGTH && _userData.Length != DATA_LENGTH)
