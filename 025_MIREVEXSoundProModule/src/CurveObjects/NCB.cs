@@ -452,9 +452,9 @@ namespace MIREVEX.SoundProModule.CurveObjects
                 }
             }
 
-            // The sum is divided as integers before it becomes decimal. Tags 30, 31 and 33 give 94
-            // / 3 = 31, so the rounding that follows has no fraction to act on.
-            decimal average = (_250 + _500 + _1k) / 3;
+            // The sum is divided as a decimal. Tags 30, 31 and 33 give 94 / 3 = 31.33, which the
+            // rounding that follows turns into 31.
+            decimal average = (_250 + _500 + _1k) / 3m;
             int result = Convert.ToInt32(Math.Round(average, 1));
 
             return result;
