@@ -286,11 +286,11 @@ namespace MIREVEX.SoundProModule.CurveObjects
             double minValue = 0;
             double maxValue = 0;
 
-            if (LF < MF && LF < HF)
+            if (LF <= MF && LF <= HF)
             {
                 minValue =  LF;
             }
-            else if (MF < LF && MF < HF)
+            else if (MF <= LF && MF <= HF)
             {
                 minValue =  MF;
             }
@@ -299,11 +299,11 @@ namespace MIREVEX.SoundProModule.CurveObjects
                 minValue =  HF;
             }
 
-            if (LF > MF && LF > HF)
+            if (LF >= MF && LF >= HF)
             {
                 maxValue = LF;
             }
-            else if (MF > LF && MF > HF)
+            else if (MF >= LF && MF >= HF)
             {
                 maxValue = MF;
             }
