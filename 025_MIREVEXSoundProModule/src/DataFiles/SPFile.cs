@@ -65,6 +65,7 @@ namespace MIREVEX.SoundProModule.DataFiles
                 // When Data is shorter than the structure, only Data.Length bytes are copied.
                 // Marshal.Copy throws if Offset plus the count passes the end of Data; that
                 // exception is reported through ExTrace and rethrown.
+                Marshal.Copy(new byte[iStructSize], 0, lpStruct, iStructSize);
                 Marshal.Copy(Data, Offset, lpStruct, (iStructSize > Data.Length ? Data.Length : iStructSize));
                 objStructure = Marshal.PtrToStructure(lpStruct, type);
             }
