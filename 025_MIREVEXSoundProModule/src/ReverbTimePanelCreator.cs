@@ -215,7 +215,7 @@ namespace MIREVEX.SoundProModule
             // headers get the same file name.
             ReverbTimePanelReportSection section = new ReverbTimePanelReportSection
             {
-                Data = FillTableData(CalculateReverbSessionInfo((SLM_DAL)moduleDAL, selection), workingTable, selection.IsStudy),
+                Data = workingTable,
                 Title = fullname,
                 TablePath = MakeExternalFileName(fullname, "xaml")
             };
