@@ -1160,10 +1160,10 @@ namespace MIREVEX.SoundProModule
             }
             else
             {
-                // For a study only the first entry of each list is used, so both lists must hold
-                // at least one value; each value is checked on its own.
-                int rValue = _rValueList[0];
-                int t60 = _t60List[0];
+                // For a study only the first entry of each list is used; an empty list counts as
+                // invalid, and each value is checked on its own.
+                int rValue = (_rValueList.Count > 0) ? _rValueList[0] : ReverbAverageInfo.InvalidRValue;
+                int t60 = (_t60List.Count > 0) ? _t60List[0] : ReverbAverageInfo.InvalidT60Value;
 
                 _aveRValue = ReverbAverageInfo.IsValidRValue(rValue) ? Convert.ToDouble(rValue) / ReverbAverageInfo.RValue_ScaleFactor : Double.NaN;
                 _aveT60 = ReverbAverageInfo.IsValidT60Value(t60) ? Convert.ToDouble(t60) / ReverbAverageInfo.T60_ScaleFactor : Double.NaN;
