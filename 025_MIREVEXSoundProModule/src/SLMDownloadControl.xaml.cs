@@ -569,11 +569,12 @@ namespace MIREVEX.SoundProModule
             }
 
             // create a new comm to allow delete
+            SPComm comm = null;
             try
             {
                 // This is a separate connection from the download connection and is opened only
                 // for the delete run.
-                SPComm comm = new SPComm();
+                comm = new SPComm();
 
                 // If Open fails, nothing is deleted and no delete message appears, but the list is
                 // still refreshed below.
@@ -619,6 +620,8 @@ namespace MIREVEX.SoundProModule
                 // refresh after deletes is also reported as a communication error.
                 UpdateStatus(MIREVEXLocalizer.TranslateString("SoundPro Communication Error"));
                 ExTrace.ShowException(ex);
+                if (comm != null)
+                    comm.Close();
             }
         }
 
@@ -627,8 +630,9 @@ namespace MIREVEX.SoundProModule
         {
             // _commForDownload is non-null only while ReadFileThread has a per-file connection
             // open. Outside that window, a click does nothing.
-            if (_commForDownload != null)
-                _commForDownload.Abort();
+            SPComm commForDownload = _commForDownload;
+            if (commForDownload != null)
+                commForDownload.Abort();
         }
 
         // select all checks
