@@ -497,7 +497,7 @@ namespace MIREVEX.SoundProModule
             }
             AddStudyAccumulator(studyID, MeasurementIDs.Leq, -1, FilterIDs.NotSpecified, study.AccumulatorBroadbandAWeightingMeter2.Value);
 
-            tempLeq = CalculateLeq(1, study.AccumulatorBroadbandZWeightingMeter1, (int)study.RunTime, objList);
+            tempLeq = CalculateLeq(0, study.AccumulatorBroadbandZWeightingMeter1, (int)study.RunTime, objList);
             if (tempLeq != InvalidLEQValue)
             {
                 InsertAcousticStudySummaryValue(studyID, 0, FilterIDs.OFF, tempLeq, GetAverageID(0, objList));
@@ -913,8 +913,8 @@ namespace MIREVEX.SoundProModule
                         }
                     }
 
-                    // BuildSessionFilters loops over every entry of filters, so it relies on each
-                    // slot having been filled.
+                    // BuildSessionFilters loops over every entry of filters and skips slots
+                    // left null by missing tags.
                     BuildSessionFilters();
                     break;
             }
@@ -1617,6 +1617,10 @@ namespace MIREVEX.SoundProModule
             // clear out the old info, thus the compares and MIN MAX inits above
             for (ushort i = 0; i < this.filters.Length; i++)
             {
+                if (this.filters[i] == null)
+                {
+                    continue;
+                }
                 BuildSessionFilter(this.Session.Summary.Measurement16Hz, this.filters[i].Measurement16Hz);
                 BuildSessionFilter(this.Session.Summary.Measurement31_5Hz, this.filters[i].Measurement31_5Hz);
                 BuildSessionFilter(this.Session.Summary.Measurement63Hz, this.filters[i].Measurement63Hz);
@@ -2889,7 +2893,7 @@ namespace MIREVEX.SoundProModule
         /// </summary>
         private void AddSLMStudyFilterSummaryToDB(Guid ID, int StudyIndex)
         {
-            if (filters == null) 
+            if (filters == null || filters[StudyIndex] == null) 
             {
                 return;
             }
@@ -3015,7 +3019,7 @@ namespace MIREVEX.SoundProModule
                 }
             }
 
-            if (filters == null || filters.Length <= 0) 
+            if (filters == null || filters.Length <= 0 || filters[StudyIndex] == null) 
             {
                 return;
             }
