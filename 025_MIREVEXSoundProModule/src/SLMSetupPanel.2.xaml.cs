@@ -576,10 +576,10 @@ namespace MIREVEX.SoundProModule
             // Timed Run
             if (RADIOBUTTON_TimedRun.IsChecked == true)
             {
-                // Only the Seconds component of the selected time is stored, and only when the
-                // timed-run radio button is checked. This overwrites any value the triggering step
-                // wrote to the same field.
-                _file.TimedRunRunTimeSeconds = Convert.ToInt32(DURATION_TimedRun.SelectedTime.Seconds);
+                // The selected time is stored as total seconds from its hours, minutes and seconds,
+                // and only when the timed-run radio button is checked. This overwrites any value the
+                // triggering step wrote to the same field.
+                _file.TimedRunRunTimeSeconds = Convert.ToInt32(new TimeSpan(0, DURATION_TimedRun.SelectedTime.Hours, DURATION_TimedRun.SelectedTime.Minutes, DURATION_TimedRun.SelectedTime.Seconds).TotalSeconds);
             }
 
             _file.AutoOnEnabled = Convert.ToBoolean(CHECKBOX_AutoOnEnabled.IsChecked);
