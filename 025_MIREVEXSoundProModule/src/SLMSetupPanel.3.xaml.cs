@@ -473,16 +473,17 @@ namespace MIREVEX.SoundProModule {
         /// Enables the group #2 of the day of week controls
         /// </summary>
         private void CHECKBOX_DOWEnabled2_Click(object sender, RoutedEventArgs e) {
-            // The start and duration of group 2 follow the group 2 checkbox.
+            // The start, the duration and all seven day checkboxes of group 2 are driven by this
+            // one checkbox.
             DURATION_DOWStart2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
             DURATION_DOWDuration2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
-            CHECKBOX_DOWSunday1.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
-            CHECKBOX_DOWMonday1.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
-            CHECKBOX_DOWTuesday1.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
-            CHECKBOX_DOWWednesday1.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
-            CHECKBOX_DOWThursday1.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
-            CHECKBOX_DOWFriday1.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
-            CHECKBOX_DOWSaturday1.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
+            CHECKBOX_DOWSunday2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
+            CHECKBOX_DOWMonday2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
+            CHECKBOX_DOWTuesday2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
+            CHECKBOX_DOWWednesday2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
+            CHECKBOX_DOWThursday2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
+            CHECKBOX_DOWFriday2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
+            CHECKBOX_DOWSaturday2.IsEnabled = System.Convert.ToBoolean(CHECKBOX_DOWEnabled2.IsChecked);
         }
 
         /// <summary>
