@@ -326,7 +326,7 @@ namespace MIREVEX.SoundProModule
                 case ProfileTriggerTypeIDs.ExternalInput:
                     CHECKBOX_StopLevelEnable.IsChecked = pt_stop.Enabled;
                     SelectComboBoxItemFromFileFlag(ref COMBOBOX_StopTriggerSource, FileFlags.TriggerDigital);
-                    _tlpStop.SelectedIndex = pt.IsLogicHigh ? 0 : 1;
+                    _tlpStop.SelectedIndex = pt_stop.IsLogicHigh ? 1 : 0;
                     break;
 
                 case ProfileTriggerTypeIDs.Curve:
