@@ -49,6 +49,7 @@ namespace MIREVEX.SoundProModule
                         // and the byte size needed for the read.
                         SoundProFileEntry setupFile = (SoundProFileEntry)setup.Tag;
                         isDefaultSetup = false;
+                        cancelled = false;
                         // Local profiles are matched by the name without extension, so the meter
                         // file "ABC.cfg" is checked against a profile named "ABC".
                         String fileName = Path.GetFileNameWithoutExtension(setupFile.File);
@@ -91,8 +92,7 @@ namespace MIREVEX.SoundProModule
                             this.SetSoundProStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Failed to copy setup"), StatusState.Error);
                         }
                     }
-                    // An exception skips this Close, so the port is left as it was when the error
-                    // was raised.
+                    // An exception skips this Close, so the catch below closes the port instead.
                     _comm.Close();
                 }
                 else
@@ -104,6 +104,7 @@ namespace MIREVEX.SoundProModule
             {
                 this.SetSoundProStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Failed to copy setup"), StatusState.Error);
                 BralaNex.Diagnostics.ExTrace.ShowException (ex);
+                _comm.Close();
             }
 
             // Added the call below so that setup may be instantly accessed from the navigator. 
@@ -154,9 +155,9 @@ namespace MIREVEX.SoundProModule
                             // meter's existing file.
                             QMessageBoxResult result = QMessageBox.Show(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("This setup file already exists on the SoundPro. Do you want to overwrite the existing file?"), MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Question"), QMessageBoxButton.YesNoCancel, QMessageBoxImage.Question, QMessageBoxResult.No);
 
-                            // Only a No answer ends here; the port is closed before returning
+                            // A No or Cancel answer ends here; the port is closed before returning
                             // because the Close further down is skipped.
-                            if (result == QMessageBoxResult.No)
+                            if (result == QMessageBoxResult.No || result == QMessageBoxResult.Cancel)
                             {
                                 _comm.Close();
                                 return;
@@ -667,6 +668,8 @@ namespace MIREVEX.SoundProModule
 					COMBOBOX_CurvesType.Visibility = System.Windows.Visibility.Visible;
 					LABEL_CurvesCriterion.Visibility = System.Windows.Visibility.Hidden;
 					COMBOBOX_CurvesCriterion.Visibility = System.Windows.Visibility.Hidden;
+					LABEL_CurvesMethod.Visibility = System.Windows.Visibility.Visible;
+					COMBOBOX_CurvesMethod.Visibility = System.Windows.Visibility.Visible;
 					PopulateSoundCurveMethod();
 				}
 				else
@@ -675,6 +678,8 @@ namespace MIREVEX.SoundProModule
 					COMBOBOX_CurvesType.Visibility = System.Windows.Visibility.Visible;
 					LABEL_CurvesCriterion.Visibility = System.Windows.Visibility.Visible;
 					COMBOBOX_CurvesCriterion.Visibility = System.Windows.Visibility.Visible;
+					LABEL_CurvesMethod.Visibility = System.Windows.Visibility.Visible;
+					COMBOBOX_CurvesMethod.Visibility = System.Windows.Visibility.Visible;
 					PopulateSoundCurveMethod();
 				}
 			}
