@@ -328,14 +328,15 @@ namespace MIREVEX.SoundProModule
         {
             try
             {
-                System.IO.Stream _stm = assem.GetManifestResourceStream(resourceName);
-
+                using (System.IO.Stream _stm = assem.GetManifestResourceStream(resourceName))
+                {
                 int length = (int)_stm.Length;
                 byte[] buffer = new byte[length];
 
                 _stm.Read(buffer, 0, length);
 
                 return Encoding.UTF8.GetString(buffer);
+                }
             }
             catch { return string.Empty; }
         }
