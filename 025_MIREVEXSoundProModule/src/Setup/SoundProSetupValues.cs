@@ -294,6 +294,7 @@ namespace MIREVEX.SoundProModule.Setup
 			m_bLevelOffEnabled	= pt.m_bLevelOffEnabled;
 			m_iFilterID			= pt.m_iFilterID;
 			m_iFilterID2		= pt.m_iFilterID2;
+			m_iProfileID		= pt.m_iProfileID;
 			m_iTriggerTypeID	= pt.m_iTriggerTypeID;
 			m_iMeterNumber		= pt.m_iMeterNumber;
 			m_iCurveOn			= pt.m_iCurveOn;
