@@ -116,6 +116,13 @@ namespace MIREVEX.SoundProModule
             setup.StartDate = Convert.ToDateTime(DURATION_DOWStart2.SelectedTime.ToString());
             setup.Duration = Convert.ToInt32(new TimeSpan(0, DURATION_DOWStart2.SelectedTime.Hours, DURATION_DOWStart2.SelectedTime.Minutes, DURATION_DOWStart2.SelectedTime.Seconds).TotalSeconds);
             weekDays = 0;
+            weekDays |= Convert.ToBoolean(CHECKBOX_DOWSunday2.IsChecked) ? Convert.ToInt32(ProfileAutoOn.WeekDayValues.Sunday) : 0;
+            weekDays |= Convert.ToBoolean(CHECKBOX_DOWMonday2.IsChecked) ? Convert.ToInt32(ProfileAutoOn.WeekDayValues.Monday) : 0;
+            weekDays |= Convert.ToBoolean(CHECKBOX_DOWTuesday2.IsChecked) ? Convert.ToInt32(ProfileAutoOn.WeekDayValues.Tuesday) : 0;
+            weekDays |= Convert.ToBoolean(CHECKBOX_DOWWednesday2.IsChecked) ? Convert.ToInt32(ProfileAutoOn.WeekDayValues.Wednesday) : 0;
+            weekDays |= Convert.ToBoolean(CHECKBOX_DOWThursday2.IsChecked) ? Convert.ToInt32(ProfileAutoOn.WeekDayValues.Thursday) : 0;
+            weekDays |= Convert.ToBoolean(CHECKBOX_DOWFriday2.IsChecked) ? Convert.ToInt32(ProfileAutoOn.WeekDayValues.Friday) : 0;
+            weekDays |= Convert.ToBoolean(CHECKBOX_DOWSaturday2.IsChecked) ? Convert.ToInt32(ProfileAutoOn.WeekDayValues.Saturday) : 0;
             setup.WeekDays = weekDays;
             _setup.SetAutoOn(xmlWriter, setup);
 
@@ -215,14 +222,19 @@ namespace MIREVEX.SoundProModule
                     {
                         fileEntry = (ProfileStorage)USERCONTROL_InstrumentMgmt.LISTVIEW_SoundProSavedProfiles.SelectedItems[0];
 
-                        if (CopyFileFromSoundPro(ref _comm, fileEntry.FileName, fileEntry.Size))
+                        bool copied = CopyFileFromSoundPro(ref _comm, fileEntry.FileName, fileEntry.Size);
+                        if (copied)
                         {
                             HandleProfileFieldsSoundPro(true, true);
                         }
 
                         _comm.Close();
 
-                        SetSoundProStatus(MIREVEXLocalizer.TranslateString("Loaded SoundPro Stored Configuration Profile ") + fileEntry.FileName, StatusState.None);
+                        // A failed copy has already reported "Failed to load setup".
+                        if (copied)
+                        {
+                            SetSoundProStatus(MIREVEXLocalizer.TranslateString("Loaded SoundPro Stored Configuration Profile ") + fileEntry.FileName, StatusState.None);
+                        }
                     }
                     else
                     {
