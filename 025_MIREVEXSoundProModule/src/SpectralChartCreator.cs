@@ -269,7 +269,7 @@ namespace MIREVEX.SoundProModule
 
 				// Timestamps are sorted ascending, so firstDate is the earliest time and lastDate
 				// is the latest.
-				bool isDateNeeded = (firstDate - lastDate).Days >= 1;
+				bool isDateNeeded = (lastDate - firstDate).Days >= 1;
 
 				// One tenth of the time span, giving 11 time labels at coordinates 0 to 10.
 				// Because firstDate is the earlier time, the step is zero or negative, and the
