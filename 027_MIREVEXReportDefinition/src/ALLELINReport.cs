@@ -111,7 +111,7 @@ namespace MIREVEX.ReportDefinition
 
                 foreach (var section in Sections)
                 {
-                    RepeatingTableHeaders = section.RepeatingTableHeaders;
+                    RepeatingTableHeaders |= section.RepeatingTableHeaders;
                     writer.WriteStartElement(ReportSectionName);
                     writer.WriteAttributeString(NameName, section.Name);
                     String[] displayNameSplit = section.Display.Split(new char[] { ':' }, 2);
@@ -133,7 +133,8 @@ namespace MIREVEX.ReportDefinition
             }
             catch (Exception ex)
             {
-                ExTrace.WriteLineIf(trace.TraceVerbose, "Failed to extract XML for report" + ex.Message);
+                ExTrace.WriteLineIf(trace.TraceError, "Failed to extract XML for report" + ex.Message);
+                throw;
             }
             finally
             {
