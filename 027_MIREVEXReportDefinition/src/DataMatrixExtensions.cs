@@ -100,7 +100,7 @@ namespace MIREVEX.ReportDefinition
 
                     writer.WriteStartElementStart(TableCellElementName);
                     if (!string.IsNullOrEmpty(columnStyle.Style))
-                        writer.WriteAttributeString(StyleAttributeName, rotatedHeaderNeeded ? rotatedHeaderStyle.Style : columnStyle.Style);
+                        writer.WriteAttributeString(StyleAttributeName, (rotatedHeaderNeeded && rotatedHeaderStyle != null) ? rotatedHeaderStyle.Style : columnStyle.Style);
                     if (!string.IsNullOrEmpty(columnStyle.ColumnSpan))
                         writer.WriteAttributeString(ColumnSpanAttributeName, columnStyle.ColumnSpan);
                     if (!string.IsNullOrEmpty(columnStyle.TextAlignment) && !rotatedHeaderNeeded)
