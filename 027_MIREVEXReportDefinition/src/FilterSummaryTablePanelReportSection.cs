@@ -131,6 +131,8 @@ namespace MIREVEX.ReportDefinition
                 int id = LoadAttribute(childNode, "ID", 0);
                 string units = LoadAttribute(childNode, FSP_UnitsAttributeName, string.Empty);
                 AddRecord(id, name, FilterStore);
+                if (!string.IsNullOrEmpty(units))
+                    Storage[Storage.Count - 1].Units = units;
             }
         }
     }
