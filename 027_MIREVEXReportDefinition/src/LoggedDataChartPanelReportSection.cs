@@ -44,6 +44,7 @@ namespace MIREVEX.ReportDefinition
                 return;
             }
 
+            Storage.Clear();
             XmlNodeList nodeList = node.SelectNodes("allelin:Element[@Family='" + Family + "']", nsMgr);
 
             foreach (XmlElement element in nodeList)
