@@ -75,6 +75,8 @@ namespace MIREVEX.ReportDefinition
                 return;
             }
 
+            Storage.Clear();
+
             XmlNodeList nodeList = node.SelectNodes("allelin:Element", nsMgr);
 
             foreach (XmlElement element in nodeList)
