@@ -18,7 +18,7 @@ namespace MIREVEX.ReportManager
     private static readonly ExTraceSwitch trace = new ExTraceSwitch("ReportManagerTraceSwitch", "MIREVEX.ReportManager Traces.");
 
     public static readonly DependencyProperty FontSizesProperty =
-      DependencyProperty.Register("FontSizes", typeof(List<string>), typeof(ReportManager));
+      DependencyProperty.Register("FontSizes", typeof(List<string>), typeof(ReportCustomizationsDialog));
 
     public static readonly DependencyProperty ReportImagesProperty =
       DependencyProperty.Register("ReportImages", typeof(Dictionary<string, string>), typeof(ReportCustomizationsDialog));
@@ -434,7 +434,12 @@ namespace MIREVEX.ReportManager
 
     private void btnBrowseLogo_Click(object sender, RoutedEventArgs e)
     {
-      Properties.Settings.Default.Logo = SelectFile(MIREVEXLocalizer.TranslateString("Select Logo"), Properties.SettingsExtensions.GetReportTemplatesImagesFolder(Properties.Settings.Default), IMG_FILTER);
+      string logo = SelectFile(MIREVEXLocalizer.TranslateString("Select Logo"), Properties.SettingsExtensions.GetReportTemplatesImagesFolder(Properties.Settings.Default), IMG_FILTER);
+      if (string.IsNullOrEmpty(logo))
+      {
+        return;
+      }
+      Properties.Settings.Default.Logo = logo;
     }
 
     private String SelectFile(String title, String folderPath, String extFilter)
