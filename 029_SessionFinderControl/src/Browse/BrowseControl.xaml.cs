@@ -882,7 +882,10 @@ namespace SessionFinderControl.Browse
                     session.Selection.SetChildren(temp);
                 }
 
-                AddRecordingSafe(session, studiesAtThisLocation);
+                if (session != null)
+                {
+                    AddRecordingSafe(session, studiesAtThisLocation);
+                }
             }
             return true;
         }
