@@ -234,7 +234,10 @@ namespace SessionFinderControl.Recent
                     session.Selection.SetChildren(list);
                 }
 
-                AddRecordingSafe(session, studies);
+                if (session != null)
+                {
+                    AddRecordingSafe(session, studies);
+                }
 
             }
             return true;
