@@ -60,7 +60,11 @@ namespace SessionFinderControl
             var str1 = val1 as string;
             var str2 = val2 as string;
 
-            if (val1 == null || (str1 != null && str1 == String.Empty)) // null or invalid object type for sort
+            if ((val1 == null || (str1 != null && str1 == String.Empty)) && (val2 == null || (str2 != null && str2 == String.Empty)))
+            {
+                result = 0;
+            }
+            else if (val1 == null || (str1 != null && str1 == String.Empty)) // null or invalid object type for sort
             {
                 result = -1;
             }
