@@ -433,7 +433,7 @@ namespace MIREVEX.BaseDAL
                     {
                         inStream.Position = attach.FilePosition;
                         retBytes = new byte[attach.Size];
-                        inStream.Read(retBytes, 0, attach.Size);
+                        NDXBinaryReader.CopyStreamToStream(inStream, new MemoryStream(retBytes), attach.Size);
                     }
                 }
             }
@@ -927,7 +927,9 @@ namespace MIREVEX.BaseDAL
             while (length > 0)
             {
                 int count = (int)Math.Min(length, bufferSize);
-                inputStream.Read(buffer, 0, count);
+                count = inputStream.Read(buffer, 0, count);
+                if (count <= 0)
+                    break; // reached end of data
                 outputStream.Write(buffer, 0, count);
                 int percentDone = (int)((origLength - length) * PercentStep);
                 ShowEvent(callback, LogNotificationType.DownloadPercent, originalFile, title, percentDone);
