@@ -5,6 +5,8 @@ using System.Text;
 using System.Xml;
 using DMS.DataTables;
 using MIREVEX.BaseDAL;
+using MIREVEX.BaseDAL.DataCombiners;
+using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseDAL.HistoryManager;
 using MIREVEX.CommonClasses;
 using Xunit;
@@ -223,24 +225,28 @@ namespace MIREVEX.Tests
             SessionDAL dal = Load(ndxFile);
             string extractFolder = Directory.CreateDirectory(Path.Combine(_folder, "extract")).FullName;
             string error = null;
+            // A longer file of the same name is replaced, not overwritten in part.
+            File.WriteAllBytes(Path.Combine(extractFolder, "Session1.ses"), new byte[_original.Length + 100]);
 
             Assert.True(dal.ExtractOriginalFile(extractFolder, ref error), error);
             Assert.Equal(_original, File.ReadAllBytes(Path.Combine(extractFolder, "Session1.ses")));
 
             dal.Template = "<Panels><Chart/></Panels>";
-            string first = Path.Combine(_folder, "photo.txt");
+            string first = Path.Combine(_folder, "Gr\u00FC\u00DFe.txt");
             string second = Path.Combine(_folder, "notes.csv");
             File.WriteAllText(first, "alpha");
             File.WriteAllText(second, "beta,gamma");
             Assert.Equal(string.Empty, dal.AddAttachments(new[] { first, second }));
 
             List<AttachmentStorage> attachments = Load(ndxFile).GetAttachmentList();
-            Assert.Equal(new[] { "photo", "notes" }, attachments.ConvertAll(a => a.Name));
+            Assert.Equal(new[] { "Gr\u00FC\u00DFe", "notes" }, attachments.ConvertAll(a => a.Name));
             Assert.Equal("CSV", attachments[1].FileType);
 
             string saved = Path.Combine(_folder, "saved.csv");
             Assert.Equal(string.Empty, dal.SaveAttachmentAsFile(1, saved));
             Assert.Equal("beta,gamma", File.ReadAllText(saved));
+            Assert.Equal(string.Empty, dal.SaveAttachmentAsFile(0, saved));
+            Assert.Equal("alpha", File.ReadAllText(saved));
             Assert.EndsWith(": 5", dal.SaveAttachmentAsFile(5, saved));
 
             Assert.Equal(string.Empty, dal.DeleteAttachement(0));
@@ -369,6 +375,7 @@ namespace MIREVEX.Tests
 
             // Device accumulators: 12 or 16 bytes, least significant bit worth 2^-16.
             Assert.Equal(513m, Accumulator.MakeAccumulatorValue(new byte[] { 0, 0, 1, 2, 0, 0, 0, 0, 0, 0, 0, 0 }));
+            Assert.Equal(513.25m, Accumulator.MakeAccumulatorValue(osha.ConvertAccumulatorToBytes(513.25m)));
             Assert.Throws<Exception>(() => Accumulator.MakeAccumulatorValue(new byte[5]));
         }
 
@@ -407,6 +414,41 @@ namespace MIREVEX.Tests
             Assert.Equal("3", calibrators.FindValue("SerialNumber", "QIF0001", "CalibratorModelTypeID"));
             Assert.Equal(new[] { "C-1", "C-2" }, certifications.Rows.ConvertAll(r => ((CertificationInfo)r).CertificationNumber));
             Assert.Equal("QC-10", CalibratorModelTypesHistoryManager.GetManager().FindValue("CalibratorModelTypeID", "3", "ModelName"));
+        }
+
+        [Fact]
+        public void LoggedRunsAndCombinedPointsKeepTheValuesAndFlagsOfTheirSamples()
+        {
+            // A tick list cleared for reuse counts as a new one does; a flag list gives the value of each record.
+            var fresh = new RLEList();
+            var reused = new RLEList();
+            reused.AddDelta(0, true);
+            reused.AddDelta(60, true);
+            reused.Clear();
+            foreach (RLEList ticks in new[] { fresh, reused })
+            {
+                ticks.AddDelta(0, false);
+                ticks.AddDelta(10, true);
+                ticks.AddDelta(20, true);
+            }
+            Assert.Equal(fresh.ToString(), reused.ToString());
+
+            var flags = new RLEList();
+            Assert.Equal(0, flags.FindValue(0));
+            flags.AddValue(0);
+            flags.AddValue(0);
+            flags.AddValue(4);
+            Assert.Equal(4, flags.FindValue(2));
+
+            // Two samples make one point, which keeps the flag of either.
+            foreach (IDataCombiner combiner in new IDataCombiner[] { new AveragingDataCombiner(2), new IntegratingDataCombiner(2, 3) })
+            {
+                combiner.Accumlate(80.0, 1.0, DataLoggingFlags.DLF_DATA_NONE);
+                Assert.True(combiner.Accumlate(80.0, 2.0, DataLoggingFlags.DLF_OVERLOAD));
+                SampledLogData point = combiner.GetValue();
+                Assert.Equal(80.0, point.Value, 6);
+                Assert.Equal(DataLoggingFlags.DLF_OVERLOAD, point.Flag);
+            }
         }
 
         [Fact]
