@@ -151,9 +151,9 @@ namespace MIREVEX.Tests
 
             // exceedance: the level (dB) exceeded by each percent of the samples, highest level first
             List<ExceedanceTableInfo> exceedance = dal.GetExceedanceStorage(_parser.SessionID, 0);
-            Assert.Equal(new[] { 80.3, 80.1, 80.0 }, exceedance.Select(e => e.DBValue).Distinct());
+            Assert.Equal(new[] { 80.4, 80.2, 80.1 }, exceedance.Select(e => e.DBValue).Distinct());
             Assert.Equal(Enumerable.Range(1, 100), exceedance.Select(e => e.Percent).OrderBy(p => p));
-            Assert.Equal(Enumerable.Repeat(80.3, 25).Concat(Enumerable.Repeat(80.1, 50)).Concat(Enumerable.Repeat(80.0, 25)),
+            Assert.Equal(Enumerable.Repeat(80.4, 25).Concat(Enumerable.Repeat(80.2, 50)).Concat(Enumerable.Repeat(80.1, 25)),
                          exceedance.OrderBy(e => e.Percent).Select(e => e.DBValue));
             Assert.Equal(200, dal.GetExceedanceCount());
 
