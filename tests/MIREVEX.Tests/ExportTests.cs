@@ -66,6 +66,22 @@ namespace MIREVEX.Tests
         }
 
         [Fact]
+        public void CsvQuotesCellsHoldingQuotesOrLineBreaksAndReadsThemBack()
+        {
+            List<ExportEntry> entries = MakeEntries(0);
+            entries[0].DataTable.Rows.Add(new List<object> { Start, 81.0, "2\" pipe" });
+            entries[0].DataTable.Rows.Add(new List<object> { Start, 82.0, "line 1\nline 2" });
+            string file = PathOf("quoted.csv");
+            ExportToCSV.WriteData(entries, file);
+
+            string nl = Environment.NewLine;
+            Assert.Equal("Time,Level (dB),Note" + nl + "2024-03-01 08:00:00,81.0,\"2\"\" pipe\"" + nl + "2024-03-01 08:00:00,82.0,\"line 1\nline 2\"" + nl,
+                         File.ReadAllText(file));
+            // as the PDF export reads the rows back
+            Assert.Equal(new[] { "2024-03-01 08:00:00", "81.0", "2\" pipe" }, ExportToCSV.ExtractLine(File.ReadAllLines(file)[1]));
+        }
+
+        [Fact]
         public void XmlIsWellFormedWithEscapedTextAndFormattedValues()
         {
             string file = PathOf("levels.xml");
@@ -132,6 +148,11 @@ namespace MIREVEX.Tests
             ExportToPDF.WriteData(MakeEntries(100), file);
 
             Assert.Equal(2, PdfReader.Open(file, PdfDocumentOpenMode.Import).PageCount);
+
+            // a table without rows still gets its page, with its title and header
+            string empty = PathOf("empty.pdf");
+            ExportToPDF.WriteData(MakeEntries(0), empty);
+            Assert.Equal(1, PdfReader.Open(empty, PdfDocumentOpenMode.Import).PageCount);
         }
 
         [Fact]
