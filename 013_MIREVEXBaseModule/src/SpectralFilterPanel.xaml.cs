@@ -147,10 +147,11 @@ namespace MIREVEX.BaseModule
         }
 
         /// <summary>
-        /// Constraints accumulate: every call adds another one, and none are removed here.
+        /// Replaces the constraint set by an earlier call, so refreshes do not pile them up.
         /// </summary>
         public void SetConstraints(Microsoft.Research.DynamicDataDisplay.ViewportConstraints.ViewportConstraint constraint)
         {
+            _plotter.Viewport.Constraints.Clear();
             _plotter.Viewport.Constraints.Add(constraint);
         }
 
