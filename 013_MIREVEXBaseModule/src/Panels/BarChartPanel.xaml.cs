@@ -289,6 +289,7 @@ namespace MIREVEX.BaseModule.Panels
 
         public void SetConstraints(ViewportConstraint constraint)
         {
+            _plotter.Viewport.Constraints.Clear();
             _plotter.Viewport.Constraints.Add(constraint);
         }
 
