@@ -593,16 +593,14 @@ namespace MIREVEX.BaseModule
 
         protected T GetEmptyStructure<T>()
         {
-            // Fills a new T from an all-zero unmanaged block of its marshalled size, so every
-            // marshalled field ends up zero; this overload of PtrToStructure fills an existing
-            // object, so T must be a class with a defined layout.
+            // Builds a new T from an all-zero unmanaged block of its marshalled size, so every
+            // marshalled field ends up zero; T may be a class with a defined layout or a struct.
             int iSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(T));
-            T obj = Activator.CreateInstance<T>();
             IntPtr ptr = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(iSize);
             byte[] buffer = new byte[iSize];
             buffer.Initialize();
             System.Runtime.InteropServices.Marshal.Copy(buffer, 0, ptr, iSize);
-            System.Runtime.InteropServices.Marshal.PtrToStructure(ptr, obj);
+            T obj = (T)System.Runtime.InteropServices.Marshal.PtrToStructure(ptr, typeof(T));
             System.Runtime.InteropServices.Marshal.FreeCoTaskMem(ptr);
             return obj;
         }
