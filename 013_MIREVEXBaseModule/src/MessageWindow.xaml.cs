@@ -494,7 +494,10 @@ namespace MIREVEX.BaseModule
             if (theAttr != null)
             {
                 double critFontSize = 15;
-                double.TryParse(theAttr.Value, out critFontSize);
+                if (!double.TryParse(theAttr.Value, out critFontSize))
+                {
+                    critFontSize = 15;
+                }
                 critical.FontSize = critFontSize;
             }
             theAttr = node.Attributes[BackgroundAttributeName];
@@ -523,7 +526,10 @@ namespace MIREVEX.BaseModule
             if (theAttr != null)
             {
                 double critThickness = 2;
-                double.TryParse(theAttr.Value, out critThickness);
+                if (!double.TryParse(theAttr.Value, out critThickness))
+                {
+                    critThickness = 2;
+                }
                 mw.ArrowStrokeThickness = critThickness;
             }
 
@@ -531,7 +537,10 @@ namespace MIREVEX.BaseModule
             if (theAttr != null)
             {
                 bool critVisible = true;
-                bool.TryParse(theAttr.Value, out critVisible);
+                if (!bool.TryParse(theAttr.Value, out critVisible))
+                {
+                    critVisible = true;
+                }
                 mw.ArrowIsVisible = critVisible;
             }
 
