@@ -1692,22 +1692,34 @@ namespace MIREVEX.BaseModule
             XmlAttribute vpAttrib = viewPortNode.Attributes[ViewPortXMinAttributeName];
             if(vpAttrib != null)
             {
-                double.TryParse(vpAttrib.Value, out lvalue);
+                if(!double.TryParse(vpAttrib.Value, out lvalue))
+                {
+                    lvalue = viewport.XMin;
+                }
             }
             vpAttrib = viewPortNode.Attributes[ViewPortYMinAttributeName];
             if(vpAttrib != null)
             {
-                double.TryParse(vpAttrib.Value, out tvalue);
+                if(!double.TryParse(vpAttrib.Value, out tvalue))
+                {
+                    tvalue = viewport.YMin;
+                }
             }
             vpAttrib = viewPortNode.Attributes[ViewPortWidthAttributeName];
             if(vpAttrib != null)
             {
-                double.TryParse(vpAttrib.Value, out width);
+                if(!double.TryParse(vpAttrib.Value, out width))
+                {
+                    width = viewport.Width;
+                }
             }
             vpAttrib = viewPortNode.Attributes[ViewPortHeightAttributeName];
             if(vpAttrib != null)
             {
-                double.TryParse(vpAttrib.Value, out height);
+                if(!double.TryParse(vpAttrib.Value, out height))
+                {
+                    height = viewport.Height;
+                }
             }
             viewport = new DataRect(lvalue, tvalue, width, height);
 
