@@ -246,6 +246,11 @@ namespace MIREVEX.Tests
                     throw new ChecksumException("Setup checksum mismatch");
                 }
             }
+
+            public SetupRecord RecordAt(byte[] data, int offset)
+            {
+                return (SetupRecord)CopyBytesToStructure(ref data, offset, typeof(SetupRecord));
+            }
         }
 
         private static byte[] SetupImage(bool goodChecksum)
@@ -276,9 +281,45 @@ namespace MIREVEX.Tests
             var truncated = new TestSetupFile { UseMemoryStream = true, MemoryStream = new MemoryStream(SetupImage(true).Take(10).ToArray()) };
             Assert.Equal("An attempt was made to read beyond the end of the file", Assert.Throws<Exception>(() => truncated.Parse()).Message);
             Assert.False(new TestSetupFile { FileName = Path.Combine(_folder, "missing.spt") }.Open());
+
+            // A record cut short after its offset is read as far as it goes, and the rest of it is zero
+            SetupRecord shortRecord = new TestSetupFile().RecordAt(SetupImage(true).Take(10).ToArray(), 4);
+            Assert.Equal(new object[] { (ushort)3, (ushort)90, "SH" },
+                         new object[] { shortRecord.ExchangeRate, shortRecord.CriterionLevel, Encoding.ASCII.GetString(shortRecord.Name).TrimEnd('\0') });
         }
 
         #endregion
+
+        [Fact]
+        public void ExclusiveEntriesFallBackToTheFirstAndTheStoredListIsKept()
+        {
+            var meter1 = new MutExclusiveStorageData(0, "1", false, "Meter");
+            var meter2 = new MutExclusiveStorageData(1, "2", true, "Meter");
+            var storage = new PanelStorageCollection(null);
+            storage.SetStorage(new List<BasePanelEntry> { meter1, meter2 }, "Meters");
+
+            // The user switches the shown meter off: the first one is shown and selected instead
+            meter2.IsEnabled = false;
+            int selected = -1;
+            Assert.True(storage.ManageList(ref selected));
+            Assert.Equal(0, selected);
+            Assert.True(meter1.IsEnabled);
+
+            // Storing the collection's own list again keeps its entries, behind the title
+            storage.SetStorage(storage.PanelEntries);
+            Assert.Equal(new BasePanelEntry[] { meter1, meter2 }, storage.PanelEntries.Skip(1));
+        }
+
+        [Fact]
+        public void GeneralDataRowsWithoutAValueSortBeforeTheOthers()
+        {
+            var rows = new[] { "85.2", "", "70.1", null }.Select(v => new GDPStorageData { DisplayedValue = v }).ToList();
+            IComparer<GDPStorageData> byValue = new EnabledDataSorter(2, true);
+            rows.Sort(byValue);
+
+            Assert.Equal(0, byValue.Compare(rows[0], rows[1]));
+            Assert.Equal(new[] { "70.1", "85.2" }, rows.Skip(2).Select(r => r.DisplayedValue));
+        }
 
         [Fact]
         public void SpeechTransmissionIndexFollowsTheModulationOfTheBands()
