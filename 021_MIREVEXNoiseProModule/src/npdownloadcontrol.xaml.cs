@@ -281,6 +281,9 @@ namespace MIREVEX.NoiseProModule
                 TIMER_PostKeepQuiet = null;
             }
 
+            if (TIMER_DataError != null)
+                TIMER_DataError.Stop();
+
             if (_checkConnectionTimer != null)
             {
                 _checkConnectionTimer.Stop();
