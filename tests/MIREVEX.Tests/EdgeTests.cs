@@ -226,6 +226,7 @@ namespace MIREVEX.Tests
             public byte[] Memory = new byte[0];
             public byte[] Setup = new byte[0];
             public bool CorruptBlocks;
+            public bool CorruptNumbers;
             private List<byte[]> _blocks;
             private int _next;
             private bool _takingSetup;
@@ -270,7 +271,7 @@ namespace MIREVEX.Tests
                     byte number = (byte)(_blocks.Count + 1);
                     byte[] payload = data.Skip(offset).Take(size).Concat(Enumerable.Repeat((byte)0x1A, size)).Take(size).ToArray();
                     byte checksum = (byte)(payload.Sum(b => b) + (CorruptBlocks ? 1 : 0));
-                    _blocks.Add(new[] { header, number, (byte)~number }.Concat(payload).Concat(new[] { checksum }).ToArray());
+                    _blocks.Add(new[] { header, number, (byte)(CorruptNumbers ? number : ~number) }.Concat(payload).Concat(new[] { checksum }).ToArray());
                 }
             }
 
@@ -403,6 +404,14 @@ namespace MIREVEX.Tests
             Assert.Equal(XModem.RetrieveFileResult.Error, xmodem.RetrieveFile(file));
             xmodem.Close("FT5BAY01");
             Assert.False(File.Exists(file));
+            // nor is a download whose block numbers don't match their complements written
+            FTD2XX_RemoveDocks();
+            Dock(new Instrument { Memory = new byte[100], CorruptNumbers = true });
+            xmodem = new XModem();
+            Assert.True(xmodem.Open(0, "FT5BAY01"));
+            Assert.Equal(XModem.RetrieveFileResult.Error, xmodem.RetrieveFile(file));
+            xmodem.Close("FT5BAY01");
+            Assert.False(File.Exists(file));
             // a bay of a dock that isn't there doesn't open
             Assert.False(new XModem().Open(0, "NODOCK"));
         }
@@ -435,7 +444,9 @@ namespace MIREVEX.Tests
             Assert.True(xmodem.Open(0, "FT5BAY01"));
             Assert.True(xmodem.SendSetup(image));
             Assert.Equal(image.Concat(new byte[96]), instrument.Setup);
+            // fetched over an older, longer file, which it replaces whole
             string fetched = Path.Combine(_folder, "fetched.su");
+            File.WriteAllBytes(fetched, new byte[64]);
             Assert.Equal(XModem.RetrieveFileResult.Success, xmodem.GetConfig(fetched));
             xmodem.Close("FT5BAY01");
             Assert.Equal(image, File.ReadAllBytes(fetched));
