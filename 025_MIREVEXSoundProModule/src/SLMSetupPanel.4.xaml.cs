@@ -548,6 +548,20 @@ namespace MIREVEX.SoundProModule
                 pao.StartDate.Minute, pao.StartDate.Second);
             DURATION_DOWDuration2.SelectedTime = new ALLELINTimeSpan(0, 0,
                 Convert.ToInt32(pao.Duration));
+            CHECKBOX_DOWSunday2.IsChecked = ((pao.WeekDays & Convert.ToInt32(ProfileAutoOn.WeekDayValues.Sunday))
+                == Convert.ToInt32(ProfileAutoOn.WeekDayValues.Sunday));
+            CHECKBOX_DOWMonday2.IsChecked = ((pao.WeekDays & Convert.ToInt32(ProfileAutoOn.WeekDayValues.Monday))
+                == Convert.ToInt32(ProfileAutoOn.WeekDayValues.Monday));
+            CHECKBOX_DOWTuesday2.IsChecked = ((pao.WeekDays & Convert.ToInt32(ProfileAutoOn.WeekDayValues.Tuesday))
+                == Convert.ToInt32(ProfileAutoOn.WeekDayValues.Tuesday));
+            CHECKBOX_DOWWednesday2.IsChecked = ((pao.WeekDays & Convert.ToInt32(ProfileAutoOn.WeekDayValues.Wednesday))
+                == Convert.ToInt32(ProfileAutoOn.WeekDayValues.Wednesday));
+            CHECKBOX_DOWThursday2.IsChecked = ((pao.WeekDays & Convert.ToInt32(ProfileAutoOn.WeekDayValues.Thursday))
+                == Convert.ToInt32(ProfileAutoOn.WeekDayValues.Thursday));
+            CHECKBOX_DOWFriday2.IsChecked = ((pao.WeekDays & Convert.ToInt32(ProfileAutoOn.WeekDayValues.Friday))
+                == Convert.ToInt32(ProfileAutoOn.WeekDayValues.Friday));
+            CHECKBOX_DOWSaturday2.IsChecked = ((pao.WeekDays & Convert.ToInt32(ProfileAutoOn.WeekDayValues.Saturday))
+                == Convert.ToInt32(ProfileAutoOn.WeekDayValues.Saturday));
 
             //Timed Run Auto On
             pao = _setup.GetAutoOn(fileName, ProfileAutoOnTypeIDs.TimedRun, 0);
