@@ -634,10 +634,17 @@ namespace MIREVEX.SoundProModule
             CHECKBOX_DOWSaturday1.IsChecked = _file.DOWAlarm1Saturday;
 
             CHECKBOX_DOWEnabled2.IsChecked = _file.DOWAlarm2Enable;
-            // Day-of-week alarm 2 has its start time and duration loaded in the same way as alarm
-            // 1.
+            // Day-of-week alarm 2 has its start time, duration and days loaded in the same way as
+            // alarm 1.
             DURATION_DOWStart2.SelectedTime = new ALLELINTimeSpan(_file.DOWAlarm2.Hour, _file.DOWAlarm2.Minute, _file.DOWAlarm2.Second);
             DURATION_DOWDuration2.SelectedTime = new ALLELINTimeSpan(0, 0, Convert.ToInt32(_file.DOWAlarm2RunTimeSeconds));
+            CHECKBOX_DOWSunday2.IsChecked = _file.DOWAlarm2Sunday;
+            CHECKBOX_DOWMonday2.IsChecked = _file.DOWAlarm2Monday;
+            CHECKBOX_DOWTuesday2.IsChecked = _file.DOWAlarm2Tuesday;
+            CHECKBOX_DOWWednesday2.IsChecked = _file.DOWAlarm2Wednesday;
+            CHECKBOX_DOWThursday2.IsChecked = _file.DOWAlarm2Thursday;
+            CHECKBOX_DOWFriday2.IsChecked = _file.DOWAlarm2Friday;
+            CHECKBOX_DOWSaturday2.IsChecked = _file.DOWAlarm2Saturday;
 
             // The timed run duration is built from the stored seconds in the same way as the alarm
             // durations.
