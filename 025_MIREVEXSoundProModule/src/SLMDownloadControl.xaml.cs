@@ -418,6 +418,8 @@ namespace MIREVEX.SoundProModule
             string statusMessage = MIREVEXLocalizer.TranslateString("Failed - Check Instrument Connection");
 
             // open the comm
+            try
+            {
             if (comm.Open())
             {
                 // create device info
@@ -471,6 +473,13 @@ namespace MIREVEX.SoundProModule
                     // ok now real information 
                     statusMessage = MIREVEXLocalizer.TranslateString("Success - File List Refreshed");
                 }
+            }
+            }
+            // A device query that throws after Open is reported here; Close below still runs.
+            catch (Exception ex)
+            {
+                statusMessage = MIREVEXLocalizer.TranslateString("SoundPro Communication Error");
+                ExTrace.ShowException(ex);
             }
 
             // set status
@@ -616,8 +625,8 @@ namespace MIREVEX.SoundProModule
             // catch any communication exceptions here
             catch (Exception ex)
             {
-                // Any exception from opening, deleting or refreshing ends up here, so a failed
-                // refresh after deletes is also reported as a communication error.
+                // Any exception from opening or deleting ends up here and is reported as a
+                // communication error; the refresh reports its own errors.
                 UpdateStatus(MIREVEXLocalizer.TranslateString("SoundPro Communication Error"));
                 ExTrace.ShowException(ex);
                 if (comm != null)
