@@ -181,6 +181,7 @@ namespace MIREVEX.SoundProModule
             {
                 BralaNex.Diagnostics.ExTrace.ShowException (ex);
                 this.SetSoundProStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Failed to copy setup"), StatusState.Error);
+                _comm.Close();
             }
             this.PopulateSoundProFiles(setupFileName);
         }
@@ -372,6 +373,7 @@ namespace MIREVEX.SoundProModule
             {
                 BralaNex.Diagnostics.ExTrace.ShowException (ex);
                 this.SetSoundProStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("SoundPro Communication Error"), StatusState.Error);
+                _comm.Close();
             }
         }
 
@@ -409,6 +411,7 @@ namespace MIREVEX.SoundProModule
                 {
                     BralaNex.Diagnostics.ExTrace.ShowException (ex);
                     this.SetSoundProStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("SoundPro Communication Error"), StatusState.Error);
+                    _comm.Close();
                 }
             }
         }
@@ -457,6 +460,7 @@ namespace MIREVEX.SoundProModule
             {
                 this.SetSoundProStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Failed to save setup"), StatusState.Error);
                 BralaNex.Diagnostics.ExTrace.ShowException (ex);
+                _comm.Close();
             }
         }
 
@@ -523,6 +527,7 @@ namespace MIREVEX.SoundProModule
                 {
                     this.SetSoundProStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Failed to save setup"), StatusState.Error);
                     BralaNex.Diagnostics.ExTrace.ShowException (ex);
+                    _comm.Close();
                 }
             }
         }
@@ -600,6 +605,7 @@ namespace MIREVEX.SoundProModule
                 {
                     this.SetSoundProStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Failed to save setup"), StatusState.Error);
                     BralaNex.Diagnostics.ExTrace.ShowException (ex);
+                    _comm.Close();
                 }
             }
         }
