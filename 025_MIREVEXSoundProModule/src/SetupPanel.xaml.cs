@@ -247,6 +247,7 @@ namespace MIREVEX.SoundProModule
                 ExTrace.ShowException(ex);
 
                 SetSoundProStatus(MIREVEXLocalizer.TranslateString("Failed to load setup"), StatusState.Error);
+                _comm.Close();
             }
         }
 
@@ -303,6 +304,7 @@ namespace MIREVEX.SoundProModule
 
                 _soundProConnected = false;
                 HandleProfileFieldsSoundPro(false, false);
+                _comm.Close();
             }
 
             HandleProfileFieldsSoundPro(_soundProConnected, (USERCONTROL_InstrumentMgmt.LISTVIEW_SoundProSavedProfiles.Items.Count > 0));
@@ -414,6 +416,7 @@ namespace MIREVEX.SoundProModule
                 SetSoundProStatus(MIREVEXLocalizer.TranslateString("Failed to delete setups"), StatusState.Error);
 
                 ExTrace.ShowException(ex);
+                _comm.Close();
             }
 
             return;
@@ -472,6 +475,7 @@ namespace MIREVEX.SoundProModule
             {
                 ExTrace.ShowException(ex);
                 SetSoundProStatus(MIREVEXLocalizer.TranslateString("SoundPro Communication Error"), StatusState.Error);
+                _comm.Close();
             }
         }
 
