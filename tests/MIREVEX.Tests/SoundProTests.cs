@@ -209,5 +209,73 @@ namespace MIREVEX.Tests
             nc.UserData = new double[] { 0, 0, 90, 90, 90, 90, 90, 90, 90, 90, 0 };
             Assert.Null(nc.FindCurve());
         }
+
+        [Fact]
+        public void BalanceRatingsRoundTheHissAverageAndSpreadTiedBandGroups()
+        {
+            // The 125, 250 and 500 Hz levels first fit under NCB 30, 31 and 34; their mean of 31.67
+            // rounds to the NCB 32 hiss curve.
+            var ncb = new NCB { UserData = new double[] { 0, 0, 0, 47, 40, 39, 30, 26, 23, 0 } };
+            Assert.Equal(new double[] { 34, 30, 27, 24 }, ncb.LimitCurves.Single(c => c.Name == "hiss").Values);
+
+            // RC 35 levels with the three high bands 10 dB up: rated RC 42, low and mid both 7 dB under
+            // it and high 3 dB over, a spread of 10 that is not neutral.
+            var rc = new RCMarkII { UserData = new double[] { 60, 60, 55, 50, 45, 40, 45, 40, 35 } };
+            Assert.Equal(new[] { "RC 42(HF)", "QAI = 10.0" }, rc.GetNoncomplianceResults());
+        }
+
+        /// <summary>
+        /// Writes the records, after a DL meter's serial number, revision, features and a 20 dB floor,
+        /// as a session file and converts it.
+        /// </summary>
+        private SLM_DAL ConvertSessionFile(string name, params SESObject[] records)
+        {
+            var file = new List<byte> { 0x00, 0x02, 0x00, 0x01 };
+            file.AddRange(Encoding.ASCII.GetBytes("SPRO\0"));
+            var objects = new List<SESObject> { new SerialNumberObject { SerialNumber = "BKE050012" }, new RevisionObject { FirmwareRevision = "R.13G" },
+                new MeterFeaturesObject { Features = 3, IsDL = true }, new MicrophoneObject { Floor = 200 } };
+            objects.AddRange(records);
+            objects.ForEach(o => file.AddRange(o.ToBuffer()));
+            string sesFile = Path.Combine(_folder, name);
+            File.WriteAllBytes(sesFile, file.ToArray());
+
+            var parser = new SLMSessionParser(null);
+            parser.LoadObjects(sesFile);
+            var dal = new SLM_DAL();
+            dal.LoadNDXFile(Assert.Single(parser.CreateReader((int)DeviceModelTypes.SoundPro_DL, SLMModule.GetSchemaVersion())).FileName, sesFile, null);
+            return dal;
+        }
+
+        [Fact]
+        public void ReverberationSessionWithBandsForOnlySomeStudiesIsConverted()
+        {
+            var bands = new SLMFilterDataObject { StudyTag = 1 };
+            bands.Measurement125Hz = new DataFileSLMFilterDataStudy { MaxLevel = 700, MinLevel = 500, PeakLevel = 800 };
+            SLM_DAL dal = ConvertSessionFile("SP_RT60.ses",
+                new SLMConfigurationObject { MeterMode = (byte)SLMConfigurationObject.Mode.SingleOctave, SampleCountPerSecond = 10, ExchangeRateMeter1 = 3, ExchangeRateMeter2 = 3 },
+                new ReverbConfigObject { MaxTime = 5 },
+                new SLMStudyObject { StudyTag = 1, StartTime = At(0), RunTime = 40 },
+                new SLMStudyObject { StudyTag = 2, StartTime = At(10), RunTime = 40 },
+                bands);
+
+            Guid sessionID = dal.LoadSessionID();
+            Assert.Equal(2, dal.LoadStudyIDList(sessionID).Count);
+            Assert.Equal(70.0, dal.GetFilterSummaryDataWithFilterID(true, sessionID, MeasurementIDs.Lmax).Single(r => r.FilterID == FilterIDs.Hz125).Value);
+        }
+
+        [Fact]
+        public void StipaStudyKeepsMeter1sZWeightedLeqWorkedOutWithMeter1sSettings()
+        {
+            // Meter 1 at a 3 dB exchange rate, meter 2 at 5 dB; meter 1's Z-weighted energy over its
+            // 40 samples is 2^4 times the floor (16 bits below the point), so 20 + 4 * 3.01 dB.
+            byte[] energy = BitConverter.GetBytes((ulong)(40 * 16) << 16);
+            var study = new STIPAStudyObject { StartTime = At(0), RunTime = 40 };
+            study.AccumulatorBroadbandZWeightingMeter1 = new Accumulator12Packed { _Acc0 = energy[0], _Acc1 = energy[1], _Acc2 = energy[2], _Acc3 = energy[3], _Acc4 = energy[4] };
+            SLM_DAL dal = ConvertSessionFile("SP_STIPA.ses",
+                new SLMConfigurationObject { SampleCountPerSecond = 10, ExchangeRateMeter1 = 3, ExchangeRateMeter2 = 5 }, study);
+
+            Guid studyID = Assert.Single(dal.LoadStudyIDList(dal.LoadSessionID()));
+            Assert.InRange(Convert.ToInt32(dal.GetSummaryValue(false, studyID, MeasurementIDs.Leq, FilterIDs.OFF)), 320, 321);
+        }
     }
 }
