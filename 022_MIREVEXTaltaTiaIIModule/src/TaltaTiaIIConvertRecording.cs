@@ -39,13 +39,18 @@ namespace MIREVEX.TaltaTiaIIModule
                 NewFileNameList = pd.NewFileNameList,
                 FileType = NDXFileType.Recording
             };
-            List<NDX_DataReader> retval = NDX_DataReader.CreateFile(cdfi, callback);
-            //Clean up the files left by the log managers.
-            foreach (ManageLogData mld in pd.LogManagerList)
+            List<NDX_DataReader> retval;
+            try
             {
-                // Cleanup runs only after CreateFile has returned; if CreateFile throws, this loop
-                // is never reached and the log managers' files stay in place.
-                mld.CleanUpFiles();
+                retval = NDX_DataReader.CreateFile(cdfi, callback);
+            }
+            finally
+            {
+                //Clean up the files left by the log managers.
+                foreach (ManageLogData mld in pd.LogManagerList)
+                {
+                    mld.CleanUpFiles();
+                }
             }
             return retval;
         }
