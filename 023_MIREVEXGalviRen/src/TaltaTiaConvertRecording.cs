@@ -23,10 +23,17 @@ namespace MIREVEX.GalviRen
                 NewFileNameList = pd.NewFileNameList,
                 FileType = NDXFileType.Recording
             };
-            List<NDX_DataReader> readers = NDX_DataReader.CreateFile(cdfi, callback);
-            foreach (ManageLogData mld in pd.LogManagerList)
+            List<NDX_DataReader> readers;
+            try
             {
-                mld.CleanUpFiles();
+                readers = NDX_DataReader.CreateFile(cdfi, callback);
+            }
+            finally
+            {
+                foreach (ManageLogData mld in pd.LogManagerList)
+                {
+                    mld.CleanUpFiles();
+                }
             }
             return readers;
         }
