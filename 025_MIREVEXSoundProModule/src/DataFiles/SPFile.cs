@@ -62,11 +62,10 @@ namespace MIREVEX.SoundProModule.DataFiles
 
             try
             {
-                // When Data is shorter than the structure, only Data.Length bytes are copied.
-                // Marshal.Copy throws if Offset plus the count passes the end of Data; that
-                // exception is reported through ExTrace and rethrown.
+                // When fewer bytes than the structure's size remain after Offset, only those are
+                // copied. Any exception is reported through ExTrace and rethrown.
                 Marshal.Copy(new byte[iStructSize], 0, lpStruct, iStructSize);
-                Marshal.Copy(Data, Offset, lpStruct, (iStructSize > Data.Length ? Data.Length : iStructSize));
+                Marshal.Copy(Data, Offset, lpStruct, (iStructSize > Data.Length - Offset ? Data.Length - Offset : iStructSize));
                 objStructure = Marshal.PtrToStructure(lpStruct, type);
             }
             catch (Exception e)
@@ -90,9 +89,8 @@ namespace MIREVEX.SoundProModule.DataFiles
         /// <returns>Initialized structure of the specified type.</returns>
         protected object GetEmptyStructure(Type type)
         {
-            // The zero buffer is copied into unmanaged memory, and the object is then filled in
-            // place. This PtrToStructure overload needs a class with sequential or explicit
-            // layout; passing a value type throws ArgumentException.
+            // The zero buffer is copied into unmanaged memory, and the structure is built from it;
+            // the type may be a class with sequential or explicit layout or a value type.
             int iStructSize = Marshal.SizeOf(type);
             object objStructure = Activator.CreateInstance(type);
             IntPtr lpData = Marshal.AllocCoTaskMem(iStructSize);
@@ -100,7 +98,7 @@ namespace MIREVEX.SoundProModule.DataFiles
 
             cBuffer.Initialize();
             Marshal.Copy(cBuffer, 0, lpData, iStructSize);
-            Marshal.PtrToStructure(lpData, objStructure);
+            objStructure = Marshal.PtrToStructure(lpData, type);
             Marshal.FreeCoTaskMem(lpData);
             return objStructure;
         }
