@@ -473,7 +473,7 @@ namespace MIREVEX.QPanelManager
         void lv_HeaderClick(object sender, RoutedEventArgs e)
         {
             var headerClicked = e.OriginalSource as GridViewColumnHeader;
-            if (headerClicked != null)
+            if (headerClicked != null && headerClicked.Column != null)
             {
                 GridViewColumn column = headerClicked.Column;
                 if (_lastColumnSorted != null)
