@@ -529,6 +529,7 @@ namespace MIREVEX.SoundProModule
             gplotter.DataRect = new GenericRect<double, double>(0, min, _thirdFilterBands.Length, max);
 
             // Force the viewport axis to adjust bounds to our custom data rect
+            _plotter.Viewport.Constraints.Clear();
             _plotter.Viewport.Constraints.Add(new BaseModule.FixedXYConstraint() { ConstraintsRect = Microsoft.Research.DynamicDataDisplay.DataRect.Create(0, min, _thirdFilterBands.Length, max) });
         }
 
