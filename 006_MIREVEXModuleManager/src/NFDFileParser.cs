@@ -643,7 +643,7 @@ namespace MIREVEX.ModuleManager
             double exceedanceStep = Convert.ToDouble(denominator) * 0.01; // aka 1%
 
             int[] exceedanceTable = new int[100];
-            int db = RangeCeiling + 60; // range ceiling in db
+            int db = RangeCeiling + 59; // the level of the top statistics bin, in tenths of a dB
             int totalCount = 0;
             for (int i = StatTable.Length - 1, expos = 1; i >= 0; i--)
             {
