@@ -111,6 +111,8 @@ namespace MIREVEX.ReportDefinition
             if (node == null)
                 return;
 
+            Storage.Clear();
+
             var cellElements = node.SelectNodes("allelin:Element", nsMgr);
             foreach (XmlElement childNode in cellElements)
             {
