@@ -80,6 +80,8 @@ namespace MIREVEX.ReportDefinition
             if (node == null)
                 return;
 
+            Storage.Clear();
+
             XmlNodeList childElementNodes = node.SelectNodes("allelin:Element", nsMgr);
 
             foreach (XmlElement childElement in childElementNodes)
