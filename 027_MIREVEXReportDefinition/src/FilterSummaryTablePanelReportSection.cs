@@ -124,6 +124,8 @@ namespace MIREVEX.ReportDefinition
             if (node == null)
                 return;
 
+            Storage.Clear();
+
             var cellElements = node.SelectNodes("allelin:Element", nsMgr);
             foreach (XmlElement childNode in cellElements)
             {
