@@ -183,6 +183,8 @@ namespace MIREVEX.ReportDefinition
                 xpath = "allelin:Element[@Family='" + Family + "'" + meterFilter + modelFilter + "]";
             else
                 xpath = "allelin:Element[@Family='" + Family + "'" + meterFilter + modelFilter + " and not(@QuickReport='False')]";
+            Storage.Clear();
+
             XmlNodeList cellElements = node.SelectNodes(xpath, nsMgr);
 
             foreach (XmlElement childNode in cellElements)
