@@ -70,6 +70,8 @@ namespace MIREVEX.ReportDefinition
             if (node == null)
                 return;
 
+            Storage.Clear();
+
             // Retrieve all XmlElement child nodes to the template XmlElement.
             string xmlPath = bFromTemplate ? "allelin:Element[not(@QuickReport='False')]" : "allelin:Element";
             XmlNodeList childElementNodes = node.SelectNodes(xmlPath, nsMgr);
