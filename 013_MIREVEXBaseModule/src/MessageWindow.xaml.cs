@@ -318,7 +318,11 @@ namespace MIREVEX.BaseModule
             {
 
                 MIREVEX.Controls.ColorPickerWindow picker = new MIREVEX.Controls.ColorPickerWindow();
-                picker.Color = ((System.Windows.Media.SolidColorBrush)ArrowLineColor).Color;
+                var critArrowBrush = ArrowLineColor as System.Windows.Media.SolidColorBrush;
+                if (critArrowBrush != null)
+                {
+                    picker.Color = critArrowBrush.Color;
+                }
                 bool? retval = picker.ShowDialog();
                 if (retval != null && retval.Value == true)
                 {
@@ -363,6 +367,7 @@ namespace MIREVEX.BaseModule
                         }
                         catch 
                         {
+                            lockItem.IsChecked = !lockItem.IsChecked;
                         }
                     };
                     lockMenu.Items.Add(lockItem);
@@ -489,7 +494,10 @@ namespace MIREVEX.BaseModule
             if (theAttr != null)
             {
                 double critFontSize = 15;
-                double.TryParse(theAttr.Value, out critFontSize);
+                if (!double.TryParse(theAttr.Value, out critFontSize))
+                {
+                    critFontSize = 15;
+                }
                 critical.FontSize = critFontSize;
             }
             theAttr = node.Attributes[BackgroundAttributeName];
@@ -518,7 +526,10 @@ namespace MIREVEX.BaseModule
             if (theAttr != null)
             {
                 double critThickness = 2;
-                double.TryParse(theAttr.Value, out critThickness);
+                if (!double.TryParse(theAttr.Value, out critThickness))
+                {
+                    critThickness = 2;
+                }
                 mw.ArrowStrokeThickness = critThickness;
             }
 
@@ -526,7 +537,10 @@ namespace MIREVEX.BaseModule
             if (theAttr != null)
             {
                 bool critVisible = true;
-                bool.TryParse(theAttr.Value, out critVisible);
+                if (!bool.TryParse(theAttr.Value, out critVisible))
+                {
+                    critVisible = true;
+                }
                 mw.ArrowIsVisible = critVisible;
             }
 
@@ -647,6 +661,11 @@ namespace MIREVEX.BaseModule
 
         private void RefreshArrowSettings()
         {
+            if (this.Plotter == null)
+            {
+                // detached message window -- nothing to position against.
+                return;
+            }
             Point centerPos = this.Plotter.Viewport.Transform.DataToScreen(this.Position);
             centerPos.Y += this.ActualHeight / 2;
             Point endPos = new Point(centerPos.X, centerPos.Y + 150);

@@ -418,6 +418,8 @@ namespace MIREVEX.SoundProModule
             string statusMessage = MIREVEXLocalizer.TranslateString("Failed - Check Instrument Connection");
 
             // open the comm
+            try
+            {
             if (comm.Open())
             {
                 // create device info
@@ -471,6 +473,13 @@ namespace MIREVEX.SoundProModule
                     // ok now real information 
                     statusMessage = MIREVEXLocalizer.TranslateString("Success - File List Refreshed");
                 }
+            }
+            }
+            // A device query that throws after Open is reported here; Close below still runs.
+            catch (Exception ex)
+            {
+                statusMessage = MIREVEXLocalizer.TranslateString("SoundPro Communication Error");
+                ExTrace.ShowException(ex);
             }
 
             // set status
@@ -569,11 +578,12 @@ namespace MIREVEX.SoundProModule
             }
 
             // create a new comm to allow delete
+            SPComm comm = null;
             try
             {
                 // This is a separate connection from the download connection and is opened only
                 // for the delete run.
-                SPComm comm = new SPComm();
+                comm = new SPComm();
 
                 // If Open fails, nothing is deleted and no delete message appears, but the list is
                 // still refreshed below.
@@ -615,10 +625,12 @@ namespace MIREVEX.SoundProModule
             // catch any communication exceptions here
             catch (Exception ex)
             {
-                // Any exception from opening, deleting or refreshing ends up here, so a failed
-                // refresh after deletes is also reported as a communication error.
+                // Any exception from opening or deleting ends up here and is reported as a
+                // communication error; the refresh reports its own errors.
                 UpdateStatus(MIREVEXLocalizer.TranslateString("SoundPro Communication Error"));
                 ExTrace.ShowException(ex);
+                if (comm != null)
+                    comm.Close();
             }
         }
 
@@ -627,8 +639,9 @@ namespace MIREVEX.SoundProModule
         {
             // _commForDownload is non-null only while ReadFileThread has a per-file connection
             // open. Outside that window, a click does nothing.
-            if (_commForDownload != null)
-                _commForDownload.Abort();
+            SPComm commForDownload = _commForDownload;
+            if (commForDownload != null)
+                commForDownload.Abort();
         }
 
         // select all checks

@@ -124,6 +124,8 @@ namespace MIREVEX.ReportDefinition
             if (node == null)
                 return;
 
+            Storage.Clear();
+
             var cellElements = node.SelectNodes("allelin:Element", nsMgr);
             foreach (XmlElement childNode in cellElements)
             {
@@ -131,6 +133,8 @@ namespace MIREVEX.ReportDefinition
                 int id = LoadAttribute(childNode, "ID", 0);
                 string units = LoadAttribute(childNode, FSP_UnitsAttributeName, string.Empty);
                 AddRecord(id, name, FilterStore);
+                if (!string.IsNullOrEmpty(units))
+                    Storage[Storage.Count - 1].Units = units;
             }
         }
     }
