@@ -212,10 +212,10 @@ namespace ProductViewUserControl
             {
                 var str = assem.GetManifestResourceStream(resourceName);
                 var dataLength = (int)str.Length;
-                var AsciiEncoding = new byte[dataLength];
-                str.Read(AsciiEncoding, 0, dataLength);
+                var resourceBytes = new byte[dataLength];
+                str.Read(resourceBytes, 0, dataLength);
 
-               return AsciiEncoding;
+               return resourceBytes;
             }
             catch
             {
@@ -231,10 +231,10 @@ namespace ProductViewUserControl
             {
                 var str = assem.GetManifestResourceStream(resourceName);
                 var dataLength = (int)str.Length;
-                var AsciiEncoding = new byte[dataLength];
-                str.Read(AsciiEncoding, 0, dataLength);
+                var resourceBytes = new byte[dataLength];
+                str.Read(resourceBytes, 0, dataLength);
                 // The resource bytes are decoded as UTF-8 text before being written back to disk.
-                return System.Text.Encoding.UTF8.GetString(AsciiEncoding);
+                return System.Text.Encoding.UTF8.GetString(resourceBytes);
             }
             catch
             {
