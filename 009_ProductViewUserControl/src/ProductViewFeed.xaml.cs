@@ -339,10 +339,10 @@ namespace ProductViewUserControl
         private void CreateImageURLLists(string feedPath, string subPath, bool isConnected)
         {
             var xmlDoc = new XmlDocument();
-            var nsgr = new XmlNamespaceManager(xmlDoc.NameTable);
+            var nsmgr = new XmlNamespaceManager(xmlDoc.NameTable);
             // Binds the a10 prefix to the Atom namespace so the XPath below can find the Atom
             // enclosure element.
-            nsgr.AddNamespace("a10", "http://www.w3.org/2005/Atom");
+            nsmgr.AddNamespace("a10", "http://www.w3.org/2005/Atom");
 
             // Loads the feed file into xmlDoc and matches item elements by name anywhere in the
             // document.
@@ -356,7 +356,7 @@ namespace ProductViewUserControl
                 // The enclosure's text is used as the image URL; an item without this child makes
                 // SelectSingleNode return null and throws, which ends the loop, but items added
                 // before it stay in the list.
-                var href = node.SelectSingleNode("./a10:enclosure", nsgr).InnerText;
+                var href = node.SelectSingleNode("./a10:enclosure", nsmgr).InnerText;
                 if (isConnected)
                 {
                     // GetImageFromWeb returns a local file path, so in both modes ImagePath is a
