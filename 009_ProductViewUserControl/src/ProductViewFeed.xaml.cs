@@ -393,17 +393,17 @@ namespace ProductViewUserControl
         {
             var imagePath = string.Empty;
 
-            var wr = System.Net.WebRequest.Create(url);
+            var webRequest = System.Net.WebRequest.Create(url);
             // A failed request or a bad image throws here, out to GetWriteProductUpdateFeed's
             // catch.
-            var request = (System.Net.HttpWebResponse)wr.GetResponse();
-            var image = System.Drawing.Image.FromStream(request.GetResponseStream());
+            var webResponse = (System.Net.HttpWebResponse)webRequest.GetResponse();
+            var image = System.Drawing.Image.FromStream(webResponse.GetResponseStream());
 
             imagePath = Path.Combine(ApplicationAttributes.UserDataRootPath, "RSSData");
             imagePath = Path.Combine(imagePath, subPath);
             // The name comes from the final response address, so after a redirect the file is
             // named after where the image actually came from.
-            imagePath = Path.Combine(imagePath, Path.GetFileName(request.ResponseUri.LocalPath));
+            imagePath = Path.Combine(imagePath, Path.GetFileName(webResponse.ResponseUri.LocalPath));
 
             var directory = Path.GetDirectoryName(imagePath);
             if (!Directory.Exists(directory))
