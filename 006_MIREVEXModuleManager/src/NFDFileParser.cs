@@ -461,37 +461,37 @@ namespace MIREVEX.ModuleManager
             int seconds1 = System.Convert.ToInt32(summary.data.ol_count.LittleEndian / summary.instSetupEx.sampleRate); // overload count is reported in # of samples. Not seconds!
             this.AddSessionDosimeterSummary(sessionId, MeasurementIDs.OLtime, seconds1);
 
-            int noiseProTwoHundred = 0;
+            int runTimeSeconds = 0;
 
             for (int i = 0; i < summary.data.StudiesInSession; i++)
             {
                 StudyDataInfo studyData = this.GetStudyDataInfo(sessionNum, i);
-                noiseProTwoHundred += (int)studyData.s_count.LittleEndian / summary.instSetupEx.sampleRate;
+                runTimeSeconds += (int)studyData.s_count.LittleEndian / summary.instSetupEx.sampleRate;
             }
 
             if (summary.instSetupEx.SettingD1.Enabled)
             {
                 int ul = (int)summary.data.ul_countD1.LittleEndian / summary.instSetupEx.sampleRate;
                 this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.ULtime, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.Rtime, (int)noiseProTwoHundred * 10);
+                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.Rtime, (int)runTimeSeconds * 10);
             }
             if (summary.instSetupEx.SettingD2.Enabled)
             {
                 int ul = (int)summary.data.ul_countD2.LittleEndian / summary.instSetupEx.sampleRate;
                 this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.ULtime, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.Rtime, (int)noiseProTwoHundred * 10);
+                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.Rtime, (int)runTimeSeconds * 10);
             }
             if (summary.instSetupEx.SettingD3.Enabled)
             {
                 int ul = (int)summary.data.ul_countD3.LittleEndian / summary.instSetupEx.sampleRate;
                 this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.ULtime, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.Rtime, (int)noiseProTwoHundred * 10);
+                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.Rtime, (int)runTimeSeconds * 10);
             }
             if (summary.instSetupEx.SettingD4.Enabled)
             {
                 int ul = (int)summary.data.ul_countD4.LittleEndian / summary.instSetupEx.sampleRate;
                 this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.ULtime, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.Rtime, (int)noiseProTwoHundred * 10);
+                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.Rtime, (int)runTimeSeconds * 10);
             }
         }
 
