@@ -472,26 +472,26 @@ namespace MIREVEX.ModuleManager
             if (summary.instSetupEx.SettingD1.Enabled)
             {
                 int ul = (int)summary.data.ul_countD1.LittleEndian / summary.instSetupEx.sampleRate;
-                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.ULtime, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.Rtime, (int)runTimeSeconds * 10);
+                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.ULtime, ul * 10);
+                this.AddSessionDosimeterSummary(sessionId, 0, MeasurementIDs.Rtime, runTimeSeconds * 10);
             }
             if (summary.instSetupEx.SettingD2.Enabled)
             {
                 int ul = (int)summary.data.ul_countD2.LittleEndian / summary.instSetupEx.sampleRate;
-                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.ULtime, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.Rtime, (int)runTimeSeconds * 10);
+                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.ULtime, ul * 10);
+                this.AddSessionDosimeterSummary(sessionId, 1, MeasurementIDs.Rtime, runTimeSeconds * 10);
             }
             if (summary.instSetupEx.SettingD3.Enabled)
             {
                 int ul = (int)summary.data.ul_countD3.LittleEndian / summary.instSetupEx.sampleRate;
-                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.ULtime, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.Rtime, (int)runTimeSeconds * 10);
+                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.ULtime, ul * 10);
+                this.AddSessionDosimeterSummary(sessionId, 2, MeasurementIDs.Rtime, runTimeSeconds * 10);
             }
             if (summary.instSetupEx.SettingD4.Enabled)
             {
                 int ul = (int)summary.data.ul_countD4.LittleEndian / summary.instSetupEx.sampleRate;
-                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.ULtime, (int)ul * 10);
-                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.Rtime, (int)runTimeSeconds * 10);
+                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.ULtime, ul * 10);
+                this.AddSessionDosimeterSummary(sessionId, 3, MeasurementIDs.Rtime, runTimeSeconds * 10);
             }
         }
 
