@@ -1144,7 +1144,7 @@ namespace MIREVEX.ModuleManager
             {
                 int logID = logDataPair.Key;
                 LogDataStorage logDataStore = logDataPair.Value;
-                var antiORderedLogData = new List<LogDataRecord>();
+                var unorderedLogData = new List<LogDataRecord>();
 				try
 				{
 					logDataStore.OpenForRead();
@@ -1153,7 +1153,7 @@ namespace MIREVEX.ModuleManager
 						int initialReadPosition = 0;
 						byte[] dataBuffer = newLogManager.ReadBytesFromStream(logID, ref initialReadPosition);
 						LogDataRecord logRec = LogDataRecord.Deserialize(dataBuffer);
-						antiORderedLogData.Add(logRec);
+						unorderedLogData.Add(logRec);
 					}
 				}
 				catch(Exception ex)
@@ -1165,12 +1165,12 @@ namespace MIREVEX.ModuleManager
                     logDataStore.Close();
 				}
 
-                antiORderedLogData.Sort();
+                unorderedLogData.Sort();
                 int lastTickCount = 0;
 
-                for (int c = 0; c < antiORderedLogData.Count; c++)
+                for (int c = 0; c < unorderedLogData.Count; c++)
                 {
-                    LogDataRecord r = antiORderedLogData[c];
+                    LogDataRecord r = unorderedLogData[c];
                     int percent = (100 * index) / logDataTable.RowCount;
                     ShowEvent(callback, LogNotificationType.ExtractMessage, q3fFileName, @"Loading log data. Phase II", percent);
                     if (c == 0) // First record in storage
