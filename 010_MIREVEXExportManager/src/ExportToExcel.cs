@@ -22,7 +22,7 @@ namespace  MIREVEX.ExportManager
         private const int FUDGE_FOR_UNIQUE_TITLE = 4;
         private const int MAX_EXCEL_ROWS_ALLOWED_BY_MS = 65535;
         private const int MAX_TITLE_LENGTH = MAX_EXCEL_TITLE_LENGTH - FUDGE_FOR_UNIQUE_TITLE;
-        private static readonly string UniqeCountFormat = "_{0:" + new string('0', 3) + "}";
+        private static readonly string UniqueCountFormat = "_{0:" + new string('0', 3) + "}";
         private static readonly char[] VerbotenChars = { ':', '\\', '/', '?', '*', '[', ']' };
         private static readonly ExTraceSwitch trace = new ExTraceSwitch("AllelinDbTraceSwitch", "MIREVEX.ExportManager.ExportToExcel Traces.");
         private static int _progress = 0;
