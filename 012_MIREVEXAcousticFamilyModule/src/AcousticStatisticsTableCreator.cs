@@ -362,7 +362,7 @@ namespace MIREVEX.AcousticFamilyModule
 
             // Each share is its Percent over the total, times 100: percents 2, 3 and 5 total 10,
             // the divisor is 0.1, and the shares come out as 20, 30 and 50.
-            double divsior = Convert.ToDouble(total)/100.0;
+            double divisor = Convert.ToDouble(total)/100.0;
 
             StatisticsStorage storage;
             for (int dbLabel = low; dbLabel <= high; dbLabel++)
@@ -392,7 +392,7 @@ namespace MIREVEX.AcousticFamilyModule
                 StatsTableInfo sti = list[i];
 
                 //add into bins
-                double percent = Convert.ToDouble(sti.Percent) / divsior;
+                double percent = Convert.ToDouble(sti.Percent) / divisor;
                 int rank = sti.DBValue;
 
                 // Continuing the example, 653 gives first 65 and second 3, so it lands in row 65 -
