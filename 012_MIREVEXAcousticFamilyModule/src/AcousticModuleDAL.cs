@@ -876,7 +876,7 @@ namespace MIREVEX.AcousticFamilyModule
             }
             else
             {
-                var stdyummaries = from sas in ad.tblStudyAcousticSummary
+                var studySummaries = from sas in ad.tblStudyAcousticSummary
                                    where sas.QS_StudyID == sel.ID && WhatIfMeasurements.Contains(sas.MeasurementID) && sas.MeterNumber == Meter
                                    orderby sas.MeasurementID
                                    select new WhatIfSnapshotSummary()
@@ -887,7 +887,7 @@ namespace MIREVEX.AcousticFamilyModule
                                        OrigValue = string.Format("{0:0.0}", Convert.ToDouble(sas.SummaryValue) / Divisor) + " " + GetMeasurementUnitsText((MeasurementIDs)sas.MeasurementID),
                                        NewValue = "--"
                                    };
-                sumData = stdyummaries.ToList();
+                sumData = studySummaries.ToList();
             }
             data.Summary = sumData;
 
