@@ -1371,18 +1371,18 @@ namespace MIREVEX.AcousticFamilyModule
                                               select r).First();
             row.CalibratorSerialNumber = calibratorDeviceSerialNumber;
 
-            var calHistTabl = ad.tblCalibrationHistory;
+            var calHistTable = ad.tblCalibrationHistory;
             // The single test selects the record to update in the output file by its
             // CalibrationHistoryID column and value.
             List<UpdateRecordTest> typeCheck = new List<UpdateRecordTest>()
             {
                 new UpdateRecordTest()
                 {
-                    ColName = calHistTabl.CalibrationHistoryID.ColumnName,
+                    ColName = calHistTable.CalibrationHistoryID.ColumnName,
                     Value = calibrationHistoryID
                 }
             };
-            UpdateOutputFile(((DMSDataTable)calHistTabl).TableName, typeCheck, calHistTabl.CalibratorSerialNumber.ColumnName, calibratorDeviceSerialNumber);
+            UpdateOutputFile(((DMSDataTable)calHistTable).TableName, typeCheck, calHistTable.CalibratorSerialNumber.ColumnName, calibratorDeviceSerialNumber);
         }
 
         #endregion // Special Queries
