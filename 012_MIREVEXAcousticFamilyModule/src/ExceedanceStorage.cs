@@ -61,8 +61,8 @@ namespace MIREVEX.AcousticFamilyModule
             if (val != null)
                 if (val is double)
                 {
-                    double dblVax = (double)val;
-                    data = string.Format(EntryFormat, dblVax);
+                    double doubleValue = (double)val;
+                    data = string.Format(EntryFormat, doubleValue);
                 }
 
             return data;
