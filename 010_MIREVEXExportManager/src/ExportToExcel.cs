@@ -29,8 +29,8 @@ namespace  MIREVEX.ExportManager
 
         private static NPOI.SS.UserModel.IFont _titleCellFont;
         private static NPOI.SS.UserModel.IFont _headerCellFont;
-        private static NPOI.SS.UserModel.ICellStyle _titleCellSyle;
-        private static NPOI.SS.UserModel.ICellStyle _headerCellSyle;
+        private static NPOI.SS.UserModel.ICellStyle _titleCellStyle;
+        private static NPOI.SS.UserModel.ICellStyle _headerCellStyle;
 
         private static NPOI.SS.UserModel.ICellStyle _generalLeftJustifiedStyle;
         private static NPOI.SS.UserModel.ICellStyle _generalCenterJustifiedStyle;
@@ -107,17 +107,17 @@ namespace  MIREVEX.ExportManager
             _headerCellFont.Boldweight = (short)FontBoldWeight.Bold;
             _headerCellFont.Color = HSSFColor.Black.Index;
 
-            _titleCellSyle = wb.CreateCellStyle();
-            _titleCellSyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
-            _titleCellSyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
-            _titleCellSyle.BorderBottom = BorderStyle.Thin;
-            _titleCellSyle.BorderLeft = BorderStyle.Thin;
-            _titleCellSyle.BorderRight = BorderStyle.Thin;
-            _titleCellSyle.BorderTop = BorderStyle.Thin;
+            _titleCellStyle = wb.CreateCellStyle();
+            _titleCellStyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
+            _titleCellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+            _titleCellStyle.BorderBottom = BorderStyle.Thin;
+            _titleCellStyle.BorderLeft = BorderStyle.Thin;
+            _titleCellStyle.BorderRight = BorderStyle.Thin;
+            _titleCellStyle.BorderTop = BorderStyle.Thin;
 
-            _headerCellSyle = wb.CreateCellStyle();
-            _headerCellSyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
-            _headerCellSyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
+            _headerCellStyle = wb.CreateCellStyle();
+            _headerCellStyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
+            _headerCellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
 
             short generalDataFormatIndex = HSSFDataFormat.GetBuiltinFormat("m/d/yyyy h:mm:ss");
 
@@ -214,7 +214,7 @@ namespace  MIREVEX.ExportManager
             HSSFRichTextString titleRich = new HSSFRichTextString(title);
             titleRich.ApplyFont(_titleCellFont);
             titleCell.SetCellValue(titleRich);
-            titleCell.CellStyle = _titleCellSyle;
+            titleCell.CellStyle = _titleCellStyle;
 
 
             //
@@ -231,7 +231,7 @@ namespace  MIREVEX.ExportManager
                 if (entry.HasHeaderStyle)
                 {
                     headerRich.ApplyFont(_headerCellFont);
-                    headerCell.CellStyle = _headerCellSyle;
+                    headerCell.CellStyle = _headerCellStyle;
                 }
                 else
                 {
