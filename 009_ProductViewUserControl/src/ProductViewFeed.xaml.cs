@@ -439,16 +439,14 @@ namespace ProductViewUserControl
             // Loads into the caller's document, so the caller's namespace manager, which was built
             // on that document's name table, applies to the returned nodes.
             xmlDoc.Load(feedPath);
-            var name = xmlDoc.GetElementsByTagName(tag);
-            return name;
+            return xmlDoc.GetElementsByTagName(tag);
         }
 
         /// Returns the nodes of an xml document with the given tag.
         private XmlNodeList GetElement(object locale, string tag, XmlDocument xmlDoc)
         {
             // Queries a document that has already been loaded; it does not read the file.
-            var name = xmlDoc.GetElementsByTagName(tag);
-            return name;
+            return xmlDoc.GetElementsByTagName(tag);
         }
 
         /// <summary>
