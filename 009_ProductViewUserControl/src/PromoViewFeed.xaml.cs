@@ -576,8 +576,7 @@ namespace ProductViewUserControl
         private XmlNodeList GetElement(String feedPath, XmlDocument xmlDoc, object locale, string tag)
         {
             xmlDoc.Load(feedPath);
-            XmlNodeList languageNotice = xmlDoc.GetElementsByTagName(tag);
-            return languageNotice;
+            return xmlDoc.GetElementsByTagName(tag);
         }
 
         /// <summary>
@@ -585,8 +584,7 @@ namespace ProductViewUserControl
         /// </summary>
         private XmlNodeList GetElement(object locale, string tag, XmlDocument xmlDoc)
         {
-            XmlNodeList languageNotice = xmlDoc.GetElementsByTagName(tag);
-            return languageNotice;
+            return xmlDoc.GetElementsByTagName(tag);
         }
     }
 }
