@@ -30,13 +30,13 @@ namespace MIREVEX.Mediator
                 }
                 return true;
             };
-            BackgroundTaskManager<CommandObject, bool> manager1 = new BackgroundTaskManager<CommandObject, bool>();
-            manager1.TaskFunc = func;
-            manager1.CompletionAction = result =>
+            BackgroundTaskManager<CommandObject, bool> manager = new BackgroundTaskManager<CommandObject, bool>();
+            manager.TaskFunc = func;
+            manager.CompletionAction = result =>
             {
             };
 
-            this._worker = manager1;
+            this._worker = manager;
         }
 
         private delegate void ProcessMessageDelegate(CommandObject command);
