@@ -505,8 +505,8 @@ namespace MIREVEX.ModuleManager
 
         private void UpdateCertificationHistory(DMSDataSet dataSet)
         {
-            DMSDataTable cerificationTable = dataSet.Tables["tblCertifications"];
-            if (cerificationTable == null)
+            DMSDataTable certificationTable = dataSet.Tables["tblCertifications"];
+            if (certificationTable == null)
             {
                 return;
             }
@@ -514,7 +514,7 @@ namespace MIREVEX.ModuleManager
         	lock (_syncRoot)
         	{
 				CertificationHistoryManager certificationHistoryManager = CertificationHistoryManager.GetManager();
-				foreach (DMSDataRow row in cerificationTable.Rows)
+				foreach (DMSDataRow row in certificationTable.Rows)
 				{
 					CertificationInfo info = new CertificationInfo
 					                         	{
