@@ -34,7 +34,7 @@ namespace MIREVEX.QPanelManager
         private const string HeightName         = "Height";
         private const string ZIndexName         = "ZIndex";
         private const string TemplatePath       = "/{0}/{1}/{2}";
-        private static readonly DateTime MininumDateTime     = new DateTime(2000, 1, 1).ToUniversalTime();
+        private static readonly DateTime MinimumDateTime     = new DateTime(2000, 1, 1).ToUniversalTime();
         private static readonly string SessionTemplatePath   = string.Format(TemplatePath, TemplateHeader, SessionSectionName, PanelElementName);
         private static readonly string StudyTemplatePath     = string.Format(TemplatePath, TemplateHeader, StudySectionName  , PanelElementName);
         internal delegate void UpdatePanelTemplateDelegate(string name, bool isSession, XmlElement ele, bool isLocalTemplate, Selection sel, bool useTemplatedXY);
@@ -221,7 +221,7 @@ namespace MIREVEX.QPanelManager
                         modelType = (Enumerations.DeviceModelTypes)Enum.Parse(typeof(Enumerations.DeviceModelTypes), att.Value);
                     }
                     info.ModelType = modelType;
-                    DateTime savedTime = MininumDateTime;
+                    DateTime savedTime = MinimumDateTime;
                     att = header.Attributes[SaveDateName];
                     if (att != null)
                     {
