@@ -64,13 +64,13 @@ namespace ProductViewUserControl
             if ((bool)DesignerProperties.IsInDesignModeProperty.GetMetadata(typeof(DependencyObject)).DefaultValue)
                 return;
 
-            // Runs before InitailzeFeed because that method uses GRID_LayoutRoot, which exists
+            // Runs before InitializeFeed because that method uses GRID_LayoutRoot, which exists
             // only after the XAML is loaded.
             InitializeComponent();
 
-            InitailzeFeed();
+            InitializeFeed();
 
-            // Filling this list after InitailzeFeed is fine, because the list is read only later,
+            // Filling this list after InitializeFeed is fine, because the list is read only later,
             // by the worker queued from the Loaded event.
             _defaultProdImages.Add("Edge.jpg");
             _defaultProdImages.Add("EVM.jpg");
@@ -92,13 +92,13 @@ namespace ProductViewUserControl
 
         
         /// Binds the layout root to an XML data provider that reads the local product feed file.
-        private void InitailzeFeed()
+        private void InitializeFeed()
         {
             if (GRID_LayoutRoot.Dispatcher.CheckAccess() == false)
             {
                 // Invoke at Send priority blocks the calling thread until the UI thread has run
                 // the call, so the data context is set when the call returns.
-                GRID_LayoutRoot.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, (Action)(() => { InitailzeFeed(); }));
+                GRID_LayoutRoot.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, (Action)(() => { InitializeFeed(); }));
                 return;
             }
 
