@@ -382,10 +382,10 @@ namespace MIREVEX.ModuleManager
 					this.AddSessionDosimeterParameter(sessionId, 83, meterNumber, alarmLimit);
 				}
 				// Range High/Low
-				this.AddSessionDosimeterParameter(sessionId, 8, meterNumber, (setting.Range == RangeType.High ? 1400 : 1100));
+				this.AddSessionDosimeterParameter(sessionId, 8, meterNumber, (setting.Range == RangeType.High ? HighRangeCeiling : LowRangeCeiling));
 
 				// Span
-				this.AddSessionDosimeterParameter(sessionId, 27, meterNumber, 700);// NoiseProDbRange
+				this.AddSessionDosimeterParameter(sessionId, 27, meterNumber, NoiseProDbRange);
 
 				// RMS Weighting
 				int rms = 0;
