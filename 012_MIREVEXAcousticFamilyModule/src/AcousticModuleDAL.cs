@@ -174,7 +174,7 @@ namespace MIREVEX.AcousticFamilyModule
                 {
                     // The cell is compared as a boxed object, so Equals succeeds only when the
                     // stored value is an Int32 equal to valID.
-                    if (((object)row[colName1]).Equals(valID))
+                    if (row[colName1].Equals(valID))
                     {
                         val = row[colName2];
                         break;
