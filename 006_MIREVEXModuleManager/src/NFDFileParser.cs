@@ -1411,7 +1411,7 @@ namespace MIREVEX.ModuleManager
         {
             if (session < 0 || session > 99) // Should never happen
             {
-                throw new ArgumentOutOfRangeException("session", (object)session, "Invalid page. Value must be between [0-99] inclusive.");
+                throw new ArgumentOutOfRangeException("session", session, "Invalid page. Value must be between [0-99] inclusive.");
             }
 
             if (this._workingData.Length < MINIMUM_LENGTH)
@@ -1463,7 +1463,7 @@ namespace MIREVEX.ModuleManager
             // Should never happen
             if (offset < 0 || offset > (StatsTableCount - 1))
             {
-                throw new ArgumentOutOfRangeException("offset", (object)offset, "The value must be [0-819] inclusive.");
+                throw new ArgumentOutOfRangeException("offset", offset, "The value must be [0-819] inclusive.");
             }
 
             uint session_offset = this.GetSessionPageOffset(session);
@@ -1494,7 +1494,7 @@ namespace MIREVEX.ModuleManager
             // Should never happen
             if (offset < 0 || offset > (StatsTableCount - 1))
             {
-                throw new ArgumentOutOfRangeException("offset", (object)offset, "The value must be [0-819] inclusive.");
+                throw new ArgumentOutOfRangeException("offset", offset, "The value must be [0-819] inclusive.");
             }
 
             uint session_offset = this.GetSessionPageOffset(session);
@@ -1604,11 +1604,11 @@ namespace MIREVEX.ModuleManager
 
             if (packet < 0) // Should never happen
             {
-                throw new ArgumentOutOfRangeException("packet", (object)packet, "Value must be positive integer.");
+                throw new ArgumentOutOfRangeException("packet", packet, "Value must be positive integer.");
             }
             else if (packet >= numPackets)
             {
-                throw new ArgumentOutOfRangeException("packet", (object)packet, "Value exceeds interval packets stored.");
+                throw new ArgumentOutOfRangeException("packet", packet, "Value exceeds interval packets stored.");
             }
 
             ushort flagMeasuredItems1 = 0; // active measured items during logging intervals
