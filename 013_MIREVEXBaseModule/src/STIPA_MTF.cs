@@ -131,8 +131,8 @@ namespace MIREVEX.BaseModule
 				//
 				for (int i = 0; i < signalTransferTable.Length; i++)
 				{
-					signalTransferTable[i] = (double)intensityTable[i] / ((double)intensityTable[i] + (double)absHearingThresholdTable[i] +
-																			(double)backgroundNoiseTable[i] + (double)auditoryMaskTable[i]);
+					signalTransferTable[i] = intensityTable[i] / (intensityTable[i] + absHearingThresholdTable[i] +
+																			backgroundNoiseTable[i] + auditoryMaskTable[i]);
 				}
 
 				// set the MTF for each octave band
@@ -140,8 +140,8 @@ namespace MIREVEX.BaseModule
 				int innerIndex = 0;
 				for (int modulationIndex = 0; modulationIndex < signalTransferTable.Length; modulationIndex++)
 				{
-					modulationTransferIndexList[innerIndex + 0] = modulationTransferIndexList[innerIndex + 0] * (double)signalTransferTable[transferIndex];
-					modulationTransferIndexList[innerIndex + 1] = modulationTransferIndexList[innerIndex + 1] * (double)signalTransferTable[transferIndex];
+					modulationTransferIndexList[innerIndex + 0] = modulationTransferIndexList[innerIndex + 0] * signalTransferTable[transferIndex];
+					modulationTransferIndexList[innerIndex + 1] = modulationTransferIndexList[innerIndex + 1] * signalTransferTable[transferIndex];
 
 					transferIndex += 1;
 					innerIndex += 2;
@@ -155,7 +155,7 @@ namespace MIREVEX.BaseModule
 			{
 				if (modulationTransferIndexList[i] < 1.0f)
 				{
-					modulationTransferIndexList[i] = 10.0f * Math.Log10((double)modulationTransferIndexList[i] / (1.0f - (double)modulationTransferIndexList[i]));
+					modulationTransferIndexList[i] = 10.0f * Math.Log10(modulationTransferIndexList[i] / (1.0f - modulationTransferIndexList[i]));
 				}
 				else
 				{
@@ -185,7 +185,7 @@ namespace MIREVEX.BaseModule
 
 			while (localIndex < octaveAverageModulationTransferList.Length)
 			{
-				octaveAverageModulationTransferList[localIndex] = (Double)(modulationTransferIndexList[remoteIndex] + modulationTransferIndexList[remoteIndex + 1]) / 2.0f;
+				octaveAverageModulationTransferList[localIndex] = (modulationTransferIndexList[remoteIndex] + modulationTransferIndexList[remoteIndex + 1]) / 2.0f;
 				++localIndex;
 				remoteIndex += 2;
 			}
