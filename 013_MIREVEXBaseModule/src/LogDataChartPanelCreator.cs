@@ -573,7 +573,7 @@ namespace MIREVEX.BaseModule
             TimeChartPanel timePanel = (TimeChartPanel)panelInfo.WorkingPanel;
             PanelStorageCollection panelStor = panelInfo.Storage;
 
-            double startTime = dal.FindSessionStartTime(sel.IsSession, sel.ID).Ticks / (double)1e10;
+            double startTime = dal.FindSessionStartTime(sel.IsSession, sel.ID).Ticks / 1e10;
             Guid sessionID = sel.ID;
             if(!sel.IsSession)
             {
@@ -1327,11 +1327,11 @@ namespace MIREVEX.BaseModule
         /// <returns>the duration in whole seconds</returns>
         protected long FindDurationInSeconds(double startTime, double endTime)
         {
-            long start = (long)(Math.Round(startTime, 3) * (double)1e+10);
-            long end = (long)(Math.Round(endTime, 3) * (double)1e+10);
+            long start = (long)(Math.Round(startTime, 3) * 1e+10);
+            long end = (long)(Math.Round(endTime, 3) * 1e+10);
 
-            long startSec = (long)(start / 10000000);
-            long endSec = (long)(end / 10000000);
+            long startSec = start / 10000000;
+            long endSec = end / 10000000;
 
             return (endSec - startSec);
         }
