@@ -1416,7 +1416,7 @@ namespace MIREVEX.BaseModule
             tb.Text = MIREVEXLocalizer.TranslateString("Date/Time");
             tb.Foreground = haxis.Foreground;
             tb.HorizontalAlignment = HorizontalAlignment.Stretch;
-            tb.FontSize = 15.0;
+            tb.FontSize = DefaultAxisFontSize;
             HorizontalAxisTitle htitle = new HorizontalAxisTitle();
             htitle.Content = tb;
             panel.HorizontalAxisTitle = htitle;
@@ -1522,7 +1522,7 @@ namespace MIREVEX.BaseModule
             tb.Text = MIREVEXLocalizer.TranslateString(unitsText);
             tb.Foreground = new SolidColorBrush(lineColor);
             tb.HorizontalAlignment = HorizontalAlignment.Stretch;
-            tb.FontSize = 15.0;
+            tb.FontSize = DefaultAxisFontSize;
             VerticalAxisTitle vAxisTitle = new VerticalAxisTitle();
             vAxisTitle.Placement = AxisPlacement.Left;
             vAxisTitle.Content = tb;
