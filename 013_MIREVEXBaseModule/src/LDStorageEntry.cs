@@ -106,7 +106,7 @@ namespace MIREVEX.BaseModule
             }
             this.CategoryLevels    = new string[] { meterLevelName, filterLevelName};
             this.LineColor         = ALLELINColors.Empty;
-            this.LineThickness     = (double)2.0;
+            this.LineThickness     = 2.0;
         }
 
         /// <summary>
