@@ -517,7 +517,7 @@ namespace MIREVEX.BaseModule
 
         private static void SetButtonContent(Button button, ToolbarButtonCurrentState buttonState)
         {
-            button.Content = (object)(buttonState.CurrentStateIsNormal ? buttonState.NormalImage : buttonState.AlternateImage);
+            button.Content = buttonState.CurrentStateIsNormal ? buttonState.NormalImage : buttonState.AlternateImage;
 
             string tooltip = !buttonState.CurrentStateIsNormal ? buttonState.NormalTooltip : buttonState.AlternateTooltip;
             button.ToolTip = MIREVEXLocalizer.TranslateString(tooltip);
