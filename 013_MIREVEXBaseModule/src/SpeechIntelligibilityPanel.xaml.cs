@@ -67,16 +67,16 @@ namespace MIREVEX.BaseModule
 
 		#endregion
 
-		private bool _isDude = true;
-		public bool IsDude
+		private bool _isMale = true;
+		public bool IsMale
 		{
 			get
 			{
-				return _isDude;
+				return _isMale;
 			}
 			set
 			{
-				_isDude = value;
+				_isMale = value;
 				lblGender.Text = value ? MIREVEXLocalizer.TranslateString("Male") : MIREVEXLocalizer.TranslateString("Female");
 			}
 		}
@@ -363,7 +363,7 @@ namespace MIREVEX.BaseModule
 		private void CalculateSTI()
 		{
 			Score = STIPA_MTF.CalculateSTI(STIPAModulationTransferList, SignalValuesList,
-				_backgroundNoiseIndex < 0 ? null : BackgroundNoiseLevelsList, IsDude);
+				_backgroundNoiseIndex < 0 ? null : BackgroundNoiseLevelsList, IsMale);
 		}
 
 
