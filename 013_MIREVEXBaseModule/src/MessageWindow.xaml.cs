@@ -50,7 +50,7 @@ namespace MIREVEX.BaseModule
         public static readonly string ArrowVisibleAttributeName = "ArrowVisible";
         public static readonly string ArrowStartXAttributeName = "ArrowStartX";
         public static readonly string ArrowStartYAttributeName = "ArrowStartY";
-        public static readonly string ArrowEndtXAttributeName = "ArrowEndtX";
+        public static readonly string ArrowEndXAttributeName = "ArrowEndtX";
         public static readonly string ArrowEndYAttributeName = "ArrowEndY";
         public static readonly string TextAttributeName = "Text";
         public static readonly string TopAttributeName = "Top";
@@ -422,7 +422,7 @@ namespace MIREVEX.BaseModule
 
             writer.WriteAttributeString(ArrowStartXAttributeName, ArrowStart.X.ToString());
             writer.WriteAttributeString(ArrowStartYAttributeName, ArrowStart.Y.ToString());
-            writer.WriteAttributeString(ArrowEndtXAttributeName, ArrowEnd.X.ToString());
+            writer.WriteAttributeString(ArrowEndXAttributeName, ArrowEnd.X.ToString());
             writer.WriteAttributeString(ArrowEndYAttributeName, ArrowEnd.Y.ToString());
             
             writer.WriteAttributeString(TopAttributeName, Y.ToString());        // double
@@ -560,7 +560,7 @@ namespace MIREVEX.BaseModule
                 double.TryParse(theAttr.Value, out critDouble);
                 arrowStart.Y = critDouble;
             }
-            theAttr = node.Attributes[ArrowEndtXAttributeName];
+            theAttr = node.Attributes[ArrowEndXAttributeName];
             if (theAttr != null)
             {
                 double critDouble = 0;
