@@ -899,8 +899,7 @@ namespace MIREVEX.BaseModule
 
 			Int32Rect rect = new Rect(p, p2).ToInt32Rect();
 
-			var bitmapSource = (tpCurves.IsSelected) ? _chart.CreateScreenshot(rect) : _limits.CreateScreenshot(rect);
-			return bitmapSource;
+			return (tpCurves.IsSelected) ? _chart.CreateScreenshot(rect) : _limits.CreateScreenshot(rect);
 		}
 		#endregion
 
