@@ -77,7 +77,7 @@ namespace MIREVEX.Controls
 				// Without a main window the standard box is shown instead. Its answer comes back
 				// as a return value rather than through the button handlers, so it is stored in
 				// the field here.
-				_messageBoxResult = ShowMessgeBoxInsteadOfQMessageBox(text, String.Empty, QMessageBoxButton.OK, QMessageBoxImage.None, QMessageBoxResult.OK);
+				_messageBoxResult = ShowMessageBoxInsteadOfQMessageBox(text, String.Empty, QMessageBoxButton.OK, QMessageBoxImage.None, QMessageBoxResult.OK);
 			}
 			else
 			{
@@ -122,7 +122,7 @@ namespace MIREVEX.Controls
 			{
 				// Same flow as the text-only overload, except that the caption goes to both the
 				// fallback box and the title row.
-				_messageBoxResult = ShowMessgeBoxInsteadOfQMessageBox(text, caption, QMessageBoxButton.OK, QMessageBoxImage.None, QMessageBoxResult.OK);
+				_messageBoxResult = ShowMessageBoxInsteadOfQMessageBox(text, caption, QMessageBoxButton.OK, QMessageBoxImage.None, QMessageBoxResult.OK);
 			}
 			else
 			{
@@ -159,7 +159,7 @@ namespace MIREVEX.Controls
             {
                 // The fallback turns button sets that have no standard form into the nearest one;
                 // for example, YesYesToAllNoNoToAll becomes YesNo.
-                _messageBoxResult = ShowMessgeBoxInsteadOfQMessageBox(text, caption, button, QMessageBoxImage.None, QMessageBoxResult.OK);
+                _messageBoxResult = ShowMessageBoxInsteadOfQMessageBox(text, caption, button, QMessageBoxImage.None, QMessageBoxResult.OK);
             }
             else
             {
@@ -189,7 +189,7 @@ namespace MIREVEX.Controls
             //MainWindowがnullでないかを確認する、nullの場合Messageboxに置き換える
 			if (null == Application.Current.MainWindow)
 			{
-                _messageBoxResult = ShowMessgeBoxInsteadOfQMessageBox(text, caption, button, icon, QMessageBoxResult.OK);
+                _messageBoxResult = ShowMessageBoxInsteadOfQMessageBox(text, caption, button, icon, QMessageBoxResult.OK);
 			}
 			else
 			{
@@ -224,7 +224,7 @@ namespace MIREVEX.Controls
 			{
 				// The fallback accepts only OK, Cancel, Yes, No and None as defaults; any other
 				// value, such as Retry, becomes OK.
-				_messageBoxResult = ShowMessgeBoxInsteadOfQMessageBox(text, caption, button, icon, defaultResult);
+				_messageBoxResult = ShowMessageBoxInsteadOfQMessageBox(text, caption, button, icon, defaultResult);
 			}
             else
             {
@@ -258,7 +258,7 @@ namespace MIREVEX.Controls
 			//MainWindowがnullでないかを確認する、nullの場合Messageboxに置き換える
 			if (null == Application.Current.MainWindow)
 			{
-				_messageBoxResult = ShowMessgeBoxInsteadOfQMessageBox(text, caption, button, icon, defaultResult);
+				_messageBoxResult = ShowMessageBoxInsteadOfQMessageBox(text, caption, button, icon, defaultResult);
 			}
             else
             {
@@ -320,7 +320,7 @@ namespace MIREVEX.Controls
 		/// <param name="qIcon"></param>
 		/// <param name="qDefaultResult"></param>
 		/// <returns></returns>
-		public static QMessageBoxResult ShowMessgeBoxInsteadOfQMessageBox(string text, string caption, QMessageBoxButton qButton, QMessageBoxImage qIcon, QMessageBoxResult qDefaultResult)
+		public static QMessageBoxResult ShowMessageBoxInsteadOfQMessageBox(string text, string caption, QMessageBoxButton qButton, QMessageBoxImage qIcon, QMessageBoxResult qDefaultResult)
 		{
 
             //本体が使用するMessageBoxへ置き換えて表示する
