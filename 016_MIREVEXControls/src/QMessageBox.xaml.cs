@@ -271,13 +271,13 @@ namespace MIREVEX.Controls
                 if (mappings != null)
                 {
                     //・・・ボタン等を日本語化
-                    UpdateButtontContent(mappings, QMessageBoxResult.OK,     wpfMessageBox.btnOk);
+                    UpdateButtonContent(mappings, QMessageBoxResult.OK,     wpfMessageBox.btnOk);
                     // Only OK, Yes, No, Retry and Cancel are looked up, so YesToAll and NoToAll
                     // keep their XAML captions even if mappings holds keys for them.
-                    UpdateButtontContent(mappings, QMessageBoxResult.Yes,    wpfMessageBox.btnYes);
-                    UpdateButtontContent(mappings, QMessageBoxResult.No,     wpfMessageBox.btnNo);
-                    UpdateButtontContent(mappings, QMessageBoxResult.Retry,  wpfMessageBox.btnRetry);
-                    UpdateButtontContent(mappings, QMessageBoxResult.Cancel, wpfMessageBox.btnCancel);
+                    UpdateButtonContent(mappings, QMessageBoxResult.Yes,    wpfMessageBox.btnYes);
+                    UpdateButtonContent(mappings, QMessageBoxResult.No,     wpfMessageBox.btnNo);
+                    UpdateButtonContent(mappings, QMessageBoxResult.Retry,  wpfMessageBox.btnRetry);
+                    UpdateButtonContent(mappings, QMessageBoxResult.Cancel, wpfMessageBox.btnCancel);
                 }
                 wpfMessageBox.ShowDialog();
             }
@@ -287,7 +287,7 @@ namespace MIREVEX.Controls
 
 		#endregion
 
-		#region UpdateButtontContent
+		#region UpdateButtonContent
 
 		/// <summary>
 		/// ボタンの文言を更新する
@@ -295,7 +295,7 @@ namespace MIREVEX.Controls
 		/// <param name="mappings"></param>
 		/// <param name="key"></param>
 		/// <param name="button"></param>
-		private static void UpdateButtontContent(Dictionary<QMessageBoxResult, string> mappings, QMessageBoxResult key, System.Windows.Controls.Button button)
+		private static void UpdateButtonContent(Dictionary<QMessageBoxResult, string> mappings, QMessageBoxResult key, System.Windows.Controls.Button button)
 		{
 			//日本語対応
 			if (mappings.ContainsKey(key))
