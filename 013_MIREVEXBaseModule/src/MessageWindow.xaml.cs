@@ -595,7 +595,7 @@ namespace MIREVEX.BaseModule
             return isIn; 
         }
 
-        public void LockArrowStartToMessgeBox()
+        public void LockArrowStartToMessageBox()
         {
             Point centerPos = this.Plotter.Viewport.Transform.DataToScreen(this.Position);
             Point endPos = this.Plotter.Viewport.Transform.DataToScreen(_arrow.EndPoint);
@@ -656,7 +656,7 @@ namespace MIREVEX.BaseModule
 
         private void UpdateUIRepresentation()
         {
-            LockArrowStartToMessgeBox();
+            LockArrowStartToMessageBox();
         }
 
         private void RefreshArrowSettings()
@@ -876,7 +876,7 @@ namespace MIREVEX.BaseModule
                 if (curPoint != _dragStart)
                 {
                     this.Position = curPoint + _shift;
-                    LockArrowStartToMessgeBox();
+                    LockArrowStartToMessageBox();
                 }
             }
 
@@ -932,7 +932,7 @@ namespace MIREVEX.BaseModule
                 if (curPoint != _dragStart)
                 {
                     _arrow.EndPoint = curPoint + _shift;
-                    LockArrowStartToMessgeBox();
+                    LockArrowStartToMessageBox();
                 }
             }
 
