@@ -99,7 +99,7 @@ namespace MIREVEX.BaseModule
       set
       {
         _dosimeterList = value;
-        UpdateDosimterList();
+        UpdateDosimeterList();
       }
     }
 
@@ -312,13 +312,13 @@ namespace MIREVEX.BaseModule
       cmbNewResponse.SelectedIndex = selectedIndex;
     }
 
-    private void UpdateDosimterList()
+    private void UpdateDosimeterList()
     {
       if ( !(cmbDosimiter.Dispatcher.CheckAccess() ) )
       {
         cmbDosimiter.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action( () =>
           {
-            UpdateDosimterList();
+            UpdateDosimeterList();
           } ) );
 
         return;
