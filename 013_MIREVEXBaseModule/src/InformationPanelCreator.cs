@@ -256,7 +256,7 @@ public class InformationPanelCreator : BasePanelCreator
                 break;
         }
 
-        List<BasePanelEntry> enabledList = LoadEnbledData(dal, sel, storage, originalSelections);
+        List<BasePanelEntry> enabledList = LoadEnabledData(dal, sel, storage, originalSelections);
         infoPanel.ClearItems();
         foreach (InfoPanelEntry entry in enabledList)
         {
@@ -286,7 +286,7 @@ public class InformationPanelCreator : BasePanelCreator
     /// <param name="stor"></param>
     /// <param name="originalSelections">.</param>
     /// <returns></returns>
-    private static List<BasePanelEntry> LoadEnbledData(BaseModuleDAL dal,
+    private static List<BasePanelEntry> LoadEnabledData(BaseModuleDAL dal,
                                                        BaseDAL.Selection sel,
                                                        PanelStorageCollection stor,
                                                        Dictionary<String, int> originalSelections)
