@@ -56,19 +56,19 @@ namespace MIREVEX.BaseModule
 
             RefreshUserDefaultProfileList();
 
-            _selectedContextMenuItems = new MenuItemDefintion[]{
-                                                                   new MenuItemDefintion(MIREVEXLocalizer.TranslateString("Set as Default"),
+            _selectedContextMenuItems = new MenuItemDefinition[]{
+                                                                   new MenuItemDefinition(MIREVEXLocalizer.TranslateString("Set as Default"),
                                                                                          Brushes.Black, Brushes.Transparent,
                                                                                          OnSetDefaultProfileClick),
-                                                                   new MenuItemDefintion(
+                                                                   new MenuItemDefinition(
                                                                        MIREVEXLocalizer.TranslateString("Email Profile"),
                                                                        Brushes.Black, Brushes.Transparent, OnSendEmailClick),
-                                                                   new MenuItemDefintion(
+                                                                   new MenuItemDefinition(
                                                                        MIREVEXLocalizer.TranslateString("Export Profile"),
                                                                        Brushes.Black, Brushes.Transparent, OnExportProfileClick)
                                                                };
-            _notSelectedContextMenuItems = new MenuItemDefintion[]{
-                                                                      new MenuItemDefintion(MIREVEXLocalizer.TranslateString("Import Profile"),
+            _notSelectedContextMenuItems = new MenuItemDefinition[]{
+                                                                      new MenuItemDefinition(MIREVEXLocalizer.TranslateString("Import Profile"),
                                                                                             Brushes.Black, Brushes.Transparent,
                                                                                             OnImportProfileClick)
                                                                   };
@@ -112,8 +112,8 @@ namespace MIREVEX.BaseModule
 
         private ObservableCollection<FileEntry> _profileEntries = new ObservableCollection<FileEntry>();
         private List<Guid> _userDefaultProfiles = new List<Guid>();
-        private MenuItemDefintion[] _selectedContextMenuItems;
-        private MenuItemDefintion[] _notSelectedContextMenuItems;
+        private MenuItemDefinition[] _selectedContextMenuItems;
+        private MenuItemDefinition[] _notSelectedContextMenuItems;
         private static TransformGroup _panelRotateTransform = null;
         private static TransformGroup _panelRenderTransform = null;
 
@@ -587,7 +587,7 @@ namespace MIREVEX.BaseModule
 
             if (sender is ListView)
             {
-                foreach (MenuItemDefintion item in _notSelectedContextMenuItems)
+                foreach (MenuItemDefinition item in _notSelectedContextMenuItems)
                 {
                     var mi = new MenuItem { Header = item.Name, Foreground = item.Foreground, Background = item.Background };
                     mi.Click += item.Handler;
@@ -596,7 +596,7 @@ namespace MIREVEX.BaseModule
             }
             else
             {
-                foreach (MenuItemDefintion item in _selectedContextMenuItems)
+                foreach (MenuItemDefinition item in _selectedContextMenuItems)
                 {
                     var mi = new MenuItem {Header = item.Name, Foreground = item.Foreground, Background = item.Background};
                     mi.Click += item.Handler;
@@ -807,9 +807,9 @@ namespace MIREVEX.BaseModule
         }
         #endregion
 
-        private class MenuItemDefintion
+        private class MenuItemDefinition
         {
-            public MenuItemDefintion(string name, Brush foreground, Brush background, RoutedEventHandler handler)
+            public MenuItemDefinition(string name, Brush foreground, Brush background, RoutedEventHandler handler)
             {
                 Name = name;
                 Foreground = foreground;
