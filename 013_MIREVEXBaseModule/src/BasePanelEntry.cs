@@ -120,7 +120,7 @@ namespace MIREVEX.BaseModule
         /// </summary>
         /// <param name="id">The ID the entries are grouped by.</param>
         /// <param name="name">The name of the group.</param>
-        public string GenerateForcedSortingCatgoryName(int id, string name)
+        public string GenerateForcedSortingCategoryName(int id, string name)
         {
             return name ?? id.ToString();
         }

@@ -739,7 +739,7 @@ namespace MIREVEX.BaseModule
             string subLvlCategory = gdp.Meter == QBaseModule.INVALID_METER_ID ? MIREVEXLocalizer.TranslateString("System") : MIREVEXLocalizer.TranslateString(GD_MeterAttributeName) + " " + gdp.MeterName;
 
             gdp.CategoryLevels = !string.IsNullOrEmpty(gdp.FilterName) ?
-                new string[] { topLvlCategory, subLvlCategory, gdp.GenerateForcedSortingCatgoryName((int)gdp.Filter, gdp.FilterName) } :
+                new string[] { topLvlCategory, subLvlCategory, gdp.GenerateForcedSortingCategoryName((int)gdp.Filter, gdp.FilterName) } :
                 new string[] { topLvlCategory, subLvlCategory };
         }
 

@@ -95,7 +95,7 @@ namespace MIREVEX.BaseModule
             this.Filter = filterID;
             this.FilterName = filterName;
             string meterLevelName = string.Empty;
-            string filterLevelName = GenerateForcedSortingCatgoryName((int)filterID, filterName);
+            string filterLevelName = GenerateForcedSortingCategoryName((int)filterID, filterName);
             if(this.Meter == QBaseModule.INVALID_METER_ID && string.IsNullOrEmpty(meterName))
             {
 				meterLevelName = MIREVEXLocalizer.TranslateString("System");
