@@ -556,8 +556,8 @@ namespace MIREVEX.Metadata
                 FieldName = rebase.Name,
                 PrettyName = MIREVEXLocalizer.TranslateString(rebase.PrettyName),
                 IsSession = rebase.IsSession,
-                MeterID = QBaseModule.INVALID_METER_ID, // MIREVEX-914
-                FilterID = QBaseModule.INVALID_FILTER_ID  // MIREVEX-914
+                MeterID = QBaseModule.INVALID_METER_ID,
+                FilterID = QBaseModule.INVALID_FILTER_ID
             };
 
                 // else it should be a measurement
