@@ -164,7 +164,7 @@ namespace MIREVEX.Metadata
 
             object[] callbackData = new object[4] { directoryName, queryList, statusCallback, foundCallback };
 
-            LoadRecords((object)callbackData);
+            LoadRecords(callbackData);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace MIREVEX.Metadata
         {
             object[] callbackData = new object[4] { directoryName, queryList, statusCallback, foundCallback };
 
-            LoadRecords((object)callbackData);
+            LoadRecords(callbackData);
         }
 
         /// <summary>
@@ -338,7 +338,7 @@ namespace MIREVEX.Metadata
         {
             DeviceModelTypes devType = (DeviceModelTypes)NDX_DataReader.FindDeviceID(ndxFileName);
             QBaseModule module = QModuleManager.ModuleFromDeviceType(devType);
-            BaseModuleDAL dal = (BaseModuleDAL)module.MakeEmptyDAL();
+            BaseModuleDAL dal = module.MakeEmptyDAL();
             dal.LoadNDXFile(ndxFileName, ndxFileName, null);
 
             string name = Path.GetFileNameWithoutExtension(ndxFileName);
