@@ -195,11 +195,11 @@ namespace MIREVEX.Metadata
             List<Selection> returnList = new List<Selection>();
             FileInfo sesFile = new FileInfo(sessionFilename);
             DMSDataSet dataDirectory = MetadataManager.LoadDirectoryMetadata(sesFile.DirectoryName);
-            string sesIndent = Path.GetFileNameWithoutExtension(sessionFilename);
+            string sesIdent = Path.GetFileNameWithoutExtension(sessionFilename);
 
-            if (dataDirectory.Tables.Contains(sesIndent))
+            if (dataDirectory.Tables.Contains(sesIdent))
             {
-                DMSDataTable metadata = dataDirectory.Tables[sesIndent];
+                DMSDataTable metadata = dataDirectory.Tables[sesIdent];
 
                 Guid targetSessionID = Guid.Empty;
 
@@ -298,11 +298,11 @@ namespace MIREVEX.Metadata
             if (null == dataDirectory)
                 return null;
 
-            string sesIndent = Path.GetFileNameWithoutExtension(sessionFilename);
+            string sesIdent = Path.GetFileNameWithoutExtension(sessionFilename);
 
-            if (dataDirectory.Tables.Contains(sesIndent))
+            if (dataDirectory.Tables.Contains(sesIdent))
             {
-                DMSDataTable metadata = dataDirectory.Tables[sesIndent];
+                DMSDataTable metadata = dataDirectory.Tables[sesIdent];
 
                 foreach (DMSDataRow row in metadata.Rows)
                 {
