@@ -159,7 +159,7 @@ namespace MIREVEX.NoiseProModule
 		List<object> setupNameData = new List<object>();
 		List<object> responseData = new List<object>();
 		List<object> exchangeRateData = new List<object>();
-		List<object> citerionLevelData = new List<object>();
+		List<object> criterionLevelData = new List<object>();
 		List<object> criterionTimeData = new List<object>();
 		List<object> thresholdData = new List<object>();
 		List<object> upperLimitData = new List<object>();
@@ -167,7 +167,7 @@ namespace MIREVEX.NoiseProModule
 		List<object> rmsWeightingData = new List<object>();
 		List<object> peakWeightingData = new List<object>();
 		List<object> alertLevel1Data = new List<object>();
-		List<object> alertLeve12Data = new List<object>();
+		List<object> alertLevel2Data = new List<object>();
 
 		ObservableCollection<NoiseProSetupData> _setupData = new ObservableCollection<NoiseProSetupData>();
 		ObservableCollection<FileEntry> _fileEntry = new ObservableCollection<FileEntry>();
@@ -1256,7 +1256,7 @@ namespace MIREVEX.NoiseProModule
 			if (column < setupNameData.Count) { setupNameData.RemoveAt(column); }
 			if (column < responseData.Count) { responseData.RemoveAt(column); }
 			if (column < exchangeRateData.Count) { exchangeRateData.RemoveAt(column); }
-			if (column < citerionLevelData.Count) { citerionLevelData.RemoveAt(column); }
+			if (column < criterionLevelData.Count) { criterionLevelData.RemoveAt(column); }
 			if (column < criterionTimeData.Count) { criterionTimeData.RemoveAt(column); }
 			if (column < thresholdData.Count) { thresholdData.RemoveAt(column); }
 			if (column < upperLimitData.Count) { upperLimitData.RemoveAt(column); }
@@ -1264,7 +1264,7 @@ namespace MIREVEX.NoiseProModule
 			if (column < rmsWeightingData.Count) { rmsWeightingData.RemoveAt(column); }
 			if (column < peakWeightingData.Count) { peakWeightingData.RemoveAt(column); }
 			if (column < alertLevel1Data.Count) { alertLevel1Data.RemoveAt(column); }
-			if (column < alertLeve12Data.Count) { alertLeve12Data.RemoveAt(column); }
+			if (column < alertLevel2Data.Count) { alertLevel2Data.RemoveAt(column); }
 
 			if (data != null)
 			{
@@ -1273,7 +1273,7 @@ namespace MIREVEX.NoiseProModule
                 // Numbers are shown with units: ExchangeRate 3 gives "3 dB" and CriterionTime 8
                 // gives "8 hours". A disabled threshold or alert shows as an empty cell.
                 exchangeRateData.Insert(column, string.Format("{0} dB", data.ExchangeRate.ToString()));
-                citerionLevelData.Insert(column, string.Format("{0} dB", data.CiterionLevel.ToString()));
+                criterionLevelData.Insert(column, string.Format("{0} dB", data.CiterionLevel.ToString()));
                 criterionTimeData.Insert(column, string.Format("{0} hours", data.CriterionTime.ToString()));
 				thresholdData.Insert(column, (data.ThresholdEnabled) ? string.Format("{0} dB", data.Threshold.ToString()) : string.Empty);
                 upperLimitData.Insert(column, string.Format("{0} dB", data.UpperLimit.ToString()));
@@ -1281,7 +1281,7 @@ namespace MIREVEX.NoiseProModule
                 rmsWeightingData.Insert(column, data.RmsWeighting.ToString());
                 peakWeightingData.Insert(column, data.PeakWeighting.ToString());
 				alertLevel1Data.Insert(column, (data.AlertLevel1Enabled) ? data.AlertLevel1.ToString() : string.Empty);
-				alertLeve12Data.Insert(column, (data.AlertLevel2Enabled) ? data.AlertLevel2.ToString() : string.Empty);
+				alertLevel2Data.Insert(column, (data.AlertLevel2Enabled) ? data.AlertLevel2.ToString() : string.Empty);
 
 			}
 			else
@@ -1291,7 +1291,7 @@ namespace MIREVEX.NoiseProModule
 				setupNameData.Insert(column, string.Empty);
 				responseData.Insert(column, string.Empty);
 				exchangeRateData.Insert(column, string.Empty);
-                citerionLevelData.Insert(column, string.Empty);
+                criterionLevelData.Insert(column, string.Empty);
                 criterionTimeData.Insert(column, string.Empty);
                 thresholdData.Insert(column, string.Empty);
                 upperLimitData.Insert(column, string.Empty);
@@ -1299,7 +1299,7 @@ namespace MIREVEX.NoiseProModule
                 rmsWeightingData.Insert(column, string.Empty);
                 peakWeightingData.Insert(column, string.Empty);
                 alertLevel1Data.Insert(column, string.Empty);
-                alertLeve12Data.Insert(column, string.Empty);
+                alertLevel2Data.Insert(column, string.Empty);
 			}
 
 			// Rows are re-added at fixed indexes that match the labels from
@@ -1308,7 +1308,7 @@ namespace MIREVEX.NoiseProModule
 			_workingStorage.Rows.Insert(0, setupNameData);
 			_workingStorage.Rows.Insert(1, responseData);
 			_workingStorage.Rows.Insert(2, exchangeRateData);
-			_workingStorage.Rows.Insert(3, citerionLevelData);
+			_workingStorage.Rows.Insert(3, criterionLevelData);
 			_workingStorage.Rows.Insert(4, criterionTimeData);
 			_workingStorage.Rows.Insert(5, thresholdData);
 			_workingStorage.Rows.Insert(6, upperLimitData);
@@ -1316,7 +1316,7 @@ namespace MIREVEX.NoiseProModule
 			_workingStorage.Rows.Insert(8, rmsWeightingData);
 			_workingStorage.Rows.Insert(9, peakWeightingData);
 			_workingStorage.Rows.Insert(10, alertLevel1Data);
-			_workingStorage.Rows.Insert(11, alertLeve12Data);
+			_workingStorage.Rows.Insert(11, alertLevel2Data);
 		}
 
 		/// <summary>
