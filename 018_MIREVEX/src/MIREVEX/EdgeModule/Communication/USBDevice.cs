@@ -652,20 +652,20 @@ namespace MIREVEX.EdgeModule.Communication
                 {
 
                     Wake();
-                    UInt32 PsiStatus = FT_OTHER_ERROR;
+                    UInt32 ftStatus = FT_OTHER_ERROR;
 
                     FTD2XXInterop.FT_SetBitMode(_hDev, (byte)(BAY_MASK + (byte)_currentBayId), FT_BIT_MODE_CBUS_BITBANG);
                     FTD2XXInterop.FT_SetBitMode(_hDev, (byte)(BAY_MASK + (byte)_currentBayId), FT_BIT_MODE_RESET);
-                    PsiStatus = FTD2XXInterop.FT_Purge(_hDev, FT_PURGE_RX_TX);
+                    ftStatus = FTD2XXInterop.FT_Purge(_hDev, FT_PURGE_RX_TX);
 
-                    if (PsiStatus != FT_OK)
-                        throw new ApplicationException(string.Format("FT_Purge() failed, error = 0x{0}", PsiStatus.ToString("X")));
+                    if (ftStatus != FT_OK)
+                        throw new ApplicationException(string.Format("FT_Purge() failed, error = 0x{0}", ftStatus.ToString("X")));
 
-                    PsiStatus = FTD2XXInterop.FT_Write(_hDev, cmd, (uint)cmd.Length, ref numBytes);
+                    ftStatus = FTD2XXInterop.FT_Write(_hDev, cmd, (uint)cmd.Length, ref numBytes);
 
 
-                    if (PsiStatus != FT_OK)
-                        throw new ApplicationException(string.Format("FT_Write() failed, error=0x{0}", PsiStatus.ToString("X")));
+                    if (ftStatus != FT_OK)
+                        throw new ApplicationException(string.Format("FT_Write() failed, error=0x{0}", ftStatus.ToString("X")));
 
                 }
                 catch (ApplicationException ex)
@@ -702,10 +702,10 @@ namespace MIREVEX.EdgeModule.Communication
                     FTD2XXInterop.FT_SetBitMode(_hDev, (byte)(BAY_MASK + _currentBayId), FT_BIT_MODE_RESET);
                     BayStatusLog("Enabling serial I/O for bay");
 
-                    UInt32 PsiStatus = FTD2XXInterop.FT_Write(_hDev, buff, (uint)buff.Length, ref numBytes);
+                    UInt32 ftStatus = FTD2XXInterop.FT_Write(_hDev, buff, (uint)buff.Length, ref numBytes);
 
-                    if (PsiStatus != FT_OK)
-                        throw new Exception(string.Format("FT_Write() failed, error=0x{0}", PsiStatus.ToString("X")));
+                    if (ftStatus != FT_OK)
+                        throw new Exception(string.Format("FT_Write() failed, error=0x{0}", ftStatus.ToString("X")));
 
                 }
                 catch (Exception ex)
@@ -731,10 +731,10 @@ namespace MIREVEX.EdgeModule.Communication
             {
                 try
                 {
-                    UInt32 PsiStatus = FTD2XXInterop.FT_Write(_hDev, buff, (uint)buff.Length, ref numBytes);
+                    UInt32 ftStatus = FTD2XXInterop.FT_Write(_hDev, buff, (uint)buff.Length, ref numBytes);
 
-                    if (PsiStatus != FT_OK)
-                        throw new Exception(string.Format("FT_Write() failed, error=0x{0}", PsiStatus.ToString("X")));
+                    if (ftStatus != FT_OK)
+                        throw new Exception(string.Format("FT_Write() failed, error=0x{0}", ftStatus.ToString("X")));
 
                 }
                 catch (Exception ex)
@@ -759,14 +759,14 @@ namespace MIREVEX.EdgeModule.Communication
 
                     UInt32 numBytesAvailable = 0;
 
-                    UInt32 PsiStatus = FTD2XXInterop.FT_GetQueueStatus(_hDev, ref numBytesAvailable);
-                    if (PsiStatus != FT_OK)
-                        throw new Exception(string.Format("FT_GetQueueStatus() failed, error=0x{0}", PsiStatus.ToString("X")));
+                    UInt32 ftStatus = FTD2XXInterop.FT_GetQueueStatus(_hDev, ref numBytesAvailable);
+                    if (ftStatus != FT_OK)
+                        throw new Exception(string.Format("FT_GetQueueStatus() failed, error=0x{0}", ftStatus.ToString("X")));
 
-                    PsiStatus = FTD2XXInterop.FT_Read(_hDev, _rdbuffer, numBytesAvailable, ref numBytes);
+                    ftStatus = FTD2XXInterop.FT_Read(_hDev, _rdbuffer, numBytesAvailable, ref numBytes);
 
-                    if (PsiStatus != FT_OK)
-                        throw new Exception(string.Format("FT_Read() failed, error=0x{0}", PsiStatus.ToString("X")));
+                    if (ftStatus != FT_OK)
+                        throw new Exception(string.Format("FT_Read() failed, error=0x{0}", ftStatus.ToString("X")));
                 }
                 catch (Exception ex)
                 {
@@ -790,14 +790,14 @@ namespace MIREVEX.EdgeModule.Communication
 
                     UInt32 numBytesAvailable = 0;
 
-                    UInt32 PsiStatus = FTD2XXInterop.FT_GetQueueStatus(_hDev, ref numBytesAvailable);
-                    if (PsiStatus != FT_OK)
-                        throw new Exception(string.Format("FT_GetQueueStatus() failed, error=0x{0}", PsiStatus.ToString("X")));
+                    UInt32 ftStatus = FTD2XXInterop.FT_GetQueueStatus(_hDev, ref numBytesAvailable);
+                    if (ftStatus != FT_OK)
+                        throw new Exception(string.Format("FT_GetQueueStatus() failed, error=0x{0}", ftStatus.ToString("X")));
 
-                    PsiStatus = FTD2XXInterop.FT_Read(_hDev, buff, max == 0 ? (UInt32)buff.Length : max, ref numBytes);
+                    ftStatus = FTD2XXInterop.FT_Read(_hDev, buff, max == 0 ? (UInt32)buff.Length : max, ref numBytes);
 
-                    if (PsiStatus != FT_OK)
-                        throw new Exception(string.Format("FT_Read() failed, error=0x{0}", PsiStatus.ToString("X")));
+                    if (ftStatus != FT_OK)
+                        throw new Exception(string.Format("FT_Read() failed, error=0x{0}", ftStatus.ToString("X")));
                 }
                 catch (Exception ex)
                 {
@@ -822,25 +822,25 @@ namespace MIREVEX.EdgeModule.Communication
                 try
                 {
                     UInt32 numBytesAvailable = 0;
-                    UInt32 PsiStatus;
+                    UInt32 ftStatus;
                     do
                     {
 
                         System.Threading.Thread.Sleep(10);
                         timeout -= 10;
 
-                        PsiStatus = FTD2XXInterop.FT_GetQueueStatus(_hDev, ref numBytesAvailable);
-                        if (PsiStatus != FT_OK)
-                            throw new Exception(string.Format("FT_GetQueueStatus() failed, error=0x{0}", PsiStatus.ToString("X")));
+                        ftStatus = FTD2XXInterop.FT_GetQueueStatus(_hDev, ref numBytesAvailable);
+                        if (ftStatus != FT_OK)
+                            throw new Exception(string.Format("FT_GetQueueStatus() failed, error=0x{0}", ftStatus.ToString("X")));
 
                     } while (numBytesAvailable < max && timeout > 0);
 
                     if (numBytesAvailable > 0)
                     {
-                        PsiStatus = FTD2XXInterop.FT_Read(_hDev, buff, max == 0 ? (UInt32)buff.Length : max, ref numBytes);
+                        ftStatus = FTD2XXInterop.FT_Read(_hDev, buff, max == 0 ? (UInt32)buff.Length : max, ref numBytes);
 
-                        if (PsiStatus != FT_OK)
-                            throw new Exception(string.Format("FT_Read() failed, error=0x{0}", PsiStatus.ToString("X")));
+                        if (ftStatus != FT_OK)
+                            throw new Exception(string.Format("FT_Read() failed, error=0x{0}", ftStatus.ToString("X")));
                     }
                 }
                 catch (Exception ex)
