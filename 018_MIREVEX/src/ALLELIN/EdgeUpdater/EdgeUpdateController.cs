@@ -420,7 +420,7 @@ namespace ALLELIN.EdgeUpdater
                     }
                 }
 
-                string filenamePrefx = GetFirmwareFilenamePrefix(model);    
+                string filenamePrefix = GetFirmwareFilenamePrefix(model);    
 
                 foreach (String s in lines)
                 {
@@ -436,7 +436,7 @@ namespace ALLELIN.EdgeUpdater
                     }
 
                     firmwareFileName = line.Substring(0, pos).Trim();			// get the S-RECORD file name
-                    if (firmwareFileName.StartsWith(filenamePrefx))
+                    if (firmwareFileName.StartsWith(filenamePrefix))
                     {
                         firmwareVersion = line.Substring(pos + 1).Trim().ToUpper();
                         break;
