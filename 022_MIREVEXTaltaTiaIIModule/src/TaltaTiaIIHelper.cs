@@ -683,30 +683,30 @@ namespace MIREVEX.TaltaTiaIIModule
             {
                 text = text.Substring(0, pos);
             }
-            bool isCelcius = (inputFormat == TempType.Centigrade);
+            bool isCelsius = (inputFormat == TempType.Centigrade);
             // An explicit C or F overrides inputFormat; any other last character leaves
             // inputFormat in charge.
             if (unit == 'C')
             {
-                isCelcius = true;
+                isCelsius = true;
             }
             if (unit == 'F')
             {
-                isCelcius = false;
+                isCelsius = false;
             }
             double val = 0;
             // Unparseable text leaves 0.
             double.TryParse(text, out val);
             if (outputFormat == TempType.Farenheit)
             {
-                if (isCelcius)
+                if (isCelsius)
                 {
                     val = Math.Round(((val * 9.0) / (5.0)) + 32.0, 2);
                 }
             }
             if (outputFormat == TempType.Centigrade)
             {
-                if (!isCelcius)
+                if (!isCelsius)
                 {
                     // Converted results are rounded to two places; 100.4 F to Celsius is (100.4 -
                     // 32) * 5 / 9 = 38.0, and a value already in the output unit is returned
