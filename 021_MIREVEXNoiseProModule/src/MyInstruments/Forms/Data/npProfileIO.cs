@@ -430,7 +430,7 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
         private void SaveSubProfile(XmlWriter writer, DosimeterSetting setting, string profileName)
         {
             NoiseProSetupData data = _configuration.GetSetupData(setting);
-            SaveProfileParameter(writer, setting, ParameterIDs.SubProfileName, (object)data.SetupName);
+            SaveProfileParameter(writer, setting, ParameterIDs.SubProfileName, data.SetupName);
             SaveProfileParameter(writer, setting, ParameterIDs.ResponseID, ResponseTypeToInt(data.Response));
             //Exchange rates are stored in tenths of a dB
             SaveProfileParameter(writer, setting, ParameterIDs.Exchange_Rate, data.ExchangeRate * 10);
