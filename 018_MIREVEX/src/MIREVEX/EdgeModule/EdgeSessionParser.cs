@@ -131,7 +131,7 @@ namespace MIREVEX.EdgeModule
             // Get the calibration list
             _calObjectList = SESParser.FindMultipleObjects<CalibrationObject>(objList);
             _calVerList = SESParser.FindMultipleObjects<CalibrationVerificationObject>(objList);
-            CleanUpClibrationRecords();
+            CleanUpCalibrationRecords();
 
             // Meter-Features Object - required in EDGE
             _mtrFtr = SESParser.FindSingleObject<MeterFeaturesObject>(objList);
@@ -260,7 +260,7 @@ namespace MIREVEX.EdgeModule
 
         #region Private methods
 
-        private void CleanUpClibrationRecords()
+        private void CleanUpCalibrationRecords()
         {
             var lastDate = System.DateTime.MinValue;
             var calibsToDelete = new List<CalibrationObject>();
