@@ -891,8 +891,8 @@ namespace MIREVEX.EdgeModule
                 SummaryPercentHelper(sessionID, i, MeasurementIDs.OLPercent, FilterIDs.OFF, session.RunTimeTicks, so.Overload, DBCall);
                 SummaryPercentHelper(sessionID, i, MeasurementIDs.URPercent, FilterIDs.OFF, session.RunTimeTicks, so.UnderRange, DBCall);
                 SummaryTimeHelper(sessionID, i, MeasurementIDs.ULtime, FilterIDs.OFF, (int)so.UpperLimitLevel / _slmConfig.SampleCountPerSecond, DBCall);
-                int Lt = session.RunTimeTicks / _slmConfig.SampleCountPerSecond;
-                SummaryTimeHelper(sessionID, i, MeasurementIDs.Rtime, FilterIDs.OFF, Lt, DBCall);
+                int runTimeSeconds = session.RunTimeTicks / _slmConfig.SampleCountPerSecond;
+                SummaryTimeHelper(sessionID, i, MeasurementIDs.Rtime, FilterIDs.OFF, runTimeSeconds, DBCall);
                 SummaryMeasurementHelper(sessionID, i, so.MinLevel, so.MinTime, so.MaxLevel, so.MaxTime, so.PeakLevel, so.PeakTime, FilterIDs.OFF, DBCall, true);
                 wasIntegrationComputedSuccessfully[i] = SummaryIntegrationMeasurementHelper(sessionID, i, so.Accumulator.Value, FilterIDs.OFF, DBCall, session.RunTimeTicks, out lavgs[i]);
             }
@@ -1120,9 +1120,9 @@ namespace MIREVEX.EdgeModule
 
             for (int m = 0; m < _meterSummaries[studyIndex].Length; ++m)
             {
-                MeterSummaryObject soKeys = _meterSummaries[studyIndex][m];
-                int meter = soKeys.MeterNumber - 1;     // Must be compatible with list index
-                DBCall(ID, MeasurementIDs.NotApplicable, meter, FilterIDs.OFF, soKeys.Accumulator.Value);
+                MeterSummaryObject meterSummary = _meterSummaries[studyIndex][m];
+                int meter = meterSummary.MeterNumber - 1;     // Must be compatible with list index
+                DBCall(ID, MeasurementIDs.NotApplicable, meter, FilterIDs.OFF, meterSummary.Accumulator.Value);
             }
         }
 
