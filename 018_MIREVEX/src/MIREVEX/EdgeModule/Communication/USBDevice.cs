@@ -147,7 +147,7 @@ namespace MIREVEX.EdgeModule.Communication
         /// Edge Bays availibiltiy 
         /// Second generation charger will support only bay 1, but device structure will have all 5 bays
         /// </summary>
-        private bool[] _bayOccupied = new bool[5];
+        private bool[] _bayOccupied = new bool[BAYS_FIVEBAY_CHARGER];
 
         /// <summary>
         /// devices found in the bays of the charger
