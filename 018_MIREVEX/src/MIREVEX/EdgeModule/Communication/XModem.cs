@@ -606,21 +606,21 @@ namespace MIREVEX.EdgeModule.Communication
                         data1 = false;
                         uint byteOffsetIndex = blocksSent * (uint) blockSize; // sets the correct data block according to blockSize
                         blockNumber =(Byte) (blocksSent & 0xff);
-                        outbuff[0] = 0x01;              //SOH
+                        outbuff[0] = SOH;
                         outbuff[1] = blockNumber;
                         outbuff[2] = (Byte)~blockNumber;  //Inverted block number
-                        Byte checkSum = (Byte)0;
+                        Byte checkSum = 0;
                         int idx = 3;
                         for (int i = 0; i < blockSize; i++)
                         {
                             Byte b;
                             if (byteOffsetIndex >= data.Length)
                             {
-                                b = (Byte)0;
+                                b = 0;
                             }
                             else
                             {
-                                b = (Byte)(data[byteOffsetIndex++]);
+                                b = data[byteOffsetIndex++];
                             }
                             
                             checkSum += b;
