@@ -14,7 +14,7 @@ namespace ALLELIN.EdgeUpdater
 
         public Dictionary<PlatformType, string[]> Srecords = new Dictionary<PlatformType, string[]>();
 
-        public string CawlStatusText;
+        public string CrawlStatusText;
         public Dictionary<PlatformType, string> FirmwareRevisions = new Dictionary<PlatformType, string>();
 
         public CrawlRptState CurrentState;

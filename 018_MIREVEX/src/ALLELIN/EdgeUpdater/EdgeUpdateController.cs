@@ -77,7 +77,7 @@ namespace ALLELIN.EdgeUpdater
             crawlContext.CrawlCompleted = false;
             crawlContext.CrawlCancel    = false;
             crawlContext.CrawlStatus    = 0;
-            crawlContext.CawlStatusText = string.Empty;
+            crawlContext.CrawlStatusText = string.Empty;
             crawlContext.CurrentState   = CrawlRptState.CrawlStateStart;
             crawlContext.ReportedState  = CrawlRptState.CrawlStateStart;
 
@@ -191,7 +191,7 @@ namespace ALLELIN.EdgeUpdater
                         break;
 
                     case CrawlRptState.CrawlStateError:
-                        _view.AddDumpString(crawlContext.CawlStatusText);
+                        _view.AddDumpString(crawlContext.CrawlStatusText);
                         break;
 
                     case CrawlRptState.CrawlStateBay1Chk:
@@ -672,7 +672,7 @@ namespace ALLELIN.EdgeUpdater
             }
             else
             {                
-                crawlContext.CawlStatusText = string.Format("Error opening {0}, status={1} - {2}", crawlContext.DockSerialNumber, ftStatus, FtErrorLookup(ftStatus));
+                crawlContext.CrawlStatusText = string.Format("Error opening {0}, status={1} - {2}", crawlContext.DockSerialNumber, ftStatus, FtErrorLookup(ftStatus));
                 crawlContext.CurrentState = CrawlRptState.CrawlStateError;
             }
 
@@ -1326,7 +1326,7 @@ namespace ALLELIN.EdgeUpdater
 						    {
 							    crawlContext.CrawlStatus = 1;
 
-                                crawlContext.CawlStatusText = string.Format("ProgErr: Idx=0x{0:x}x Buf=0x{1:x} num={2} Status={3}",
+                                crawlContext.CrawlStatusText = string.Format("ProgErr: Idx=0x{0:x}x Buf=0x{1:x} num={2} Status={3}",
                                                                  srecordIndex, buffer[0],numBytesTransferred, ftStatus);
 
                                 ftStatus = GetBytes(buffer, ref numBytesTransferred, READ_COMMAND_TIMEOUT);	// trailing chars that broke us
@@ -1416,7 +1416,7 @@ namespace ALLELIN.EdgeUpdater
 	        {
                 crawlContext.CrawlStatus = 1;
 
-                crawlContext.CawlStatusText = string.Format("ProgErr: User Cancelled.");
+                crawlContext.CrawlStatusText = string.Format("ProgErr: User Cancelled.");
 
                 ftStatus = FTD2XXInterop.Status.FT_FAILED_TO_WRITE_DEVICE;
 	        }
