@@ -66,16 +66,16 @@ namespace MIREVEX.NoiseProModule
             // A fresh Accumulator on every call, so nothing carries over between meters or
             // selections; it is given the exchange rate before any projection is calculated.
             _accum = new Accumulator();
-            int exRate = Convert.ToInt32(dal.GetParameterValue(sel.IsSession, (int)meterID, sel.ID, (int)MIREVEX.BaseDAL.Enumerations.ParameterIDs.Exchange_Rate));
+            int exRate = Convert.ToInt32(dal.GetParameterValue(sel.IsSession, meterID, sel.ID, (int)MIREVEX.BaseDAL.Enumerations.ParameterIDs.Exchange_Rate));
             _accum.ExchangeRate = exRate;
-            bool useLAEQ = Convert.ToBoolean(dal.GetParameterValue(sel.IsSession, (int)meterID, sel.ID, (int)MIREVEX.BaseDAL.Enumerations.ParameterIDs.ExceptUse));
+            bool useLAEQ = Convert.ToBoolean(dal.GetParameterValue(sel.IsSession, meterID, sel.ID, (int)MIREVEX.BaseDAL.Enumerations.ParameterIDs.ExceptUse));
             double matchTWA = 0.0;
             // Leq is matched only when ExceptUse is false and the exchange rate equals
             // Exchange5; every other combination matches Lavg.
             if (!useLAEQ && exRate == (int)MIREVEX.CommonClasses.Enumerations.ExchangeRate.Exchange5)
-                matchTWA = Convert.ToDouble(dal.GetSummaryValueByMeter(sel.IsSession, sel.ID, (MIREVEX.BaseDAL.Enumerations.MeasurementIDs.Leq), (int)meterID));
+                matchTWA = Convert.ToDouble(dal.GetSummaryValueByMeter(sel.IsSession, sel.ID, (MIREVEX.BaseDAL.Enumerations.MeasurementIDs.Leq), meterID));
             else
-                matchTWA = Convert.ToDouble(dal.GetSummaryValueByMeter(sel.IsSession, sel.ID, (MIREVEX.BaseDAL.Enumerations.MeasurementIDs.Lavg), (int)meterID));
+                matchTWA = Convert.ToDouble(dal.GetSummaryValueByMeter(sel.IsSession, sel.ID, (MIREVEX.BaseDAL.Enumerations.MeasurementIDs.Lavg), meterID));
             // The summary value is divided by ten before it reaches CalcProjectedTWA, so 853
             // becomes 85.3.
             matchTWA /= 10.0;
