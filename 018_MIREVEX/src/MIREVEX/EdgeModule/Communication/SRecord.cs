@@ -1,6 +1,6 @@
 /*
  * Loads a whole firmware S-record file into memory and splits it into records for transfer. Load
- * reads the file into d, checks the header and calls BuildRecordArray, which calls
+ * reads the file into fileData, checks the header and calls BuildRecordArray, which calls
  * GetNextMldSRecord repeatedly. Each call continues from the shared index, so records come out in
  * file order. GetNextMldSRecord returns a record's bytes, an empty array when it reaches S9, or
  * null on end of data or bad data. Records is complete only when Load returns true.
@@ -55,9 +55,9 @@ namespace MIREVEX.EdgeModule.Communication
             {
                 this.FileName = path;
                 this.OpenFile(false);
-                // d holds the entire file and index restarts at 0, so every scan begins at the
+                // fileData holds the entire file and index restarts at 0, so every scan begins at the
                 // first byte.
-                d = this.ReadFile();
+                fileData = this.ReadFile();
                 index = 0;
                 records.Clear();
 
@@ -65,7 +65,7 @@ namespace MIREVEX.EdgeModule.Communication
                 // Parsing goes on when the first byte is 'S' and the second is '0'; otherwise the
                 // method logs and returns false. An empty file throws here, and the catch reports
                 // it before false is returned.
-                if (d[0] == S && d[1] == S0)
+                if (fileData[0] == S && fileData[1] == S0)
                 {
                     ret = BuildRecordArray();
                 }
@@ -172,9 +172,9 @@ namespace MIREVEX.EdgeModule.Communication
             {
                 // Locate the first [S] in the S-record and look for a null packet
                 // signature of [S][9] which is an S9 packet an terminator.
-                while (index < (d.Length - 1) && (d[index] != S || (d[index + 1] != S1 && d[index + 1] != S2)))
+                while (index < (fileData.Length - 1) && (fileData[index] != S || (fileData[index + 1] != S1 && fileData[index + 1] != S2)))
                 {
-                    if (d[index] == S && d[index + 1] == S9)
+                    if (fileData[index] == S && fileData[index + 1] == S9)
                     {
                         rec = new byte[0];
                         return rec;
@@ -184,14 +184,14 @@ namespace MIREVEX.EdgeModule.Communication
 
                 // Get the length of the S-record string including
                 // the first [S] and any subsequent data bytes.
-                if (index < (d.Length - 1))
+                if (index < (fileData.Length - 1))
                 {
                     // Record the starting byte of the S-record.
                     int startIndex = index;
 
                     // Locate the <CR> or <LF> bytes indicating the
                     // end the S-record.
-                    while (index < (d.Length - 1) && (d[index] != CR && d[index + 1] != LF))
+                    while (index < (fileData.Length - 1) && (fileData[index] != CR && fileData[index + 1] != LF))
                     {
                         // The scan stops when the current byte is CR or the next byte is LF; for a
                         // CR/LF line end that byte is the CR.
@@ -199,7 +199,7 @@ namespace MIREVEX.EdgeModule.Communication
                     }
 
                     // Finished reading the file? Return null.
-                    if (index >= (d.Length - 1))
+                    if (index >= (fileData.Length - 1))
                     {
                         // No line end was found before the last byte, so the record is incomplete.
                         Trace.WriteLineIf(true, "Unexpected end of file");
@@ -218,7 +218,7 @@ namespace MIREVEX.EdgeModule.Communication
                         // "S10A"; index stays on the CR for the next call.
                         for (int i = 0; i < count; i++)
                         {
-                            rec[i] = d[startIndex++];
+                            rec[i] = fileData[startIndex++];
                         }
 
                         // Verify all bytes are hex values.
@@ -275,7 +275,7 @@ namespace MIREVEX.EdgeModule.Communication
         /// <summary>
         /// The full MLD firmware S-records file.
         /// </summary>
-        private byte[] d;
+        private byte[] fileData;
 
         /// <summary>
         /// Reference index of the firmware S-records file.
