@@ -169,7 +169,7 @@ namespace ALLELIN.EdgeUpdater
                 crawlContext.CurrentState == CrawlRptState.CrawlStateBay5Program
             )
             {
-                int bayIdx = ((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Program) / 4;
+                int bayIdx = ((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Program) / (int)CrawlRptState.CrawlStateStepsPerBay;
                 if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast &&
                     crawlContext.Dock[bayIdx].IsPresent == DevicePresentState.EdgeProgramming)
                 {
@@ -232,7 +232,7 @@ namespace ALLELIN.EdgeUpdater
                             _view.UpdateEdgeView();
                         }
 
-                        int bayIdx = (int)(((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1EnterMon) / 4);
+                        int bayIdx = (int)(((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1EnterMon) / (int)CrawlRptState.CrawlStateStepsPerBay);
                         if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast)
                         {
                             string str = GetEdgeStateString(crawlContext.Dock[bayIdx].IsPresent);
@@ -252,7 +252,7 @@ namespace ALLELIN.EdgeUpdater
                     case CrawlRptState.CrawlStateBay4Erase:
                     case CrawlRptState.CrawlStateBay5Erase:
                     {
-                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Erase) / 4;
+                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Erase) / (int)CrawlRptState.CrawlStateStepsPerBay;
                         if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast)
                         {
                             string str = GetEdgeStateString(crawlContext.Dock[bayIdx].IsPresent);
@@ -267,7 +267,7 @@ namespace ALLELIN.EdgeUpdater
                     case CrawlRptState.CrawlStateBay4Program:
                     case CrawlRptState.CrawlStateBay5Program:
                     {
-                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Program) / 4;
+                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Program) / (int)CrawlRptState.CrawlStateStepsPerBay;
                         if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast)
                         {
                             if (crawlContext.Dock[bayIdx].IsPresent == DevicePresentState.EdgeProgramming)
@@ -294,7 +294,7 @@ namespace ALLELIN.EdgeUpdater
                     case CrawlRptState.CrawlStateBay4Jump:
                     case CrawlRptState.CrawlStateBay5Jump:
                     {
-                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Jump) / 4;
+                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Jump) / (int)CrawlRptState.CrawlStateStepsPerBay;
                         if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast)
                         {
                             int progress = (crawlContext.Dock[bayIdx].IsPresent == DevicePresentState.EdgeUpToDate) ? CURRENT_REV : 0;
