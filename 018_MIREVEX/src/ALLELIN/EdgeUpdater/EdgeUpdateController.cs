@@ -232,7 +232,7 @@ namespace ALLELIN.EdgeUpdater
                             _view.UpdateEdgeView();
                         }
 
-                        int bayIdx = (int)(((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1EnterMon) / (int)CrawlRptState.CrawlStateStepsPerBay);
+                        int bayIdx = ((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1EnterMon) / (int)CrawlRptState.CrawlStateStepsPerBay;
                         if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast)
                         {
                             string str = GetEdgeStateString(crawlContext.Dock[bayIdx].IsPresent);
@@ -252,7 +252,7 @@ namespace ALLELIN.EdgeUpdater
                     case CrawlRptState.CrawlStateBay4Erase:
                     case CrawlRptState.CrawlStateBay5Erase:
                     {
-                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Erase) / (int)CrawlRptState.CrawlStateStepsPerBay;
+                        int bayIdx = ((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Erase) / (int)CrawlRptState.CrawlStateStepsPerBay;
                         if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast)
                         {
                             string str = GetEdgeStateString(crawlContext.Dock[bayIdx].IsPresent);
@@ -267,7 +267,7 @@ namespace ALLELIN.EdgeUpdater
                     case CrawlRptState.CrawlStateBay4Program:
                     case CrawlRptState.CrawlStateBay5Program:
                     {
-                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Program) / (int)CrawlRptState.CrawlStateStepsPerBay;
+                        int bayIdx = ((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Program) / (int)CrawlRptState.CrawlStateStepsPerBay;
                         if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast)
                         {
                             if (crawlContext.Dock[bayIdx].IsPresent == DevicePresentState.EdgeProgramming)
@@ -294,7 +294,7 @@ namespace ALLELIN.EdgeUpdater
                     case CrawlRptState.CrawlStateBay4Jump:
                     case CrawlRptState.CrawlStateBay5Jump:
                     {
-                        int bayIdx = (int)((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Jump) / (int)CrawlRptState.CrawlStateStepsPerBay;
+                        int bayIdx = ((int)crawlContext.ReportedState - (int)CrawlRptState.CrawlStateBay1Jump) / (int)CrawlRptState.CrawlStateStepsPerBay;
                         if (bayIdx >= 0 && bayIdx < (int)BayIdxId.BayIdx_BayLast)
                         {
                             int progress = (crawlContext.Dock[bayIdx].IsPresent == DevicePresentState.EdgeUpToDate) ? CURRENT_REV : 0;
@@ -1154,7 +1154,7 @@ namespace ALLELIN.EdgeUpdater
             byte[] buffer = new byte[256];
             int srecordIndex;
 
-            crawlContext.CurrentState = (CrawlRptState)(int)CrawlRptState.CrawlStateBay1EnterMon + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
+            crawlContext.CurrentState = CrawlRptState.CrawlStateBay1EnterMon + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
             crawlContext.Dock[bayIndex].IsPresent = DevicePresentState.EdgeEnteringMonitor;       // here once
 
             // need a longer read timeout then the default 20 millisec for write delay
@@ -1232,7 +1232,7 @@ namespace ALLELIN.EdgeUpdater
             ftStatus = (FTD2XXInterop.Status)FTD2XXInterop.FT_Purge(ftHandle, FT_PURGE_RX | FT_PURGE_TX);	// purge for the "S" after one "got it" response
 
 
-            crawlContext.CurrentState = (CrawlRptState)(int)CrawlRptState.CrawlStateBay1Erase + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
+            crawlContext.CurrentState = CrawlRptState.CrawlStateBay1Erase + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
             crawlContext.Dock[bayIndex].IsPresent = DevicePresentState.EdgeErasing;
 
             // erase the part
@@ -1267,7 +1267,7 @@ namespace ALLELIN.EdgeUpdater
 
             if (crawlContext.CrawlCancel == false)
         	{
-                crawlContext.CurrentState = (CrawlRptState)(int)CrawlRptState.CrawlStateBay1Program + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
+                crawlContext.CurrentState = CrawlRptState.CrawlStateBay1Program + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
                 crawlContext.Dock[bayIndex].IsPresent = DevicePresentState.EdgeProgramming;
 
                 // program the part
@@ -1380,7 +1380,7 @@ namespace ALLELIN.EdgeUpdater
 
         		if (retry > 0)
         		{
-                    crawlContext.CurrentState = (CrawlRptState)(int)CrawlRptState.CrawlStateBay1Jump + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
+                    crawlContext.CurrentState = CrawlRptState.CrawlStateBay1Jump + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
                     crawlContext.Dock[bayIndex].IsPresent = DevicePresentState.EdgeBooting;
 			
 			        // need to jump to main and see what we have
