@@ -693,9 +693,9 @@ namespace MIREVEX.SoundProModule
 
         private void SLMSetupPanel_Loaded (object sender, System.Windows.RoutedEventArgs e)
         {
-            // The download pane gets the handler dh and the status list box here, after the
+            // The download pane gets the handler HandleDownloadedFile and the status list box here, after the
             // control has loaded.
-            this.USERCONTROL_DownloadPane.InitCallback (this.dh, ref this.LISTBOX_Status);
+            this.USERCONTROL_DownloadPane.InitCallback (this.HandleDownloadedFile, ref this.LISTBOX_Status);
         }
 
         #region Private methods

@@ -1,6 +1,6 @@
 /*
  * The rest of the setup panel: the handler its download pane hands each downloaded session file
- * to (dh, passed on to the host through OnCreateModule), and the rest of its trigger level picker
+ * to (HandleDownloadedFile, passed on to the host through OnCreateModule), and the rest of its trigger level picker
  * (the constructor stands in SLMSetupPanel.7.xaml.cs): the editor it shows in its group box for
  * the chosen kind of trigger source, a level in dB for a meter or band, the curve for a curve
  * trigger, the logic level for the external input, or the seconds of a delay or timed run. The
@@ -19,7 +19,7 @@ namespace MIREVEX.SoundProModule
         /// <summary>
         /// Hands a session file the download pane saved to the host, which imports it.
         /// </summary>
-        private void dh(string fileName, StudyMapping studyMapping)
+        private void HandleDownloadedFile(string fileName, StudyMapping studyMapping)
         {
             if (OnCreateModule != null)
             {
