@@ -60,7 +60,7 @@ namespace MIREVEX.ReportManager
 
 		private const int FOOTERIMAGE_DECODEPIXELWIDTH = 75;
 
-        private const string QSPNS = "ReportSections.xslt";
+        private const string ReportSectionsXsltFileName = "ReportSections.xslt";
 
         private bool handleSelection = true;
         private bool handleChecked = true;
@@ -208,7 +208,7 @@ namespace MIREVEX.ReportManager
             int i = 0;
             foreach (FileInfo fi in fileInfoList)
             {
-                if( fi.Name != QSPNS && (10 + i) < 19 )
+                if( fi.Name != ReportSectionsXsltFileName && (10 + i) < 19 )
                 {
                     XmlDocument reportTemplate = new XmlDocument();
                     reportTemplate.XmlResolver = null;
@@ -409,7 +409,7 @@ namespace MIREVEX.ReportManager
         {
             // Load the report builder document
             XmlDocument xmlDoc = new XmlDocument();
-			xmlDoc.Load( XmlReader.Create( Settings.Default.GetReportTemplatesFolder() + "\\" + QSPNS ) );
+			xmlDoc.Load( XmlReader.Create( Settings.Default.GetReportTemplatesFolder() + "\\" + ReportSectionsXsltFileName ) );
             xmlDocReport = xmlDoc;
 
             // create a name space manager
@@ -683,7 +683,7 @@ namespace MIREVEX.ReportManager
 
                 XmlUrlResolver resolver = new XmlUrlResolver();
                 Uri uriXslt = new Uri( SelectXslt() );
-                resolver.ResolveUri(uriXslt, QSPNS);
+                resolver.ResolveUri(uriXslt, ReportSectionsXsltFileName);
 
                 XslCompiledTransform myxslt = new XslCompiledTransform();
                 myxslt.Load( uriXslt.LocalPath, XsltSettings.TrustedXslt, resolver);
