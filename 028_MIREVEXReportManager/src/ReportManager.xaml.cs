@@ -208,7 +208,7 @@ namespace MIREVEX.ReportManager
             int i = 0;
             foreach (FileInfo fi in fileInfoList)
             {
-                if( fi.Name != ReportSectionsXsltFileName && (10 + i) < 19 )
+                if( fi.Name != ReportSectionsXsltFileName && (ReportTypeSelection.SessionReportUser1 + i) < ReportTypeSelection.SessionReportUserMax )
                 {
                     XmlDocument reportTemplate = new XmlDocument();
                     reportTemplate.XmlResolver = null;
@@ -217,7 +217,7 @@ namespace MIREVEX.ReportManager
                     XmlElement allelin = reportTemplate.DocumentElement;
                     if( allelin.Attributes["id"] != null && allelin.Attributes["id"].Value.Contains( familyType ))
                     {
-                        reportTypeList.Add( (ReportTypeSelection) (10+i), fi.Name );
+                        reportTypeList.Add( ReportTypeSelection.SessionReportUser1 + i, fi.Name );
                         ++i;
                     }
                 }
@@ -718,7 +718,7 @@ namespace MIREVEX.ReportManager
         private string SelectXslt()
         {
             string selectedXslt = string.Empty;
-            if( (int)((ReportTypeSelection) cbReportTemplate.SelectedValue) < 10 )
+            if( ((ReportTypeSelection) cbReportTemplate.SelectedValue) < ReportTypeSelection.SessionReportUser1 )
             {
                 selectedXslt = Settings.Default.GetReportTemplatesFolder() + "\\" + cbReportTemplate.SelectedValue.ToString() + ".xslt";
             }
