@@ -258,7 +258,7 @@ namespace MIREVEX.SoundProModule
             USERCONTROL_InstrumentMgmt.OnCopyToComputer += new CustomClickEvent(BUTTON_CopyToComputer_Click);
             USERCONTROL_InstrumentMgmt.OnSoundProRefresh += new CustomClickEvent(BUTTON_RefreshSoundProProfiles_Click);
             USERCONTROL_InstrumentMgmt.OnSoundProSaveAs += new CustomClickEvent(BUTTON_SaveAsSoundProProfile_Click);
-            USERCONTROL_InstrumentMgmt.OonSoundProSave += new CustomClickEvent(BUTTON_SaveSoundProProfile_Click);
+            USERCONTROL_InstrumentMgmt.OnSoundProSave += new CustomClickEvent(BUTTON_SaveSoundProProfile_Click);
             USERCONTROL_InstrumentMgmt.OnSoundProApply += new CustomClickEvent(BUTTON_ApplySoundProProfiles_Click);
             USERCONTROL_InstrumentMgmt.OnSoundProDelete += new CustomClickEvent(BUTTON_DeleteProfile_Click_1);
             USERCONTROL_InstrumentMgmt.OnSoundProRename += new CustomClickEvent(BUTTON_RenameSoundProProfile_Click);

@@ -19,7 +19,7 @@ namespace MIREVEX.SoundProModule
         public event CustomClickEvent OnCopyToComputer;
         public event CustomClickEvent OnSoundProApply;
         public event CustomClickEvent OnSoundProRefresh;
-        public event CustomClickEvent OonSoundProSave;
+        public event CustomClickEvent OnSoundProSave;
         public event CustomClickEvent OnSoundProSaveAs;
         public event CustomClickEvent OnSoundProRename;
         public event CustomClickEvent OnSoundProDelete;
@@ -55,7 +55,7 @@ namespace MIREVEX.SoundProModule
 
         private void BUTTON_SaveSoundProProfile_Click(object sender, RoutedEventArgs e)
         {
-            OonSoundProSave(this, null);
+            OnSoundProSave(this, null);
         }
 
         private void BUTTON_SaveAsSoundProProfile_Click(object sender, RoutedEventArgs e)
