@@ -114,7 +114,7 @@ namespace MIREVEX.GalviRen
                                                                      NoLimitText,
                                                                      NoLimitText};
 
-        static readonly string TimetampColumnName = MIREVEXLocalizer.TranslateString("Timestamp");
+        static readonly string TimestampColumnName = MIREVEXLocalizer.TranslateString("Timestamp");
         /// <summary>
         /// Column index of the temperature column; RefreshPanel takes that column's header from the
         /// result table at this position.
@@ -252,7 +252,7 @@ namespace MIREVEX.GalviRen
             var timeColumn = new Binding("[0]");
             timeColumn.Converter = new FormatterConverter();
             timeColumn.ConverterParameter = "{0:yyyy-MM-dd HH:mm:ss}";
-            workingPanel.AddColumn(new TableColumnDefinition(TimetampColumnName, 120, timeColumn));
+            workingPanel.AddColumn(new TableColumnDefinition(TimestampColumnName, 120, timeColumn));
 
             var measurementColumn = new Binding("[1]");
             measurementColumn.Converter = new FormatterConverter();
@@ -732,7 +732,7 @@ namespace MIREVEX.GalviRen
             // entry.
             int iSensorBar = stds.SelectedSensorBar;
             DataMatrix dMatrix = new DataMatrix();
-            dMatrix.AddColumn(StayTimeCalculatorPanelCreator.TimetampColumnName);
+            dMatrix.AddColumn(StayTimeCalculatorPanelCreator.TimestampColumnName);
             dMatrix.AddColumn("#" + (iSensorBar + 1).ToString() + " " + dal.GetMeasurementText(sel.IsSession, sel.ID, stds.SelectedMeasurement, FilterIDs.NotSpecified));
             //ISO shares the ACGIH calculation
             switch (stds.Calculation)

@@ -80,7 +80,7 @@ namespace MIREVEX.GalviRen
         /// Translated once, when the type is first used, so the header text stays as it was at that
         /// moment.
         /// </summary>
-        private static readonly string TimetampColumnName = MIREVEXLocalizer.TranslateString("Timestamp");
+        private static readonly string TimestampColumnName = MIREVEXLocalizer.TranslateString("Timestamp");
 
         public ThermalComfortCalculatorPanelCreator() : base() { }
 
@@ -194,7 +194,7 @@ namespace MIREVEX.GalviRen
             Binding binding = new Binding("[0]");
             binding.Converter = new FormatterConverter();
             binding.ConverterParameter = "{0:yyyy-MM-dd HH:mm:ss}";
-            panel.AddColumn(new TableColumnDefinition(TimetampColumnName, 120, binding));
+            panel.AddColumn(new TableColumnDefinition(TimestampColumnName, 120, binding));
 
             // Starting at 1 skips the timestamp column added above. Each binding indexes the row
             // list by the same position, so headers and cells stay aligned.
@@ -484,7 +484,7 @@ namespace MIREVEX.GalviRen
             int selectedSensorBar = tcds.SelectedSensorBar;
 
             DataMatrix result = new DataMatrix();
-            result.AddColumn(TimetampColumnName);
+            result.AddColumn(TimestampColumnName);
             bool hasWindSpeed = true;
 
             for (int index = 0; index < ThermalMeasurements.Length; index++)
