@@ -282,7 +282,7 @@ namespace MIREVEX.SoundProModule
                 // Exceedance levels come only from the last study's additional-info record. Index
                 // Studies.Length - 1 equals ainfos.Length - 1, because both arrays are sized by
                 // the study count.
-                AddSLMSessionExeedancesToDB(sessionID, configAinfo, ainfos[Studies.Length - 1], AddSessionSummaryValue);
+                AddSLMSessionExceedancesToDB(sessionID, configAinfo, ainfos[Studies.Length - 1], AddSessionSummaryValue);
             }
 
             // Each of these three returns early, or writes nothing, when the session has no
@@ -2037,7 +2037,7 @@ namespace MIREVEX.SoundProModule
             DBCall(SessionID, MeasurementIDs.LCMinusA, Meter, tempFilter, tempValue);
         }
 
-        private void AddSLMSessionExeedancesToDB(Guid sessionID, AddInfoConfigObject cInfo, AdditionalInfoObject aInfo, AddDBSummary DBCall)
+        private void AddSLMSessionExceedancesToDB(Guid sessionID, AddInfoConfigObject cInfo, AdditionalInfoObject aInfo, AddDBSummary DBCall)
         {
             // Each enabled exceedance level is written for meter 0 broadband, truncated to int.
             // Disabled levels are left out entirely.
