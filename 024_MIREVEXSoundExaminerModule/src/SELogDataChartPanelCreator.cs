@@ -14,8 +14,7 @@ namespace MIREVEX.SoundExaminerModule
             {
                 //the SoundExaminer counts its log ticks in milliseconds (its logging interval is
                 //given in ms), so one tick is 1E-6 chart time units (DateTime ticks / 1E10)
-                double microPascals = 0.000001;
-                return microPascals;
+                return 0.000001;
             }
         }
 
