@@ -260,7 +260,7 @@ namespace MIREVEX.SoundExaminerModule.Communication
 
         public override object FormatReceiveData()
         {
-            string strReceiveData = (base.FormatReceiveData().ToString()).Replace("SN=", string.Empty); ;
+            string strReceiveData = (base.FormatReceiveData().ToString()).Replace("SN=", string.Empty);
             return strReceiveData;
         }
     }
