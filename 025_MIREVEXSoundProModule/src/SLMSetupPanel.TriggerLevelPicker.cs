@@ -1,7 +1,7 @@
 /*
  * The rest of the setup panel: the handler its download pane hands each downloaded session file
  * to (HandleDownloadedFile, passed on to the host through OnCreateModule), and the rest of its trigger level picker
- * (the constructor stands in SLMSetupPanel.7.xaml.cs): the editor it shows in its group box for
+ * (the constructor stands in SLMSetupPanel.Declaration.cs): the editor it shows in its group box for
  * the chosen kind of trigger source, a level in dB for a meter or band, the curve for a curve
  * trigger, the logic level for the external input, or the seconds of a delay or timed run. The
  * values are kept while the kind changes, so a value set before SetType shows once its editor
