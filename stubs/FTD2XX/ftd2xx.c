@@ -1,6 +1,6 @@
 /*
  * Stand-in for FTDI's D2XX driver library (ftd2xx.dll), which no package registry serves: the driver calls that
- * FTD2XXInterop (018) declares, written from those calls. It is built with gcc on Linux for the tests only, as
+ * FTD2XXInterop (MIREVEX) declares, written from those calls. It is built with gcc on Linux for the tests only, as
  * libftd2xx.so (also its soname) beside them, the name under which Mono loads ftd2xx.dll. It lists the docks added
  * by FTD2XX_AddDock, none unless one is added (as the tests do), so on its own it finds no device. A handle is a
  * dock's position in the list plus one. Setting CBUS bit-bang mode selects the bay in the mask's low three bits; the
