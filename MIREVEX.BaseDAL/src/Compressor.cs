@@ -114,8 +114,8 @@ namespace MIREVEX.BaseDAL
             // read the data from the compressed stream
             using (BinaryReader reader = new BinaryReader(gzipStream))
             {
-                const int kBufferSIze = 4096;
-                byte[] buffer = new byte[kBufferSIze];
+                const int kBufferSize = 4096;
+                byte[] buffer = new byte[kBufferSize];
 
                 while (length > 0)
                 {
@@ -123,7 +123,7 @@ namespace MIREVEX.BaseDAL
 
                     try
                     {
-                        readSize = reader.Read(buffer, 0, kBufferSIze);
+                        readSize = reader.Read(buffer, 0, kBufferSize);
                     }
                     catch (Exception e)
                     {
@@ -151,8 +151,8 @@ namespace MIREVEX.BaseDAL
             // read the data from the compressed stream
             using (BinaryReader reader = new BinaryReader(gzipStream))
             {
-                const int kBufferSIze = 4096;
-                byte[] buffer = new byte[kBufferSIze];
+                const int kBufferSize = 4096;
+                byte[] buffer = new byte[kBufferSize];
                 int readSize;
 
                 do
@@ -161,7 +161,7 @@ namespace MIREVEX.BaseDAL
 
                     try
                     {
-                        readSize = reader.Read(buffer, 0, kBufferSIze);
+                        readSize = reader.Read(buffer, 0, kBufferSize);
                     }
                     catch (Exception e)
                     {
