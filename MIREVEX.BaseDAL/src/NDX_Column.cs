@@ -80,8 +80,6 @@ namespace MIREVEX.BaseDAL
       col.IsPrimary  = reader.ReadBoolean();
       col.Index      = reader.ReadInt32();
 
-      col.SetColumnSize();
-
       return col;
     }
 
