@@ -246,7 +246,7 @@ namespace ProductViewUserControl
         /// Downloads the product feed and writes it to the local directory, falling back to the default files when that fails
         private void GetWriteProductUpdateFeed(object state)
         {
-            // Stays false unless the feed was both downloaded and saved; it decides below whether
+            // Stays false unless the feed was downloaded and saved and its items were built; it decides below whether
             // the items are built from the local file.
             bool isConnected = false;
             var xmlSettings = new XmlWriterSettings();
@@ -305,6 +305,8 @@ namespace ProductViewUserControl
             }
             catch (Exception ex)
             {
+                isConnected = false;
+
                 try
                 {
                     // Creates the default images and feed XML only where they are missing, so
@@ -325,6 +327,7 @@ namespace ProductViewUserControl
                 {
                     // Offline mode: the items are built from whatever feed file exists, with image
                     // paths pointing to local files instead of URLs.
+                    _itemList.Clear();
                     CreateImageURLLists(RSSProductPath, ProductImages, isConnected);
                 }
             }
