@@ -119,7 +119,7 @@ namespace  MIREVEX.ExportManager
             _headerCellStyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("@");
             _headerCellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
 
-            short generalDataFormatIndex = HSSFDataFormat.GetBuiltinFormat("m/d/yyyy h:mm:ss");
+            short generalDataFormatIndex = HSSFDataFormat.GetBuiltinFormat("General");
 
 
             // General Justified styles

@@ -101,7 +101,9 @@ namespace MIREVEX.Tests
         public void ExcelSheetHoldsTitleHeaderAndTypedCells()
         {
             string file = PathOf("levels.xls");
-            ExportToExcel.WriteData(MakeEntries(3), file);
+            List<ExportEntry> entries = MakeEntries(3);
+            entries[0].DataTable.Rows[2][1] = 82;
+            ExportToExcel.WriteData(entries, file);
 
             using (var stream = File.OpenRead(file))
             {
@@ -115,6 +117,8 @@ namespace MIREVEX.Tests
                 Assert.Equal(80.5, first.GetCell(1).NumericCellValue);
                 Assert.Equal("A & B", first.GetCell(2).StringCellValue);
                 Assert.Equal("<40", sheet.GetRow(4).GetCell(2).StringCellValue);
+                Assert.Equal(82, sheet.GetRow(5).GetCell(1).NumericCellValue);
+                Assert.Equal("General", sheet.GetRow(5).GetCell(1).CellStyle.GetDataFormatString());
                 Assert.Null(sheet.GetRow(6));
             }
         }
