@@ -212,8 +212,10 @@ namespace MIREVEX.ReportManager
                 {
                     XmlDocument reportTemplate = new XmlDocument();
                     reportTemplate.XmlResolver = null;
-                    FileStream fs = new FileStream( Path.Combine( Settings.Default.ReportTemplatesFolderUser, fi.Name ), FileMode.Open, FileAccess.Read );
-                    reportTemplate.Load( fs );
+                    using( FileStream fs = new FileStream( Path.Combine( Settings.Default.ReportTemplatesFolderUser, fi.Name ), FileMode.Open, FileAccess.Read ) )
+                    {
+                        reportTemplate.Load( fs );
+                    }
                     XmlElement allelin = reportTemplate.DocumentElement;
                     if( allelin.Attributes["id"] != null && allelin.Attributes["id"].Value.Contains( familyType ))
                     {
