@@ -213,10 +213,11 @@ namespace MIREVEX.Tests
         [Fact]
         public void BalanceRatingsRoundTheHissAverageAndSpreadTiedBandGroups()
         {
-            // The 125, 250 and 500 Hz levels first fit under NCB 30, 31 and 34; their mean of 31.67
-            // rounds to the NCB 32 hiss curve.
-            var ncb = new NCB { UserData = new double[] { 0, 0, 0, 47, 40, 39, 30, 26, 23, 0 } };
-            Assert.Equal(new double[] { 34, 30, 27, 24 }, ncb.LimitCurves.Single(c => c.Name == "hiss").Values);
+            // The 250, 500 and 1000 Hz levels first fit under NCB 31, 34 and 29; their mean of 31.33
+            // rounds to the NCB 31 hiss curve, whose 29 dB at 2 kHz the measured 30 dB is over.
+            var ncb = new NCB { UserData = new double[] { 0, 0, 0, 47, 40, 39, 31, 30, 23, 0 } };
+            Assert.Equal(new double[] { 33, 29, 26, 23 }, ncb.LimitCurves.Single(c => c.Name == "hiss").Values);
+            Assert.Equal("Hiss: Fail", ncb.GetNoncomplianceResults()[1]);
 
             // RC 35 levels with the three high bands 10 dB up: rated RC 42, low and mid both 7 dB under
             // it and high 3 dB over, a spread of 10 that is not neutral.

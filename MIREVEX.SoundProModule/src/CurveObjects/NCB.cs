@@ -423,8 +423,8 @@ namespace MIREVEX.SoundProModule.CurveObjects
             int highestTag = (int)highest.Tag;
 
             // Each of the three variables starts at the highest tag (65) and keeps it when no
-            // curve reaches the user level in its band. The variable names do not match the bands
-            // read: indexes 3, 4 and 5 are the 125, 250 and 500 Hz positions of Filters.
+            // curve reaches the user level in its band: indexes 4, 5 and 6 are the 250, 500 and
+            // 1000 Hz positions of Filters.
             int _250 = highestTag;
             int _500 = highestTag;
             int _1k = highestTag;
@@ -436,17 +436,17 @@ namespace MIREVEX.SoundProModule.CurveObjects
                 // Curves run from low to high tags, and a variable changes only while it still
                 // holds the highest tag. So each band takes the first, lowest curve whose value is
                 // at least the measured level.
-                if (curve.Values[3] >= _userData[_userDataStartIndex + 3] && _250 == highestTag)
+                if (curve.Values[4] >= _userData[_userDataStartIndex + 4] && _250 == highestTag)
                 {
                     _250 = (int)curve.Tag;
                 }
 
-                if (curve.Values[4] >= _userData[_userDataStartIndex + 4] && _500 == highestTag)
+                if (curve.Values[5] >= _userData[_userDataStartIndex + 5] && _500 == highestTag)
                 {
                     _500 = (int)curve.Tag;
                 }
 
-                if (curve.Values[5] >= _userData[_userDataStartIndex + 5] && _1k == highestTag)
+                if (curve.Values[6] >= _userData[_userDataStartIndex + 6] && _1k == highestTag)
                 {
                     _1k = (int)curve.Tag;
                 }
