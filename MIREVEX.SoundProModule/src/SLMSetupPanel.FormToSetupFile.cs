@@ -244,7 +244,7 @@ namespace MIREVEX.SoundProModule
             _file.DataLogMeter1L1 = Convert.ToBoolean(CHECKBOX_L1Meter1Enable.IsChecked);
             _file.DataLogMeter1ExceedanceLevel1 = Convert.ToUInt16(NUMUPDOWN_L1MeterLevel.Value);
             _file.DataLogMeter1L2 = Convert.ToBoolean(CHECKBOX_L2Meter1Enable.IsChecked);
-            _file.DataLogMeter1ExceedanceLevel2 = Convert.ToUInt16(NUMUPDOWN_L1MeterLevel.Value);
+            _file.DataLogMeter1ExceedanceLevel2 = Convert.ToUInt16(NUMUPDOWN_L2MeterLevel.Value);
             _file.DataLogMeter1Filters = Convert.ToBoolean(CHECKBOX_FiltersMeter1Enable.IsChecked);
 
             // Meter 2
