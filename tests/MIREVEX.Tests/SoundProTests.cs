@@ -8,6 +8,7 @@ using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
 using MIREVEX.SESObjectLibrary;
 using MIREVEX.SoundProModule;
+using MIREVEX.SoundProModule.Communication;
 using MIREVEX.SoundProModule.CurveObjects;
 using MIREVEX.SoundProModule.DataFiles;
 using Xunit;
@@ -197,6 +198,18 @@ namespace MIREVEX.Tests
             Assert.Equal(12, read.LvlTrigOctave13);
             read.FileVersion = (int)SetupFileData.SoundProFirmwareVersion.v2_32;
             Assert.Equal(10, read.LvlTrigOctave13);
+        }
+
+        [Fact]
+        public void ExceedanceQueryAcceptsTheDecibelReplyTheOtherLevelQueriesAccept()
+        {
+            byte[] reply = Encoding.ASCII.GetBytes(" 72.4 DB\r\n");
+            Assert.True(new CommandGetEquivalentSoundLevel { ReceiveData = reply }.VerifyReceiveData());
+
+            var exceedance = new CommandGetCustomExceedance { ReceiveData = reply };
+            Assert.Equal("LN1P", exceedance.SendCommand);
+            Assert.True(exceedance.VerifyReceiveData());
+            Assert.Equal(" 72.4 DB", exceedance.FormatReceiveData());
         }
 
         [Fact]

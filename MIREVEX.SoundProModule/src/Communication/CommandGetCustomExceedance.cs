@@ -1,6 +1,6 @@
 /*
  * Fills the LN template from Measurement and AddPercentage, then accepts a meter reply only when
- * its text holds "dB" and returns it as a string.
+ * its text holds "DB" and returns it as a string.
  */
 using System;
 
@@ -28,8 +28,7 @@ namespace MIREVEX.SoundProModule.Communication
 
         public override bool VerifyReceiveData()
         {
-            // The match is case-sensitive, so a reply that reads only "DB" fails here.
-            return ConvertBytesToString(ReceiveData).IndexOf("dB") > -1;
+            return ConvertBytesToString(ReceiveData).IndexOf("DB") > -1;
         }
 
         public override object FormatReceiveData()
