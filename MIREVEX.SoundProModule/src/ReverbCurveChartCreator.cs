@@ -363,9 +363,9 @@ namespace MIREVEX.SoundProModule
                 att = rc.Attributes[RCC_FilterIDName];
                 if (att != null)
                 {
-                    int temp = (int)FilterIDs.NotSpecified;
-                    Int32.TryParse(att.Value, out temp);
-                    SetFilterID(panelInfo.Storage, (FilterIDs)temp);
+                    FilterIDs temp = FilterIDs.NotSpecified;
+                    Enum.TryParse(att.Value, out temp);
+                    SetFilterID(panelInfo.Storage, temp);
                 }
 
                 att = rc.Attributes[RCC_OnlyShowInUseName];
