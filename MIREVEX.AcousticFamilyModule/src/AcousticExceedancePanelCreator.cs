@@ -370,7 +370,7 @@ namespace MIREVEX.AcousticFamilyModule
             }
 
             // Retrieve all the AxisProperty entries and update the chart.
-            Dictionary<string,AxisPropertyStorage> properties = AxisPropertyStorage.Deserialize(settingsNode);
+            Dictionary<string,AxisPropertyStorage> properties = AxisPropertyStorage.Deserialize(settingsNode) ?? new Dictionary<string, AxisPropertyStorage>();
             AxisPropertyStorage property = null;
             properties.TryGetValue(HorizontalAxisElementName, out property);
             if (property != null)
@@ -400,11 +400,14 @@ namespace MIREVEX.AcousticFamilyModule
 
             // Saved labels are added to the labels already on the chart; existing labels are not
             // removed first.
-            XmlNodeList messageNodes = settingsNode.SelectNodes(LabelElementName);
-            foreach (XmlElement messageElement in messageNodes)
+            if (settingsNode != null)
             {
-                MessageWindow mw = MessageWindow.Deserialize(messageElement);
-                chart.AddLabel(mw);
+                XmlNodeList messageNodes = settingsNode.SelectNodes(LabelElementName);
+                foreach (XmlElement messageElement in messageNodes)
+                {
+                    MessageWindow mw = MessageWindow.Deserialize(messageElement);
+                    chart.AddLabel(mw);
+                }
             }
 
             // Since grid visibility is always applied, update the state of its toolbar button here
