@@ -2,8 +2,9 @@
  * Shows, for one chosen dosimeter of a session at a time, a table of projected exposure
  * percentages; subclasses compute the numbers in FillTableData. AddPanel builds a storage list of
  * the session's meters as mutually exclusive choices, plus increment and duration entries.
- * RefreshPanel and CreateReportSection read the selected meter back through ManageList, build the
- * same six-column table and pass it to FillTableData. The _duration and _increment fields are
+ * RefreshPanel reads the selected meter back through ManageList, CreateReportSection and
+ * CreateExportEntry through FindSelectedIndex; each builds the same six-column table and passes it
+ * to FillTableData. The _duration and _increment fields are
  * shared by all these calls, and ResetValues restores their defaults. Templates save the chosen
  * meter, duration and increment as attributes of one Projected element and restore them before a
  * refresh.
@@ -283,8 +284,7 @@ namespace MIREVEX.NoiseProModule
             Selection sel = panelInfo.Selection;
             PanelStorageCollection pStor = panelInfo.Storage;
 
-            int meterID = 0;
-            pStor.ManageList(ref meterID);
+            int meterID = pStor.FindSelectedIndex();
 
             // NOTE: In this case, each row is the result of projected data from
             //       different dosimeters.  This is a little different than most other
@@ -376,8 +376,7 @@ namespace MIREVEX.NoiseProModule
             Selection sel = panelInfo.Selection;
             TablePanel panel = (TablePanel)panelInfo.WorkingPanel;
 
-            int meterID = 0;
-            panelInfo.Storage.ManageList(ref meterID);
+            int meterID = panelInfo.Storage.FindSelectedIndex();
             DataMatrix dataTable = new DataMatrix();
             dataTable.AddColumn(MIREVEXLocalizer.TranslateString("Time"));
             dataTable.AddColumn(String.Format("+0 {0}", MIREVEXLocalizer.TranslateString("Increments")));
