@@ -129,7 +129,7 @@ namespace MIREVEX.QPanelManager
 
       // get the title
       List<BasePanelEntry> titles = BasePanelEntry.LoadAllFromType(panelEntries, typeof(TitlePanelEntry));
-      this.titleEditor.DataContext = titles[0];
+      this.titleEditor.DataContext = titles.Count > 0 ? titles[0] : null;
 
       // check if this is a duplicate call
       if (IsPanelCurrent(editorState) && !editorState.ForceRefresh)
