@@ -217,7 +217,8 @@ namespace MIREVEX.Tests
         /// <summary>
         /// An instrument in a bay: answers the identity commands, clears its memory, sends its memory (getdata, on
         /// the receiver's NAK, 1K blocks) and its setup (getcfg, 128-byte blocks) by XModem and takes a setup
-        /// (setcfg). The program's XModem acknowledges with 0x05, so the instrument does too.
+        /// (setcfg). The program's XModem acknowledges with 0x05, so the instrument does too. Given a Monitor, the
+        /// instrument answers each command by it instead: its loader's monitor, which the firmware updater drives.
         /// </summary>
         private class Instrument
         {
@@ -227,12 +228,15 @@ namespace MIREVEX.Tests
             public byte[] Setup = new byte[0];
             public bool CorruptBlocks;
             public bool CorruptNumbers;
+            public Func<string, byte[]> Monitor;
             private List<byte[]> _blocks;
             private int _next;
             private bool _takingSetup;
 
             public byte[] Answer(byte[] written)
             {
+                if (Monitor != null)
+                    return Monitor(Encoding.ASCII.GetString(written));
                 switch (Encoding.ASCII.GetString(written))
                 {
                     case "rev\r": return Encoding.ASCII.GetBytes("R2.1J\r\n");
@@ -459,7 +463,11 @@ namespace MIREVEX.Tests
         private class UpdaterView : IEdgeUpdaterView
         {
             public readonly List<string> Dump = new List<string>();
-            public string[] LoadFirmwareFromSource(PlatformType type, string deviceSerialNumber, int bayIndex, ref string firmwareVersion) { return null; }
+            public string[] LoadFirmwareFromSource(PlatformType type, string deviceSerialNumber, int bayIndex, ref string firmwareVersion)
+            {
+                firmwareVersion = "R30A";
+                return new[] { "S00600004844521B", "S9030000FC" };
+            }
             public void ProcessStartedCrawling() { }
             public void AddDumpString(string message) { Dump.Add(message); }
             public void SetBayNoteText(int bayID, string noteText) { }
@@ -497,6 +505,35 @@ namespace MIREVEX.Tests
             Assert.True(controller.CheckForFirmwareFileModelMatch("eg5a_r31b.srec", EdgeModelTypes.Eg5a));
             Assert.False(controller.CheckForFirmwareFileModelMatch("eg5a_r31b.srec", EdgeModelTypes.Eg5));
             Assert.Throws<ApplicationException>(() => controller.GetFirmwareFilenamePrefix(EdgeModelTypes.Unknown));
+        }
+
+        [Fact]
+        public void UpdateGivesUpEnteringTheMonitorOfAUnitThatKeepsReportingABootFailure()
+        {
+            var crawl = new CRAWL_CONTEXT();
+            int entries = 0;
+            Dock(new Instrument
+            {
+                Monitor = command =>
+                {
+                    switch (command)
+                    {
+                        case "=\r": return Encoding.ASCII.GetBytes("R7B>");
+                        case "=mon\r": ++entries; return null;
+                        case "=": return Encoding.ASCII.GetBytes("*\r\n");
+                        // the user closes the updater while the unit is erased
+                        case "e": crawl.CrawlCancel = true; return new byte[200];
+                    }
+                    return null;
+                }
+            });
+            var controller = new EdgeUpdateController(new UpdaterView());
+            controller.InitCrawlContext(crawl);
+            controller.StartCrawling(crawl);
+
+            Assert.True(SpinWait.SpinUntil(() => crawl.CrawlCompleted, 60000));
+            Assert.Equal(5, entries);
+            Assert.Equal("ProgErr: User Cancelled.", crawl.CrawlStatusText);
         }
     }
 }

@@ -1207,7 +1207,7 @@ namespace ALLELIN.EdgeUpdater
                                     break;
                                 }
 
-                                monitorRetry = 5;
+                                --monitorRetry;
                                 continue;
                             }
                             else
