@@ -92,6 +92,11 @@ namespace MIREVEX.Tests
                 // each record: the status word (the overload flag set on the fourth), then the Leq, both high byte first
                 new LoggingDataObject { StudyTag = 1, PacketSize = 1, StreamOffset = 0, Data = LoggedLeq.SelectMany((v, i) => new[] { Swapped((short)(i == 3 ? 1 : 0)), Swapped(v) }).ToArray() },
             };
+            return WriteSessionFile(objects);
+        }
+
+        private string WriteSessionFile(IEnumerable<SESObject> objects)
+        {
             var file = new List<byte> { 0x00, 0x02, 0x00, 0x01 };
             file.AddRange(Encoding.ASCII.GetBytes("EDGE\0"));
             foreach (SESObject o in objects)
@@ -175,6 +180,42 @@ namespace MIREVEX.Tests
                 stream.Open();
                 Assert.Equal(LoggedLeq.Length, stream.RecordCount);
                 Assert.Equal(LoggedLeq.Select(v => (int)v), Enumerable.Range(0, LoggedLeq.Length).Select(i => stream.ReadLogRecord(i).EditedLogValue));
+            }
+        }
+
+        /// <summary>
+        /// Meter 1 flat and meter 2 A weighted, alike otherwise, both logging their Leq, also give the logged C-A. A
+        /// record whose meter 1 Leq is invalid is left out of it, and each record kept has its own flags.
+        /// </summary>
+        [Fact]
+        public void LoggedCMinusALeavesOutAnInvalidRecordAndKeepsTheFlagsOfTheOthers()
+        {
+            short[] meter1Leq = { 871, 880, unchecked((short)0x8000), 890, 875, 869 };
+            string sesFile = WriteSessionFile(new SESObject[]
+            {
+                new SerialNumberObject { SerialNumber = "EG1234" },
+                new RevisionObject { FirmwareRevision = "R2.1J" },
+                new SLMConfig2Object { MeterMode = (byte)MeterMode.Slm, SampleCountPerSecond = 10, Range = 0, RangeCeiling = 140 },
+                new MeterConfigObject { MeterNumber = 1, RMSWeighting = MeterConfigObject.Weighting.Flat, PeakWeighting = MeterConfigObject.Weighting.C, TimeResponse = MeterConfigObject.Response.Slow, ExchangeRate = 3, CriterionLevel = 85, UpperLimitLevel = 115, ProjectionTime = 8 },
+                new MeterConfigObject { MeterNumber = 2, RMSWeighting = MeterConfigObject.Weighting.A, PeakWeighting = MeterConfigObject.Weighting.C, TimeResponse = MeterConfigObject.Response.Slow, ExchangeRate = 3, CriterionLevel = 85, UpperLimitLevel = 115, ProjectionTime = 8 },
+                new MeterFeaturesObject { Personality = (byte)SLMPersonalities.Edge, Features = (long)MeasurementOptions.UserDefinedWeighting },
+                new StudyInfoObject { StudyTag = 1, StartTime = new SPDate { Value = Start }, RunTime = 600 },
+                new MeterSummaryObject { StudyTag = 1, MeterNumber = 1, Accumulator = Accumulator(600 * 512) },
+                new MeterSummaryObject { StudyTag = 1, MeterNumber = 2, Accumulator = Accumulator(600 * 512) },
+                new LoggingConfigObject { DataLoggingInterval = 10, Measurements = { new LoggingConfigObject.MeasurementEntry { Meter = 0, Measurement = LoggingMeasurement.Leq }, new LoggingConfigObject.MeasurementEntry { Meter = 1, Measurement = LoggingMeasurement.Leq } } },
+                // each record: the status word (the overload flag set on the fourth), meter 1's Leq, meter 2's
+                new LoggingDataObject { StudyTag = 1, PacketSize = 2, StreamOffset = 0, Data = LoggedLeq.SelectMany((v, i) => new[] { Swapped((short)(i == 3 ? 1 : 0)), Swapped(meter1Leq[i]), Swapped(v) }).ToArray() },
+            });
+            var dal = new EdgeDAL();
+            dal.LoadNDXFile(Assert.Single(new EdgeConvertRecording().BuildTables(Parse(sesFile), null)).FileName, sesFile, null);
+
+            LoggedDataStorage cMinusA = dal.LoadLoggedData(null).OrderBy(l => l.QS_LogMeasurementID).Last();
+            using (LogDataStream stream = cMinusA.Stream)
+            {
+                stream.Open();
+                LogDataRecord[] records = Enumerable.Range(0, stream.RecordCount).Select(i => stream.ReadLogRecord(i)).ToArray();
+                Assert.Equal(new[] { 100, 200, 400, 500, 600 }, records.Select(r => r.TickCount));
+                Assert.Equal(new[] { 0, 0, 1, 0, 0 }, records.Select(r => r.Flags));
             }
         }
 

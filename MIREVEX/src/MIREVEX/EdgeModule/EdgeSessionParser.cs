@@ -1255,7 +1255,9 @@ namespace MIREVEX.EdgeModule
                             premasterFlags = new RLEList();
                             _flagListsByStudy.Add(studyIndex, premasterFlags);
                         }
-                        premasterFlagLists.Add(graphIndex, premasterFlags);
+                        // its stream is handed the flags of each record it keeps, one per inserted record
+                        RLEList keptFlags = new RLEList();
+                        premasterFlagLists.Add(graphIndex, keptFlags);
 
                         lm.SetupForRead();
                         premasterFlags.ResetValue();
@@ -1268,10 +1270,11 @@ namespace MIREVEX.EdgeModule
                             ushort flags = 0;
                             short adjustedSample = sample;
                             bool addDataToArray = true;
+                            int recordFlags = premasterFlags.NextValue(); // one status word per record, valid or not
 
                             if ((ushort)sample != InvalidSamplePoint)
                             {
-                                if ((premasterFlags.NextValue() & (ushort)LogFlagDef.Overload) > 0)
+                                if ((recordFlags & (ushort)LogFlagDef.Overload) > 0)
                                 {
                                     flags = OverloadDataFlag;
                                     overloadCountTracker++;
@@ -1302,6 +1305,7 @@ namespace MIREVEX.EdgeModule
                             // add data to device database
                             if (addDataToArray)
                             {
+                                keptFlags.AddValue(recordFlags);
                                 InsertAcousticLogRecord(graphIndex, 0, flags, adjustedSample);
                                 ExTrace.WriteLineIf(
                                     trace.TraceSuperVerbose,
