@@ -950,7 +950,9 @@ namespace MIREVEX.SoundExaminerModule
                             l = new RLEList();
                             this._flagListsByStudy.Add(studyIndex, l);
                         }
-                        RecordActual.Add(studyLogMeasurementId, l);
+                        // Its stream is handed the status of each record it keeps, one per inserted record.
+                        RLEList keptStatus = new RLEList();
+                        RecordActual.Add(studyLogMeasurementId, keptStatus);
 
                         mLog.SetupForRead();
 
@@ -967,9 +969,10 @@ namespace MIREVEX.SoundExaminerModule
                             ushort flag = 0;
 
                             bool keep = true;
+                            int status = l.NextValue(); // one status per log record, valid or not
 
-                            // Invalid points are counted and never inserted; NextValue is called
-                            // only for valid points, and an overload bit sets record flag 2.
+                            // Invalid points are counted and never inserted; for valid points an
+                            // overload bit in the record's status sets record flag 2.
                             if ((ushort)val == SoundExaminerSessionParser.InvalidSamplePoint)
                             {
                                 invalidCount++;
@@ -985,7 +988,7 @@ namespace MIREVEX.SoundExaminerModule
                             }
                             else
                             {
-                                if ((l.NextValue() & (int)LogFlagDef.Overload) > 0)
+                                if ((status & (int)LogFlagDef.Overload) > 0)
                                 {
                                     flag = 2; // overload flag
                                     overloadCount++;
@@ -1001,6 +1004,7 @@ namespace MIREVEX.SoundExaminerModule
 
                             if (keep)
                             {
+                                keptStatus.AddValue(status);
                                 this.InsertAcousticLogRecord(studyLogMeasurementId, 0, flag, val);
                                 ExTrace.WriteLineIf(trace.TraceSuperVerbose, String.Format("Inserted acoustic record.  StudyID:{0} Meter:{1} MeasurementID:{2} LogMeasurementID:{3} Tick:{4} Flags:{5} Value:{6}",
                                     sTag, mLog.Meter, mLog.MeasurementID, studyLogMeasurementId, newList[newList.Count - 1], flag, val));

@@ -20,11 +20,13 @@ namespace MIREVEX.Tests
     [Collection(BaseDALTests.StaticTablesCollection)]
     public class SoundExaminerTests : IDisposable
     {
+        private const short Invalid = unchecked((short)0x8000);
         private static readonly DateTime Start = new DateTime(2024, 10, 7, 9, 0, 0);
-        // each logged record: the Leq, then the Lmax (tenths of a dB); study 1 has 6 records of 0.5 s, study 2 four
+        // each logged record: the Leq, then the Lmax (tenths of a dB); study 1 has 6 records of 0.5 s (the second
+        // one's Leq invalid), study 2 four
         private static readonly short[][] Logged =
         {
-            new short[] { 850, 880, 852, 885, 849, 879, 860, 901, 848, 870, 851, 872 },
+            new short[] { 850, 880, Invalid, 885, 849, 879, 860, 901, 848, 870, 851, 872 },
             new short[] { 910, 950, 912, 955, 905, 940, 909, 945 }
         };
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "SoundExaminerTests_" + Guid.NewGuid().ToString("N"));
@@ -147,13 +149,14 @@ namespace MIREVEX.Tests
                     using (LogDataStream stream = dal.LoadLoggedDataEntry(logs[m]).Stream)
                     {
                         stream.Open();
-                        int count = Logged[s].Length / 2;
-                        Assert.Equal(count, stream.RecordCount);
+                        // an invalid value is left out, its record's time and status with it
+                        int[] kept = Enumerable.Range(0, Logged[s].Length / 2).Where(i => Logged[s][2 * i + m] != Invalid).ToArray();
+                        Assert.Equal(kept.Length, stream.RecordCount);
                         Assert.Equal(s * 120000, stream.StartTick);
-                        LogDataRecord[] records = Enumerable.Range(0, count).Select(i => stream.ReadLogRecord(i)).ToArray();
-                        Assert.Equal(Enumerable.Range(0, count).Select(i => (int)Logged[s][2 * i + m]), records.Select(r => r.EditedLogValue));
-                        Assert.Equal(Enumerable.Range(1, count).Select(i => 500 * i), records.Select(r => r.TickCount));
-                        Assert.Equal(Enumerable.Range(0, count).Select(i => s == 0 && i >= 2 ? 1 : 0), records.Select(r => r.Flags));
+                        LogDataRecord[] records = Enumerable.Range(0, kept.Length).Select(i => stream.ReadLogRecord(i)).ToArray();
+                        Assert.Equal(kept.Select(i => (int)Logged[s][2 * i + m]), records.Select(r => r.EditedLogValue));
+                        Assert.Equal(kept.Select(i => 500 * (i + 1)), records.Select(r => r.TickCount));
+                        Assert.Equal(kept.Select(i => s == 0 && i >= 2 ? 1 : 0), records.Select(r => r.Flags));
                     }
                 }
             }
