@@ -77,6 +77,11 @@ namespace SessionFinderControl
                 result = ObjectComparer.Compare(val1, val2);
             }
 
+            if (result == 0 && FindParent(col1) != FindParent(col2)) // equal sessions/folders: keep the rows of each together
+            {
+                result = FindParent(col1).Selection.ID.CompareTo(FindParent(col2).Selection.ID);
+            }
+
             if (_direction == ListSortDirection.Descending)
             {
                 result = -result;

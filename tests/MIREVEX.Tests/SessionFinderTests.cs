@@ -58,6 +58,11 @@ namespace MIREVEX.Tests
             // a session without a value comes first; studies follow their session in their own order
             Assert.Equal(new[] { "Undated", "Early", "Early 1", "Early 2", "Late", "Late 1" }, Sorted(rows, ListSortDirection.Ascending));
             Assert.Equal(new[] { "Late", "Late 1", "Early", "Early 2", "Early 1", "Undated" }, Sorted(rows, ListSortDirection.Descending));
+
+            // sessions with equal values each keep their studies right below them
+            FMColumn twinA = Row("A", late[1].RawValue), twinB = Row("B", late[1].RawValue);
+            var twins = Sorted(new[] { twinA, twinB, Row("A 1", late[1].RawValue, twinA), Row("B 1", late[1].RawValue, twinB) }, ListSortDirection.Ascending);
+            Assert.Contains(string.Concat(twins.Select(n => n[0])), new[] { "AABB", "BBAA" });
         }
 
         [Fact]
