@@ -78,6 +78,7 @@ namespace MIREVEX.ReportManager
         private string _xpsDocumentPath;
         private XpsDocument _xpsPackage;
         private XpsDocument _xpsDocument;
+        private string _previewDocumentName;
 
 		private String _contentDir; // Where new (non Xps) documents will be saved
 
@@ -881,8 +882,10 @@ namespace MIREVEX.ReportManager
                     , System.IO.FileAccess.ReadWrite);
 
                 string documentName = "pack://" + Guid.NewGuid().ToString() + "temp.xps";
-                System.IO.Packaging.PackageStore.RemovePackage(new Uri( documentName ));
+                if (_previewDocumentName != null) // the previous preview's package leaves the store
+                    System.IO.Packaging.PackageStore.RemovePackage(new Uri( _previewDocumentName ));
                 System.IO.Packaging.PackageStore.AddPackage(new Uri( documentName ), package );
+                _previewDocumentName = documentName;
 
                 XpsDocument xpsDocument = new XpsDocument( package, System.IO.Packaging.CompressionOption.SuperFast
 					, documentName );
