@@ -43,6 +43,7 @@ namespace ProductViewUserControl
         /// thread before UpdateList binds it, so it is complete when first shown.
         /// </summary>
         public ObservableCollection<Item> _itemList = new ObservableCollection<Item>();
+        private readonly object _feedLock = new object();
         public List<string> _localImagePath = new List<string>();
         public List<string> _linkURL = new List<string>();
         /// <summary>
@@ -114,11 +115,16 @@ namespace ProductViewUserControl
         private void StartupFeed(object state)
         {
             // If the items are already loaded, a later Loaded event neither downloads again nor
-            // adds duplicate items; if the list is empty, another load tries again.
-            if (_itemList.Count == 0)
+            // adds duplicate items; if the list is empty, another load tries again, one at a time,
+            // into a new list so that the one bound to the list box isn't changed off the UI thread.
+            lock (_feedLock)
             {
-                GetWriteProductUpdateFeed(null);
-                UpdateList();
+                if (_itemList.Count == 0)
+                {
+                    _itemList = new ObservableCollection<Item>();
+                    GetWriteProductUpdateFeed(null);
+                    UpdateList();
+                }
             }
         }
 
@@ -432,6 +438,7 @@ namespace ProductViewUserControl
             {
                 ExTrace.WriteLineIf(true, string.Format("Failed to save image to {0}: {1}", imagePath, ex.Message));
             }
+            webResponse.Close();
             
             return imagePath;
         }
