@@ -58,6 +58,10 @@ namespace MIREVEX.QPanelManager
         internal static void WriteTemplateToFile(string fileName, List<UserControl> panels, TemplateHeaderInfo thi, bool isLocalTemplate)
         {
             string writtenData = WriteTemplateToString(panels, thi, isLocalTemplate);
+            if (writtenData.Length == 0)
+            {
+                return;
+            }
             using (StreamWriter fileStream = new StreamWriter(fileName))
             {
                 fileStream.Write(writtenData);
@@ -118,6 +122,7 @@ namespace MIREVEX.QPanelManager
             catch (Exception ex)
             {
                 QMessageBox.Show(MIREVEXLocalizer.TranslateString("Failed to save template") + ": " + ex.Message);
+                return string.Empty;
             }
             finally
             {
