@@ -53,7 +53,7 @@ namespace MIREVEX.Controls
                     {
                         // Empty or whitespace-only text is also invalid, so clearing the box or
                         // assigning empty text coerces Text to null.
-                        if (!IsTextValid(baseValue.ToString(), ((NumericTextBox)element).IsInteger))
+                        if (!IsTextValid(baseValue as string, ((NumericTextBox)element).IsInteger))
                         {
                             return null;
                         }
