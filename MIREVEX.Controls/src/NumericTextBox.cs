@@ -1,8 +1,8 @@
 /*
  * Restricts a TextBox to text that parses as an int, or as a finite double when IsInteger is
- * false. Typed characters are checked against the text they would produce. Pasted and dropped data
- * is checked as a whole, and any value assigned to Text is coerced, so all three entry paths share
- * IsTextValid. IsInteger defaults to true.
+ * false. Typed characters are checked against the text they would produce. Pasted data is checked
+ * as a whole and against the text it would produce, dropped data as a whole, and any value assigned
+ * to Text is coerced, so all three entry paths share IsTextValid. IsInteger defaults to true.
  */
 using System;
 using System.Diagnostics.CodeAnalysis;
@@ -31,13 +31,15 @@ namespace MIREVEX.Controls
                     tb.IsInteger = (Boolean)e.NewValue;
                 }));
 
-            // An invalid paste is not cancelled but has its data swapped for empty text, so the
-            // paste goes ahead and inserts nothing.
+            // An invalid paste, or one that would leave invalid text at the caret, is not cancelled
+            // but has its data swapped for empty text, so the paste goes ahead and inserts nothing.
             EventManager.RegisterClassHandler(typeof(NumericTextBox),
                 DataObject.PastingEvent,
                 new DataObjectPastingEventHandler((sender, e) =>
                 {
-                    if (!IsDataValid((NumericTextBox)sender, e.DataObject))
+                    NumericTextBox tb = (NumericTextBox)sender;
+                    if (!IsDataValid(tb, e.DataObject) ||
+                        !IsTextValid(tb.ProposedText((string)e.DataObject.GetData(DataFormats.Text)), tb.IsInteger))
                     {
                         DataObject data = new DataObject();
                         data.SetText(String.Empty);
