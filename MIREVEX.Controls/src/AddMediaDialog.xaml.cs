@@ -3,7 +3,8 @@
  * user's music folder through FileSearch, turns each hit into a file Uri and binds the collection
  * to the list. Choosing an entry writes a readable path and the last path segment into Uri and
  * Name. The Browse handler copies a chosen file into InitialDirectory, which only has a value once
- * LoadMedia has run, and appends a Uri to the same collection.
+ * LoadMedia has run (not when a file of that name, such as the chosen file itself, is there already),
+ * and appends a Uri to the same collection.
  */
 using System;
 using System.Collections.Generic;
@@ -78,7 +79,9 @@ namespace MIREVEX.Controls
             if (string.IsNullOrEmpty(file))
                 return;
             var f = new FileInfo(file);
-            f.CopyTo(InitialDirectory + "\\" + f.Name);
+            string copy = InitialDirectory + "\\" + f.Name;
+            if (!File.Exists(copy))
+                f.CopyTo(copy);
             
             // Adding to the ObservableCollection makes the bound ListBox show the new entry
             // without reloading; the Uri is built from the chosen file's own full path.
