@@ -90,10 +90,10 @@ namespace MIREVEX.Controls
 
         private void mediaListBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            // Only %20 is turned back into a space, and any other escaped character stays escaped;
-            // for example a last segment of a%20b.mp3 gives a Name of a b.mp3.
-            Uri = ((Uri)mediaListBox.SelectedValue).AbsolutePath.Replace("%20", " ");
-            Name = ((Uri)mediaListBox.SelectedValue).Segments.Last().Replace("%20", " ");
+            // The local path has every escaped character turned back; for example a last segment
+            // of a%20b.mp3 gives a Name of a b.mp3.
+            Uri = ((Uri)mediaListBox.SelectedValue).LocalPath;
+            Name = Path.GetFileName(((Uri)mediaListBox.SelectedValue).LocalPath);
         }
 
         #endregion Event Handler
