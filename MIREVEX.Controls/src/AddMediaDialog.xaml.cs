@@ -90,6 +90,9 @@ namespace MIREVEX.Controls
 
         private void mediaListBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            // Ctrl+click on the chosen entry clears the choice, which leaves Uri and Name as they were.
+            if (mediaListBox.SelectedValue == null)
+                return;
             // The local path has every escaped character turned back; for example a last segment
             // of a%20b.mp3 gives a Name of a b.mp3.
             Uri = ((Uri)mediaListBox.SelectedValue).LocalPath;
