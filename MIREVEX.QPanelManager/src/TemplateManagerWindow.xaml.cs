@@ -433,7 +433,7 @@ namespace MIREVEX.QPanelManager
 
             try
             {
-                File.Copy(fileName, dlg.FileName);
+                File.Copy(fileName, dlg.FileName, true);
             }
             catch (Exception ex)
             {
