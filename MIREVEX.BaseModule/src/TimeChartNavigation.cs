@@ -522,8 +522,12 @@ namespace MIREVEX.BaseModule
                 if (shouldStartZoom)
                 {
                     StartZoom(e);
-                    AddSelectionAdorner();
-                    CaptureMouse();
+                    // Only a press inside the output area starts a zoom, whose release removes these again.
+                    if (_isZooming)
+                    {
+                        AddSelectionAdorner();
+                        CaptureMouse();
+                    }
                     // Shift is recorded at the press, and UpdateZoomRect reads it again on each
                     // move.
                     _shouldKeepRatioWhileZooming = IsShiftPressed();
