@@ -194,7 +194,8 @@ namespace MIREVEX.ModuleManager
       // Here we need to hide the base tables so we get a good merge
       // - new database starts off with 1 table (the base table).  
       if (pd.WorkingDataSets.Count > 0)
-        pd.WorkingDataSets.RemoveRange(pd.WorkingDataSets.Count - 1, pd.WorkingDataSets.Count - 1);
+        pd.WorkingDataSets.RemoveRange(1, pd.WorkingDataSets.Count - 1);
+      pd.NewFileNameList = NDX_DataReader.ChangeToNDXFileNameList(fileName, pd.WorkingDataSets.Count);
 
       ModuleStorage ms = MakeInstrumentModule(pd, null);
       ClearOutDataset(pd);

@@ -271,6 +271,20 @@ namespace MIREVEX.Tests
         }
 
         [Fact]
+        public void CombineBaseKeepsTheFirstOfSeveralSessions()
+        {
+            byte[] image = MakeImage();
+            image[15] = 3;   // three sessions, all on the first session page
+            string nfd = Path.Combine(_folder, "three.nfd");
+            File.WriteAllBytes(nfd, image);
+
+            ModuleStorage ms = QModuleManager.ParseFileSetCombineBase(nfd);
+            AssertSession(ms);
+            Assert.Equal(Path.ChangeExtension(nfd, ".ndx"), ms.ModuleDAL.FileName);
+            ms.ModuleDAL.Cleanup();
+        }
+
+        [Fact]
         public void FilesThatCannotBeConvertedGiveNoSession()
         {
             // a session too short to hold its header, or a type no parser reads
