@@ -658,8 +658,7 @@ namespace MIREVEX.Metadata
             string directoryName = Path.GetDirectoryName(fileName);
             string metaDataFileName = Path.Combine(directoryName, MetadataManager.MetaDataFileName);
 
-            DMSDataSet metaDataSet = new DMSDataSet();
-            NDX_DataReader.LoadFileIntoDataSet(metaDataFileName, metaDataSet);
+            DMSDataSet metaDataSet = MetadataManager.LoadDirectoryMetadata(directoryName);
 
             // remove old set, if it exists and add the new one
             metaDataSet.Tables.Remove(tableName);

@@ -207,6 +207,14 @@ namespace MIREVEX.Tests
             edited.ModuleDAL.Cleanup();
 
             Assert.Equal("Press shop", Find(_sessionFolder, false, Query("Name", QueryOperation.EQ, "Press shop")).Single(r => r.IsSession).Name);
+
+            // a folder whose metadata file is missing gets it built anew
+            string metadata = Path.Combine(_sessionFolder, MetadataManager.MetaDataFileName);
+            File.Delete(metadata);
+            edited = QModuleManager.BuildAndLoadModule(_ndx);
+            QBaseModule.NotifyOfDataUpdated(edited.ModuleDAL);
+            edited.ModuleDAL.Cleanup();
+            Assert.True(File.Exists(metadata));
         }
 
         [Fact]
