@@ -576,5 +576,19 @@ namespace MIREVEX.Tests
             Assert.Equal(5, entries);
             Assert.Equal("ProgErr: User Cancelled.", crawl.CrawlStatusText);
         }
+
+        [Fact]
+        public void UpdateOfAUnitThatDoesNotAnswerTheEraseIsNotShownAsDone()
+        {
+            var crawl = new CRAWL_CONTEXT();
+            // the unit's monitor answers its prompt but sends nothing back after the erase command
+            Dock(new Instrument { Monitor = command => command == "=\r" || command == "=" ? Encoding.ASCII.GetBytes("R7B>") : null });
+            var controller = new EdgeUpdateController(new UpdaterView());
+            controller.InitCrawlContext(crawl);
+            controller.StartCrawling(crawl);
+
+            Assert.True(SpinWait.SpinUntil(() => crawl.CrawlCompleted, 60000));
+            Assert.Equal(DevicePresentState.EdgeCommError, crawl.Dock[0].IsPresent);
+        }
     }
 }

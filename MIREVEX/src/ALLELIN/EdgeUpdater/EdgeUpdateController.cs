@@ -1378,7 +1378,7 @@ namespace ALLELIN.EdgeUpdater
 		        while (packetSent && bytesReceived > (uint)0 && !crawlContext.CrawlCancel && retry > 0); // get out when there are no more packets to send
 
 
-        		if (retry > 0)
+        		if (retry > 0 && bytesReceived > 0)	// a unit that sent nothing back after the erase was not programmed
         		{
                     crawlContext.CurrentState = CrawlRptState.CrawlStateBay1Jump + (bayIndex * (int)CrawlRptState.CrawlStateStepsPerBay);
                     crawlContext.Dock[bayIndex].IsPresent = DevicePresentState.EdgeBooting;
