@@ -707,7 +707,7 @@ namespace MIREVEX.NoiseProModule
 		/// <summary>
 		/// Writes only the controls of the given mode into cfg.AutoOn. Date runs store the month
 		/// and day of the picked start plus its hour and minute, so the year is dropped and
-		/// SetRunModeOptions puts the current year back. PersistValuesFromControls calls this with
+		/// SetRunModeOptions puts a year back. PersistValuesFromControls calls this with
 		/// the current mode; the radio button handlers call it with the mode being left.
 		/// </summary>
 		private void PersistRunModeOptions(RunModeSetting mode, NoiseProConfiguration cfg)
@@ -756,37 +756,39 @@ namespace MIREVEX.NoiseProModule
 		/// Fills the run controls of the mode whose radio button is checked, using values from cfg;
 		/// if no button is checked, nothing changes. Date runs are rebuilt as DateTime values in
 		/// the current year from the stored month, day, hour and minute, with seconds at 0. A
-		/// stored day that does not exist in the current year, such as 29 February, makes the
-		/// DateTime constructor throw.
+		/// stored day that does not exist in the current year, 29 February, is shown in the next
+		/// leap year.
 		/// </summary>
 		private void SetRunModeOptions(NoiseProConfiguration cfg)
 		{
-			// Read once, so all four Date runs use the same year.
+			// Read once, so all four Date runs use the same year, bar a 29 February that it lacks.
 			DateTime now = DateTime.Now;
+			int leapYear = now.Year;
+			while (!DateTime.IsLeapYear(leapYear)) { leapYear++; }
 
 			if (RADIOBUTTON_Date.IsChecked.Value)
 			{
 				CHECKBOX_DateAutoOnEnable1.IsChecked = cfg.AutoOn.DateRunMode.AutoRun1Enabled;
-				DATETIME_DateStartAuto1.DateTimeSelected = new DateTime(now.Year, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Day,
+				DATETIME_DateStartAuto1.DateTimeSelected = new DateTime(cfg.AutoOn.DateRunMode.AutoRun1StartDate.Day > DateTime.DaysInMonth(now.Year, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Month) ? leapYear : now.Year, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Day,
 										cfg.AutoOn.DateRunMode.AutoRun1StartTime.Hour, cfg.AutoOn.DateRunMode.AutoRun1StartTime.Minute, 0);
 				DURATION_DateAuto1.SelectedTime = new ALLELINTimeSpan(cfg.AutoOn.DateRunMode.AutoRun1Duration.Hour,
 											cfg.AutoOn.DateRunMode.AutoRun1Duration.Minute, cfg.AutoOn.DateRunMode.AutoRun1Duration.Second);
 
 
 				CHECKBOX_DateAutoOnEnable2.IsChecked = cfg.AutoOn.DateRunMode.AutoRun2Enabled;
-				DATETIME_DateStartAuto2.DateTimeSelected = new DateTime(now.Year, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Day,
+				DATETIME_DateStartAuto2.DateTimeSelected = new DateTime(cfg.AutoOn.DateRunMode.AutoRun2StartDate.Day > DateTime.DaysInMonth(now.Year, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Month) ? leapYear : now.Year, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Day,
 										cfg.AutoOn.DateRunMode.AutoRun2StartTime.Hour, cfg.AutoOn.DateRunMode.AutoRun2StartTime.Minute, 0);
 				DURATION_DateAuto2.SelectedTime = new ALLELINTimeSpan(cfg.AutoOn.DateRunMode.AutoRun2Duration.Hour,
 										cfg.AutoOn.DateRunMode.AutoRun2Duration.Minute, cfg.AutoOn.DateRunMode.AutoRun2Duration.Second);
 
 				CHECKBOX_DateAutoOnEnable3.IsChecked = cfg.AutoOn.DateRunMode.AutoRun3Enabled;
-				DATETIME_DateStartAuto3.DateTimeSelected = new DateTime(now.Year, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Day,
+				DATETIME_DateStartAuto3.DateTimeSelected = new DateTime(cfg.AutoOn.DateRunMode.AutoRun3StartDate.Day > DateTime.DaysInMonth(now.Year, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Month) ? leapYear : now.Year, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Day,
 										cfg.AutoOn.DateRunMode.AutoRun3StartTime.Hour, cfg.AutoOn.DateRunMode.AutoRun3StartTime.Minute, 0);
 				DURATION_DateAuto3.SelectedTime = new ALLELINTimeSpan(cfg.AutoOn.DateRunMode.AutoRun3Duration.Hour,
 										cfg.AutoOn.DateRunMode.AutoRun3Duration.Minute, cfg.AutoOn.DateRunMode.AutoRun3Duration.Second);
 
 				CHECKBOX_DateAutoOnEnable4.IsChecked = cfg.AutoOn.DateRunMode.AutoRun4Enabled;
-				DATETIME_DateStartAuto4.DateTimeSelected = new DateTime(now.Year, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Day,
+				DATETIME_DateStartAuto4.DateTimeSelected = new DateTime(cfg.AutoOn.DateRunMode.AutoRun4StartDate.Day > DateTime.DaysInMonth(now.Year, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Month) ? leapYear : now.Year, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Day,
 										cfg.AutoOn.DateRunMode.AutoRun4StartTime.Hour, cfg.AutoOn.DateRunMode.AutoRun4StartTime.Minute, 0);
 				DURATION_DateAuto4.SelectedTime = new ALLELINTimeSpan(cfg.AutoOn.DateRunMode.AutoRun4Duration.Hour,
 										cfg.AutoOn.DateRunMode.AutoRun4Duration.Minute, cfg.AutoOn.DateRunMode.AutoRun4Duration.Second);
@@ -1707,7 +1709,8 @@ namespace MIREVEX.NoiseProModule
 		/// <summary>
 		/// Rejects auto-run schedules whose enabled runs would overlap, padding the end of every
 		/// run by 120 seconds. Date mode checks all six pairs of the four runs with DatesOverlap,
-		/// placing each start in the current year. DaysOfWeek mode compares the two daily runs in
+		/// placing each start in the current year, or a start on 29 February that the current year
+		/// lacks in the next leap year. DaysOfWeek mode compares the two daily runs in
 		/// seconds since midnight. TimedRun always passes.
 		/// </summary>
 		private bool RunTimesAreValid(NoiseProConfiguration cfg)
@@ -1716,25 +1719,27 @@ namespace MIREVEX.NoiseProModule
 
 			if (cfg.AutoOn.RunMode == RunModeSetting.Date)
 			{
+				int leapYear = DateTime.Now.Year;
+				while (!DateTime.IsLeapYear(leapYear)) { leapYear++; }
 
-				DateTime run1StartTime = new DateTime(DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Day,
+				DateTime run1StartTime = new DateTime(cfg.AutoOn.DateRunMode.AutoRun1StartDate.Day > DateTime.DaysInMonth(DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Month) ? leapYear : DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun1StartDate.Day,
 														cfg.AutoOn.DateRunMode.AutoRun1StartTime.Hour, cfg.AutoOn.DateRunMode.AutoRun1StartTime.Minute,
 														cfg.AutoOn.DateRunMode.AutoRun1StartTime.Second);
 				// End is start plus duration plus 120 seconds. For this check, a 30 minute run
 				// starting at 10:00 ends at 10:32.
 				DateTime run1EndTime = run1StartTime.AddSeconds(cfg.AutoOn.DateRunMode.AutoRun1Duration.TotalSeconds + 120);
 
-				DateTime run2StartTime = new DateTime(DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Day,
+				DateTime run2StartTime = new DateTime(cfg.AutoOn.DateRunMode.AutoRun2StartDate.Day > DateTime.DaysInMonth(DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Month) ? leapYear : DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun2StartDate.Day,
 														cfg.AutoOn.DateRunMode.AutoRun2StartTime.Hour, cfg.AutoOn.DateRunMode.AutoRun2StartTime.Minute,
 														cfg.AutoOn.DateRunMode.AutoRun2StartTime.Second);
 				DateTime run2EndTime = run2StartTime.AddSeconds(cfg.AutoOn.DateRunMode.AutoRun2Duration.TotalSeconds + 120);
 
-				DateTime run3StartTime = new DateTime(DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Day,
+				DateTime run3StartTime = new DateTime(cfg.AutoOn.DateRunMode.AutoRun3StartDate.Day > DateTime.DaysInMonth(DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Month) ? leapYear : DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun3StartDate.Day,
 														cfg.AutoOn.DateRunMode.AutoRun3StartTime.Hour, cfg.AutoOn.DateRunMode.AutoRun3StartTime.Minute,
 														cfg.AutoOn.DateRunMode.AutoRun3StartTime.Second);
 				DateTime run3EndTime = run3StartTime.AddSeconds(cfg.AutoOn.DateRunMode.AutoRun3Duration.TotalSeconds + 120);
 
-				DateTime run4StartTime = new DateTime(DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Day,
+				DateTime run4StartTime = new DateTime(cfg.AutoOn.DateRunMode.AutoRun4StartDate.Day > DateTime.DaysInMonth(DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Month) ? leapYear : DateTime.Now.Year, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Month, cfg.AutoOn.DateRunMode.AutoRun4StartDate.Day,
 														cfg.AutoOn.DateRunMode.AutoRun4StartTime.Hour, cfg.AutoOn.DateRunMode.AutoRun4StartTime.Minute,
 														cfg.AutoOn.DateRunMode.AutoRun4StartTime.Second);
 				DateTime run4EndTime = run4StartTime.AddSeconds(cfg.AutoOn.DateRunMode.AutoRun4Duration.TotalSeconds + 120);

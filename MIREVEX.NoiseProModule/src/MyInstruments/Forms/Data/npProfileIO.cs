@@ -308,13 +308,16 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
                 SaveProfileParameter(writer, ParameterIDs.AutoOnModeID, (int)_configuration.AutoOn.RunMode);
                 SaveProfileParameter(writer, ParameterIDs.TwelveHourFormat, _configuration.AutoOn.TimeFormat24Hour ? 0 : 1);
 
-                // Each date slot rebuilds one DateTime from the current year, the stored month and
-                // day, and the start time, because SaveProfileAutoOn writes a single combined
-                // date-time field. Only month, day, hour and minute are read back, so the year and
-                // the seconds never survive a reload.
+                // Each date slot rebuilds one DateTime from a year, the stored month and day, and
+                // the start time, because SaveProfileAutoOn writes a single combined date-time
+                // field. Only month, day, hour and minute are read back, so the year and the
+                // seconds never survive a reload. The year is the current one, or the next leap
+                // year when the current one has no 29 February, so a start on that day is kept.
                 DateTime startDateTime;
+                int leapYear = DateTime.Now.Year;
+                while (!DateTime.IsLeapYear(leapYear)) { leapYear++; }
 
-                startDateTime = new DateTime(DateTime.Now.Year, _configuration.AutoOn.DateRunMode.AutoRun1StartDate.Month,
+                startDateTime = new DateTime(leapYear, _configuration.AutoOn.DateRunMode.AutoRun1StartDate.Month,
                     _configuration.AutoOn.DateRunMode.AutoRun1StartDate.Day, _configuration.AutoOn.DateRunMode.AutoRun1StartTime.Hour,
                     _configuration.AutoOn.DateRunMode.AutoRun1StartTime.Minute,
                     _configuration.AutoOn.DateRunMode.AutoRun1StartTime.Second);
@@ -325,7 +328,7 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
                     Convert.ToInt32(_configuration.AutoOn.DateRunMode.AutoRun1Duration.TotalSeconds), -1, 0,
                     RunModeSetting.Date);
 
-                startDateTime = new DateTime(DateTime.Now.Year, _configuration.AutoOn.DateRunMode.AutoRun2StartDate.Month,
+                startDateTime = new DateTime(leapYear, _configuration.AutoOn.DateRunMode.AutoRun2StartDate.Month,
                     _configuration.AutoOn.DateRunMode.AutoRun2StartDate.Day, _configuration.AutoOn.DateRunMode.AutoRun2StartTime.Hour,
                     _configuration.AutoOn.DateRunMode.AutoRun2StartTime.Minute,
                     _configuration.AutoOn.DateRunMode.AutoRun2StartTime.Second);
@@ -333,7 +336,7 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
                     Convert.ToInt32(_configuration.AutoOn.DateRunMode.AutoRun2Duration.TotalSeconds), -1, 1,
                     RunModeSetting.Date);
 
-                startDateTime = new DateTime(DateTime.Now.Year, _configuration.AutoOn.DateRunMode.AutoRun3StartDate.Month,
+                startDateTime = new DateTime(leapYear, _configuration.AutoOn.DateRunMode.AutoRun3StartDate.Month,
                     _configuration.AutoOn.DateRunMode.AutoRun3StartDate.Day, _configuration.AutoOn.DateRunMode.AutoRun3StartTime.Hour,
                     _configuration.AutoOn.DateRunMode.AutoRun3StartTime.Minute,
                     _configuration.AutoOn.DateRunMode.AutoRun3StartTime.Second);
@@ -341,7 +344,7 @@ namespace MIREVEX.NoiseProModule.MyInstruments.Forms.Data
                     Convert.ToInt32(_configuration.AutoOn.DateRunMode.AutoRun3Duration.TotalSeconds), -1, 2,
                     RunModeSetting.Date);
 
-                startDateTime = new DateTime(DateTime.Now.Year, _configuration.AutoOn.DateRunMode.AutoRun4StartDate.Month,
+                startDateTime = new DateTime(leapYear, _configuration.AutoOn.DateRunMode.AutoRun4StartDate.Month,
                     _configuration.AutoOn.DateRunMode.AutoRun4StartDate.Day, _configuration.AutoOn.DateRunMode.AutoRun4StartTime.Hour,
                     _configuration.AutoOn.DateRunMode.AutoRun4StartTime.Minute,
                     _configuration.AutoOn.DateRunMode.AutoRun4StartTime.Second);
