@@ -3,14 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml;
 using MIREVEX.BaseDAL;
 using MIREVEX.BaseDAL.Enumerations;
 using MIREVEX.BaseModule;
+using MIREVEX.Config.Properties;
 using MIREVEX.SESObjectLibrary;
 using MIREVEX.SoundProModule;
 using MIREVEX.SoundProModule.Communication;
 using MIREVEX.SoundProModule.CurveObjects;
 using MIREVEX.SoundProModule.DataFiles;
+using MIREVEX.SoundProModule.Setup;
 using Xunit;
 
 namespace MIREVEX.Tests
@@ -290,6 +293,32 @@ namespace MIREVEX.Tests
 
             Guid studyID = Assert.Single(dal.LoadStudyIDList(dal.LoadSessionID()));
             Assert.InRange(Convert.ToInt32(dal.GetSummaryValue(false, studyID, MeasurementIDs.Leq, FilterIDs.OFF)), 320, 321);
+        }
+
+        [Fact]
+        public void ProfileLoggingSomeMeasurementsReadsBackThoseItHolds()
+        {
+            string root = "SoundProTests_" + Guid.NewGuid().ToString("N");
+            string folder = Path.Combine(Settings.Default.GetSavedSetupsFolder(), root);
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var setup = new SoundProSetup(root);
+                using (XmlWriter writer = XmlWriter.Create(Path.Combine(folder, "Peak.xml")))
+                {
+                    writer.WriteStartElement("Profile");
+                    setup.SetMeterLoggedMeasurements(writer, SoundProMeter.Meter2, new[] { new SoundProSetupValue { DatabaseID = (int)MeasurementIDs.Lpk, Value = 1 } });
+                    writer.WriteEndElement();
+                }
+
+                SoundProSetupValue logged = Assert.Single(setup.GetChannelLoggedMeasurements("Peak", SoundProMeter.Meter2));
+                Assert.Equal((int)MeasurementIDs.Lpk, logged.DatabaseID);
+                Assert.Equal("1", logged.Value);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

@@ -153,8 +153,8 @@ namespace MIREVEX.SoundProModule.Setup
         /// <summary>
         /// Meter 1 receives seven entries and any other meter only the first four, because indexes
         /// 4 to 6 are filled only inside the bMeter1 branch. GetProfileLoggedMeasurements walks
-        /// this same list to decide which elements to read back, so an entry added here must also
-        /// be present in saved files.
+        /// this same list to decide which elements to read back, and skips an entry that a saved
+        /// file does not hold.
         /// </summary>
         public SoundProDataLogMeasurement[] GetAvailableLoggedMeasurements(bool bMeter1)
         {
@@ -651,8 +651,9 @@ namespace MIREVEX.SoundProModule.Setup
 
 
         /// <summary>
-        /// Reads one element per entry of GetAvailableLoggedMeasurements for the meter and spreads
-        /// each record's comma-separated fields across five untyped string columns by position.
+        /// Reads the element of each entry of GetAvailableLoggedMeasurements that the file holds for
+        /// the meter and spreads each record's comma-separated fields across five untyped string
+        /// columns by position.
         /// </summary>
         private DataSet GetProfileLoggedMeasurements(string fileName, int id, int meter)
         {
@@ -685,18 +686,21 @@ namespace MIREVEX.SoundProModule.Setup
                     DataRow dr = dt.NewRow();
                     int index = 0;
                     // Every entry reloads the whole file through GetProfileMeterLogMeasurement, so
-                    // meter 1 parses the file seven times. If an element is missing the node is
-                    // null and reading InnerText throws.
+                    // meter 1 parses the file seven times. A measurement the file does not hold
+                    // gives a null node and adds no row.
                     XmlNode xmlList = GetProfileMeterLogMeasurement(fileName, (SoundProMeter)meter, lm);
-                    // A record such as "0,Peak,M,NULL,10" fills ProfileID, MeasurementID,
-                    // MeterNumber, FilterID and MeasurementParameter in turn; a record with more
-                    // than five fields would run past the last column and throw.
-                    string[] headerContents = xmlList.InnerText.Split(',');
-                    foreach (string val in headerContents)
+                    if (xmlList != null)
                     {
-                        dr[index++] = val;
+                        // A record such as "0,Peak,M,NULL,10" fills ProfileID, MeasurementID,
+                        // MeterNumber, FilterID and MeasurementParameter in turn; a record with
+                        // more than five fields would run past the last column and throw.
+                        string[] headerContents = xmlList.InnerText.Split(',');
+                        foreach (string val in headerContents)
+                        {
+                            dr[index++] = val;
+                        }
+                        dt.Rows.Add(dr);
                     }
-                    dt.Rows.Add(dr);
                 }
                 #endregion
             }
@@ -709,12 +713,15 @@ namespace MIREVEX.SoundProModule.Setup
                     DataRow dr = dt.NewRow();
                     int index = 0;
                     XmlNode xmlList = GetProfileMeterLogMeasurement(fileName, (SoundProMeter)meter, lm);
-                    string[] headerContents = xmlList.InnerText.Split(',');
-                    foreach (string val in headerContents)
+                    if (xmlList != null)
                     {
-                        dr[index++] = val;
+                        string[] headerContents = xmlList.InnerText.Split(',');
+                        foreach (string val in headerContents)
+                        {
+                            dr[index++] = val;
+                        }
+                        dt.Rows.Add(dr);
                     }
-                    dt.Rows.Add(dr);
                 }
                 #endregion
             }
