@@ -122,6 +122,7 @@ namespace MIREVEX.SoundProModule
             }
             catch (Exception ex)
             {
+                comm.Close();
                 this.UpdateStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("SetDateTimeError"));
                  ExTrace.ShowException(ex);
             }
@@ -210,6 +211,7 @@ namespace MIREVEX.SoundProModule
             }
             catch (Exception ex)
             {
+                comm.Close();
                 ExTrace.ShowException(ex);
             }
         }

@@ -224,8 +224,8 @@ namespace MIREVEX.SoundProModule
                             MIREVEXLocalizer.TranslateString("Sound Curve"), QMessageBoxButton.OK, QMessageBoxImage.Error, this);
                     }
 
-                    // Reached only after a successful open; an exception thrown before it goes to
-                    // the catch without this close.
+                    // Reached only after a successful open; an exception thrown before it is
+                    // closed in the catch.
                     comm.Close();
                 }
                 else
@@ -235,6 +235,7 @@ namespace MIREVEX.SoundProModule
             }
             catch (Exception ex)
             {
+                comm.Close();
                 QMessageBox.Show(MIREVEXLocalizer.TranslateString("Failed to get sound curve"), MIREVEXLocalizer.TranslateString("Error"), QMessageBoxButton.OK, QMessageBoxImage.Error, this);
                 ExTrace.ShowException(ex);
             }
@@ -278,6 +279,7 @@ namespace MIREVEX.SoundProModule
             }
             catch (Exception ex)
             {
+                _sproComm.Close();
                 QMessageBox.Show(MIREVEXLocalizer.TranslateString("Failed to send sound curve"), MIREVEXLocalizer.TranslateString("Sound Curve"), QMessageBoxButton.OK, QMessageBoxImage.Error, this);
                 ExTrace.ShowException(ex);
             }
@@ -585,6 +587,7 @@ namespace MIREVEX.SoundProModule
             }
             catch (Exception ex)
             {
+                _sproComm.Close();
                 QMessageBox.Show(MIREVEXLocalizer.TranslateString("Failed to get sound curve"), MIREVEXLocalizer.TranslateString("Error"), QMessageBoxButton.OK, QMessageBoxImage.Error, this);
                 ExTrace.ShowException(ex);
             }
