@@ -713,8 +713,10 @@ namespace MIREVEX.SoundProModule
                     string folderName = Settings.Default.GetSoundCurvesFolder();
                     string path = Path.Combine(folderName, Path.ChangeExtension(saveAs.GetProfileName(), _fileSuffix));
                     WriteSoundCurveData(path);
-                    PopulateComputerSoundCurves();
+                    // Cleared before the list rebuild, whose selection change would otherwise offer
+                    // to save the edits again under the label's name.
                     _dataIsEdited = false;
+                    PopulateComputerSoundCurves();
                 }
             }
             catch (Exception ex)
