@@ -346,7 +346,8 @@ namespace MIREVEX.SoundProModule
                 curve.Values = values;
             }
 
-            // use the new contents to update the display
+            // use the new contents to update the display, after offering to save unsaved edits
+            CheckAndSaveIfDirty();
             _soundCurveData.Clear();
             for (int i = 0; i < curve.Values.Length; i++)
             {
@@ -354,6 +355,7 @@ namespace MIREVEX.SoundProModule
                 FilterValue filterValue = new FilterValue { Filter = _thirdFilterBands[i], Value = Convert.ToDouble(val) };
                 _soundCurveData.Add(filterValue);
             }
+            _dataIsEdited = false;
 
             // save the contents
             string filename = Path.ChangeExtension(curve.Description, _fileSuffix);
@@ -634,9 +636,11 @@ namespace MIREVEX.SoundProModule
         {
             try
             {
-                // Replaces the working curve, so unsaved grid edits are discarded without the
-                // dirty check.
+                // Unsaved grid edits are offered for saving first, as on a selection change,
+                // because the blank curve replaces them and then counts as unedited.
+                CheckAndSaveIfDirty();
                 InitBlankCurve();
+                _dataIsEdited = false;
 
                 string folderName = Settings.Default.GetSoundCurvesFolder();
                 string filename = MIREVEXLocalizer.TranslateString("New Curve");
@@ -728,7 +732,8 @@ namespace MIREVEX.SoundProModule
 
         /// <summary>
         /// On Yes saves to the label's file name; on No the flag stays set, so the question comes
-        /// back at the next selection change or unload.
+        /// back at the next selection change or unload, unless a new or fetched curve replaces the
+        /// edits first.
         /// </summary>
         private void CheckAndSaveIfDirty()
         {
