@@ -270,13 +270,13 @@ namespace MIREVEX.SoundProModule
             }
 
             // The zoom adjustment needs the final bounds, so it runs only after every curve has
-            // widened them.
+            // widened them. Its result sets the view only; MaxX keeps the curves' bound, so a
+            // later resize starts from the data again.
             double newMaxX = ConfigureForZoom(reverbStor, myPanel);
-            reverbStor.MaxX = newMaxX;
 
             // Set Constraints
-            myPanel.SetConstraints(new FixedXYConstraint() { ConstraintsRect = DataRect.Create(reverbStor.MinX, reverbStor.MinY, reverbStor.MaxX, reverbStor.MaxY) });
-            myPanel.SetVisible(reverbStor.MinX, reverbStor.MinY, reverbStor.MaxX - reverbStor.MinX, reverbStor.MaxY - reverbStor.MinY);
+            myPanel.SetConstraints(new FixedXYConstraint() { ConstraintsRect = DataRect.Create(reverbStor.MinX, reverbStor.MinY, newMaxX, reverbStor.MaxY) });
+            myPanel.SetVisible(reverbStor.MinX, reverbStor.MinY, newMaxX - reverbStor.MinX, reverbStor.MaxY - reverbStor.MinY);
 
             myPanel.ShowLegend(true);
 
@@ -686,8 +686,8 @@ namespace MIREVEX.SoundProModule
 
                 double valZeroPxInPx = valZeroPxInSeconds * ppSecondsWidth;
 
-                // Callers store the result back into MaxX, so each later call starts from the
-                // already-adjusted value.
+                // Callers use the result for the view only and leave MaxX at the curves' bound,
+                // so each call starts from the data.
                 preferedMaxX = reverbStor.MaxX * (valZeroPxInPx / lowDbPointInPx);
             }
 
@@ -759,11 +759,9 @@ namespace MIREVEX.SoundProModule
 
                 // These steps mirror the end of RefreshPanel, so a resize gives the same view a
                 // refresh would at the new size.
-                reverbStor.MaxX = newMaxX;
-
                 // Set Constraints
-                panel.SetConstraints(new FixedXYConstraint() { ConstraintsRect = DataRect.Create(reverbStor.MinX, reverbStor.MinY, reverbStor.MaxX, reverbStor.MaxY) });
-                panel.SetVisible(reverbStor.MinX, reverbStor.MinY, reverbStor.MaxX - reverbStor.MinX, reverbStor.MaxY - reverbStor.MinY);
+                panel.SetConstraints(new FixedXYConstraint() { ConstraintsRect = DataRect.Create(reverbStor.MinX, reverbStor.MinY, newMaxX, reverbStor.MaxY) });
+                panel.SetVisible(reverbStor.MinX, reverbStor.MinY, newMaxX - reverbStor.MinX, reverbStor.MaxY - reverbStor.MinY);
             }
         }
 
