@@ -782,10 +782,10 @@ namespace MIREVEX.SoundProModule
             catch (Exception ex)
             {
                 QMessageBox.Show(MIREVEXLocalizer.TranslateString("Failed to handle sound curve selection") + ": " + ex.Message, MIREVEXLocalizer.TranslateString("Sound Curve"), QMessageBoxButton.OK, QMessageBoxImage.Error, this);
-                // The previous selection is restored with the handler detached so that restoring
-                // it does not run this handler again.
+                // The previous selection (none if there was none) is restored with the handler
+                // detached so that restoring it does not run this handler again.
                 LISTVIEW_ComputerSoundCurves.SelectionChanged -= _LISTVIEW_ComputerSoundCurves_SelectionChanged;
-                LISTVIEW_ComputerSoundCurves.SelectedItem = e.RemovedItems[0];
+                LISTVIEW_ComputerSoundCurves.SelectedItem = e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
                 LISTVIEW_ComputerSoundCurves.SelectionChanged += _LISTVIEW_ComputerSoundCurves_SelectionChanged;
                 e.Handled = true;
             }
