@@ -138,25 +138,33 @@ namespace MIREVEX.SoundProModule
 
             MIREVEX.SoundProModule.Communication.SPComm comm = new Communication.SPComm();
 
-            if (comm.Open())
+            try
             {
-                DateTime instrumentTime = comm.GetTime();
-                DateTime instrumentDate = comm.GetDate() as DateTime? ?? DateTime.Today;
+                if (comm.Open())
+                {
+                    DateTime instrumentTime = comm.GetTime();
+                    DateTime instrumentDate = comm.GetDate() as DateTime? ?? DateTime.Today;
 
-                this.RADIOBUTTON_CurrentSystemTime.IsChecked = false;
-                this.RADIOBUTTON_SpecificTime.IsChecked = true;
+                    this.RADIOBUTTON_CurrentSystemTime.IsChecked = false;
+                    this.RADIOBUTTON_SpecificTime.IsChecked = true;
 
-                this.DATETIME_SpecificTime.DateTimeSelected = new DateTime(instrumentDate.Year,
-                                                                            instrumentDate.Month,
-                                                                            instrumentDate.Day,
-                                                                            instrumentTime.Hour,
-                                                                            instrumentTime.Minute,
-                                                                            instrumentTime.Second);
-                this.UpdateStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Success - Retreived Date-Time"));
+                    this.DATETIME_SpecificTime.DateTimeSelected = new DateTime(instrumentDate.Year,
+                                                                                instrumentDate.Month,
+                                                                                instrumentDate.Day,
+                                                                                instrumentTime.Hour,
+                                                                                instrumentTime.Minute,
+                                                                                instrumentTime.Second);
+                    this.UpdateStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Success - Retreived Date-Time"));
+                }
+                else
+                {
+                    this.UpdateStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Failed - Check Instrument Connection"));
+                }
             }
-            else
+            catch (Exception ex)
             {
                 this.UpdateStatus(MIREVEX.Localizer.MIREVEXLocalizer.TranslateString("Failed - Check Instrument Connection"));
+                ExTrace.ShowException(ex);
             }
             comm.Close();
         }
