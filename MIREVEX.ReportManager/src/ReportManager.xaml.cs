@@ -589,13 +589,15 @@ namespace MIREVEX.ReportManager
 			if( Properties.Settings.Default.HeaderFooterChecked )
 			{
 				reportFooter = ReplaceUserSettingsMarkers(Properties.Settings.Default.FooterText);
-            
-                XmlDocument reportFooterDef = new XmlDocument();
-                
-                // load the report xslt file to an XML document
-                reportFooterDef.LoadXml( reportFooter );
+				if( reportFooter != null && reportFooter.Length > 0 )
+				{
+					XmlDocument reportFooterDef = new XmlDocument();
 
-                reportFooter = reportFooterDef.DocumentElement.OuterXml;
+					// load the report xslt file to an XML document
+					reportFooterDef.LoadXml( reportFooter );
+
+					reportFooter = reportFooterDef.DocumentElement.OuterXml;
+				}
 			}
             return reportFooter;
         }
@@ -1286,10 +1288,9 @@ namespace MIREVEX.ReportManager
             double footerTextOffset = 0;
 
             // Draw the footer
-            if (Properties.Settings.Default.HeaderFooterChecked)
+            string footer = GetReportFooter();
+            if (!string.IsNullOrEmpty(footer))
             {
-                string footer = GetReportFooter();
-
                 XmlDocument reportFooterDef = new XmlDocument();
                 reportFooterDef.LoadXml( footer );
 
