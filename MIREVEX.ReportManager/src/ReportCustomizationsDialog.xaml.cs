@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Imaging;
 using System.Collections.Generic;
+using System.Security;
 using MIREVEX.Localizer;
 using MIREVEX.Controls;
 using MIREVEX.CommonClasses;
@@ -520,18 +521,18 @@ namespace MIREVEX.ReportManager
     private string ReplaceUserSettingsMarkers(string coverPageText)
     {
       // Replace Profile Placeholders
-      coverPageText = coverPageText.Replace("[Company Name]", MIREVEX.Config.Properties.Settings.Default.CompanyName);
-      coverPageText = coverPageText.Replace("[Company Address]", MIREVEX.Config.Properties.Settings.Default.CompanyAddress1);
-      coverPageText = coverPageText.Replace("[Company City]", MIREVEX.Config.Properties.Settings.Default.CompanyCity);
-      coverPageText = coverPageText.Replace("[Company State]", MIREVEX.Config.Properties.Settings.Default.CompanyState);
-      coverPageText = coverPageText.Replace("[Company Zip]", MIREVEX.Config.Properties.Settings.Default.CompanyZip);
-      coverPageText = coverPageText.Replace("[Company Phone]", MIREVEX.Config.Properties.Settings.Default.CompanyPhone);
-      coverPageText = coverPageText.Replace("[Company Fax]", MIREVEX.Config.Properties.Settings.Default.CompanyFax);
-      coverPageText = coverPageText.Replace("[Company Email]", MIREVEX.Config.Properties.Settings.Default.CustomerEmail);
-      coverPageText = coverPageText.Replace("[Company Url]", MIREVEX.Config.Properties.Settings.Default.CompanyURL);
+      coverPageText = coverPageText.Replace("[Company Name]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CompanyName));
+      coverPageText = coverPageText.Replace("[Company Address]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CompanyAddress1));
+      coverPageText = coverPageText.Replace("[Company City]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CompanyCity));
+      coverPageText = coverPageText.Replace("[Company State]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CompanyState));
+      coverPageText = coverPageText.Replace("[Company Zip]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CompanyZip));
+      coverPageText = coverPageText.Replace("[Company Phone]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CompanyPhone));
+      coverPageText = coverPageText.Replace("[Company Fax]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CompanyFax));
+      coverPageText = coverPageText.Replace("[Company Email]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CustomerEmail));
+      coverPageText = coverPageText.Replace("[Company Url]", SecurityElement.Escape(MIREVEX.Config.Properties.Settings.Default.CompanyURL));
 
       // Replace Report Manager Placeholders
-      coverPageText = coverPageText.Replace("[Author]", MIREVEX.ReportManager.Properties.Settings.Default.Author);
+      coverPageText = coverPageText.Replace("[Author]", SecurityElement.Escape(MIREVEX.ReportManager.Properties.Settings.Default.Author));
       coverPageText = coverPageText.Replace("[Date]", ((KeyValuePair<string, string>)this.cbDateFormats.SelectedItem).Value);
       coverPageText = coverPageText.Replace("[Year]", DateTime.Now.Year.ToString());
 

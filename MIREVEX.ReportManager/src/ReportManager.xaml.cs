@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Packaging;
 using System.Printing;
 using System.Reflection;
+using System.Security;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -604,7 +605,7 @@ namespace MIREVEX.ReportManager
 
         private static string ReplaceUserSettingsMarkers( string footerText )
         {
-            return footerText.Replace("[Company Name]", Settings.Default.CompanyName);
+            return footerText.Replace("[Company Name]", SecurityElement.Escape(Settings.Default.CompanyName));
         }
 
         private static string GetReportWatermark()
